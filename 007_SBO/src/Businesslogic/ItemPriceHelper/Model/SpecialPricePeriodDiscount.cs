@@ -1,0 +1,80 @@
+namespace SBO.Businesslogic.ItemPriceHelper.Model
+{
+    /// <summary>
+    /// Like SpecialPrice but tied to one line by LineNum, so several entries can exist for the same
+    /// partner and price list.
+    /// </summary>
+    public class SpecialPricePeriodDiscount
+    {
+        private readonly bool _auto;
+        private readonly bool _expand;
+        private readonly double _discount;
+        private readonly double _price;
+
+        private readonly string _bpCardCode;
+        private readonly int _lineNum;
+        private readonly int _priceList;
+        private readonly string _currency;
+
+        /// <summary>
+        /// Only PriceBeforeDiscount is settable later; every other value, currency included, is
+        /// fixed here.
+        /// </summary>
+        public SpecialPricePeriodDiscount(string bpCardCode, int priceList, double discount, double price,
+                                          double priceBeforeDiscount, string currency, bool auto, bool expand,
+                                          int lineNum)
+        {
+            PriceBeforeDiscount = priceBeforeDiscount;
+            _bpCardCode = bpCardCode;
+            _lineNum = lineNum;
+            _priceList = priceList;
+            _discount = discount;
+            _price = price;
+            _currency = currency;
+            _auto = auto;
+            _expand = expand;
+        }
+
+        public int LineNum
+        {
+            get { return _lineNum; }
+        }
+
+        public string BpCardCode
+        {
+            get { return _bpCardCode; }
+        }
+
+        public bool Expand
+        {
+            get { return _expand; }
+        }
+
+        public int PriceList
+        {
+            get { return _priceList; }
+        }
+
+        public double Discount
+        {
+            get { return _discount; }
+        }
+
+        public double Price
+        {
+            get { return _price; }
+        }
+
+        public bool Auto
+        {
+            get { return _auto; }
+        }
+
+        public string Currency
+        {
+            get { return _currency; }
+        }
+
+        public double PriceBeforeDiscount { get; set; }
+    }
+}

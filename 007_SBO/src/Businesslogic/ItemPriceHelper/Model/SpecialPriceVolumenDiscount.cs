@@ -1,0 +1,28 @@
+namespace SBO.Businesslogic.ItemPriceHelper.Model
+{
+    /// <summary>
+    /// Pairs a volume discount with the special price it yields; both values are stored exactly as
+    /// given.
+    /// </summary>
+    public class SpecialPriceVolumenDiscount
+    {
+        private readonly double _discount;
+        private readonly double _specialPrice;
+
+        public SpecialPriceVolumenDiscount(double discount, double specialPrice)
+        {
+            _discount = discount;
+            _specialPrice = specialPrice;
+        }
+
+        public double Discount
+        {
+            get { return _discount; }
+        }
+
+        public double SpecialPrice
+        {
+            get { return _specialPrice; }
+        }
+    }
+}

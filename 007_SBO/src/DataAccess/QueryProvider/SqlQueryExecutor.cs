@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using Remotion.Linq;
+using Remotion.Linq.Parsing.Structure;
+
+namespace SBO.DataAccess.QueryProvider
+{
+    /// <summary>
+    /// The SqlQueryExecutor. Executes a sql query against non-SAP database via the L2E IQueryExecutor interface
+    /// </summary>
+    internal class SqlQueryExecutor : IQueryExecutor
+    {
+        private readonly QueryProviderParams _providerParams;
+        private readonly ParamaterCounter _counter;
+
+        /// <summary>
+        /// Construct a new SqlQueryExecutor based on the given QueryProviderParams object
+        /// </summary>
+        /// <param name="providerParams">Contains the data layer provider and table that sql queries will be executed against</param>
+        public SqlQueryExecutor(QueryProviderParams providerParams)
+        {
+            _providerParams = providerParams;
+            // A single counter lives for the life of the executor, so parameter numbers keep
+            // rising across queries run on it and never reset.
+            _counter = new ParamaterCounter();
+        }
+        
+        /// <summary>
+        /// Execute a scalar function a c# query i.e. count, sum, mean etc
+        /// </summary>
+        /// <typeparam name="T">The scalar type i.e. int for count</typeparam>
+        /// <param name="queryModel">The L2E query</param>
+        /// <returns>The value of the scalar</returns>
+        public T ExecuteScalar<T>(QueryModel queryModel)
+        {
+            // Throws unless exactly one row comes back.
+            return ExecuteCollection<T>(queryModel).Single();
+        }
+
+        /// <summary>
+        /// Execute a query where a single row is expected (T is a class and not a collection)
+        /// </summary>
+        /// <typeparam name="T">The object type to bind to</typeparam>
+        /// <param name="queryModel">The L2E query which contains all required expressions, criteria etc</param>
+        /// <param name="returnDefaultWhenEmpty">
+        /// Even tho the method is singular (does not return a sequence of T), if the resulting query produces no matches just return a default(T)
+        /// </param>
+        /// <returns>A sinlge type T instance or a default if no rows are returned</returns>
+        public T ExecuteSingle<T>(QueryModel queryModel, bool returnDefaultWhenEmpty)
+        {
+            // With returnDefaultWhenEmpty set, zero rows give default(T). More than one row still
+            // throws either way.
+            if (returnDefaultWhenEmpty)
+                return ExecuteCollection<T>(queryModel).SingleOrDefault();
+
+            return ExecuteCollection<T>(queryModel).Single();
+        }
+
+        /// <summary>
+        /// Execute a query that executes expecting 0-Many rows to be returned
+        /// </summary>
+        /// <typeparam name="T">The object type to bind to</typeparam>
+        /// <param name="queryModel">The L2E query which contains all required expressions, criteria etc</param>
+        /// <returns>An enumerator of type T which can contain 0-Many rows</returns>
+        public IEnumerable<T> ExecuteCollection<T>(QueryModel queryModel)
+        {
+            // The SQL dialect is chosen per call from the provider's IsHanaConnection flag.
+            var sqlQueryData = SqlApiGeneratorQueryModelVisitor.GenerateSqlQuery(queryModel, _providerParams.DataLayerProvider.IsHanaConnection, _counter);
+            var sqlQuery = sqlQueryData.CreateQuery(_providerParams);
+
+            // The query runs inside the SqlQueryGenerator that Enumerable returns.
+            return sqlQuery.Enumerable<T>();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using UniversalFunctions.Functions.FileExporter.FileExporterScripter.Control;
+
+namespace UniversalFunctions.Functions.FileExporter.FileExporterScripter.Model
+{
+    /// <summary>
+    /// Less-or-equal; text uses culture-sensitive CompareTo, so ordering follows culture rules
+    /// rather than character codes.
+    /// </summary>
+    public class ExpressionCompareLessThanOrEqual : CompareRootExpression
+    {
+        public ExpressionCompareLessThanOrEqual(NodeRoot nodeRoot, RootExpression a0, RootExpression a1) : base(nodeRoot, a0, a1)
+        {
+        }
+
+        protected override bool DoubleOperation(double a, double b)
+        {
+            return a <= b;
+        }
+
+        protected override bool IntegerOperation(int a, int b)
+        {
+            return a <= b;
+        }
+
+        protected override bool DateOperation(DateTime a, DateTime b)
+        {
+            return DateTime.Compare(a, b) < 0 || DateTime.Compare(a, b) == 0;
+        }
+
+        protected override bool StringOp(string a, string b)
+        {
+            return a.CompareTo(b) <= 0;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using UniversalFunctions.Functions.FileExporter.FileExporterScripter.Control;
+
+namespace UniversalFunctions.Functions.FileExporter.FileExporterScripter.Model
+{
+    /// <summary>
+    /// Subtracts numbers; two ints give an int, any double side gives a double, e.g. 5 - 1.5 gives
+    /// "3.5".
+    /// </summary>
+    public class ExpressionSubstract : ArithmeticRootExpression
+    {
+        public ExpressionSubstract(NodeRoot nodeRoot, RootExpression a0, RootExpression a1) : base(nodeRoot, a0, a1)
+        {
+        }
+
+        protected override double DoubleOperation(double a, double b)
+        {
+            return a - b;
+        }
+
+        protected override int IntegerOperation(int a, int b)
+        {
+            return a - b;
+        }
+
+        /// <summary>
+        /// Text operands cannot be subtracted, so evaluation throws here.
+        /// </summary>
+        protected override string StringOperation(string a, string b)
+        {
+            throw new Exception(string.Format("Operation: {0} can not handle {1} and {2}", OperationName(), a, b));
+        }
+
+        protected override string OperationName()
+        {
+            return "-";
+        }
+    }
+}

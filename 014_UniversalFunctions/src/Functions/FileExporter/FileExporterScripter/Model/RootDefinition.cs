@@ -1,0 +1,24 @@
+namespace UniversalFunctions.Functions.FileExporter.FileExporterScripter.Model
+{
+    /// <summary>
+    /// One parsed statement: its name, expression, whether it declares or is a condition, and its
+    /// source line.
+    /// </summary>
+    public class RootDefinition
+    {
+        public string Name { get; private set; }
+        public RootExpression Expression { get; private set; }
+        public bool IsDeclare { get; private set; }
+        public bool IsCondition { get; private set; }
+        public int Line { get; private set; }
+
+        public RootDefinition(string name, RootExpression expression, bool isDeclare, bool isCondition, int line)
+        {
+            Name = name;
+            IsDeclare = isDeclare;
+            Expression = expression;
+            IsCondition = isCondition;
+            Line = line;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using CookComputing.XmlRpc;
+
+namespace B1MailChimp.Model.Raw
+{
+    /// <summary>
+    /// Same fields as CampaignBounceMessageRaw, but fields missing from the response are ignored.
+    /// </summary>
+    [XmlRpcMissingMapping(MappingAction.Ignore)]
+    public class CampaignBounceMessagesDetailsRaw
+    {
+        /// <summary>
+        /// date that the bounce happened, GMT
+        /// </summary>
+        public string date { get; set; }
+        /// <summary>
+        /// member's email address (if the email is too long or contains invalid characters the API can return null)
+        /// </summary>
+        public string email { get; set; }
+        /// <summary>
+        /// full bounce message - (status and detail_email_address - a contact to contact if there's an issue are specified in the headers (XML_RPC method) codes)
+        /// </summary>
+        public string message { get; set; }
+    }
+}
