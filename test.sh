@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Builds the whole solution and runs every test under Mono.
+set -uo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build Torlavik.sln -nologo -v q -clp:ErrorsOnly || exit 1
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noappdomain -xml tests/bin/results.xml "$@"
+rc=$?
+# The plain closing line: counts from the runner's own report.
+python3 - <<'PY' || true
+import xml.etree.ElementTree as E
+a = E.parse('tests/bin/results.xml').getroot().find('assembly')
+print(f"{int(a.get('passed'))} passed, {int(a.get('failed')) + int(a.get('errors', 0))} failed, {a.get('skipped')} skipped")
+PY
+exit $rc
