@@ -3,9 +3,11 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# The company database stand-in (MariaDB): started if needed, loaded fresh.
+bash stubs/company-db.sh >/dev/null || exit 1
 dotnet build Torlavik.sln -nologo -v q -clp:ErrorsOnly || exit 1
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noappdomain -xml tests/bin/results.xml "$@"
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noappdomain -xml tests/bin/results.xml "$@"
 rc=$?
 # The plain closing line: counts from the runner's own report.
 python3 - <<'PY' || true

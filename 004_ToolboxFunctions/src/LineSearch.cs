@@ -1,7 +1,6 @@
 using System;
 
 using System.Xml;
-using SBO.Addon;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
 using SBO.Businesslogic.FormInfo;

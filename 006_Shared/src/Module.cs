@@ -15,8 +15,6 @@ using SBO.AddonLogic.Model;
 using SBO.Core.MiscUtil.Addon;
 using SBO.Logging.Model;
 using SBO.UI.Events;
-using SBO.Addon;
-using SBO.AddonLogic.Addon;
 using SBO.AddonLogic.LRF;
 using SBO.Auth;
 using SBO.Auth.LRF;

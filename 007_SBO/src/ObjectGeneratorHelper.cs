@@ -7,8 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using SBO.AddonLogic;
 using SBO.Businesslogic;
-using SBO.Dependencies;
-using TSQLToHANA;
 
 namespace SBO
 {

@@ -920,9 +920,9 @@ namespace ItemPlacementTool.View {
         /// </summary>
         private static void Import(B1Form eventForm) {
             MessageBoxButton pressedButton = Notification.Prompt(SboTranslation.ImportOneOrMultipleConfigurations, SboTranslation.One, SboTranslation.Multiple,
-                SboTranslation.Cancel, MessageBoxButton.First);
+                SboTranslation.Cancel, MessageBoxButton.Button1);
             switch (pressedButton) {
-                case MessageBoxButton.First:
+                case MessageBoxButton.Button1:
                     string xmlFile = OpenFileDialog.ChooseFile();
                     if (string.IsNullOrEmpty(xmlFile)) {
                         return;
@@ -936,7 +936,7 @@ namespace ItemPlacementTool.View {
                         Notification.MessageBox(string.Format(SboTranslation.TheFileYouHaveSelectedIsNotValid, Translation.ItemPlacementToolConfiguration));
                     }
                     break;
-                case MessageBoxButton.Second:
+                case MessageBoxButton.Button2:
                     ImportExportForm.OpenForm(ImportExportFormType.Importing);
                     break;
                 default:
@@ -953,9 +953,9 @@ namespace ItemPlacementTool.View {
             eventForm.Matrixes[Matrix.UdfItemLinier.Uid].FlushToDataSource();
             if (eventForm.Mode == BoFormMode.fm_OK_MODE || eventForm.Mode == BoFormMode.fm_UPDATE_MODE) {
                 MessageBoxButton pressedButton = Notification.Prompt(SboTranslation.ExportThisOrMultipleConfigurations, SboTranslation.This, SboTranslation.Multiple,
-                    SboTranslation.Cancel, MessageBoxButton.First);
+                    SboTranslation.Cancel, MessageBoxButton.Button1);
                 switch (pressedButton) {
-                    case MessageBoxButton.First:
+                    case MessageBoxButton.Button1:
                         string filename = eventForm.EditTexts[EditText.FormType].ValueAsString + " - " + eventForm.EditTexts[EditText.Description].ValueAsString;
                         // The file name comes from the form type and description, with characters
                         // not allowed in Windows file names replaced by "_".
@@ -971,7 +971,7 @@ namespace ItemPlacementTool.View {
                             Notification.StatusbarSuccess(SboTranslation.ExportComplete);
                         }
                         break;
-                    case MessageBoxButton.Second:
+                    case MessageBoxButton.Button2:
                         ExportMultiple();
                         break;
                 }

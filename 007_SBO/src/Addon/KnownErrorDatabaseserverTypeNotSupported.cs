@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SBO.Addon
+namespace SBO.AddonLogic.Model
 {
     /// <summary>
     /// Matches the server-type error text and reacts only during startup.

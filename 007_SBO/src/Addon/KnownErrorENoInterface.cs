@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 
-namespace SBO.Addon
+namespace SBO.AddonLogic.Model
 {
     public class KnownErrorENoInterface : KnownError
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SBO.Addon
+namespace SBO.AddonLogic.Model
 {
     public class KnownErrorNoSapLicense : KnownError
     {

@@ -10,7 +10,6 @@ using SAPbobsCOM;
 using SBO.AddonLogic;
 using SBO.AddonLogic.Control;
 using SBO.Businesslogic;
-using SBO.DI.ObjectModel;
 using SBO.Logging;
 using SBO.UI;
 using B1Time = SBO.Businesslogic.B1Time;
@@ -184,7 +183,7 @@ namespace SBO.DI {
                         //if so, no need to convert it (again)
                         //put the query in the query cache
                         //and finally run the converted query
-                        finalSQL = Control.QueryCacheController.GetHanaFromTsql(finalSQL);
+                        finalSQL = AddonLogic.Control.QueryCacheController.GetHanaFromTsql(finalSQL);
                         // sql is overwritten with the converted text so that the exception below
                         // reports the statement that was actually run.
                         sql = finalSQL; //just to make sure the log/exception messages represent the actual final executed query
@@ -1428,7 +1427,7 @@ namespace SBO.DI {
             internal static void MapHeaderIntoRecords(Type type, StringBuilder sql, List<ObjectGeneratorHelper.PropertyMap> fieldPropertyMap, List<ObjectGeneratorHelper.SubTablePropertyMap> subTablePropertyMap, Dictionary<string, object> results, List<ObjectGeneratorHelper.SubObjectMap> subObjectMaps) {
 
                 //Now we must fetch out the data for this object
-                var rs = new B1Recordset(sql, QueryParsingOptions.NoConversion);
+                var rs = new B1Recordset(sql.ToString(), QueryParsingOptions.NoConversion);
                 while (!rs.EoF) {
                     //Setup the basic skeleton
                     var data = Activator.CreateInstance(type);
@@ -1489,7 +1488,7 @@ namespace SBO.DI {
 
             private static void MapLinesIntoRecords(Dictionary<string, object> results, StringBuilder sqlLines, Type genericArgumentType, List<ObjectGeneratorHelper.PropertyMap> linesFieldPropertyMap, ObjectGeneratorHelper.SubTablePropertyMap subTableMap, List<ObjectGeneratorHelper.SubObjectMap> subObjectMaps) {
                 //Now we must fetch out the data for this object
-                var rs = new B1Recordset(sqlLines, QueryParsingOptions.NoConversion);
+                var rs = new B1Recordset(sqlLines.ToString(), QueryParsingOptions.NoConversion);
                 while (!rs.EoF) {
                     //Setup the basic skeleton
                     var data = Activator.CreateInstance(genericArgumentType);

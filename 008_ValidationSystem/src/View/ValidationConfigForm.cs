@@ -638,10 +638,10 @@ namespace ValidationSystem.View
         /// </summary>
         private static void Import(B1Form eventForm)
         {
-            MessageBoxButton button = Notification.Prompt(SboTranslation.ImportOneOrMultipleConfigurations, SboTranslation.One, SboTranslation.Multiple, SboTranslation.Cancel, MessageBoxButton.MBB_1);
+            MessageBoxButton button = Notification.Prompt(SboTranslation.ImportOneOrMultipleConfigurations, SboTranslation.One, SboTranslation.Multiple, SboTranslation.Cancel, MessageBoxButton.Button1);
             switch (button)
             {
-                case MessageBoxButton.MBB_1:
+                case MessageBoxButton.Button1:
                     string file = OpenFileDialog.ChooseFile();
                     if (!string.IsNullOrEmpty(file))
                     {
@@ -653,7 +653,7 @@ namespace ValidationSystem.View
                             Notification.MessageBox(string.Format(SboTranslation.TheFileYouHaveSelectedIsNotValid, Translation.B1ValidationConfiguration));
                     }
                     break;
-                case MessageBoxButton.MBB_2:
+                case MessageBoxButton.Button2:
                     ImportExportForm.OpenForm(ImportExportForm.Mode.Import);
                     break;
                 default:
@@ -674,10 +674,10 @@ namespace ValidationSystem.View
             matrix.FlushToDataSource();
             if (eventForm.Mode == BoFormMode.fm_OK_MODE || eventForm.Mode == BoFormMode.fm_UPDATE_MODE)
             {
-                MessageBoxButton button = Notification.Prompt(SboTranslation.ExportThisOrMultipleConfigurations, SboTranslation.This, SboTranslation.Multiple, SboTranslation.Cancel, MessageBoxButton.MBB_1);
+                MessageBoxButton button = Notification.Prompt(SboTranslation.ExportThisOrMultipleConfigurations, SboTranslation.This, SboTranslation.Multiple, SboTranslation.Cancel, MessageBoxButton.Button1);
                 switch (button)
                 {
-                    case MessageBoxButton.MBB_1:
+                    case MessageBoxButton.Button1:
                         // The rule name is the default file name, with every character that a file
                         // name cannot contain replaced by an underscore.
                         string fileName = eventForm.EditTexts[EditText.Name].ValueAsString;
@@ -692,7 +692,7 @@ namespace ValidationSystem.View
                             Notification.StatusbarSuccess(SboTranslation.ExportComplete);
                         }
                         break;
-                    case MessageBoxButton.MBB_2:
+                    case MessageBoxButton.Button2:
                         ExportMultiple();
                         break;
                     default:

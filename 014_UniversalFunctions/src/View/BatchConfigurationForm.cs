@@ -184,7 +184,7 @@ namespace UniversalFunctions.View
             MessageBoxButton result = Notification.Prompt(SboTranslation.ImportOneOrMultipleConfigurations, SboTranslation.One, SboTranslation.Multiple, SboTranslation.Cancel);
             switch (result)
             {
-                case MessageBoxButton.Left:
+                case MessageBoxButton.Button1:
                     string file = OpenFileDialog.ChooseFile();
                     if (string.IsNullOrEmpty(file))
                     {
@@ -217,7 +217,7 @@ namespace UniversalFunctions.View
 
                     ChangeVisibleItemsBasedOnFunction(eventForm, configuration);
                     return;
-                case MessageBoxButton.Middle:
+                case MessageBoxButton.Button2:
                     UfBatchImportExportForm.OpenForm(1);
                     return;
             }
@@ -236,7 +236,7 @@ namespace UniversalFunctions.View
             MessageBoxButton result = Notification.Prompt(SboTranslation.ExportThisOrMultipleConfigurations, SboTranslation.This, SboTranslation.Multiple, SboTranslation.Cancel);
             switch (result)
             {
-                case MessageBoxButton.Left:
+                case MessageBoxButton.Button1:
                     string file = SaveFileDialog.ChooseFile();
                     if (!string.IsNullOrEmpty(file))
                     {
@@ -245,7 +245,7 @@ namespace UniversalFunctions.View
                     }
 
                     break;
-                case MessageBoxButton.Middle:
+                case MessageBoxButton.Button2:
                     ExportMultiple();
                     break;
             }

@@ -679,9 +679,9 @@ namespace UniversalFunctions.View
             // Yes imports a single file into this form, No opens the multi-import form, and Cancel
             // does nothing.
             switch (Notification.Prompt(SBO.AddonLogic.LRF.SboTranslation.ImportOneOrMultipleConfigurations, SBO.AddonLogic.LRF.SboTranslation.One, SBO.AddonLogic.LRF.SboTranslation.Multiple,
-                                        SBO.AddonLogic.LRF.SboTranslation.Cancel, MessageBoxButton.Yes))
+                                        SBO.AddonLogic.LRF.SboTranslation.Cancel, MessageBoxButton.Button1))
             {
-                case MessageBoxButton.Yes:
+                case MessageBoxButton.Button1:
                     try
                     {
                         var fileToOpen = SBO.UI.Dialogs.OpenFileDialog.ChooseFile(CommonDialogFilterTypes.XmlFiles);
@@ -699,7 +699,7 @@ namespace UniversalFunctions.View
                         Notification.MessageBox(SBO.AddonLogic.LRF.SboTranslation.ErrorDuringImport + " (" + ex.Message + ")");
                     }
                     break;
-                case MessageBoxButton.No:
+                case MessageBoxButton.Button2:
                     ImportExportForm.OpenForm(1);
                     break;
             }
@@ -713,9 +713,9 @@ namespace UniversalFunctions.View
             {
                 switch (
                     Notification.Prompt(SBO.AddonLogic.LRF.SboTranslation.ExportThisOrMultipleConfigurations, SBO.AddonLogic.LRF.SboTranslation.This,
-                                        SBO.AddonLogic.LRF.SboTranslation.Multiple, SBO.AddonLogic.LRF.SboTranslation.Cancel, MessageBoxButton.Yes))
+                                        SBO.AddonLogic.LRF.SboTranslation.Multiple, SBO.AddonLogic.LRF.SboTranslation.Cancel, MessageBoxButton.Button1))
                 {   
-                    case MessageBoxButton.Yes:
+                    case MessageBoxButton.Button1:
                         
                         string functionName = $"{eventForm.EditTexts["BOY_5"].ValueAsString} - {eventForm.EditTexts["BOY_6"].ValueAsString}";
 
@@ -738,7 +738,7 @@ namespace UniversalFunctions.View
                             Notification.StatusbarSuccess(SBO.AddonLogic.LRF.SboTranslation.ExportComplete);
                         }
                         break;
-                    case MessageBoxButton.No:
+                    case MessageBoxButton.Button2:
                         ExportMultiple();
                         break;
                 }

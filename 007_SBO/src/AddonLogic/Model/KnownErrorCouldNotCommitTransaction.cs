@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SBO.AddonLogic.Addon;
 using SBO.Businesslogic;
 
 namespace SBO.AddonLogic.Model

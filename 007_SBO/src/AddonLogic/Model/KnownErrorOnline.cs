@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SBO.AddonLogic.Addon;
 using SBO.Businesslogic;
 using SBO.Logging;
 using Newtonsoft.Json.Linq;

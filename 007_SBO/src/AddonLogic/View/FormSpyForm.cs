@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using SAPbouiCOM;
-using SBO.Addon;
 using SBO.DataAccess;
 using SBO.ID;
 using SBO.UI;

@@ -461,11 +461,11 @@ namespace SBO.DI.Metadata
     /// <summary>
     /// One row of OUDO. The fields are filled by B1Recordset through the B1Field column names.
     /// </summary>
-    [Attributes.B1Table("OUDO")]
+    [B1Table("OUDO")]
     public class UdoEntry : IB1Object
     {
         private string _code;
-		[Attributes.B1Field("Code")]
+		[B1Field("Code")]
 		public string Code
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -480,7 +480,7 @@ namespace SBO.DI.Metadata
 			}
 		}
 		private string _name;
-		[Attributes.B1Field("Name")]
+		[B1Field("Name")]
 		public string Name
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -495,7 +495,7 @@ namespace SBO.DI.Metadata
 			}
 		}
 		private bool _canDelete;
-		[Attributes.B1Field("CanDelete")]
+		[B1Field("CanDelete")]
 		public bool CanDelete
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -510,7 +510,7 @@ namespace SBO.DI.Metadata
 			}
 		}
 		private bool _canLog;
-		[Attributes.B1Field("CanLog")]
+		[B1Field("CanLog")]
 		public bool CanLog
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -525,7 +525,7 @@ namespace SBO.DI.Metadata
 			}
 		}
 		private SAPbobsCOM.BoUDOObjType _type;
-		[Attributes.B1Field("TYPE")]
+		[B1Field("TYPE")]
 		public SAPbobsCOM.BoUDOObjType Type
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

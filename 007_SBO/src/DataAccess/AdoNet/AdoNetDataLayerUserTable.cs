@@ -23,7 +23,7 @@ namespace SBO.DataAccess.AdoNet
         /// <param name="object"></param>
         /// <param name="option"></param>
         /// <returns></returns>
-        public override string AddRecord(DataObjects.IB1Object @object, UserTableAddOption option = UserTableAddOption.ManualCodeAndName)
+        public override string AddRecord(IB1Object @object, UserTableAddOption option = UserTableAddOption.ManualCodeAndName)
         {
             string tableName = GetTableName(@object.GetType());
             var fieldsAndValues = TurnObjectIntoFieldsAndValues(@object, option);
@@ -45,7 +45,7 @@ namespace SBO.DataAccess.AdoNet
         /// Adds the record if it does not exist, or updates the existing record
         /// </summary>
         /// <param name="object"></param>
-        public override void AddRecordIfItDoesNotExist(DataObjects.IB1Object @object)
+        public override void AddRecordIfItDoesNotExist(IB1Object @object)
         {
             string tableName = GetTableName(@object.GetType());
             var fieldsAndValues = TurnObjectIntoFieldsAndValues(@object, UserTableAddOption.ManualCodeAndName);
@@ -87,7 +87,7 @@ namespace SBO.DataAccess.AdoNet
         /// Updates a record in the database, using its B1 object name
         /// </summary>
         /// <param name="object"></param>
-        public override void UpdateRecord(DataObjects.IB1Object @object)
+        public override void UpdateRecord(IB1Object @object)
         {
             string tableName = GetTableName(@object.GetType());
             var fieldsAndValues = TurnObjectIntoFieldsAndValues(@object, UserTableAddOption.ManualCodeAndName);
@@ -99,7 +99,7 @@ namespace SBO.DataAccess.AdoNet
         /// Removes a record in the database, using its B1 object name
         /// </summary>
         /// <param name="object"></param>
-        public override void RemoveRecord(DataObjects.IB1Object @object)
+        public override void RemoveRecord(IB1Object @object)
         {
             string tableName = GetTableName(@object.GetType());
             var fieldsAndValues = TurnObjectIntoFieldsAndValues(@object, UserTableAddOption.ManualCodeAndName);

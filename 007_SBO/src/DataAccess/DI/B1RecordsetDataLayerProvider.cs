@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using SBO.AddonLogic;
 using SBO.DI;
-using SBO.DI.Extensions.Objects.B1Lists;
 
 namespace SBO.DataAccess.DI
 {

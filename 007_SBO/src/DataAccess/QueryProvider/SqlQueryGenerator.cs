@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using SBO.DataAccess.AdoNet;
 using SBO.DataAccess.Hana;
-using SBO.DI.B1Recordset;
+using static SBO.DI.B1Recordset;
 
 namespace SBO.DataAccess.QueryProvider
 {
@@ -30,10 +30,10 @@ namespace SBO.DataAccess.QueryProvider
 
             // An explicit table name from the provider parameters wins over the table named in the
             // class attribute.
-            var tableInfo = string.IsNullOrEmpty(_providerParams.TableName) ? type.GetInformationFromClassAttribute(B1ClassIdentifierType.Table) : new ObjectGeneratorHelper.B1ClassIdentiferInformation(_providerParams.TableName);
-            var fieldMap = type.GetB1PropertyIdentiferMap(B1PropertyIdentifierType.Field);
-            var subTableMap = type.GetB1PropertySubTableMap();
-            var subObjectMap = type.GetB1PropertySubObjectMap();
+            var tableInfo = string.IsNullOrEmpty(_providerParams.TableName) ? ObjectGeneratorHelper.GetInformationFromClassAttribute(type, B1ClassIdentifierType.Table) : new ObjectGeneratorHelper.B1ClassIdentiferInformation(_providerParams.TableName);
+            var fieldMap = ObjectGeneratorHelper.GetB1PropertyIdentiferMap(type, B1PropertyIdentifierType.Field);
+            var subTableMap = ObjectGeneratorHelper.GetB1PropertySubTableMap(type);
+            var subObjectMap = ObjectGeneratorHelper.GetB1PropertySubObjectMap(type);
 
             var resultSql = GenerateSqlToExecute<T>(fieldMap, tableInfo, subObjectMap);
             var headerFields = new Dictionary<string, object>();

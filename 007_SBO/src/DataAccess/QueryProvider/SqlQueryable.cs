@@ -25,6 +25,10 @@ namespace SBO.DataAccess.QueryProvider
         /// The L2E IQueryProvider object. Please read the documentation on IQueryable and IQueryProvider for more information on these constructs
         /// </param>
         /// <param name="expression">A base L2E expression which forms the basis of all queryparts in this query</param>
+        public SqlQueryable(QueryProviderParams providerParams)
+            : base(Remotion.Linq.Parsing.Structure.QueryParser.CreateDefault(), CreateExecutor(providerParams))
+        { }
+
         public SqlQueryable(IQueryProvider provider, Expression expression)
             : base(provider, expression)
         { }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Config.Model;
-using SBO.AddonLogic.Addon;
 using SBO.Enviroment;
 using SBO.Logging;
 using SBO.UI;

@@ -5,7 +5,6 @@ using System.Reflection;
 using Elderix.Plugin;
 using Config.LRF;
 using Config.Model;
-using SBO.AddonLogic.Addon;
 using SBO.Enviroment;
 using SBO.Logging;
 using SBO.UI;

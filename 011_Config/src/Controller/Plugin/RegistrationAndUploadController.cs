@@ -5,7 +5,6 @@ using System.Xml;
 using Elderix.Zip.Control;
 using Config.LRF;
 using Config.Model;
-using SBO.AddonLogic.Addon;
 using SBO.UI;
 
 namespace Config.Controller.Plugin

@@ -1,0 +1,12 @@
+namespace SBO
+{
+    /// <summary>
+    /// How a query's text is treated before it runs: Default converts T-SQL to HANA SQL on a HANA
+    /// connection; NoConversion sends the text as it is.
+    /// </summary>
+    public enum QueryParsingOptions
+    {
+        Default,
+        NoConversion
+    }
+}

@@ -1,0 +1,78 @@
+// Stand-in for the client's DI API (SAPbobsCOM): the enumerations the add-on uses.
+// Where the add-on reads a value back from the database as a number or a letter, the
+// enum value is that number or letter (character code), so a cast round-trips.
+namespace SAPbobsCOM
+{
+    public enum BoYesNoEnum { tNO = 0, tYES = 1 }
+
+    public enum BoDataServerTypes { dst_DB_2 = 2, dst_SYBASE = 3, dst_MAXDB = 5, dst_HANADB = 9 }
+
+    public enum BoWfTransOpt { wf_Commit = 0, wf_RollBack = 1 }
+
+    /// <summary>OUTB.ObjectType holds these numbers.</summary>
+    public enum BoUTBTableType { bott_NoObject = 0, bott_MasterData = 1, bott_MasterDataLines = 2, bott_Document = 3, bott_DocumentLines = 4 }
+
+    /// <summary>OUDO.TYPE holds these numbers (the same as the table types).</summary>
+    public enum BoUDOObjType { boud_MasterData = 1, boud_Document = 3 }
+
+    /// <summary>CUFD.TypeID holds these letters.</summary>
+    public enum BoFieldTypes { db_Alpha = 'A', db_Memo = 'M', db_Numeric = 'N', db_Date = 'D', db_Float = 'B' }
+
+    /// <summary>CUFD.EditType holds these letters (none for st_None).</summary>
+    public enum BoFldSubTypes
+    {
+        st_None = 0, st_Address = '?', st_Phone = '#', st_Image = 'I', st_Link = 'B', st_Time = 'T',
+        st_Rate = 'R', st_Sum = 'S', st_Price = 'P', st_Measurement = 'M', st_Quantity = 'Q', st_Percentage = '%'
+    }
+
+    /// <summary>Business object types; the numbers are the object type codes the add-on uses.</summary>
+    public enum BoObjectTypes
+    {
+        oUsers = 12, oCreditNotes = 14, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
+        oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60,
+        oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238,
+        BoRecordset = 300
+    }
+
+    public enum BoCardTypes { cCustomer = 0, cSupplier = 1, cLid = 2 }
+
+    public enum BoActivities { cn_Call = 0, cn_Meeting = 1, cn_Task = 2, cn_Note = 3, cn_Campaign = 4, cn_Other = 5 }
+
+    public enum BoProductionOrderStatusEnum { boposPlanned = 0, boposReleased = 1, boposClosed = 2, boposCancelled = 3 }
+
+    public enum BoSvcCallPriorities { scp_Low = 0, scp_Medium = 1, scp_High = 2 }
+
+    /// <summary>USR3.Permission holds these letters.</summary>
+    public enum BoPermission { boper_Full = 'F' }
+
+    /// <summary>OUPT.Options holds these numbers.</summary>
+    public enum BoUPTOptions { bou_FullNone = 1 }
+
+    public enum BoDocumentTypes { dDocument_Items = 0, dDocument_Service = 1 }
+
+    public enum BoStatus { bost_Open = 0, bost_Close = 1, bost_Paid = 2, bost_Delivered = 3 }
+
+    public enum BoItemTreeTypes { iNotATree = 0, iAssemblyTree = 1, iSalesTree = 2, iProductionTree = 3, iTemplateTree = 4, iIngredient = 5 }
+
+    public enum BoDocSpecialLineType { dslt_Text = 0, dslt_Subtotal = 1 }
+
+    public enum BoFatherCardTypes { cPayments_sum = 0, cDelivery_sum = 1 }
+
+    public enum BoVatStatus { vLiable = 0, vExempted = 1, vEC = 2 }
+
+    public enum BoAddressType { bo_ShipTo = 0, bo_BillTo = 1 }
+
+    public enum BoGenderTypes { gt_Female = 0, gt_Male = 1, gt_Undefined = 2 }
+
+    public enum BoGLMethods { glm_WH = 0, glm_ItemClass = 1, glm_ItemLevel = 2 }
+
+    public enum BoIssueMethod { im_Backflush = 0, im_Manual = 1 }
+
+    public enum BoInventorySystem { bis_Standard = 0, bis_MovingAverage = 1, bis_FIFO = 2 }
+
+    public enum BoPlanningSystem { bop_MRP = 0, bop_None = 1 }
+
+    public enum BoProcurementMethod { bom_Buy = 0, bom_Make = 1 }
+
+    public enum GeneralServiceDataInterfaces { gsGeneralData = 0, gsGeneralDataParams = 1, gsIvokeParams = 2 }
+}
