@@ -1,28 +1,21 @@
-using SBO.DataAccess;
-using SBO.DataAccess.DI;
+using SBO.AddonLogic;
 
 namespace Tests
 {
     /// <summary>
-    /// Connects the framework to the client and company stand-ins once per test run, as the
-    /// add-on's start does: UI, then DI by single sign-on, then the data layer.
+    /// Starts the add-on once per test run, with no module, so that the framework's connections
+    /// and data layer are up for tests that use them directly.
     /// </summary>
     public static class Host
     {
-        private static readonly object Lock = new object();
-        private static bool _connected;
+        private static bool _started;
 
         public static void Connect()
         {
-            lock (Lock)
-            {
-                if (_connected)
-                    return;
-                SBO.UI.Connection.Connect();
-                SBO.DI.Connection.Connect();
-                DataLayer.Initialize(new B1RecordsetDataLayerProvider());
-                _connected = true;
-            }
+            if (_started)
+                return;
+            Start.Run(addonData => new AddonModules(), "quit");
+            _started = true;
         }
     }
 }

@@ -677,7 +677,7 @@ namespace Config
             // The wizard and the EULA form open only with an Ok license and no pending restart.
             // The wizard wins when it has never run and no module is active, so at most one of the
             // two forms opens.
-            if (licenseStatus == Status.Ok && !Addon.RequiresRestart)
+            if (licenseStatus == Status.Valid && !Addon.RequiresRestart)
             {
                 Configuration configuration = ConfigurationController.GetConfiguration();
                 if (!configuration.WizardHaveBeenRun && !configuration.HasActiveModules())

@@ -219,7 +219,7 @@ namespace B1MailChimp
         {
             base.PostLicenseCheck(licenseStatus);
 
-            if (licenseStatus != Status.LicenseValid)
+            if (licenseStatus != Status.Valid)
             {
                 RemoveMenuItems();
             }

@@ -333,6 +333,8 @@ namespace SAPbouiCOM
         public RowHeaders RowHeaders { get; } = new RowHeaders();
         public BoMatrixSelect SelectionMode { get; set; } = BoMatrixSelect.ms_None;
         public int CollapseLevel { get; set; }
+        public int FixedColumnsCount { get; set; } = 1;
+        public CommonSetting CommonSetting { get; } = new CommonSetting();
 
         public void AutoResizeColumns() { }
 
@@ -400,6 +402,7 @@ namespace SAPbouiCOM
                 column.Width = from.Width;
                 column.Description = from.Description;
                 column.RightJustified = from.RightJustified;
+                column.TextStyle = from.TextStyle;
             }
             return column;
         }
@@ -419,6 +422,7 @@ namespace SAPbouiCOM
         public int Width { get; set; } = 60;
         public string Description { get; set; } = string.Empty;
         public bool RightJustified { get; set; }
+        public int TextStyle { get; set; }
 
         /// <summary>Clicks a cell of the column as a user would.</summary>
         public void Click(int Row = 0, bool DoubleClick = false, int Modifiers = 0)
@@ -469,6 +473,13 @@ namespace SAPbouiCOM
         public SelectedRows SelectedRows { get; }
 
         public bool IsLeaf(int RowIndex) => true;
+
+        /// <summary>Whether grouped rows are shown collapsed (the grid shows every row here either way).</summary>
+        public bool Collapsed { get; private set; }
+
+        public void CollapseAll() => Collapsed = true;
+
+        public void ExpandAll() => Collapsed = false;
     }
 
     public class SelectedRows
@@ -499,6 +510,16 @@ namespace SAPbouiCOM
         }
 
         internal bool Contains(int row) => _rows.Contains(row);
+    }
+
+    /// <summary>Settings of a grid's rows: their background colours (RGB as the client takes them).</summary>
+    public class CommonSetting
+    {
+        private readonly Dictionary<int, int> _rowBackColors = new Dictionary<int, int>();
+
+        public void SetRowBackColor(int Row, int Color) => _rowBackColors[Row] = Color;
+
+        public int GetRowBackColor(int Row) => _rowBackColors.TryGetValue(Row, out var color) ? color : -1;
     }
 
     public class RowHeaders

@@ -10,7 +10,7 @@ namespace SBO.AddonLogic.Model
             // Matched on the HRESULT text, so it still matches when surrounding wording changes.
             ErrorToLookFor = new List<string>() { "HRESULT: 0x80004002 (E_NOINTERFACE)" };
 
-            TextToDisplay = AddonData.AddonHumanName + " has encountered a problem in your SAP Business One installation that prevent the add-on from running (HRESULT: 0x80004002 (E_NOINTERFACE)). This is most likely due to the DI-API is not installed or currupt. Please try to install/reinstall DI-API and try again?";
+            TextToDisplay = AddonHumanName + " has encountered a problem in your SAP Business One installation that prevent the add-on from running (HRESULT: 0x80004002 (E_NOINTERFACE)). This is most likely due to the DI-API is not installed or currupt. Please try to install/reinstall DI-API and try again?";
             ErrorSourcesToReactTo = new List<ErrorSource>() { ErrorSource.Startup };
             Type = KnownErrorType.MessageBox;
         }

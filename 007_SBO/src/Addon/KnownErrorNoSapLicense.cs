@@ -10,7 +10,7 @@ namespace SBO.AddonLogic.Model
             // does not affect the match.
             ErrorToLookFor = new List<string>() { "[66000-84]"};
 
-            TextToDisplay = AddonData.AddonHumanName + " has encountered a problem in your SAP Business One installation that prevent the add-on from running (Connection string is not valid). Please verify that you have a valid SAP Business One License installed and that the SAP License Server is running.";
+            TextToDisplay = AddonHumanName + " has encountered a problem in your SAP Business One installation that prevent the add-on from running (Connection string is not valid). Please verify that you have a valid SAP Business One License installed and that the SAP License Server is running.";
             ErrorSourcesToReactTo = new List<ErrorSource>() { ErrorSource.Startup };
             Type = KnownErrorType.MessageBox;
         }

@@ -11,7 +11,7 @@ namespace SBO.AddonLogic.Model
             // the two stay separate.
             ErrorToLookFor = new List<string>() { "The type initializer for 'SBO.DI.Connection' threw an exception. ---> System.Runtime.InteropServices.COMException" };
 
-            TextToDisplay = AddonData.AddonHumanName + " has encountered a problem in your SAP Business One installation that prevent the add-on from running (The type initializer for 'SBO.DI.Connection' threw an exception (COM Exception)). This is likely due to a missing DI-API registration. Press yes to read more or no for a more detailed error message?";
+            TextToDisplay = AddonHumanName + " has encountered a problem in your SAP Business One installation that prevent the add-on from running (The type initializer for 'SBO.DI.Connection' threw an exception (COM Exception)). This is likely due to a missing DI-API registration. Press yes to read more or no for a more detailed error message?";
             ErrorSourcesToReactTo = new List<ErrorSource>() { ErrorSource.Startup };
             // Prompt type: per the display text, yes runs SolutionAction and no leads to the
             // detailed error.

@@ -238,7 +238,7 @@ namespace SBO.AddonLogic
             // Only a double-click in matrix "3" before the action on form type "285" counts, and
             // row 0 is skipped.
             if (pVal.FormTypeEx == "285" //ID of a add-on's form type that contains a logInstance matrix
-                && pVal.IsDoubleClick("3", EventState.BeforeAction)
+                && pVal.IsDoubleClick("3", EventState.Before)
                 && pVal.Row != 0)
             {
                 var historyMatrix = B1Form.GetForm(pVal.FormUID).Matrixes["3"];

@@ -42,7 +42,7 @@ namespace ValidationSystem.View
             {
                 // AddOk is handled before the click so AddTab can cancel it with BubbleEvent when
                 // the name is empty.
-                if (pVal.IsItemPressed(Button.AddOk, EventState.BeforeClick))
+                if (pVal.IsItemPressed(Button.AddOk, EventState.Before))
                     AddTab(pVal, eventForm);
                 else if (pVal.IsItemPressed(Button.GridDown))
                     MoveDown(eventForm);

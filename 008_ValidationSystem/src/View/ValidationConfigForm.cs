@@ -90,7 +90,7 @@ namespace ValidationSystem.View
                 // that event; the user can change them afterwards.
                 if (pVal.IsComboSelect("BOY_29"))
                     SetDefaultEventOptions(eventForm);
-                else if (pVal.IsItemPressed("1", EventState.BeforeAction) && (pVal.IsFormModeAdd || pVal.IsFormModeUpdate))
+                else if (pVal.IsItemPressed("1", EventState.Before) && (pVal.IsFormModeAdd || pVal.IsFormModeUpdate))
                     Validate(pVal, eventForm);
                 else if (pVal.IsItemPressed("1", BoFormMode.fm_ADD_MODE))
                     AddLineWhenInAddMode(eventForm);
@@ -118,9 +118,9 @@ namespace ValidationSystem.View
                     Import(eventForm);
                 else if (pVal.IsItemPressed("BOY_69"))
                     SelectUsers.OpenForm(eventForm, BoFormItemTypes.it_EDIT, "BOY_62");
-                else if (pVal.IsChooseFromList("BOY_56", "BOY_58",EventState.BeforeAction))
+                else if (pVal.IsChooseFromList("BOY_56", "BOY_58",EventState.Before))
                     TrackTargetsForNoConditionUf(pVal, eventForm);
-                else if (pVal.IsChooseFromList("BOY_34", "BOY_51",EventState.BeforeAction))
+                else if (pVal.IsChooseFromList("BOY_34", "BOY_51",EventState.Before))
                     TrackTargetForSimpleConditionUf(pVal, eventForm);
                 else if (pVal.BeforeAction && pVal.ChooseFromListUID == "BOY_52" && pVal.EventType.Equals(BoEventTypes.et_CHOOSE_FROM_LIST) && pVal.ItemUID == "BOY_41" && pVal.ColUID == "BOY_41c")
                     TrackTargetForSqlConditionUf(pVal, eventForm);

@@ -37,7 +37,7 @@ namespace FunctionButtons.View {
 			// three form types are excluded from the right-click setup below.
 			if (pVal.FormTypeEx != "0" && pVal.FormTypeEx != "169" && pVal.FormTypeEx != "198") {//Main, data import, bank statemnt
 				if (!pVal.FormTypeEx.StartsWith("UDO")) {
-					if (pVal.IsFormLoading(EventState.BeforeAction)) {
+					if (pVal.IsFormLoading(EventState.Before)) {
 						lock (this) {
 							try {
 								Model.Configuration configuration = (Model.Configuration)ConfigurationController.GetConfigByFromType(pVal.FormTypeEx, UserInformation.CurrentUser.Username);
@@ -61,7 +61,7 @@ namespace FunctionButtons.View {
 					} else {
 						ExecuteButtonOnPress(pVal, eventForm);
 					}
-				} else if (pVal.IsUdoFormVisible(EventState.AfterAction) || pVal.IsUdoFormVisible(EventState.AfterInitContent)) {
+				} else if (pVal.IsUdoFormVisible(EventState.After) || pVal.IsUdoFormVisible(EventState.AfterInitContent)) {
 					// UDO forms raise this visibility event twice per opening, so the first is
 					// skipped and the flag is reset on the second to skip the next form's first
 					// event too.

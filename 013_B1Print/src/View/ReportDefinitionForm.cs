@@ -127,7 +127,7 @@ namespace B1Print.View
                         eventForm.UserDatasources[UserDatasources.AddTargetReportAction].ValueAsString = eventForm.EditTexts[pVal.ItemUID].ValueAsString;
                     }
                 }
-                else if (pVal.IsItemPressed("1", BoFormMode.fm_ADD_MODE, EventState.AfterActionSuccess))
+                else if (pVal.IsItemPressed("1", BoFormMode.fm_ADD_MODE, EventState.AfterSuccess))
                 {
                     // If added from another report or datasource
                     string targetItemUid = eventForm.UserDatasources[UserDatasources.AddTargetItemUid].ValueAsString;
@@ -144,7 +144,7 @@ namespace B1Print.View
                         SetNewAutoCode(eventForm);
                     }
                 }
-                else if (pVal.IsItemPressed("1", EventState.BeforeAction) && (pVal.IsFormModeAdd || pVal.IsFormModeUpdate))
+                else if (pVal.IsItemPressed("1", EventState.Before) && (pVal.IsFormModeAdd || pVal.IsFormModeUpdate))
                 {
                     // Validate OK button case
                     pVal.BubbleEvent = ValidateForm(eventForm);

@@ -53,7 +53,7 @@ namespace UniversalFunctions.View
                         eventForm.DBDatasources["@BOY_41_FUNCTIONS"].SetValue("U_BOY_FT_SUFFIX", itemName);
                 }
             }
-            else if (pVal.IsComboSelect("BOY_8", EventState.on_after))
+            else if (pVal.IsComboSelect("BOY_8", EventState.After))
             {
                 // In find mode the type combo is used as a search criterion, so switching panes
                 // there would hide the search fields.
@@ -74,7 +74,7 @@ namespace UniversalFunctions.View
             {
                 // Validation runs before the add or update reaches the database; setting
                 // BubbleEvent to false cancels the save and keeps the form in its current mode.
-                if (pVal.IsItemPressed("1", EventState.on_before))
+                if (pVal.IsItemPressed("1", EventState.Before))
                 {
                     if (pVal.IsFormModeAdd || pVal.IsFormModeUpdate)
                     {
@@ -247,7 +247,7 @@ namespace UniversalFunctions.View
                         }
                     }
                 }
-                else if (pVal.IsItemPressed("1", EventState.on_after_success))
+                else if (pVal.IsItemPressed("1", EventState.AfterSuccess))
                 {          
                     // BOY_90 and BOY_91 are filled only when another form opened this one to
                     // create a function (see OpenForm). Only then is the new code sent back, and

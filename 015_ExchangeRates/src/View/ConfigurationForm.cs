@@ -120,7 +120,7 @@ namespace ExchangeRates.View
 			{
 				// Only an OK/Update press in update mode on finish saves. Add or OK mode presses
 				// do not reach UpdateConfiguration.
-				if (pVal.IsItemPressed("1", BoFormMode.fm_UPDATE_MODE, EventState.ON_FINISH))
+				if (pVal.IsItemPressed("1", BoFormMode.fm_UPDATE_MODE, EventState.After))
 				{
 					ConfigurationForm.UpdateConfiguration(pVal, eventForm);
 				}
@@ -135,7 +135,7 @@ namespace ExchangeRates.View
 				{
 					ConfigurationForm.HandleComboboxSelect(eventForm, false);
 				}
-				else if (pVal.IsClick("BOY_25", EventState.ON_FINISH))
+				else if (pVal.IsClick("BOY_25", EventState.After))
 				{
 					this.ValidateServerEnabled(pVal, eventForm);
 				}
@@ -143,7 +143,7 @@ namespace ExchangeRates.View
 				{
 					ConfigurationForm.OpenCredentialsDialog(eventForm);
 				}
-				else if (pVal.IsDoubleClick("BOY_25", EventState.ON_FINISH))
+				else if (pVal.IsDoubleClick("BOY_25", EventState.After))
 				{
 					this.ValidateServerEnabled(pVal, eventForm);
 				}

@@ -44,7 +44,7 @@ namespace ExchangeRates.View
 
 			if (pVal.FormTypeEx == CredentialsDialog.FormType)
 			{
-				if (pVal.IsItemPressed("1", BoFormMode.fm_UPDATE_MODE, EventState.ON_FINISH))
+				if (pVal.IsItemPressed("1", BoFormMode.fm_UPDATE_MODE, EventState.After))
 				{
 					this.UpdateConfiguration(pVal, eventForm);
 				}

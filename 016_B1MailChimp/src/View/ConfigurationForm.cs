@@ -102,7 +102,7 @@ namespace B1MailChimp.View
             if (pVal.FormTypeEx == FormType)
             {
                 // Before action on OK in Update mode, so validation can cancel the save.
-                if (pVal.IsItemPressed("1", SAPbouiCOM.BoFormMode.fm_UPDATE_MODE, EventState.BEFORE_ACTION))
+                if (pVal.IsItemPressed("1", SAPbouiCOM.BoFormMode.fm_UPDATE_MODE, EventState.Before))
                 {
                     UpdateConfiguration(pVal, eventForm);
                 }
@@ -119,7 +119,7 @@ namespace B1MailChimp.View
                 {
                     OpenMergeTagConfiguration();
                 }
-                else if (pVal.IsClick(UserdataSource.ServerEnabled, EventState.BEFORE_ACTION))
+                else if (pVal.IsClick(UserdataSource.ServerEnabled, EventState.Before))
                 {
                     ValidateServerEnabled(pVal, eventForm);
                 }

@@ -87,7 +87,7 @@ namespace SBO.AddonLogic.Control
                 ut["U_BOY_USR"].ValueAsString = userAssignment.Username;
 
                 // A failed add is only reported, and the loop goes on with the next user.
-                if (!ut.AddWithAutoCode(generateDefaultCode: true))
+                if (!ut.AddWithAutoCode(true))
                 {
                     UI.Notification.MessageBox(string.Format("Could not assign user: '{0}' a license to: '{1}' ({2}) - This is often an indication that there is something wrong in the SBO_SP_TransactionNotification", userAssignment.Username, productIdentifier, GetLastError.ErrorNumberAndDescription));
                 }

@@ -5,8 +5,41 @@ namespace SBO.AddonLogic.LRF
     /// </summary>
     public static class SboTranslation
     {
+        public static string Address = "Address";
+        public static string Cancel = "Cancel";
+        public static string City = "City";
+        public static string CompanyName = "Company name";
+        public static string ContactPerson = "Contact person";
+        public static string CouldNotCreateDemoLicense = "The demo license could not be created";
+        public static string Country = "Country";
+        public static string DemoRegistrationCompleteTheAddonIsNowReadyToUse = "Demo registration complete: the add-on is now ready to use";
+        public static string Email = "E-mail";
+        public static string FormNotReadyForHistoryModePleaseCloseAndReopenTheForm = "The form is not ready for history mode. Please close and reopen the form";
+        public static string FormSpy = "Form Spy";
+        public static string IfYouWouldLikeA20DayFREEDemoVersionPlease = "If you would like a 20 day FREE demo version, please fill in the fields below.";
+        public static string InvalidCustomerId = "The license is not valid for this customer";
+        public static string InvalidNumberOfAssignedUsers = "More users are assigned than the license allows";
+        public static string InvalidProductId = "The license is not valid for this product";
         public static string InvalidTimeValue = "Invalid time value";
+        public static string LicenseIsOnlyValidFromTo = "The license is only valid from {0} to {1}";
+        public static string MaxNumberOfDatabasesExceeded = "{0} is used in more databases than the license allows";
         public static string No = "No";
+        public static string NoValidLicense = "No valid license was found for {0}";
+        public static string Ok = "OK";
+        public static string PleaseProvide = "Please provide: ";
+        public static string ProductIdentifier = "Product";
+        public static string ProvideTheInformationBelowToRegisterForFree = "Provide the information below to register for free.";
+        public static string Reseller = "Reseller";
+        public static string SaveCurrentWindowAsXml = "Save current window as XML";
+        public static string Send = "Send";
+        public static string ShutdownAddon = "Shut down the add-on";
+        public static string SignupForDemoLicense = "Sign up for a demo license";
+        public static string TooHighVersion = "The license is not valid for this version";
+        public static string UnfreezeCurrentWindow = "Unfreeze current window";
+        public static string UserNotAssignedLicense = "The user is not assigned a license";
+        public static string WeCouldNotFindAValidLicenseForThisAddon = "We could not find a valid license for this add-on.";
+        public static string XmlMode = "XML mode";
         public static string Yes = "Yes";
+        public static string ZipCode = "Zip code";
     }
 }

@@ -20,7 +20,7 @@ namespace SBO.AddonLogic.Model
             };
             // The keyword is formatted into the text now, so the text holds the placeholder the
             // base class defines.
-            this.TextToDisplay = String.Format("Invalid form error: {0}", this.ExceptionMessageKeyword);
+            this.TextToDisplay = String.Format("Invalid form error: {0}", ExceptionMessageKeyword);
             this.ErrorSourcesToReactTo = new List<ErrorSource>()
             {
                 ErrorSource.All

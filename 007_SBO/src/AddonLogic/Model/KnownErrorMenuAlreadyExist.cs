@@ -17,7 +17,7 @@ namespace SBO.AddonLogic.Model
                   "Menu – Already exists [66000-68]",
                   "Menu - Already exists  [66000-68]",
              };
-            this.TextToDisplay = String.Format("Menu – Already exists: {0}", this.ExceptionMessageKeyword);
+            this.TextToDisplay = String.Format("Menu – Already exists: {0}", ExceptionMessageKeyword);
             this.ErrorSourcesToReactTo = new List<ErrorSource>()
             {
                 ErrorSource.Startup

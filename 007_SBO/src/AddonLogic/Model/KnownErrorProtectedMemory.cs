@@ -10,7 +10,7 @@ namespace SBO.AddonLogic.Model
         public KnownErrorProtectedMemory()
         {
             ErrorToLookFor = new List<string> { "Attempted to read or write protected memory. This is often an indication that other memory is corrupt."};
-            TextToDisplay = string.Format("{0} has encountered a problem in your SAP Business One installation that prevent the add-on from working correctly (Attempted to read or write protected memory). Would you like the add-on to automatically try to fix this issue?", AddonData.AddonHumanName);
+            TextToDisplay = string.Format("{0} has encountered a problem in your SAP Business One installation that prevent the add-on from working correctly (Attempted to read or write protected memory). Would you like the add-on to automatically try to fix this issue?", AddonHumanName);
             SolutionUrl = "http://www.vendor-support.example/Link/AttemptedToReadOrWriteProtectedMemory";
             TextToDisplayAfterAction = "Error fix was tried. In order to continue, please restart the add-on. Should the error continue, then please contact your SAP partner";
             // Reacts to this error from every source, not only at startup.

@@ -21,7 +21,7 @@ namespace SBO.AddonLogic.Model
                 };
             // Explains two causes, a bad configuration file or a firewall or antivirus block, and
             // sends the user to help via 'Yes'.
-            TextToDisplay = string.Format("Startup detected that it was unable to start add-on '{0}' ({1}).{2}{2}This is due to a known SDK upgrade bug where there are incorrect information in the file 'b1-local-machine.xml' in DI API Directory. {2}{2}Alternative if the b1-local-machine.xml file seem OK it can be caused by Firewalls and/or Antivirus programs not allowing the program to contact the license server. {2}Please Press the 'Yes' button to get more information on how to fix this issue. {2}If you already tried the fix from the yes button please press the 'No' button and contact your SAP Partner with the shown error. ", AddonData.AddonHumanName, ExceptionMessageKeyword, System.Environment.NewLine);
+            TextToDisplay = string.Format("Startup detected that it was unable to start add-on '{0}' ({1}).{2}{2}This is due to a known SDK upgrade bug where there are incorrect information in the file 'b1-local-machine.xml' in DI API Directory. {2}{2}Alternative if the b1-local-machine.xml file seem OK it can be caused by Firewalls and/or Antivirus programs not allowing the program to contact the license server. {2}Please Press the 'Yes' button to get more information on how to fix this issue. {2}If you already tried the fix from the yes button please press the 'No' button and contact your SAP Partner with the shown error. ", AddonHumanName, ExceptionMessageKeyword, System.Environment.NewLine);
             ErrorSourcesToReactTo = new List<ErrorSource> { ErrorSource.Startup };
             Type = KnownErrorType.Prompt;
         }

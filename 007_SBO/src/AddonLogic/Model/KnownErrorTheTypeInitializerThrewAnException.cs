@@ -13,7 +13,7 @@ namespace SBO.AddonLogic.Model
             // The second entry is a localised form of the same message and is kept verbatim,
             // spelling included, because matching is on the exact text.
             ErrorToLookFor = new List<string> { "The type initializer for 'SBO.DI.Connection' threw an exception", "De type-initialisatiefunctie voor SBO.DI.Connection heeft een utzondering veroorzaakt" };
-            TextToDisplay = string.Format("{0} has encountered a problem in your SAP Business One installation that prevent the add-on from running (The type initializer for 'SBO.DI.Connection' threw an exception). Would you like the add-on to automatically fix this issue?", AddonData.AddonHumanName);
+            TextToDisplay = string.Format("{0} has encountered a problem in your SAP Business One installation that prevent the add-on from running (The type initializer for 'SBO.DI.Connection' threw an exception). Would you like the add-on to automatically fix this issue?", AddonHumanName);
             SolutionUrl = "http://www.vendor-support.example/Link/TheTypeInitializerError";
             // This text says the fix succeeded, but it follows the action regardless of whether
             // the rename actually happened.

@@ -13,7 +13,7 @@ namespace SBO.AddonLogic.Model
                 {
                     "Unable to cast COM object to type 'SAPbobsCOM.CompanyClass' to interface type 'SAPbobsCOM.ICompany'"
                 };
-            TextToDisplay = string.Format("Startup detected that it was unable to run '{0}' due to a problem with the installed DI-API ({1}).{2}{2}Would you like the add-on to automatically try to fix this issue?", AddonData.AddonHumanName, ExceptionMessageKeyword, System.Environment.NewLine);
+            TextToDisplay = string.Format("Startup detected that it was unable to run '{0}' due to a problem with the installed DI-API ({1}).{2}{2}Would you like the add-on to automatically try to fix this issue?", AddonHumanName, ExceptionMessageKeyword, System.Environment.NewLine);
             TextToDisplayAfterAction = "Error fix was tried. In order to continue, please restart the add-on. Should the error continue, then please check DI-API Installation (Install/Reinstall it) or contact your SAP partner";
             ErrorSourcesToReactTo = new List<ErrorSource> { ErrorSource.Startup };
             Type = KnownErrorType.Prompt;

@@ -41,7 +41,7 @@ namespace SBO.AddonLogic.View
             // Runs only on the before-action press of the Send button, so setting BubbleEvent to
             // false can still stop the default OK handling.
             if ((pVal.FormTypeEx == CreateDemoLicenseForm.FormType) &&
-                (pVal.IsItemPressed("BOY_43", EventState.BeforeAction)))
+                (pVal.IsItemPressed("BOY_43", EventState.Before)))
             {
                 this.ValidateInfoAndSendIt(pVal, eventForm);
             }

@@ -1044,11 +1044,11 @@ namespace SBO.AddonLogic.View
 
             var btnLocateForm = Buttons.Add("BOY_B2", "", 14, 14);
             btnLocateForm.Type = BoButtonTypes.bt_Image;
-            btnLocateForm.Image = AddonData.GetAddonResourceFolder() + @"\target.bmp";
+            btnLocateForm.Image = Addon.AddonData.GetAddonResourceFolder() + @"\target.bmp";
             btnLocateForm.Description = "Locate the form";
             var btnLocateFormSecond = Buttons.AddToPane(4, "BOY_B3", "", 14, 14);
             btnLocateFormSecond.Type = BoButtonTypes.bt_Image;
-            btnLocateFormSecond.Image = AddonData.GetAddonResourceFolder() + @"\target.bmp";
+            btnLocateFormSecond.Image = Addon.AddonData.GetAddonResourceFolder() + @"\target.bmp";
             btnLocateFormSecond.Description = "Locate the form";
 
             stcSelectForm.Move(5, 5);

@@ -23,7 +23,7 @@ namespace MasterDataManager.ActivityDataManager.View
     /// The listed event types are the only ones the framework routes to this form, so a handler for
     /// any other event would never fire.
     /// </summary>
-    [B1Form("BOY_81_ACTDM", B1EventTypes.ITEM_PRESSED, B1EventTypes.COMBO_SELECT, B1EventTypes.DOUBLE_CLICK, B1EventTypes.VALIDATE, B1EventTypes.MATRIX_LINK_PRESSED)]
+    [B1Form("BOY_81_ACTDM", B1EventTypes.ItemPressed, B1EventTypes.ComboSelect, B1EventTypes.DoubleClick, B1EventTypes.Validate, B1EventTypes.MatrixLinkPressed)]
     public class ActivityDataManagerForm : ModuleFormAdapterEx
     {
         public const string FormType = "BOY_81_ACTDM";

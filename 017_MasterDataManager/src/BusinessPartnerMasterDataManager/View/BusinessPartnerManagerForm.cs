@@ -19,7 +19,7 @@ using SBO.UI.FormItems;
 
 namespace MasterDataManager.BusinessPartnerMasterDataManager.View
 {
-    [B1Form(FormType, B1EventTypes.et_ITEM_PRESSED, B1EventTypes.et_COMBO_SELECT, B1EventTypes.et_DOUBLE_CLICK, B1EventTypes.et_VALIDATE)]
+    [B1Form(FormType, B1EventTypes.ItemPressed, B1EventTypes.ComboSelect, B1EventTypes.DoubleClick, B1EventTypes.Validate)]
     public class BusinessPartnerManagerForm : ModuleFormAdapterEx
     {
         public const string FormType = "BOY_81_BPMDM";

@@ -25,7 +25,7 @@ namespace MasterDataManager.ProductionDataManager.View
 	/// Registers the form type with the framework and subscribes it to validate, activate, data,
 	/// choose-from-list close and resize events in addition to item events.
 	/// </summary>
-	[B1Form(FormType, B1EventTypes.etValidate, B1EventTypes.etFormActivate, B1EventTypes.etFormData, B1EventTypes.etCloseAutoChoose, B1EventTypes.etFormResize)]
+	[B1Form(FormType, B1EventTypes.Validate, B1EventTypes.FormActivate, B1EventTypes.FormData, B1EventTypes.ChooseFromList, B1EventTypes.FormResize)]
 	public class ProductionDataManagerForm : ModuleFormAdapterEx
 	{
 		private struct Folder

@@ -22,8 +22,8 @@ namespace MasterDataManager.ServiceCallDataManager.View
     /// Only the listed event types are routed to this form, so a handler for any other event type
     /// would never be called.
     /// </summary>
-    [B1FormAttribute("BOY_81_SCLDM", B1EventTypes.ITEM_PRESSED, B1EventTypes.COMBO_SELECT, B1EventTypes.DOUBLE_CLICK,
-        B1EventTypes.VALIDATE, B1EventTypes.MATRIX_LINK_PRESSED)]
+    [B1FormAttribute("BOY_81_SCLDM", B1EventTypes.ItemPressed, B1EventTypes.ComboSelect, B1EventTypes.DoubleClick,
+        B1EventTypes.Validate, B1EventTypes.MatrixLinkPressed)]
     public class ServiceCallDataManagerForm : ModuleFormAdapterEx
     {
         struct Folder

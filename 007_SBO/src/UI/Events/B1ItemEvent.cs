@@ -1,0 +1,132 @@
+using System;
+using System.Globalization;
+using SAPbouiCOM;
+using SBO.UI.FormItems;
+
+namespace SBO.UI.Events
+{
+    /// <summary>
+    /// An item event of the client, with checks for the cases the add-on reacts to. A check
+    /// without an EventState matches the after phase.
+    /// </summary>
+    public class B1ItemEvent
+    {
+        public B1ItemEvent(string formUid, ItemEvent pVal)
+        {
+            RawEventInfo = pVal;
+            FormUID = formUid;
+            BubbleEvent = true;
+        }
+
+        public ItemEvent RawEventInfo { get; private set; }
+        public bool BubbleEvent { get; set; }
+        public string FormUID { get; private set; }
+        public string FormTypeEx => RawEventInfo.FormTypeEx;
+        public int FormType => RawEventInfo.FormType;
+        public int FormTypeCount => RawEventInfo.FormTypeCount;
+        public BoFormMode FormMode => (BoFormMode)RawEventInfo.FormMode;
+        public string ItemUID => RawEventInfo.ItemUID;
+        public string ColUID => RawEventInfo.ColUID;
+        public int Row => RawEventInfo.Row;
+        public BoEventTypes EventType => RawEventInfo.EventType;
+        public bool BeforeAction => RawEventInfo.BeforeAction;
+        public bool ActionSuccess => RawEventInfo.ActionSuccess;
+        public bool InnerEvent => RawEventInfo.InnerEvent;
+        public bool ItemChanged => RawEventInfo.ItemChanged;
+        public int CharPressed => RawEventInfo.CharPressed;
+        public BoModifiersEnum Modifiers => RawEventInfo.Modifiers;
+
+        /// <summary>
+        /// The choose-from-list's uid and the rows the user chose, on a choose-from-list event.
+        /// </summary>
+        public string ChooseFromListUID => (RawEventInfo as ChooseFromListEvent)?.ChooseFromListUID;
+
+        public B1DataTable SelectedObjects
+        {
+            get
+            {
+                var selected = (RawEventInfo as ChooseFromListEvent)?.SelectedObjects;
+                return selected == null ? null : new B1DataTable(selected);
+            }
+        }
+
+        private bool Is(BoEventTypes type, string itemUid, EventState state)
+        {
+            return EventType == type && ItemUID == itemUid && EventStateMatcher.Matches(state, BeforeAction, ActionSuccess);
+        }
+
+        public bool IsItemPressed(string itemUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_ITEM_PRESSED, itemUid, state);
+        }
+
+        public bool IsItemPressed(string itemUid, BoFormMode formMode, EventState state = EventState.After)
+        {
+            return IsItemPressed(itemUid, state) && FormMode == formMode;
+        }
+
+        public bool IsComboSelect(string itemUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_COMBO_SELECT, itemUid, state);
+        }
+
+        public bool IsDoubleClick(string itemUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_DOUBLE_CLICK, itemUid, state);
+        }
+
+        public bool IsClick(string itemUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_CLICK, itemUid, state);
+        }
+
+        public bool IsValidate(string itemUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_VALIDATE, itemUid, state);
+        }
+
+        public bool IsChooseFromList(string itemUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_CHOOSE_FROM_LIST, itemUid, state);
+        }
+
+        public bool IsChooseFromList(string itemUid, string chooseFromListUid, EventState state = EventState.After)
+        {
+            return IsChooseFromList(itemUid, state) && ChooseFromListUID == chooseFromListUid;
+        }
+
+        public bool IsFormLoading(EventState state = EventState.After)
+        {
+            return EventType == BoEventTypes.et_FORM_LOAD && EventStateMatcher.Matches(state, BeforeAction, ActionSuccess);
+        }
+
+        public bool IsFormResized(B1Form form)
+        {
+            return EventType == BoEventTypes.et_FORM_RESIZE && !BeforeAction && FormUID == form.UniqueID;
+        }
+
+        public bool IsFormClosing()
+        {
+            return EventType == BoEventTypes.et_FORM_CLOSE && BeforeAction;
+        }
+
+        public bool IsFormActivated()
+        {
+            return EventType == BoEventTypes.et_FORM_ACTIVATE && !BeforeAction;
+        }
+
+        /// <summary>
+        /// Switches the form to the pane of a pressed folder whose uid is the prefix, '_' and the
+        /// pane level, e.g. BOY_F1_3 shows pane 3.
+        /// </summary>
+        public void HandleFolderPaneSwitch(B1Form form, string folderPrefix)
+        {
+            int paneLevel;
+            if (EventType == BoEventTypes.et_ITEM_PRESSED && !BeforeAction && ItemUID.StartsWith(folderPrefix + "_")
+                && int.TryParse(ItemUID.Substring(folderPrefix.Length + 1), NumberStyles.None, CultureInfo.InvariantCulture, out paneLevel))
+            {
+                form.PaneLevel = paneLevel;
+            }
+        }
+    }
+}

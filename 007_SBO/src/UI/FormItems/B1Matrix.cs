@@ -1,0 +1,350 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using SAPbouiCOM;
+using SBO.Businesslogic;
+
+namespace SBO.UI.FormItems
+{
+    /// <summary>
+    /// Wraps a matrix: rows of cells (1-based), columns by uid, and the selected rows.
+    /// </summary>
+    public class B1Matrix : B1Item
+    {
+        private SAPbouiCOM.Matrix _cachedInnerSpecific;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public B1Matrix(SAPbouiCOM.Item innerItem, B1Form innerB1Form) : base(innerItem, innerB1Form)
+        {
+        }
+
+        public SAPbouiCOM.Matrix InnerMatrix
+        {
+            get { return _cachedInnerSpecific ?? (_cachedInnerSpecific = (SAPbouiCOM.Matrix)InnerItem.Specific); }
+        }
+
+        public B1MatrixColumns Columns { get { return new B1MatrixColumns(this); } }
+        public B1MatrixRows Rows { get { return new B1MatrixRows(this); } }
+        public int RowCount { get { return InnerMatrix.RowCount; } }
+        public int VisualRowCount { get { return InnerMatrix.VisualRowCount; } }
+        public BoMatrixSelect SelectionMode { get { return InnerMatrix.SelectionMode; } set { InnerMatrix.SelectionMode = value; } }
+
+        public void AddRow(int rowCount = 1, int position = -1)
+        {
+            InnerMatrix.AddRow(rowCount, position);
+        }
+
+        public void DeleteRow(int row)
+        {
+            InnerMatrix.DeleteRow(row);
+        }
+
+        public void Clear()
+        {
+            InnerMatrix.Clear();
+        }
+
+        public void LoadFromDataSource()
+        {
+            InnerMatrix.LoadFromDataSource();
+        }
+
+        public void LoadFromDataSourceEx(bool updateFormMode = false)
+        {
+            InnerMatrix.LoadFromDataSourceEx(updateFormMode);
+        }
+
+        public void FlushToDataSource()
+        {
+            InnerMatrix.FlushToDataSource();
+        }
+
+        public void GetLineData(int row)
+        {
+            InnerMatrix.GetLineData(row);
+        }
+
+        public void SetLineData(int row)
+        {
+            InnerMatrix.SetLineData(row);
+        }
+
+        public void SelectRow(int row, bool select = true, bool multiSelect = false)
+        {
+            InnerMatrix.SelectRow(row, select, multiSelect);
+        }
+
+        public bool IsRowSelected(int row)
+        {
+            return InnerMatrix.IsRowSelected(row);
+        }
+
+        public void ClearSelections()
+        {
+            InnerMatrix.ClearSelections();
+        }
+
+        /// <summary>
+        /// The next selected row after row (0 starts at the beginning), or -1.
+        /// </summary>
+        public int GetNextSelectedRow(int row = 0, BoOrderType orderType = BoOrderType.ot_SelectionOrder)
+        {
+            return InnerMatrix.GetNextSelectedRow(row, orderType);
+        }
+
+        /// <summary>
+        /// The first selected row, or -1 when none is selected.
+        /// </summary>
+        public int SelectedRow { get { return InnerMatrix.GetNextSelectedRow(0, BoOrderType.ot_RowOrder); } }
+
+        public void AutoResizeColumns()
+        {
+            InnerMatrix.AutoResizeColumns();
+        }
+
+        public string SerializeAsXml(BoMatrixXmlSelect xmlSelect)
+        {
+            return InnerMatrix.SerializeAsXML(xmlSelect);
+        }
+
+        /// <summary>
+        /// Adds a column; an empty title leaves the uid as title.
+        /// </summary>
+        public B1MatrixColumn AddColumn(string uid, BoFormItemTypes type, string title = null, int width = 60, bool editable = true)
+        {
+            var column = InnerMatrix.Columns.Add(uid, type);
+            column.TitleObject.Caption = title ?? string.Empty;
+            column.Width = width;
+            column.Editable = editable;
+            return new B1MatrixColumn(this, column);
+        }
+    }
+
+    /// <summary>
+    /// The columns of a matrix, by uid or zero-based index.
+    /// </summary>
+    public class B1MatrixColumns : IEnumerable<B1MatrixColumn>
+    {
+        private readonly B1Matrix _matrix;
+
+        internal B1MatrixColumns(B1Matrix matrix)
+        {
+            _matrix = matrix;
+        }
+
+        public int Count { get { return _matrix.InnerMatrix.Columns.Count; } }
+
+        public B1MatrixColumn this[string uid] { get { return new B1MatrixColumn(_matrix, _matrix.InnerMatrix.Columns.Item(uid)); } }
+        public B1MatrixColumn this[int index] { get { return new B1MatrixColumn(_matrix, _matrix.InnerMatrix.Columns.Item(index)); } }
+
+        public B1MatrixColumn Add(string uid, BoFormItemTypes type, string title = null, int width = 60, bool editable = true)
+        {
+            return _matrix.AddColumn(uid, type, title, width, editable);
+        }
+
+        public IEnumerator<B1MatrixColumn> GetEnumerator()
+        {
+            return _matrix.InnerMatrix.Columns.Cast<Column>().Select(c => new B1MatrixColumn(_matrix, c)).GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// A column of a matrix with typed access to its cells (rows are 1-based).
+    /// </summary>
+    public class B1MatrixColumn
+    {
+        private readonly B1Matrix _matrix;
+
+        internal B1MatrixColumn(B1Matrix matrix, Column column)
+        {
+            _matrix = matrix;
+            InnerColumn = column;
+        }
+
+        public Column InnerColumn { get; private set; }
+        public string UniqueID { get { return InnerColumn.UniqueID; } }
+        public BoFormItemTypes Type { get { return InnerColumn.Type; } }
+        public ColumnTitle TitleObject { get { return InnerColumn.TitleObject; } }
+        public string Description { get { return InnerColumn.Description; } set { InnerColumn.Description = value; } }
+        public int Width { get { return InnerColumn.Width; } set { InnerColumn.Width = value; } }
+        public bool Visible { get { return InnerColumn.Visible; } set { InnerColumn.Visible = value; } }
+        public bool Editable { get { return InnerColumn.Editable; } set { InnerColumn.Editable = value; } }
+        public bool AffectsFormMode { get { return InnerColumn.AffectsFormMode; } set { InnerColumn.AffectsFormMode = value; } }
+        public bool DisplayDesc { get { return InnerColumn.DisplayDesc; } set { InnerColumn.DisplayDesc = value; } }
+        public bool RightJustified { get { return InnerColumn.RightJustified; } set { InnerColumn.RightJustified = value; } }
+        public DataBind DataBind { get { return InnerColumn.DataBind; } }
+        public SAPbouiCOM.ValidValues ValidValues { get { return InnerColumn.ValidValues; } }
+        public BoExpandType ExpandType { get { return InnerColumn.ExpandType; } set { InnerColumn.ExpandType = value; } }
+        public string ChooseFromListUID { get { return InnerColumn.ChooseFromListUID; } set { InnerColumn.ChooseFromListUID = value; } }
+        public string ChooseFromListAlias { get { return InnerColumn.ChooseFromListAlias; } set { InnerColumn.ChooseFromListAlias = value; } }
+        public string ValOn { get { return InnerColumn.ValOn; } set { InnerColumn.ValOn = value; } }
+        public string ValOff { get { return InnerColumn.ValOff; } set { InnerColumn.ValOff = value; } }
+        public ColumnSetting ColumnSetting { get { return InnerColumn.ColumnSetting; } }
+
+        /// <summary>
+        /// The linked object type of a linked-button column.
+        /// </summary>
+        public string LinkedObjectType
+        {
+            get
+            {
+                var link = InnerColumn.ExtendedObject as SAPbouiCOM.LinkedButton;
+                return link == null ? string.Empty : link.LinkedObjectType;
+            }
+            set
+            {
+                var link = InnerColumn.ExtendedObject as SAPbouiCOM.LinkedButton;
+                if (link == null)
+                    throw new InvalidOperationException("Column " + UniqueID + " is no linked button column");
+                link.LinkedObjectType = value;
+            }
+        }
+
+        /// <summary>
+        /// The cell's text: the value of an edit or combo cell, the ValOn/ValOff of a check cell.
+        /// </summary>
+        public string GetValueAsString(int row)
+        {
+            var specific = InnerColumn.Cells.Item(row).Specific;
+            if (specific is SAPbouiCOM.EditText) return ((SAPbouiCOM.EditText)specific).Value.Trim();
+            if (specific is SAPbouiCOM.ComboBox)
+            {
+                var combo = (SAPbouiCOM.ComboBox)specific;
+                return combo.Selected == null ? combo.Value.Trim() : combo.Selected.Value;
+            }
+            if (specific is SAPbouiCOM.CheckBox) return ((SAPbouiCOM.CheckBox)specific).Checked ? ValOn : ValOff;
+            return string.Empty;
+        }
+
+        public int GetValueAsInteger(int row) { return B1ValueText.ToInteger(GetValueAsString(row)); }
+        public double GetValueAsDouble(int row) { return B1ValueText.ToDouble(GetValueAsString(row)); }
+        public decimal GetValueAsDecimal(int row) { return B1ValueText.ToDecimal(GetValueAsString(row)); }
+        public DateTime GetValueAsDateTime(int row) { return B1ValueText.ToDateTime(GetValueAsString(row)); }
+        public bool GetValueAsBoolean(int row) { return B1ValueText.ToBoolean(GetValueAsString(row)); }
+        public B1Time GetValueAsB1Time(int row) { return B1ValueText.ToB1Time(GetValueAsString(row)); }
+
+        /// <summary>
+        /// The description of the chosen value of a combo cell.
+        /// </summary>
+        public string GetDescription(int row)
+        {
+            var combo = InnerColumn.Cells.Item(row).Specific as SAPbouiCOM.ComboBox;
+            return combo == null || combo.Selected == null ? string.Empty : combo.Selected.Description;
+        }
+
+        public void SetValue(int row, string value)
+        {
+            var specific = InnerColumn.Cells.Item(row).Specific;
+            if (specific is SAPbouiCOM.ComboBox) ((SAPbouiCOM.ComboBox)specific).Select(value ?? string.Empty);
+            else if (specific is SAPbouiCOM.CheckBox) ((SAPbouiCOM.CheckBox)specific).Checked = value == ValOn || B1ValueText.ToBoolean(value);
+            else ((SAPbouiCOM.EditText)specific).Value = value ?? string.Empty;
+        }
+
+        public void SetValue(int row, int value) { SetValue(row, B1ValueText.From(value)); }
+        public void SetValue(int row, double value) { SetValue(row, B1ValueText.From(value)); }
+        public void SetValue(int row, decimal value) { SetValue(row, B1ValueText.From(value)); }
+        public void SetValue(int row, DateTime value) { SetValue(row, B1ValueText.From(value)); }
+        public void SetValue(int row, bool value) { SetValue(row, value ? ValOn : ValOff); }
+
+        /// <summary>
+        /// Replaces the valid values of a combo column.
+        /// </summary>
+        public void SetValidValues(IEnumerable<KeyValuePair<string, string>> validValues)
+        {
+            ValidValuesFiller.Fill(InnerColumn.ValidValues, validValues);
+        }
+
+        /// <summary>
+        /// Clicks a cell as the user would.
+        /// </summary>
+        public void Click(int row = 1, bool doubleClick = false)
+        {
+            InnerColumn.Click(row, doubleClick);
+        }
+    }
+
+    /// <summary>
+    /// The rows of a matrix (1-based) and the selected ones.
+    /// </summary>
+    public class B1MatrixRows : IEnumerable<B1MatrixRow>
+    {
+        private readonly B1Matrix _matrix;
+
+        internal B1MatrixRows(B1Matrix matrix)
+        {
+            _matrix = matrix;
+        }
+
+        public int Count { get { return _matrix.RowCount; } }
+
+        public B1MatrixRow this[int row] { get { return new B1MatrixRow(_matrix, row); } }
+
+        /// <summary>
+        /// The selected rows in row order.
+        /// </summary>
+        public IEnumerable<B1MatrixRow> SelectedRows
+        {
+            get
+            {
+                var selected = new List<B1MatrixRow>();
+                for (var row = 1; row <= _matrix.RowCount; row++)
+                {
+                    if (_matrix.IsRowSelected(row))
+                        selected.Add(new B1MatrixRow(_matrix, row));
+                }
+                return selected;
+            }
+        }
+
+        public IEnumerator<B1MatrixRow> GetEnumerator()
+        {
+            for (var row = 1; row <= _matrix.RowCount; row++)
+                yield return new B1MatrixRow(_matrix, row);
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// One row of a matrix, reading its cells by column uid.
+    /// </summary>
+    public class B1MatrixRow
+    {
+        private readonly B1Matrix _matrix;
+
+        internal B1MatrixRow(B1Matrix matrix, int row)
+        {
+            _matrix = matrix;
+            Row = row;
+        }
+
+        /// <summary>
+        /// The row number (1-based).
+        /// </summary>
+        public int Row { get; private set; }
+
+        public bool IsSelected { get { return _matrix.IsRowSelected(Row); } }
+
+        public string GetValueAsString(string columnUid) { return _matrix.Columns[columnUid].GetValueAsString(Row); }
+        public int GetValueAsInteger(string columnUid) { return _matrix.Columns[columnUid].GetValueAsInteger(Row); }
+        public double GetValueAsDouble(string columnUid) { return _matrix.Columns[columnUid].GetValueAsDouble(Row); }
+        public decimal GetValueAsDecimal(string columnUid) { return _matrix.Columns[columnUid].GetValueAsDecimal(Row); }
+        public DateTime GetValueAsDateTime(string columnUid) { return _matrix.Columns[columnUid].GetValueAsDateTime(Row); }
+        public bool GetValueAsBoolean(string columnUid) { return _matrix.Columns[columnUid].GetValueAsBoolean(Row); }
+
+        public void SetValue(string columnUid, string value)
+        {
+            _matrix.Columns[columnUid].SetValue(Row, value);
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using SBO.AddonLogic;
+using SBO.AddonLogic.Model;
+using SBO.DataAccess;
+using SBO.UI;
+using SBO.UI.Events;
+using Xunit;
+
+namespace Tests.Framework
+{
+    /// <summary>
+    /// A module whose menu entry fails, as a module's handler can.
+    /// </summary>
+    public class FailingModule : ModuleAdapter
+    {
+        public FailingModule(AddonData addonData) : base(addonData)
+        {
+        }
+
+        public override AddonEventFilter SetupEventFilter()
+        {
+            return EventFilter;
+        }
+
+        public override void SetupMenuItems()
+        {
+            AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_FAIL", "Fail");
+        }
+
+        public override void EventMenu(B1MenuEvent pVal, B1Form eventForm)
+        {
+            base.EventMenu(pVal, eventForm);
+            if (pVal.MenuUID == "BOY_TEST_FAIL" && !pVal.BeforeAction)
+                throw new InvalidOperationException("The RPC server is unavailable");
+        }
+    }
+
+    /// <summary>
+    /// The add-on's start on the stand-ins: framework tables and menus, the licence path, events
+    /// reaching modules, and the shut-down.
+    /// </summary>
+    public class StartTests
+    {
+        [Fact]
+        public void Start_sets_up_the_framework_refuses_the_licence_and_ends_on_quit()
+        {
+            var output = Start.Run(addonData => new AddonModules(), "menus", "quit");
+
+            Assert.Contains("TORLAVIK", output);
+            Assert.Contains(SboFunctionMenuItems.FormSpy, output);
+            Assert.Contains("No valid license", output);
+            foreach (var table in new[] { "BOY_SBO_LICASSN", "BOY_SBO_LICDATA", "BOY_SBO_LICCONF", "BOY_SBO_DBINFO", "BOY_SBO_FEEDBACK", "BOY_SBO_PARTNER", "BOY_SBO_QUERYCACHE" })
+                Assert.Equal(1, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM OUTB WHERE TableName = '" + table + "'", SBO.QueryParsingOptions.NoConversion));
+            Assert.Null(Addon.License);
+        }
+
+        [Fact]
+        public void A_fault_in_a_module_handler_is_shown_as_its_known_error()
+        {
+            var output = Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new FailingModule(addonData));
+                return modules;
+            }, "menu BOY_TEST_FAIL", "quit");
+            Assert.Contains("[messagebox]", output);
+            Assert.Contains("RPC server", output);
+
+            Assert.True(Addon.ErrorWasSuppressed(new Exception("Form - Invalid Form")));
+            Assert.False(Addon.ErrorWasSuppressed(new Exception("The RPC server is unavailable")));
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using SBO.AddonLogic;
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the add-on in-process on the stand-ins, as MainClass does, with the user's actions
+    /// from a script, and returns what the client printed once the script's quit ended the run.
+    /// Every run uses one thread, because Mono's WinForms pumps messages only on the thread that
+    /// first used it.
+    /// </summary>
+    public static class Start
+    {
+        private static readonly BlockingCollection<Action> Runs = new BlockingCollection<Action>();
+        private static readonly object Lock = new object();
+
+        static Start()
+        {
+            var thread = new Thread(() =>
+            {
+                foreach (var run in Runs.GetConsumingEnumerable())
+                    run();
+            }) { IsBackground = true, Name = "add-on main thread" };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        public static string Run(Func<AddonData, AddonModules> modules, params string[] actions)
+        {
+            lock (Lock)
+            {
+                var script = Path.GetTempFileName();
+                File.WriteAllLines(script, actions);
+                Environment.SetEnvironmentVariable("B1_SCRIPT", script);
+                var console = Console.Out;
+                var output = new StringWriter();
+                Console.SetOut(TextWriter.Synchronized(output));
+                Exception failure = null;
+                var ended = new ManualResetEventSlim();
+                Runs.Add(() =>
+                {
+                    try
+                    {
+                        var addonData = new AddonData("TORLAVIK", "B1 Usability Package", true, true);
+                        Addon.Start(addonData, modules(addonData));
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
+                    ended.Set();
+                });
+                var inTime = ended.Wait(TimeSpan.FromMinutes(3));
+                Console.SetOut(console);
+                Environment.SetEnvironmentVariable("B1_SCRIPT", null);
+                File.Delete(script);
+                if (!inTime)
+                    throw new TimeoutException("The add-on did not end: " + output);
+                if (failure != null)
+                    throw new Exception("The add-on's start failed: " + output, failure);
+                return output.ToString();
+            }
+        }
+    }
+}
