@@ -5,6 +5,8 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 # The company database stand-in (MariaDB): started if needed, loaded fresh.
 bash stubs/company-db.sh >/dev/null || exit 1
+# The FTP and SFTP servers of the file-transfer tests: started if needed.
+bash stubs/ftp-servers.sh || exit 1
 dotnet build Torlavik.sln -nologo -v q -clp:ErrorsOnly || exit 1
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noappdomain -xml tests/bin/results.xml "$@"
