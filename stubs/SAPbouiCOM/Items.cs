@@ -222,11 +222,15 @@ namespace SAPbouiCOM
         /// <summary>The chosen valid value, or null when the value is none of them.</summary>
         public ValidValue Selected => ValidValues.Find(Slot.Get());
 
+        /// <summary>Chooses a value as the client does when the add-on selects it: the combo select event follows.</summary>
         public void Select(object Index, BoSearchKey SearchKey = BoSearchKey.psk_ByValue)
         {
             if (SearchKey != BoSearchKey.psk_Index) Index = Convert.ToString(Index, System.Globalization.CultureInfo.InvariantCulture);
-            Slot.Set(ValidValues.Item(Index, SearchKey).Value);
+            SetSelected(ValidValues.Item(Index, SearchKey).Value);
+            Item.Form.Application.RaiseItem(Item.Form, new ItemEvent { EventType = BoEventTypes.et_COMBO_SELECT, ActionSuccess = true, ItemUID = Item.UniqueID, ItemChanged = true });
         }
+
+        internal void SetSelected(string value) => Slot.Set(value);
     }
 
     public class ButtonCombo : ComboBox

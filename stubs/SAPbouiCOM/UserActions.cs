@@ -398,7 +398,7 @@ namespace SAPbouiCOM
             if (valid == null) throw new InvalidOperationException("'" + value + "' is not a value of " + uid);
             var changed = combo.Value != valid.Value;
             if (!_app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_COMBO_SELECT, BeforeAction = true, ItemUID = uid, ItemChanged = changed })) return;
-            combo.Select(valid.Value);
+            combo.SetSelected(valid.Value);
             form.ActiveItem = uid;
             Changed(form, item, changed);
             _app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_COMBO_SELECT, ActionSuccess = true, ItemUID = uid, ItemChanged = changed });

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using SBO.AddonLogic.LRF;
 using SBO.DI;
-using SBO.DI.B1BusinessObjects;
 using SBO.Businesslogic;
 using SBO.Enviroment;
 using SBO.UI;

@@ -11,7 +11,7 @@ namespace SBO.Businesslogic
             Name = name;
             IsEuropeanCommunity = isEuropeanCommunity;
             AddressFormat = addressFormat;
-            TaxIdDigits = taxIdDigits;
+            NumberOfDigitsForTaxId = taxIdDigits;
         }
 
         /// <summary>
@@ -21,7 +21,7 @@ namespace SBO.Businesslogic
         public string Name { get; private set; }
         public bool IsEuropeanCommunity { get; private set; }
         public int AddressFormat { get; private set; }
-        public int TaxIdDigits { get; private set; }
+        public int NumberOfDigitsForTaxId { get; private set; }
 
         public override string ToString()
         {

@@ -1,13 +1,11 @@
 using SAPbobsCOM;
 using SBO.DataAccess;
-using SBO.DataAccess.TableParser.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using SBO.Logging;
 using SBO.DI;
-using SBO.DI.B1BusinessObjects;
 
 namespace SBO.Businesslogic
 {

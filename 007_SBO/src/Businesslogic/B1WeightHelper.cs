@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SBO.DataAccess;
-using SBO.DataAccess.TableParser.Extensions;
 
 namespace SBO.Businesslogic
 {

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using SBO.DataAccess;
-using SBO.DataAccess.TableParser.Extensions;
 using SBO.Enviroment;
 
 namespace SBO.Businesslogic

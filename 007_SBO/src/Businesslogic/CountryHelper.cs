@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SBO.DataAccess;
-using SBO.DataAccess.TableParser.Extensions;
 
 namespace SBO.Businesslogic
 {

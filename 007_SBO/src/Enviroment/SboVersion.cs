@@ -15,6 +15,14 @@ namespace SBO.Enviroment
             get { return (_raw ?? (_raw = B1Recordset.GetIntegerValueFromSQL("SELECT \"Version\" FROM \"CINF\"", QueryParsingOptions.NoConversion))).Value; }
         }
 
+        /// <summary>
+        /// Cost accounting with several dimensions came with release 8.8.
+        /// </summary>
+        public static bool IsMultipleCostingCodesSupported()
+        {
+            return Raw >= 880000;
+        }
+
         public static SboVersionMajor Major
         {
             get

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SBO.Core;
 
 namespace SBO.Businesslogic.Control
 {
