@@ -1,5 +1,9 @@
 using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using SBO.AddonLogic;
+using SBO.AddonLogic.View;
 using SBO.AddonLogic.Model;
 using SBO.DataAccess;
 using SBO.UI;
@@ -13,8 +17,11 @@ namespace Tests.Framework
     /// </summary>
     public class FailingModule : ModuleAdapter
     {
-        public FailingModule(AddonData addonData) : base(addonData)
+        private readonly string _message;
+
+        public FailingModule(AddonData addonData, string message) : base(addonData)
         {
+            _message = message;
         }
 
         public override AddonEventFilter SetupEventFilter()
@@ -31,7 +38,7 @@ namespace Tests.Framework
         {
             base.EventMenu(pVal, eventForm);
             if (pVal.MenuUID == "BOY_TEST_FAIL" && !pVal.BeforeAction)
-                throw new InvalidOperationException("The RPC server is unavailable");
+                throw new InvalidOperationException(_message);
         }
     }
 
@@ -60,7 +67,7 @@ namespace Tests.Framework
             var output = Start.Run(addonData =>
             {
                 var modules = new AddonModules();
-                modules.Add(new FailingModule(addonData));
+                modules.Add(new FailingModule(addonData, "The RPC server is unavailable"));
                 return modules;
             }, "menu BOY_TEST_FAIL", "quit");
             Assert.Contains("[messagebox]", output);
@@ -68,6 +75,32 @@ namespace Tests.Framework
 
             Assert.True(Addon.ErrorWasSuppressed(new Exception("Form - Invalid Form")));
             Assert.False(Addon.ErrorWasSuppressed(new Exception("The RPC server is unavailable")));
+        }
+    
+        [Fact]
+        public void An_unknown_fault_opens_the_error_window()
+        {
+            string shown = null;
+            var closer = new Thread(() =>
+            {
+                for (var i = 0; i < 600 && shown == null; i++)
+                {
+                    Thread.Sleep(100);
+                    foreach (var form in Application.OpenForms.OfType<ErrorForm>().ToList())
+                    {
+                        shown = form.Text;
+                        form.BeginInvoke(new Action(form.Close));
+                    }
+                }
+            }) { IsBackground = true };
+            closer.Start();
+            Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new FailingModule(addonData, "Something nobody expected"));
+                return modules;
+            }, "menu BOY_TEST_FAIL", "quit");
+            Assert.Contains("B1 Usability Package", shown);
         }
     }
 }
