@@ -3,7 +3,7 @@ namespace SBO.AddonLogic.LRF
     /// <summary>
     /// The framework's user-visible texts, in English.
     /// </summary>
-    public static class SboTranslation
+    public static partial class SboTranslation
     {
         public static string Address = "Address";
         public static string Cancel = "Cancel";
