@@ -7,6 +7,8 @@ export MONO_IOMAP=all
 bash stubs/company-db.sh >/dev/null || exit 1
 # The FTP and SFTP servers of the file-transfer tests: started if needed.
 bash stubs/ftp-servers.sh || exit 1
+# Forms cached as XML by an earlier build are made anew from code.
+rm -rf "$HOME/.config/TORLAVIK/Cache"
 dotnet build Torlavik.sln -nologo -v q -clp:ErrorsOnly || exit 1
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noappdomain -xml tests/bin/results.xml "$@"

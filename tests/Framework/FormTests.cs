@@ -45,16 +45,30 @@ namespace Tests.Framework
                 combo.ValidValues.Add("B", "Beta");
                 form.CheckBoxes.Add("BOY_K", "Ticked", "UK", 100);
                 form.Buttons.Add("BOY_B", "Report", 80);
+                form.UserDatasources.Add("UO", BoDataType.dt_SHORT_TEXT, 1);
+                form.OptionBtns.Add("BOY_O1", "One", bindingDataSource: "UO");
+                form.OptionBtns.Add("BOY_O2", "Two", group: "BOY_O1", bindingDataSource: "UO");
+                form.Folders.Add("BOY_F_1", "First", 1);
+                form.Folders.Add("BOY_F_2", "Second", 2, "BOY_F_1");
+                form.Rectangles.Add("BOY_R", 100, 50);
+                form.PictureBoxes.Add("BOY_P", string.Empty, 16, 16);
+                form.LinkedButtons.Add("BOY_L", "BOY_E", BoLinkedObject.lf_BusinessPartner);
+                var partners = form.DataTables.Add("DT");
+                partners.ExecuteQuery("SELECT TOP 2 CardCode, CardName FROM OCRD ORDER BY CardCode");
+                form.Grids.AddToPane(2, "BOY_G", partners, 300, 100);
             }
         }
 
         public override void EventItem(B1ItemEvent pVal, B1Form eventForm)
         {
             base.EventItem(pVal, eventForm);
+            if (pVal.FormTypeEx == "BOY_TEST_ALL")
+                pVal.HandleFolderPaneSwitch(eventForm, "BOY_F");
             if (pVal.FormTypeEx == "BOY_TEST_ALL" && pVal.IsItemPressed("BOY_B"))
             {
-                Notification.StatusbarSuccess(string.Format("edit={0} combo={1} check={2}",
-                    eventForm.EditTexts["BOY_E"].Value, eventForm.ComboBoxes["BOY_C"].SelectedValue, eventForm.CheckBoxes["BOY_K"].Checked));
+                Notification.StatusbarSuccess(string.Format("edit={0} combo={1} check={2} option={3} pane={4} rows={5}",
+                    eventForm.EditTexts["BOY_E"].Value, eventForm.ComboBoxes["BOY_C"].SelectedValue, eventForm.CheckBoxes["BOY_K"].Checked,
+                    eventForm.UserDatasources["UO"].ValueAsString, eventForm.PaneLevel, eventForm.DataTables["DT"].Rows.Count));
             }
         }
     }
@@ -79,8 +93,9 @@ namespace Tests.Framework
                 var modules = new AddonModules();
                 modules.Add(new AllItemsModule(addonData));
                 return modules;
-            }, "menu BOY_TEST_FORM", "set BOY_TEST_ALL BOY_E hello", "select BOY_TEST_ALL BOY_C B", "check BOY_TEST_ALL BOY_K", "press BOY_TEST_ALL BOY_B", "quit");
-            Assert.True(output.Contains("edit=hello combo=B check=True"), output);
+            }, "menu BOY_TEST_FORM", "set BOY_TEST_ALL BOY_E hello", "select BOY_TEST_ALL BOY_C B", "check BOY_TEST_ALL BOY_K",
+                "press BOY_TEST_ALL BOY_O2", "press BOY_TEST_ALL BOY_F_2", "press BOY_TEST_ALL BOY_B", "quit");
+            Assert.True(output.Contains("edit=hello combo=B check=True option=2 pane=2 rows=2"), output);
         }
     }
 }
