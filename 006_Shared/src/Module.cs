@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SBO.Core.MiscUtil;
 using SBO.DI.Metadata;
 using SBO.UI;
 using SAPbobsCOM;
@@ -12,21 +11,13 @@ using SBO.Feedback.Model;
 using SBO.AddonLogic;
 using SBO.AddonLogic.Control.CopySystemInformation;
 using SBO.AddonLogic.Model;
-using SBO.Core.MiscUtil.Addon;
-using SBO.Logging.Model;
 using SBO.UI.Events;
 using SBO.AddonLogic.LRF;
-using SBO.Auth;
-using SBO.Auth.LRF;
 using SBO.ID;
-using SBO.UI.MessageBoxes;
-using SBO.UI.Modal;
 using Shared.Control;
 using Shared.Model;
 using SAPbouiCOM;
 using Shared.LRF;
-using SBO.Core.MiscUtil.Modal;
-using SBO.ID.LoginHelper;
 
 namespace Shared
 {

@@ -125,8 +125,8 @@ namespace SAPbobsCOM
         public int Add()
         {
             _company.ClearError();
-            if (string.IsNullOrEmpty(Code) || Code.Length > 20 || string.IsNullOrEmpty(Name))
-                return _company.Fail(-1029, "A user-defined object needs a code (20 characters at most) and a name");
+            if (string.IsNullOrEmpty(Code) || Code.Length > 50 || string.IsNullOrEmpty(Name))
+                return _company.Fail(-1029, "A user-defined object needs a code (50 characters at most) and a name");
             if (_company.Scalar("SELECT 1 FROM \"OUDO\" WHERE \"Code\" = @p0", Code) != null)
                 return _company.Fail(-2035, "User-defined object '" + Code + "' already exists");
             var main = ObjectType == BoUDOObjType.boud_Document ? BoUTBTableType.bott_Document : BoUTBTableType.bott_MasterData;

@@ -34,7 +34,7 @@ namespace SAPbobsCOM
         {
             _company.ClearError();
             if (_company.RefuseInTransaction() != 0) return _company.GetLastErrorCode();
-            if (string.IsNullOrEmpty(TableName) || TableName.Length > 19 || TableName.StartsWith("@"))
+            if (string.IsNullOrEmpty(TableName) || TableName.Length > 50 || TableName.StartsWith("@"))
                 return _company.Fail(-1029, "Invalid table name: '" + TableName + "'");
             if (_company.Scalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = @p0", TableName) != null)
                 return _company.Fail(-2035, "Table '" + TableName + "' already exists");

@@ -512,7 +512,7 @@ namespace SAPbouiCOM
         internal bool Contains(int row) => _rows.Contains(row);
     }
 
-    /// <summary>Settings of a grid's rows: their background colours (RGB as the client takes them).</summary>
+    /// <summary>Settings of a grid's rows and columns: row background and column font colours (RGB as the client takes them).</summary>
     public class CommonSetting
     {
         private readonly Dictionary<int, int> _rowBackColors = new Dictionary<int, int>();
@@ -520,6 +520,12 @@ namespace SAPbouiCOM
         public void SetRowBackColor(int Row, int Color) => _rowBackColors[Row] = Color;
 
         public int GetRowBackColor(int Row) => _rowBackColors.TryGetValue(Row, out var color) ? color : -1;
+
+        private readonly Dictionary<int, int> _columnFontColors = new Dictionary<int, int>();
+
+        public void SetColumnFontColor(int Column, int Color) => _columnFontColors[Column] = Color;
+
+        public int GetColumnFontColor(int Column) => _columnFontColors.TryGetValue(Column, out var color) ? color : -1;
     }
 
     public class RowHeaders

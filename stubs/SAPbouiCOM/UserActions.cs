@@ -3,7 +3,8 @@
 // the client's events before and after:
 //   menu <menuUid> | open <formType> [key] | set <form> <item> [<column> <row>] <value>
 //   select <form> <item> <value> | check <form> <item> | press <form> <item> [<column> <row>]
-//   choose <form> <item> [<column> <row>] <value> | rightclick <form> <item> [<column> <row>]
+//   choose <form> <item> [<column> <row>] <value> | rightclick <form> <item> [<column> <row>] [then <action>]
+//   (the action after "then" is done while the context menu is open, e.g. "then menu <menuUid>")
 //   close <form> | dump [<form>] | menus | quit
 // <form> is a form's UID or type (the newest form of that type). Values with blanks go in quotes.
 using System;
@@ -107,7 +108,11 @@ namespace SAPbouiCOM
                 case "check": Need(a, 2); Check(FormOf(a[0]), a[1]); break;
                 case "press": Need(a, 2); Cell(a, 4, (f, i, c, r, v) => Press(f, f.Items.Item(i), c, r, false)); break;
                 case "choose": Need(a, 3); Cell(a, 5, Choose); break;
-                case "rightclick": Need(a, 2); Cell(a, 4, (f, i, c, r, v) => RightClick(f, i, c, r)); break;
+                case "rightclick":
+                    var then = a.IndexOf("then");
+                    var picked = then < 0 ? null : a.Skip(then + 1).ToList();
+                    if (then >= 0) a = a.Take(then).ToList();
+                    Need(a, 2); Cell(a, 4, (f, i, c, r, v) => RightClick(f, i, c, r, picked)); break;
                 case "close": Need(a, 1); CloseForm(FormOf(a[0])); break;
                 case "dump": Dump(a.Count > 0 ? FormOf(a[0]) : _app.ActiveForm ?? throw new InvalidOperationException("no form is open")); break;
                 case "menus": Menus(_app.Menus, 0); break;
@@ -586,10 +591,11 @@ namespace SAPbouiCOM
             return result;
         }
 
-        private void RightClick(Form form, string uid, string column, int row)
+        private void RightClick(Form form, string uid, string column, int row, List<string> picked)
         {
             form.Items.Item(uid);
             if (!_app.RaiseRightClick(form, new ContextMenuInfo { ItemUID = uid, ColUID = column ?? string.Empty, Row = row, BeforeAction = true })) return;
+            if (picked != null && picked.Count > 0) Dispatch(picked[0].ToLowerInvariant(), picked.Skip(1).ToList());
             _app.RaiseRightClick(form, new ContextMenuInfo { ItemUID = uid, ColUID = column ?? string.Empty, Row = row, ActionSuccess = true });
         }
 

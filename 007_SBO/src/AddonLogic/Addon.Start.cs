@@ -171,6 +171,8 @@ namespace SBO.AddonLogic
             var filter = new AddonEventFilter();
             filter.Add(BoEventTypes.et_MENU_CLICK);
             filter.Add(BoEventTypes.et_FORM_UNLOAD);
+            // Right-click reaches every form: the copy-system-information menu is offered on any form.
+            filter.Add(BoEventTypes.et_RIGHT_CLICK);
             foreach (var eventType in FormSpyEvents)
                 filter.Add((BoEventTypes)eventType, FormSpyForm.FormType);
             foreach (IModule module in _modules)

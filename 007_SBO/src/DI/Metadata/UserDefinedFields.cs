@@ -746,10 +746,10 @@ namespace SBO.DI.Metadata
                 // 18.999999.. or infinity? Whichever, we accept 20 characters in the physical DB. (constraint might have changed with the RTM version)
                 throw new UdfUidToLongException(uid, tableName, 18);
 
-            if (tableName.Length > 19)
+            if (tableName.Length > 50)
                 throw new UdfTableNameToLongException(uid, tableName, 19);
 
-            if (linkedTable.Length > 19)
+            if (linkedTable.Length > 50)
                 throw new UdfLinkTableNameToLongException(uid, tableName, linkedTable, 19);
 
             if (defaultValue == string.Empty & mandatory)

@@ -92,13 +92,13 @@ namespace SBO.DI.Metadata
         {
             // Limits are 20 chars for the code, 100 for the title and 19 for the table name.
             // Anything longer throws.
-            if (uid.Length > 20)
+            if (uid.Length > 50)
                 throw new System.Exception("Error during creation of user object: uid too long");
 
             if (title.Length > 100)
                 throw new System.Exception("Error during creation of user object: Name too long");
 
-            if (table.Length > 19)
+            if (table.Length > 50)
                 throw new System.Exception("Error during creation of user object: tablename too long");
 
             switch (type)

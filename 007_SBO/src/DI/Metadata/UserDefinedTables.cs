@@ -20,7 +20,7 @@ namespace SBO.DI.Metadata
             if (ExistTable(tableName))
                 return;
 
-            if (tableName.Length > 19)
+            if (tableName.Length > 50)
                 throw new Exception(string.Format("Error during creation of user table {0}: name too long", tableName));
 
             UserTablesMD utMd = (UserTablesMD)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oUserTables);

@@ -36,6 +36,8 @@ namespace SBO.UI.Events
         public string FormUID => RawEventInfo.FormUID;
         public string ItemUID => RawEventInfo.ItemUID;
         public string ColUID => RawEventInfo.ColUID;
+        public string ItemUid => ItemUID;
+        public string ColUid => ColUID;
         public int Row => RawEventInfo.Row;
         public BoEventTypes EventType => RawEventInfo.EventType;
         public bool BeforeAction => RawEventInfo.BeforeAction;

@@ -97,7 +97,7 @@ namespace SBO.UI.FormItems
         /// </summary>
         public void LinkToLinkButton(B1LinkedButton linkedButton)
         {
-            linkedButton.LinkTo = UniqueID;
+            linkedButton.LinkTo(UniqueID);
             linkedButton.Width = 12;
             linkedButton.Height = Height;
             linkedButton.Top = Top;

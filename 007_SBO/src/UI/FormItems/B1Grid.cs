@@ -102,6 +102,34 @@ namespace SBO.UI.FormItems
         public bool Editable { get { return InnerColumn.Editable; } set { InnerColumn.Editable = value; } }
         public bool Visible { get { return InnerColumn.Visible; } set { InnerColumn.Visible = value; } }
         public int Width { get { return InnerColumn.Width; } set { InnerColumn.Width = value; } }
+
+        /// <summary>
+        /// The text colour of the column's cells (set through the grid's common settings).
+        /// </summary>
+        public System.Drawing.Color ForeColorEx
+        {
+            get { return System.Drawing.ColorTranslator.FromOle(Grid.InnerGrid.CommonSetting.GetColumnFontColor(ColumnNumber)); }
+            set { Grid.InnerGrid.CommonSetting.SetColumnFontColor(ColumnNumber, System.Drawing.ColorTranslator.ToOle(value)); }
+        }
+
+        /// <summary>
+        /// The column's 1-based position, as the common settings count columns.
+        /// </summary>
+        private int ColumnNumber
+        {
+            get
+            {
+                for (int i = 0; i < Grid.InnerGrid.Columns.Count; i++)
+                {
+                    if (Grid.InnerGrid.Columns.Item(i).UniqueID == UniqueID)
+                    {
+                        return i + 1;
+                    }
+                }
+
+                return 0;
+            }
+        }
         public string Description { get { return InnerColumn.Description; } set { InnerColumn.Description = value; } }
         public bool RightJustified { get { return InnerColumn.RightJustified; } set { InnerColumn.RightJustified = value; } }
         public int TextStyle { get { return InnerColumn.TextStyle; } set { InnerColumn.TextStyle = value; } }

@@ -49,7 +49,17 @@ namespace SBO.UI.FormItems
         public bool Enabled { get { return _innerItem.Enabled; } set { _innerItem.Enabled = value; } }
         public int FromPane { get { return _innerItem.FromPane; } set { _innerItem.FromPane = value; } }
         public int ToPane { get { return _innerItem.ToPane; } set { _innerItem.ToPane = value; } }
-        public string LinkTo { get { return _innerItem.LinkTo; } set { _innerItem.LinkTo = value; } }
+        /// <summary>
+        /// Links the item to another (a label to its field, a button to its edit).
+        /// </summary>
+        public void LinkTo(string itemUid) { _innerItem.LinkTo = itemUid; }
+
+        public void LinkTo(B1Item item) { LinkTo(item.UniqueID); }
+
+        /// <summary>
+        /// The text colour as a colour (ForeColor holds it as the client's RGB number).
+        /// </summary>
+        public System.Drawing.Color ForeColorEx { get { return System.Drawing.ColorTranslator.FromOle(ForeColor); } set { ForeColor = System.Drawing.ColorTranslator.ToOle(value); } }
         public string Description { get { return _innerItem.Description; } set { _innerItem.Description = value; } }
         public bool AffectsFormMode { get { return _innerItem.AffectsFormMode; } set { _innerItem.AffectsFormMode = value; } }
         public bool DisplayDesc { get { return _innerItem.DisplayDesc; } set { _innerItem.DisplayDesc = value; } }
@@ -143,6 +153,26 @@ namespace SBO.UI.FormItems
         {
             Left = item.Left + item.Width + spacing;
             Top = item.Top;
+        }
+
+        /// <summary>
+        /// Shows the item on one pane only; returns the item for further settings.
+        /// </summary>
+        public B1Item Panelevel(int paneLevel)
+        {
+            FromPane = paneLevel;
+            ToPane = paneLevel;
+            return this;
+        }
+
+        public void PlaceRightTo(string itemUid, int spacing = DefaultHorizontalSpacing)
+        {
+            PlaceRightTo(InnerB1Form.Items[itemUid], spacing);
+        }
+
+        public void PlaceLeftTo(string itemUid, int spacing = DefaultHorizontalSpacing)
+        {
+            PlaceLeftTo(InnerB1Form.Items[itemUid], spacing);
         }
 
         public void PlaceLeftTo(B1Item item, int spacing = DefaultHorizontalSpacing)

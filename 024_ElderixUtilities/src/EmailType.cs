@@ -1,0 +1,12 @@
+namespace Elderix.Utilities
+{
+    /// <summary>
+    /// Where an address goes in an e-mail.
+    /// </summary>
+    public enum EmailType
+    {
+        To,
+        Cc,
+        Bcc
+    }
+}
