@@ -163,5 +163,39 @@ namespace Tests.Shared
             global::Shared.Control.UserGroupController.ResetCache();
             Directory.Delete(folder, true);
         }
+    
+        [Fact]
+        public void Configuration_categories_are_added_updated_and_their_overview_event_is_raised()
+        {
+            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_CATE\" WHERE \"Code\" = 'TCAT'", QueryParsingOptions.NoConversion);
+            string opened = null;
+            global::Shared.View.OverviewFormOpenHandler listener = e => opened = e.OverviewCategoryCode;
+            global::Shared.View.ConfigCategoriesForm.OverviewFormOpenEvent += listener;
+            try
+            {
+                var output = Run("menu BOY_SOLVABEX_CONFIGCATE", "set BOY_SOLVABEX_CONFIGCATE BOY_E1 TCAT", "set BOY_SOLVABEX_CONFIGCATE BOY_E2 Sales",
+                    "set BOY_SOLVABEX_CONFIGCATE BOY_E3 \"Sales setups\"", "press BOY_SOLVABEX_CONFIGCATE 1",
+                    "set BOY_SOLVABEX_CONFIGCATE BOY_E2 Selling", "press BOY_SOLVABEX_CONFIGCATE 1", "press BOY_SOLVABEX_CONFIGCATE BOY_B2");
+                Assert.Contains("Added", output);
+                Assert.Contains("Updated", output);
+            }
+            finally
+            {
+                global::Shared.View.ConfigCategoriesForm.OverviewFormOpenEvent -= listener;
+            }
+
+            Assert.Equal("TCAT", opened);
+            Assert.Equal("Selling|Sales setups", DataLayer.GetValueAsString("SELECT \"Name\" || '|' || \"U_BOY_DESCRIPTION\" FROM \"@BOY_SOLVABEX_CATE\" WHERE \"Code\" = 'TCAT'", QueryParsingOptions.NoConversion));
+            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_CATE\" WHERE \"Code\" = 'TCAT'", QueryParsingOptions.NoConversion);
+        }
+
+        [Fact]
+        public void The_select_users_dialog_writes_the_ticked_users_into_the_field_it_came_from()
+        {
+            var output = Run("menu BOY_SOLVABEX_SHARED", "set BOY_SOLVABEX_USERGROUP BOY_E3 manager", "press BOY_SOLVABEX_USERGROUP BOY_B0",
+                "dump BOY_SBO_SELECTUSERS", "set BOY_SBO_SELECTUSERS BOY_1 Include 1 Y", "press BOY_SBO_SELECTUSERS 1", "dump BOY_SOLVABEX_USERGROUP");
+            Assert.Contains("clerk", output);
+            Assert.Matches("BOY_E3 it_EDIT \"[^\"]*clerk[^\"]*manager|BOY_E3 it_EDIT \"manager,clerk", output.Substring(output.LastIndexOf("[form]", StringComparison.Ordinal)));
+        }
     }
 }
