@@ -149,6 +149,15 @@ CREATE TABLE "OACT" ("AcctCode" NVARCHAR(15) NOT NULL PRIMARY KEY, "AcctName" NV
   "Protected" CHAR(1) DEFAULT 'N', "Budget" CHAR(1) DEFAULT 'N', "UserSign" INT, "CreateDate" DATETIME, "UpdateDate" DATETIME);
 CREATE TABLE "OCRY" ("Code" NVARCHAR(3) NOT NULL PRIMARY KEY, "Name" NVARCHAR(100), "IsEC" CHAR(1) DEFAULT 'N', "AddrFormat" INT, "TaxIdDigts" INT);
 CREATE TABLE "OCST" ("Code" NVARCHAR(3) NOT NULL, "Country" NVARCHAR(3) NOT NULL, "Name" NVARCHAR(100), PRIMARY KEY ("Code", "Country"));
+-- The account statement's reads: a partner's bill-to details and house bank, the company's address details (ADM1),
+-- default bank (ODSC) and payment slip type and number, and the address formats of the countries (OADF).
+ALTER TABLE "OCRD" ADD "Block" NVARCHAR(100), ADD "County" NVARCHAR(100), ADD "State1" NVARCHAR(3), ADD "Building" LONGTEXT,
+  ADD "HouseBank" NVARCHAR(30), ADD "HousBnkAct" NVARCHAR(50), ADD "HousBnkBrn" NVARCHAR(50);
+ALTER TABLE "CRD1" ADD "StreetNo" NVARCHAR(100);
+CREATE TABLE "ADM1" ("Street" NVARCHAR(100), "Block" NVARCHAR(100), "ZipCode" NVARCHAR(20), "City" NVARCHAR(100), "County" NVARCHAR(100),
+  "Country" NVARCHAR(3), "State" NVARCHAR(3));
+CREATE TABLE "ODSC" ("BankCode" NVARCHAR(30) NOT NULL PRIMARY KEY, "BankName" NVARCHAR(250), "CountryCod" NVARCHAR(3));
+CREATE TABLE "OADF" ("Code" INT NOT NULL PRIMARY KEY, "Name" NVARCHAR(100), "Format" LONGTEXT);
 CREATE TABLE "OTER" ("territryID" INT NOT NULL PRIMARY KEY, "descript" NVARCHAR(30), "parent" INT);
 CREATE TABLE "OARG" ("CstGrpCode" INT NOT NULL PRIMARY KEY, "CstGrpName" NVARCHAR(20));
 CREATE TABLE "OBPP" ("PrioCode" INT NOT NULL PRIMARY KEY, "PrioDesc" NVARCHAR(30));
@@ -233,6 +242,8 @@ CREATE TABLE sbocommon."SARI" ("AddOnId" INT NOT NULL, "EName" NVARCHAR(100) NOT
 
 -- ===== Seed data =====
 INSERT INTO "OADM" VALUES ('Torlavik Demo Company', 'Harbour Street 1, Springfield', 'US', 'US', 'USD', 'USD', '555-0100', 'office@company.example', '12-3456789', '-', 'N', '01');
+ALTER TABLE "OADM" ADD "DflBnkCode" NVARCHAR(30), ADD "DflBnkAcct" NVARCHAR(50), ADD "DflBranch" NVARCHAR(50), ADD "PayInType" NVARCHAR(2),
+  ADD "PayInNum" NVARCHAR(20);
 INSERT INTO "CINF" VALUES (1000190, 'US', 'Torlavik Demo Company');
 INSERT INTO "OUSR" ("USERID", "INTERNAL_K", "USER_CODE", "U_NAME", "SUPERUSER", "GROUPS", "E_Mail") VALUES
   (1, 1, 'manager', 'Manager', 'Y', 0, 'manager@company.example'),
@@ -250,6 +261,7 @@ INSERT INTO "OPLN" VALUES (1, 'Base Price', 1, 1), (2, 'Purchase Price', 2, 1);
 INSERT INTO "OSLP" VALUES (-1, '-No Sales Employee-', NULL, 0, 'Y'), (1, 'Anna Berg', NULL, 0, 'Y');
 INSERT INTO "OHEM" ("empID", "firstName", "lastName", "email", "userId", "salesPrson", "startDate") VALUES (1, 'Anna', 'Berg', 'anna@company.example', 1, 1, '2020-01-01');
 INSERT INTO "OCRY" VALUES ('US', 'USA', 'N', 1, 9), ('DK', 'Denmark', 'Y', 1, 8), ('GB', 'United Kingdom', 'N', 1, 9);
+INSERT INTO "OADF" VALUES (1, 'Street, zip code and city', '$1$N$3 $2');
 INSERT INTO "OWHS" VALUES ('01', 'General Warehouse', 'N');
 INSERT INTO "OITB" VALUES (100, 'Items', 'N');
 INSERT INTO "OPRJ" VALUES ('P100', 'Website', 'N', 'Y');

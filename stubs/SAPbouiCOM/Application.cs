@@ -301,7 +301,7 @@ namespace SAPbouiCOM
             }
             root.Add("1024", "&Window", BoMenuType.mt_POPUP, -1);
             root.Add("3328", "&Tools", BoMenuType.mt_POPUP, -1);
-            root.Add("43520", "&Modules", BoMenuType.mt_POPUP, -1);
+            root.Add("43520", "&Modules", BoMenuType.mt_POPUP, -1).SubMenus.Add("43535", "&Business Partners", BoMenuType.mt_POPUP, -1);
             root.Add("1536", "&Help", BoMenuType.mt_POPUP, -1);
         }
     }

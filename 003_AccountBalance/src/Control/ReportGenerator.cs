@@ -320,7 +320,7 @@ namespace AccountBalance.Control
 
                                         PdfPTable total = ITextSharp.GetTemplateTable(7, 0);
                                         total.SetWidths(new[] {27, 25, 70, 30, 30, 30, 30});
-                                        total.DefaultCell.BorderColor = Color.GRAY;
+                                        total.DefaultCell.BorderColor = BaseColor.Gray;
 
                                         double addToDebit = 0;
                                         double addToKredit = 0;
@@ -415,7 +415,7 @@ namespace AccountBalance.Control
                                                 total = ITextSharp.GetTemplateTable(7, 0);
 
                                                 total.SetWidths(new[] {27, 25, 70, 25, 30, 30, 30});
-                                                total.DefaultCell.BorderColor = Color.GRAY;
+                                                total.DefaultCell.BorderColor = BaseColor.Gray;
 
                                                 PdfPTable headerInfo = ITextSharp.GetTemplateTable(2, 0);
                                                 headerInfo.DefaultCell.PaddingBottom = 5;
@@ -785,7 +785,7 @@ namespace AccountBalance.Control
 
                                     try
                                     {
-                                        ExternalLauncher.Run(filePath, Translation.AssociatedProgramNotFoundAcrobatReader);
+                                        if (!ExternalLauncher.Run(filePath)) Notification.MessageBox(Translation.AssociatedProgramNotFoundAcrobatReader);
                                     }
                                     catch(Exception e)
                                     {

@@ -184,10 +184,10 @@ namespace AccountBalance.View
         eventForm.ChooseFromLists.Add(ChooseFromList.BpEnd, "2", false, B1Conditions.CommonConditions.BpOnlyCustomers);
 
         // Option btns
-        eventForm.OptionBtns.Add(RadioButton.Customer, SBO.AddonLogic.LRF.SboTranslation.Customers, Userdatasource.KunderLeverandoerer, string.Empty);
+        eventForm.OptionBtns.Add(RadioButton.Customer, SBO.AddonLogic.LRF.SboTranslation.Customers, bindingDataSource: Userdatasource.KunderLeverandoerer);
         // Both option buttons share one datasource, and linking the supplier button to the
         // customer button makes them a single exclusive group.
-        eventForm.OptionBtns.Add(RadioButton.Supplier, SBO.AddonLogic.LRF.SboTranslation.Suppliers, Userdatasource.KunderLeverandoerer, RadioButton.Customer);
+        eventForm.OptionBtns.Add(RadioButton.Supplier, SBO.AddonLogic.LRF.SboTranslation.Suppliers, group: RadioButton.Customer, bindingDataSource: Userdatasource.KunderLeverandoerer);
 
         // StaticTexts
         eventForm.StaticTexts.Add(StaticText.BpCardCode, SBO.AddonLogic.LRF.SboTranslation.BpCode);
@@ -238,21 +238,21 @@ namespace AccountBalance.View
         eventForm.OptionBtns[RadioButton.Supplier].PlaceRightTo(RadioButton.Customer);
         eventForm.StaticTexts[StaticText.BpCardCode].PlaceBelow(RadioButton.Customer);
         eventForm.StaticTexts[StaticText.BpFrom].PlaceRightTo(StaticText.BpCardCode);
-        eventForm.StaticTexts[EditText.BpBegin].PlaceRightTo(StaticText.BpFrom);
+        eventForm.EditTexts[EditText.BpBegin].PlaceRightTo(StaticText.BpFrom);
         eventForm.StaticTexts[StaticText.BpTo].PlaceRightTo(EditText.BpBegin);
-        eventForm.StaticTexts[EditText.BpEnd].PlaceRightTo(StaticText.BpTo);
+        eventForm.EditTexts[EditText.BpEnd].PlaceRightTo(StaticText.BpTo);
 
         eventForm.StaticTexts[StaticText.BpGroup].PlaceBelow(StaticText.BpCardCode);
         eventForm.ComboBoxes[ComboBox.BpGroup].PlaceBelow(EditText.BpBegin);
 
         eventForm.StaticTexts[StaticText.Periode].PlaceBelow(StaticText.BpGroup);
         eventForm.StaticTexts[StaticText.PeriodeFra].PlaceRightTo(StaticText.Periode);
-        eventForm.StaticTexts[EditText.PeriodeStart].PlaceRightTo(StaticText.PeriodeFra);
+        eventForm.EditTexts[EditText.PeriodeStart].PlaceRightTo(StaticText.PeriodeFra);
         eventForm.StaticTexts[StaticText.PeriodeTil].PlaceRightTo(EditText.PeriodeStart);
-        eventForm.StaticTexts[EditText.PeriodTo].PlaceRightTo(StaticText.PeriodeTil);
+        eventForm.EditTexts[EditText.PeriodTo].PlaceRightTo(StaticText.PeriodeTil);
 
         eventForm.StaticTexts[StaticText.Forfaldsdato].PlaceBelow(StaticText.Periode);
-        eventForm.StaticTexts[EditText.DueDate].PlaceRightTo(StaticText.Forfaldsdato, 25);
+        eventForm.EditTexts[EditText.DueDate].PlaceRightTo(StaticText.Forfaldsdato, 25);
         eventForm.StaticTexts[StaticText.AntalLinierPrSide].PlaceBelow(StaticText.Forfaldsdato);
         eventForm.EditTexts[EditText.AntalLinierPrSide].PlaceRightTo(StaticText.AntalLinierPrSide, 25);
         eventForm.CheckBoxes[CheckBox.OnlyOpenTransactions].PlaceBelow(StaticText.AntalLinierPrSide);
@@ -574,7 +574,7 @@ namespace AccountBalance.View
       B1ComboBox comboBox = f.ComboBoxes[ComboBox.BpGroup];
       // The list is rebuilt from scratch on every call, so the entries do not pile up when the
       // type is switched.
-      comboBox.Clear();
+      comboBox.ClearValidValues();
 
       // Ingen vælges
       var allDictionary = new Dictionary<string, string>

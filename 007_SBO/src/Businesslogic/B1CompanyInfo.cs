@@ -10,6 +10,8 @@ namespace SBO.Businesslogic
         private B1CompanyInfo()
         {
             Address = new CompanyAddress();
+            Bank = new CompanyBank();
+            PayInForm = new CompanyPayInForm();
         }
 
         public string Name { get; private set; }
@@ -25,6 +27,16 @@ namespace SBO.Businesslogic
         public string SystemCurrency { get; private set; }
 
         public CompanyAddress Address { get; private set; }
+
+        /// <summary>
+        /// The company's default house bank (OADM.DflBnkCode with its name from ODSC).
+        /// </summary>
+        public CompanyBank Bank { get; private set; }
+
+        /// <summary>
+        /// The payment slip the company's statements carry (type, such as "71", and creditor number).
+        /// </summary>
+        public CompanyPayInForm PayInForm { get; private set; }
 
         /// <summary>
         /// Reads the company's details; each call reads them anew.
@@ -44,6 +56,27 @@ namespace SBO.Businesslogic
                     break;
                 }
             }
+            using (var reader = DataLayer.GetConfiguredReadOnlyInstance().GetRecords("SELECT T1.\"BankName\", T0.\"DflBnkAcct\", T0.\"DflBranch\", T0.\"PayInType\", T0.\"PayInNum\" FROM \"OADM\" T0 LEFT JOIN \"ODSC\" T1 ON T1.\"BankCode\" = T0.\"DflBnkCode\""))
+            {
+                foreach (var row in reader.Rows)
+                {
+                    info.Bank.Name = row.GetValueAsString(0);
+                    info.Bank.Account = row.GetValueAsString(1);
+                    info.Bank.Branch = row.GetValueAsString(2);
+                    info.PayInForm.Type = row.GetValueAsString(3);
+                    info.PayInForm.Number = row.GetValueAsString(4);
+                    break;
+                }
+            }
+            using (var reader = DataLayer.GetConfiguredReadOnlyInstance().GetRecords("SELECT \"ZipCode\", \"City\" FROM \"ADM1\""))
+            {
+                foreach (var row in reader.Rows)
+                {
+                    info.Address.ZipCode = row.GetValueAsString(0);
+                    info.Address.City = row.GetValueAsString(1);
+                    break;
+                }
+            }
             return info;
         }
 
@@ -53,6 +86,19 @@ namespace SBO.Businesslogic
             public string ZipCode { get; internal set; }
             public string City { get; internal set; }
             public string Country { get; internal set; }
+        }
+
+        public class CompanyBank
+        {
+            public string Name { get; internal set; }
+            public string Account { get; internal set; }
+            public string Branch { get; internal set; }
+        }
+
+        public class CompanyPayInForm
+        {
+            public string Type { get; internal set; }
+            public string Number { get; internal set; }
         }
     }
 }

@@ -12,6 +12,20 @@ namespace SBO.DI
             public static SAPbobsCOM.UserPermissionTree TemplateObject => (SAPbobsCOM.UserPermissionTree)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oUserPermissionTree);
         }
 
+        public static class BusinessPartners
+        {
+            public static SAPbobsCOM.BusinessPartners TemplateObject => (SAPbobsCOM.BusinessPartners)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oBusinessPartners);
+
+            /// <summary>
+            /// The partner with this card code, or null when there is none.
+            /// </summary>
+            public static SAPbobsCOM.BusinessPartners GetByKey(string cardCode)
+            {
+                var businessPartner = TemplateObject;
+                return businessPartner.GetByKey(cardCode) ? businessPartner : null;
+            }
+        }
+
         public static class Users
         {
             public static SAPbobsCOM.Users TemplateObject => (SAPbobsCOM.Users)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oUsers);

@@ -112,7 +112,8 @@ namespace SBO.UI
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                var xml = _innerForm.GetAsXML().Replace(" visible=\"1\"", " visible=\"0\"");
+                // Only the form is saved hidden (it is shown once loaded); its items keep their visibility.
+                var xml = System.Text.RegularExpressions.Regex.Replace(_innerForm.GetAsXML(), "(<form [^>]*?) visible=\"1\"", "$1 visible=\"0\"");
                 File.WriteAllText(path, xml);
             }
             catch (Exception e)

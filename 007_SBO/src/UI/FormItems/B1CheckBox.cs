@@ -27,5 +27,18 @@ namespace SBO.UI.FormItems
         public DataBind DataBind { get { return InnerCheckBox.DataBind; } }
 
         public bool ValueAsBoolean { get { return Checked; } set { Checked = value; } }
+
+        /// <summary>
+        /// Sets the user datasource the box is bound to: ValOn or ValOff, or the given text.
+        /// </summary>
+        public void SetDatasourceValue(bool value)
+        {
+            SetDatasourceValue(value ? ValOn : ValOff);
+        }
+
+        public void SetDatasourceValue(string value)
+        {
+            InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString = value;
+        }
     }
 }

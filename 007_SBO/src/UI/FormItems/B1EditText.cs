@@ -84,6 +84,25 @@ namespace SBO.UI.FormItems
         public DataBind DataBind { get { return InnerEditText.DataBind; } }
 
         /// <summary>
+        /// Sets the user datasource the field is bound to, so the field shows the value
+        /// (DateTime.MinValue empties a date).
+        /// </summary>
+        public void SetDatasourceValue(DateTime value)
+        {
+            InnerB1Form.UserDatasources[DataBind.Alias].ValueAsDateTime = value;
+        }
+
+        public void SetDatasourceValue(int value)
+        {
+            InnerB1Form.UserDatasources[DataBind.Alias].ValueAsInteger = value;
+        }
+
+        public void SetDatasourceValue(string value)
+        {
+            InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString = value;
+        }
+
+        /// <summary>
         /// Lets the user pick the value from a choose-from-list by the given field of its object.
         /// </summary>
         public void SetChooseFromList(string chooseFromListUid, string alias)
@@ -97,7 +116,7 @@ namespace SBO.UI.FormItems
         /// </summary>
         public void LinkToLinkButton(B1LinkedButton linkedButton)
         {
-            linkedButton.LinkTo = UniqueID;
+            linkedButton.LinkTo(UniqueID);
             linkedButton.Width = 12;
             linkedButton.Height = Height;
             linkedButton.Top = Top;

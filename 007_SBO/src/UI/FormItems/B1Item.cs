@@ -49,7 +49,6 @@ namespace SBO.UI.FormItems
         public bool Enabled { get { return _innerItem.Enabled; } set { _innerItem.Enabled = value; } }
         public int FromPane { get { return _innerItem.FromPane; } set { _innerItem.FromPane = value; } }
         public int ToPane { get { return _innerItem.ToPane; } set { _innerItem.ToPane = value; } }
-        public string LinkTo { get { return _innerItem.LinkTo; } set { _innerItem.LinkTo = value; } }
         public string Description { get { return _innerItem.Description; } set { _innerItem.Description = value; } }
         public bool AffectsFormMode { get { return _innerItem.AffectsFormMode; } set { _innerItem.AffectsFormMode = value; } }
         public bool DisplayDesc { get { return _innerItem.DisplayDesc; } set { _innerItem.DisplayDesc = value; } }
@@ -143,6 +142,30 @@ namespace SBO.UI.FormItems
         {
             Left = item.Left + item.Width + spacing;
             Top = item.Top;
+        }
+
+        public void PlaceBelow(string itemUid, int spacing = DefaultVerticalSpacing)
+        {
+            PlaceBelow(_innerB1Form.Items[itemUid], spacing);
+        }
+
+        public void PlaceRightTo(string itemUid, int spacing = DefaultHorizontalSpacing)
+        {
+            PlaceRightTo(_innerB1Form.Items[itemUid], spacing);
+        }
+
+        /// <summary>
+        /// Links the item (such as a label) to another item of the form, which it then moves and
+        /// is shown with.
+        /// </summary>
+        public void LinkTo(string itemUid)
+        {
+            _innerItem.LinkTo = itemUid;
+        }
+
+        public void LinkTo(B1Item item)
+        {
+            LinkTo(item.UniqueID);
         }
 
         public void PlaceLeftTo(B1Item item, int spacing = DefaultHorizontalSpacing)

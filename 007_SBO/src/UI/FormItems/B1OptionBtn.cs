@@ -24,7 +24,7 @@ namespace SBO.UI.FormItems
         public string Caption { get { return InnerOptionBtn.Caption; } set { InnerOptionBtn.Caption = value; } }
         public string ValOn { get { return InnerOptionBtn.ValOn; } set { InnerOptionBtn.ValOn = value; } }
         public string ValOff { get { return InnerOptionBtn.ValOff; } set { InnerOptionBtn.ValOff = value; } }
-        public bool Selected { get { return InnerOptionBtn.Selected; } }
+        public bool Selected { get { return InnerOptionBtn.Selected; } set { if (value) Select(); } }
         public DataBind DataBind { get { return InnerOptionBtn.DataBind; } }
 
         public void Select()
