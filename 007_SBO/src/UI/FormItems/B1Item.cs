@@ -165,6 +165,11 @@ namespace SBO.UI.FormItems
             return this;
         }
 
+        public void PlaceBelow(string itemUid, int spacing = DefaultVerticalSpacing)
+        {
+            PlaceBelow(InnerB1Form.Items[itemUid], spacing);
+        }
+
         public void PlaceRightTo(string itemUid, int spacing = DefaultHorizontalSpacing)
         {
             PlaceRightTo(InnerB1Form.Items[itemUid], spacing);
