@@ -112,7 +112,9 @@ namespace SBO.UI
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                var xml = _innerForm.GetAsXML().Replace(" visible=\"1\"", " visible=\"0\"");
+                // Only the form itself is stored hidden (it is shown at the end of its design); its
+                // items keep their own visibility.
+                var xml = new System.Text.RegularExpressions.Regex("(<form [^>]*?) visible=\"1\"").Replace(_innerForm.GetAsXML(), "$1 visible=\"0\"", 1);
                 File.WriteAllText(path, xml);
             }
             catch (Exception e)

@@ -315,9 +315,17 @@ namespace SBO.UI
             _innerForm.Select();
         }
 
+        /// <summary>
+        /// Redraws the form; a form created hidden and built without a freeze is shown here.
+        /// </summary>
         public void Update()
         {
             _innerForm.Update();
+            if (_freezeCount == 0 && _showOnUnfreeze && IsOpen)
+            {
+                _showOnUnfreeze = false;
+                _innerForm.Visible = true;
+            }
         }
 
         public void Refresh()
