@@ -5,14 +5,11 @@ namespace SBO.AddonLogic.LRF
     /// </summary>
     public static partial class SboTranslation
     {
-        public static string BpCode = "BP code";
         public static string Customer = "Customer";
-        public static string Date = "Date";
         public static string Description = "Description";
         public static string Employee = "Employee";
         public static string Employees = "Employees";
         public static string Item = "Item";
-        public static string Name = "Name";
         public static string ProfitCenter = "Profit center";
         public static string Project = "Project";
     }
