@@ -26,6 +26,8 @@ namespace ExchangeRates
         public Module(AddonData addonData)
             : base(addonData)
         {
+            ModuleForms.Add(new View.ConfigurationForm(addonData));
+            ModuleForms.Add(new View.CredentialsDialog(addonData));
         }
 
         #endregion Constructors
@@ -113,23 +115,23 @@ namespace ExchangeRates
             // below pick another provider. The value is stored as the provider's numeric enum
             // value in invariant culture, so the field default never depends on the machine's
             // number format.
-            var src = Convert.ToInt32(ExchangeRatesProvider.EuropeanCentralBank).ToString(CultureInfo.InvariantCulture);
+            var src = Convert.ToInt32(ExchangeRatesProvider.ECB).ToString(CultureInfo.InvariantCulture);
             switch (dbLoc)
             {
                 case "DK":
-                    src = Convert.ToInt32(ExchangeRatesProvider.DanishNationalBank).ToString(CultureInfo.InvariantCulture);
+                    src = Convert.ToInt32(ExchangeRatesProvider.NationalBankOfDenmark).ToString(CultureInfo.InvariantCulture);
                     break;
                 case "MX":
-                    src = Convert.ToInt32(ExchangeRatesProvider.MexicanNationalBank).ToString(CultureInfo.InvariantCulture);
+                    src = Convert.ToInt32(ExchangeRatesProvider.BancoDeMexico).ToString(CultureInfo.InvariantCulture);
                     break;
                 case "FI":
-                    src = Convert.ToInt32(ExchangeRatesProvider.OandaSoapQuote).ToString(CultureInfo.InvariantCulture);
+                    src = Convert.ToInt32(ExchangeRatesProvider.Csv).ToString(CultureInfo.InvariantCulture);
                     break;
                 case "AU":
-                    src = Convert.ToInt32(ExchangeRatesProvider.OandaRestQuote).ToString(CultureInfo.InvariantCulture);
+                    src = Convert.ToInt32(ExchangeRatesProvider.Csv).ToString(CultureInfo.InvariantCulture);
                     break;
                 case "NZ":
-                    src = Convert.ToInt32(ExchangeRatesProvider.ReserveBankOfNewZealand).ToString(CultureInfo.InvariantCulture);
+                    src = Convert.ToInt32(ExchangeRatesProvider.Westpac).ToString(CultureInfo.InvariantCulture);
                     break;
                 case "CA":
                     src = Convert.ToInt32(ExchangeRatesProvider.BankOfCanada).ToString(CultureInfo.InvariantCulture);
@@ -138,7 +140,7 @@ namespace ExchangeRates
                     src = Convert.ToInt32(ExchangeRatesProvider.CzechNationalBank).ToString(CultureInfo.InvariantCulture);
                     break;
                 case "CH":
-                    src = Convert.ToInt32(ExchangeRatesProvider.SwissFederalCustomsAdministration).ToString(CultureInfo.InvariantCulture);
+                    src = Convert.ToInt32(ExchangeRatesProvider.FederalTaxAdministrationSwitzerlandDaily).ToString(CultureInfo.InvariantCulture);
                     break;
             }
 
@@ -239,7 +241,7 @@ namespace ExchangeRates
             base.EventUpgrade(previousVersion, runningVersion, ref metadataChanges);
             // The schedule migration runs only when upgrading across 2015.0.3 and only on non-HANA
             // connections, so HANA databases never take this path.
-            if (VersionController.ShouldDoUpgradeLogic(previousVersion, runningVersion, new Version(2015, 0, 3)) && !Addon.IsHanaConnection)
+            if (AddonVersionController.ShouldDoUpgradeLogic(previousVersion, runningVersion, new Version(2015, 0, 3)) && !Addon.IsHanaConnection)
             {
                 MigrateExternalScheduleToInternalDatabase();
             }
@@ -261,7 +263,7 @@ namespace ExchangeRates
                 {
                     var scheduleController = new Shared.Control.RecurringScheduleController();
 
-                    var schedule = Shared.Control.ScheduleController.GetSchedule(config.ConfigurationId, Connection.SboCompany.CompanyDB);
+                    var schedule = Shared.Control.ScheduleController.GetSchedule(config.ConfigurationId, SBO.DI.Connection.SboCompany.CompanyDB);
 
                     // No schedule is stored under this configuration id and company database, so
                     // there is nothing to copy.

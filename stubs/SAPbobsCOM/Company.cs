@@ -33,7 +33,7 @@ namespace SAPbobsCOM
     /// <summary>
     /// One company session on the database named by the environment variable B1_DB
     /// (a MySqlConnector connection string). Every session runs with
-    /// sql_mode ANSI_QUOTES,PIPES_AS_CONCAT.
+    /// sql_mode ANSI_QUOTES,PIPES_AS_CONCAT,NO_BACKSLASH_ESCAPES (a backslash is plain text, as on HANA).
     /// </summary>
     public class Company : ICompany
     {
@@ -71,7 +71,7 @@ namespace SAPbobsCOM
                 var db = new MySqlConnection(b.ConnectionString);
                 db.Open();
                 _db = db;
-                Exec("SET SESSION sql_mode = 'ANSI_QUOTES,PIPES_AS_CONCAT'");
+                Exec("SET SESSION sql_mode = 'ANSI_QUOTES,PIPES_AS_CONCAT,NO_BACKSLASH_ESCAPES'");
                 Server = b.Server;
                 CompanyDB = Convert.ToString(Scalar("SELECT DATABASE()"));
                 CompanyName = Convert.ToString(Scalar("SELECT \"CompnyName\" FROM \"OADM\" LIMIT 1"));
@@ -132,6 +132,7 @@ namespace SAPbobsCOM
             switch (objectType)
             {
                 case BoObjectTypes.BoRecordset: return new Recordset(this);
+                case BoObjectTypes.BoBridge: return new SBObob(this);
                 case BoObjectTypes.oUserTables: return new UserTablesMD(this);
                 case BoObjectTypes.oUserFields: return new UserFieldsMD(this);
                 case BoObjectTypes.oUserKeys: return new UserKeysMD(this);

@@ -31,7 +31,7 @@ namespace SAPbobsCOM
         oBusinessPartners = 2, oUsers = 12, oCreditNotes = 14, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
         oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60,
         oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238,
-        BoRecordset = 300
+        BoRecordset = 300, BoBridge = 301
     }
 
     public enum BoCardTypes { cCustomer = 0, cSupplier = 1, cLid = 2 }

@@ -194,7 +194,7 @@ namespace SAPbouiCOM
             pVal.FormTypeEx = form.TypeEx;
             pVal.FormType = form.Type;
             pVal.FormTypeCount = form.TypeCount;
-            pVal.FormMode = (int)form.Mode;
+            pVal.FormMode = (int)(pVal.ModeAtEvent ?? form.Mode);
             if (ItemEvent == null || !Passes(pVal.EventType, form)) return true;
             return Bubble(ItemEvent.GetInvocationList(), h =>
             {
@@ -300,7 +300,7 @@ namespace SAPbouiCOM
                 data.Add(parts[0], parts[1], BoMenuType.mt_STRING, -1);
             }
             root.Add("1024", "&Window", BoMenuType.mt_POPUP, -1);
-            root.Add("3328", "&Tools", BoMenuType.mt_POPUP, -1);
+            root.Add("3328", "&Tools", BoMenuType.mt_POPUP, -1).SubMenus.Add("3333", "Exchange Rates and Indexes", BoMenuType.mt_STRING, -1);
             root.Add("43520", "&Modules", BoMenuType.mt_POPUP, -1).SubMenus.Add("43535", "&Business Partners", BoMenuType.mt_POPUP, -1);
             root.Add("1536", "&Help", BoMenuType.mt_POPUP, -1);
         }

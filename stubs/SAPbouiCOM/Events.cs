@@ -22,6 +22,9 @@ namespace SAPbouiCOM
         public int FormTypeCount { get; internal set; }
         /// <summary>The form's mode as the number of its <see cref="BoFormMode"/>.</summary>
         public int FormMode { get; internal set; }
+
+        /// <summary>The mode the event reports when it is not the form's current one.</summary>
+        internal BoFormMode? ModeAtEvent { get; set; }
         public string ItemUID { get; internal set; } = string.Empty;
         public string ColUID { get; internal set; } = string.Empty;
         public int Row { get; internal set; } = -1;

@@ -446,6 +446,7 @@ namespace SAPbouiCOM
             if (!_app.RaiseItem(form, E(BoEventTypes.et_ITEM_PRESSED, true))) return;
             var success = true;
             var closeAfter = false;
+            var pressedMode = BoFormMode.fm_OK_MODE;
             switch (item.Specific)
             {
                 case CheckBox box when column == null:
@@ -465,6 +466,7 @@ namespace SAPbouiCOM
                     if (grouped is OptionBtn) Changed(form, item, true);
                     break;
                 case Button _ when uid == "1":
+                    pressedMode = form.Mode;
                     closeAfter = form.Mode == BoFormMode.fm_OK_MODE || form.Mode == BoFormMode.fm_VIEW_MODE;
                     if (!closeAfter) success = Save(form);
                     break;
@@ -473,6 +475,8 @@ namespace SAPbouiCOM
                     break;
             }
             var after = E(BoEventTypes.et_ITEM_PRESSED, false);
+            // The client reports the press of OK/Update with the mode the form had when pressed.
+            if (uid == "1") after.ModeAtEvent = pressedMode;
             after.ActionSuccess = success;
             after.ItemChanged = item.Specific is CheckBox || item.Specific is OptionBtn;
             _app.RaiseItem(form, after);

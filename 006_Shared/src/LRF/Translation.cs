@@ -13,6 +13,7 @@ namespace Shared.LRF
         public static string Export = "Export";
         public static string HanaConverterDisclaimer = "Please check the converted SQL: not every statement can be converted automatically.";
         public static string HanaSql = "HANA SQL";
+        public static string NbServerComponentNeedToBeInstalledAndConfigured = "(NB: the server component needs to be installed and configured)";
         public static string HanaSqlConversionTool = "MSSQL to HANA SQL Conversion Tool";
         public static string Import = "Import";
         public static string MsSql = "MSSQL";

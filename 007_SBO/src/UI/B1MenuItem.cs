@@ -8,7 +8,7 @@ namespace SBO.UI
 	/// A menu of the client: the add-on's own entries and headers, and the client's top menus and
 	/// record menus (find, add, remove, duplicate) by their ids.
 	/// </summary>
-	public class B1MenuItem
+	public partial class B1MenuItem
 	{
 		public const string Find = "1281";
 		public const string Add = "1282";

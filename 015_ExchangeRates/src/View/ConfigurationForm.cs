@@ -10,7 +10,7 @@ namespace ExchangeRates.View
 	using SBO.UI;
 	using SBO.UI.Events;
 	using SBO.UI.FormItems;
-	using SBO.UI.FormItems.B1DBDatasource;
+	using static SBO.UI.FormItems.B1DBDatasource;
 	using Shared.Control;
 	using Shared.Model;
 
@@ -502,6 +502,8 @@ namespace ExchangeRates.View
 				var chbUserIsLoggingInDoNotSet = form.CheckBoxes.AddToPane(ConfigurationForm.PaneLevels.Server, Checkbox.DoNotSetRatesWhenUserLogIn, LRF.Translation.DoNotSetRatesOnUserLogin, "@BOY_EXCHANGE_CONFIG", "U_BOY_DNSRWULI", 300);
 
 				// Buttons
+				form.Buttons.AddOk();
+				form.Buttons.AddCancel();
 				var btnSetRatesNow = form.Buttons.AddBottomRight(Button.SetRatesNow, LRF.Translation.SetRatesNow, 150);
 				btnSetRatesNow.Move(-20, 0);
 				var btnServerCredentials = form.Buttons.Add(Button.CredentialsDialog, "...", 14, 14);

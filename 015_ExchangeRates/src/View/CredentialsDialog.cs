@@ -7,7 +7,7 @@ namespace ExchangeRates.View
 	using SBO.UI;
 	using SBO.UI.Events;
 	using SBO.UI.FormItems;
-	using SBO.UI.FormItems.B1DBDatasource;
+	using static SBO.UI.FormItems.B1DBDatasource;
 
 	public class CredentialsDialog : ModuleFormAdapter
 	{
@@ -108,6 +108,8 @@ namespace ExchangeRates.View
 				var lblUsername = form.StaticTexts.Add(CredentialsDialog.StaticText.Username, SboTranslation.Username, 60);
 				var edUsername = form.EditTexts.Add(CredentialsDialog.EditText.Username, SboTranslation.Username, CredentialsDialog.UserdataSource.Username, 150);
 
+				form.Buttons.AddOk();
+				form.Buttons.AddCancel();
 				// Place items
 				lblUsername.Move(5, 5);
 				edUsername.PlaceRightTo(lblUsername);
