@@ -30,14 +30,18 @@ if [ -z "$state" ]; then
   [ "$state" = "1" ] || { echo "company-db: MariaDB did not start" >&2; exit 1; }
 fi
 
-sql <<'SQL'
+# The company database named in B1_DB (default b1company) is made anew.
+db=$(printf '%s' "${B1_DB:-}" | tr ';' '\n' | sed -n 's/^ *Database *= *//Ip' | head -n 1)
+db=${db:-b1company}
+
+sql <<SQL
 CREATE USER IF NOT EXISTS 'b1'@'localhost' IDENTIFIED BY 'b1';
 CREATE USER IF NOT EXISTS 'b1'@'127.0.0.1' IDENTIFIED BY 'b1';
 GRANT ALL PRIVILEGES ON *.* TO 'b1'@'localhost' WITH GRANT OPTION;
 GRANT ALL PRIVILEGES ON *.* TO 'b1'@'127.0.0.1' WITH GRANT OPTION;
-DROP DATABASE IF EXISTS b1company;
+DROP DATABASE IF EXISTS \`$db\`;
 DROP DATABASE IF EXISTS sbocommon;
-CREATE DATABASE b1company CHARACTER SET utf8mb4;
+CREATE DATABASE \`$db\` CHARACTER SET utf8mb4;
 CREATE DATABASE sbocommon CHARACTER SET utf8mb4;
 SQL
-sql b1company < "$here/SAPbobsCOM/company.sql"
+sql "$db" < "$here/SAPbobsCOM/company.sql"
