@@ -137,6 +137,7 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oUserKeys: return new UserKeysMD(this);
                 case BoObjectTypes.oUserObjectsMD: return new UserObjectsMD(this);
                 case BoObjectTypes.oBusinessPartners: return new BusinessPartners(this);
+                case BoObjectTypes.oItems: return new Items(this);
                 case BoObjectTypes.oUsers: return new Users(this);
                 case BoObjectTypes.oUserPermissionTree: return new UserPermissionTree(this);
                 default: throw new NotSupportedException("DI stand-in: business object " + objectType + " is not available");

@@ -20,6 +20,13 @@ namespace SAPbobsCOM
             _company = company;
         }
 
+        /// <summary>The company's administration defaults (OADM).</summary>
+        public AdminInfo GetAdminInfo()
+        {
+            var row = _company.Rows("SELECT \"DfltCustPT\", \"DfltVendPT\" FROM \"OADM\"").First();
+            return new AdminInfo { DefaultCustomerPaymentTerms = Convert.ToInt32(row["DfltCustPT"]), DefaultVendorPaymentTerms = Convert.ToInt32(row["DfltVendPT"]) };
+        }
+
         public GeneralService GetGeneralService(string udoCode)
         {
             var rows = _company.Rows("SELECT \"Code\", \"TableName\", \"TYPE\", \"CanDelete\", \"CanCancel\", \"CanClose\" FROM \"OUDO\" WHERE \"Code\" = @p0", udoCode);
@@ -284,5 +291,12 @@ namespace SAPbobsCOM
                 throw _company.Error(-e.Number, e.Message);
             }
         }
+    }
+
+    /// <summary>The administration defaults the add-on reads.</summary>
+    public class AdminInfo
+    {
+        public int DefaultCustomerPaymentTerms { get; set; }
+        public int DefaultVendorPaymentTerms { get; set; }
     }
 }

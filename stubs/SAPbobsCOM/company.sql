@@ -306,3 +306,15 @@ INSERT INTO "OVTG" VALUES ('O1', 'Output tax', 'O', 10, 'N'), ('I1', 'Input tax'
 INSERT INTO "OLNG" VALUES (3, 'English (United States)'), (11, 'Danish');
 INSERT INTO "OSHP" VALUES (1, 'Courier');
 INSERT INTO "NNM1" VALUES ('30', 1, 'Primary', 1, 1, NULL, 'N'), ('17', 2, 'Primary', 1, 1, NULL, 'N'), ('13', 3, 'Primary', 1, 1, NULL, 'N');
+-- Quick create (part 018): what a new partner takes and gets (series, group price list and
+-- discount relation, payment terms and defaults of the company), contact and address details.
+ALTER TABLE "OCRD" ADD "Series" INT, ADD "LangCode" INT, ADD "ShipType" INT, ADD "ProjectCod" NVARCHAR(20), ADD "IntrstRate" DECIMAL(19,6) DEFAULT 0,
+  ADD "Discount" DECIMAL(19,6) DEFAULT 0, ADD "DebtLine" DECIMAL(19,6) DEFAULT 0, ADD "HousBnkCry" NVARCHAR(3);
+ALTER TABLE "OCPR" ADD "Tel2" NVARCHAR(20), ADD "Fax" NVARCHAR(20), ADD "Title" NVARCHAR(10);
+ALTER TABLE "OCRG" ADD "PriceList" INT DEFAULT 1, ADD "DiscRel" CHAR(1) DEFAULT 'L';
+ALTER TABLE "NNM1" ADD "DocSubType" NVARCHAR(2) DEFAULT '--', ADD "BeginStr" NVARCHAR(20);
+CREATE TABLE "ONNM" ("ObjectCode" NVARCHAR(20) NOT NULL, "DocSubType" NVARCHAR(2) NOT NULL, "DfltSeries" INT, PRIMARY KEY ("ObjectCode", "DocSubType"));
+ALTER TABLE "OADM" ADD "DfltCustPT" INT DEFAULT -1, ADD "DfltVendPT" INT DEFAULT -1, ADD "DfltLang" INT DEFAULT 3, ADD "DfltSlp" INT DEFAULT -1;
+INSERT INTO "NNM1" ("ObjectCode", "Series", "SeriesName", "InitialNum", "NextNumber", "Locked", "DocSubType", "BeginStr")
+  VALUES ('2', 10, 'Cust', 1, 20001, 'N', 'C', 'C'), ('2', 11, 'Supp', 1, 70001, 'N', 'S', 'S');
+INSERT INTO "ONNM" VALUES ('2', 'C', 10), ('2', 'S', 11);

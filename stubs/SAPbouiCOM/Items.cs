@@ -218,6 +218,7 @@ namespace SAPbouiCOM
         public DataBind DataBind => Slot.DataBind;
         public BoExpandType ExpandType { get; set; } = BoExpandType.et_ValueOnly;
         public string Value => Slot.Get();
+        public int TabOrder { get; set; }
 
         /// <summary>The chosen valid value, or null when the value is none of them.</summary>
         public ValidValue Selected => ValidValues.Find(Slot.Get());
@@ -355,6 +356,9 @@ namespace SAPbouiCOM
             _values.Add(validValue);
             return validValue;
         }
+
+        [System.Runtime.CompilerServices.IndexerName("ByIndex")]
+        public ValidValue this[int index] => Item(index, BoSearchKey.psk_Index);
 
         public ValidValue Item(object Index, BoSearchKey SearchKey = BoSearchKey.psk_ByValue)
         {

@@ -5,6 +5,7 @@
 //   select <form> <item> <value> | check <form> <item> | press <form> <item> [<column> <row>]
 //   choose <form> <item> [<column> <row>] <value> | rightclick <form> <item> [<column> <row>] [then <action>]
 //   (the action after "then" is done while the context menu is open, e.g. "then menu <menuUid>")
+//   key <form> <item> [<column> <row>] <charCode> (e.g. 35 = End)
 //   close <form> | dump [<form>] | menus | quit
 // <form> is a form's UID or type (the newest form of that type). Values with blanks go in quotes.
 using System;
@@ -107,6 +108,7 @@ namespace SAPbouiCOM
                 case "select": Need(a, 3); Select(FormOf(a[0]), a[1], a[2]); break;
                 case "check": Need(a, 2); Check(FormOf(a[0]), a[1]); break;
                 case "press": Need(a, 2); Cell(a, 4, (f, i, c, r, v) => Press(f, f.Items.Item(i), c, r, false)); break;
+                case "key": Need(a, 3); Cell(a, 5, (f, i, c, r, v) => Key(f, i, c, r, int.Parse(v))); break;
                 case "choose": Need(a, 3); Cell(a, 5, Choose); break;
                 case "rightclick":
                     var then = a.IndexOf("then");
@@ -325,6 +327,13 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Types a value into an item or a cell: the value changes, then validate (before, after) and lost focus.</summary>
+        /// <summary>A key pressed in an item (or a matrix cell), by its character code (35 = End).</summary>
+        private void Key(Form form, string uid, string column, int row, int charPressed)
+        {
+            if (!_app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_KEY_DOWN, BeforeAction = true, ItemUID = uid, ColUID = column ?? string.Empty, Row = row, CharPressed = charPressed })) return;
+            _app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_KEY_DOWN, ActionSuccess = true, ItemUID = uid, ColUID = column ?? string.Empty, Row = row, CharPressed = charPressed });
+        }
+
         private void Type(Form form, string uid, string column, int row, string value)
         {
             var item = form.Items.Item(uid);

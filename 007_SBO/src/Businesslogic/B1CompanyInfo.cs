@@ -28,6 +28,10 @@ namespace SBO.Businesslogic
 
         public CompanyAddress Address { get; private set; }
 
+        /// <summary>The default language and sales employee of new partners (OADM).</summary>
+        public int DefaultLanguage { get; private set; }
+        public int DefaultSalesEmployee { get; private set; }
+
         /// <summary>
         /// The company's default house bank (OADM.DflBnkCode with its name from ODSC).
         /// </summary>
@@ -65,6 +69,15 @@ namespace SBO.Businesslogic
                     info.Bank.Branch = row.GetValueAsString(2);
                     info.PayInForm.Type = row.GetValueAsString(3);
                     info.PayInForm.Number = row.GetValueAsString(4);
+                    break;
+                }
+            }
+            using (var reader = DataLayer.GetConfiguredReadOnlyInstance().GetRecords("SELECT \"DfltLang\", \"DfltSlp\" FROM \"OADM\""))
+            {
+                foreach (var row in reader.Rows)
+                {
+                    info.DefaultLanguage = row.GetValueAsInteger(0);
+                    info.DefaultSalesEmployee = row.GetValueAsInteger(1);
                     break;
                 }
             }

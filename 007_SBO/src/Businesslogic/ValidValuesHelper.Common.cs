@@ -8,7 +8,7 @@ namespace SBO.Businesslogic
         /// <summary>
         /// Valid values read from the company's master data, each call anew.
         /// </summary>
-        public static class Common
+        public static partial class Common
         {
             /// <summary>
             /// The customer groups (OCRG of type "C"): group code and name, by name.

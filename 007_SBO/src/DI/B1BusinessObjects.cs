@@ -26,6 +26,11 @@ namespace SBO.DI
             }
         }
 
+        public static class Items
+        {
+            public static SAPbobsCOM.Items TemplateObject => (SAPbobsCOM.Items)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oItems);
+        }
+
         public static class Users
         {
             public static SAPbobsCOM.Users TemplateObject => (SAPbobsCOM.Users)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oUsers);

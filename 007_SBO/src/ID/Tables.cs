@@ -96,6 +96,22 @@ namespace SBO.ID
         }
 
         /// <summary>
+        /// Whether the form type is a sales document (quotation to A/R down payment and request).
+        /// </summary>
+        public static bool IsSalesDocument(string formType)
+        {
+            return new[] { "149", "139", "140", "180", "133", "60091", "179", "65300", "65308", "60090", "60092" }.Contains(formType);
+        }
+
+        /// <summary>
+        /// Whether the form type is a purchase document (request to A/P down payment and request).
+        /// </summary>
+        public static bool IsPurchaseDocument(string formType)
+        {
+            return new[] { "1470000200", "540000988", "142", "143", "182", "141", "181", "65301", "65309" }.Contains(formType);
+        }
+
+        /// <summary>
         /// The form type of the screen of a header table, or null when unknown.
         /// </summary>
         public static string GetFromTable(string table)

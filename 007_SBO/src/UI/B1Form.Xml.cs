@@ -106,9 +106,14 @@ namespace SBO.UI
         /// layout is saved hidden and with a neutral uid, so every load shows it fresh.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SaveToXML()
+        public void SaveToXML() => SaveToXML(GetXmlCachePath(TypeEx));
+
+        /// <summary>
+        /// Saves the form's layout to the given XML file (a cache a module keeps itself).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SaveToXML(string path)
         {
-            var path = GetXmlCachePath(TypeEx);
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));

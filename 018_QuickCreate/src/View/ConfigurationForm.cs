@@ -11,7 +11,6 @@ using SBO.AddonLogic;
 using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
-using Elderix.Utilities.Extensions.String;
 
 #endregion
 
@@ -359,6 +358,8 @@ namespace QuickCreate.View
                 var bpCustomizeButton = f.Buttons.Add(Buttons.BpCustomize, "...", 20, 14);
                 var setAsDefaultProvider = f.Buttons.Add(Buttons.SetDefaultProvider, Translation.SetDefault);
                 var openConfigurationForm = f.Buttons.Add(Buttons.Configure, Translation.Configure);
+                f.Buttons.AddOk();
+                f.Buttons.AddCancel();
 
                 // Matrix
                 var providerMatrix = f.Matrixes.Add(Matrix.Lines.Uid, 250, 200);

@@ -489,7 +489,7 @@ namespace QuickCreate.View
 				form.SetTabOrder(numberSeriesCombobox, cardCodeEditText, cardTypeCombobox, cardNameEditText);
 				cardNameTextLabel.LinkTo(cardNameEditText);
 				// Only OK mode is supported, so the form is used purely for entry.
-				form.SupportedModes = BoAutoFormMode.afm_Ok;
+				form.SupportedModes = (int)BoAutoFormMode.afm_Ok;
 				form.ActiveItem = EditTexts.Code;
 
 
@@ -699,7 +699,7 @@ namespace QuickCreate.View
 
 		private static void SetDefaultValuePaymentTerms(BoCardTypes defaultCardType, B1Form f)
 		{
-			AdminInfo adminInfo = Connection.SboCompany.GetCompanyService().GetAdminInfo();
+			AdminInfo adminInfo = SBO.DI.Connection.SboCompany.GetCompanyService().GetAdminInfo();
 			// Suppliers receive the company's default vendor payment terms. Customers and leads
 			// receive the default customer terms.
 			var defaultPaymentTerms = defaultCardType == BoCardTypes.cSupplier

@@ -35,6 +35,11 @@ namespace SBO.UI.Events
         public bool ItemChanged => RawEventInfo.ItemChanged;
         public int CharPressed => RawEventInfo.CharPressed;
         public BoModifiersEnum Modifiers => RawEventInfo.Modifiers;
+        public bool IsFormModeAdd => FormMode == BoFormMode.fm_ADD_MODE;
+        public bool IsFormModeOK => FormMode == BoFormMode.fm_OK_MODE;
+        public bool IsFormModeUpdate => FormMode == BoFormMode.fm_UPDATE_MODE;
+        public bool IsFormTypeSalesDocument => SBO.ID.FormType.IsSalesDocument(FormTypeEx);
+        public bool IsFormTypePurchaseDocument => SBO.ID.FormType.IsPurchaseDocument(FormTypeEx);
 
         /// <summary>
         /// The choose-from-list's uid and the rows the user chose, on a choose-from-list event.
@@ -47,6 +52,20 @@ namespace SBO.UI.Events
             {
                 var selected = (RawEventInfo as ChooseFromListEvent)?.SelectedObjects;
                 return selected == null ? null : new B1DataTable(selected);
+            }
+        }
+
+        /// <summary>
+        /// Stops a click on a column title of the form's matrix (row 0) from selecting the column
+        /// (of the given column only, when one is named).
+        /// </summary>
+        public void DisableMatrixColumnSelectEx(string formType, string matrixUid, string columnUid = null)
+        {
+            if (FormTypeEx == formType && ItemUID == matrixUid && BeforeAction && Row == 0
+                && (EventType == BoEventTypes.et_CLICK || EventType == BoEventTypes.et_ITEM_PRESSED)
+                && (columnUid == null || ColUID == columnUid))
+            {
+                BubbleEvent = false;
             }
         }
 

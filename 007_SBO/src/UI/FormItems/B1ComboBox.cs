@@ -97,6 +97,10 @@ namespace SBO.UI.FormItems
         /// <summary>
         /// Removes every valid value.
         /// </summary>
+        public int TabOrder { get { return InnerComboBox.TabOrder; } set { InnerComboBox.TabOrder = value; } }
+
+        public void Clear() => ClearValidValues();
+
         public void ClearValidValues()
         {
             InnerComboBox.ValidValues.Clear();

@@ -84,6 +84,16 @@ namespace SBO.UI.FormItems
         public DataBind DataBind { get { return InnerEditText.DataBind; } }
 
         /// <summary>
+        /// The value of the data source the field is bound to (rather than the shown text).
+        /// </summary>
+        public string GetDataSourceValueAsString()
+        {
+            return string.IsNullOrEmpty(DataBind.TableName)
+                       ? InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString
+                       : InnerB1Form.DBDatasources[DataBind.TableName].GetValueAsString(DataBind.Alias);
+        }
+
+        /// <summary>
         /// Sets the user datasource the field is bound to, so the field shows the value
         /// (DateTime.MinValue empties a date).
         /// </summary>

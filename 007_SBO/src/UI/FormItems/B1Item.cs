@@ -37,6 +37,7 @@ namespace SBO.UI.FormItems
         /// The form the item is on.
         /// </summary>
         public B1Form InnerB1Form { get { return _innerB1Form; } }
+        public B1Form InnerForm { get { return _innerB1Form; } }
 
         public string UniqueID { get { return _innerItem.UniqueID; } }
         public BoFormItemTypes Type { get { return _innerItem.Type; } }

@@ -15,6 +15,32 @@ namespace SBO.UI.FormItems
             return GetDataSourceValue(comboBox, comboBox.DataBind);
         }
 
+        public static string GetDataSourceValueAsString(this B1CheckBox checkBox)
+        {
+            return GetDataSourceValue(checkBox, checkBox.DataBind);
+        }
+
+        /// <summary>
+        /// Sets the bound data source, so the combo box shows the value.
+        /// </summary>
+        public static void SetDatasourceValue(this B1ComboBox comboBox, string value)
+        {
+            var dataBind = comboBox.DataBind;
+            if (string.IsNullOrEmpty(dataBind.TableName))
+                comboBox.InnerB1Form.UserDatasources[dataBind.Alias].ValueAsString = value ?? string.Empty;
+            else
+                comboBox.InnerB1Form.DBDatasources[dataBind.TableName].SetValue(dataBind.Alias, value ?? string.Empty);
+        }
+
+        public static void LinkToLinkButton(this B1ComboBox comboBox, B1LinkedButton linkedButton)
+        {
+            linkedButton.LinkTo(comboBox.UniqueID);
+            linkedButton.Width = 12;
+            linkedButton.Height = comboBox.Height;
+            linkedButton.Top = comboBox.Top;
+            linkedButton.Left = comboBox.Left - 13;
+        }
+
         public static int GetDataSourceValueAsInteger(this B1ComboBox comboBox)
         {
             return B1ValueText.ToInteger(GetDataSourceValue(comboBox, comboBox.DataBind));

@@ -144,6 +144,32 @@ namespace SBO.UI.FormItems
             return _matrix.AddColumn(uid, type, title, width, editable);
         }
 
+        /// <summary>Adds an edit-text column bound to a data source field (width 0 or not visible: hidden but bound).</summary>
+        public B1MatrixColumn AddEditText(string uid, string title, int width, bool editable, bool visible, string table = null, string alias = null)
+        {
+            return AddBound(uid, BoFormItemTypes.it_EDIT, title, width, editable, visible, table, alias);
+        }
+
+        /// <summary>Adds a check-box column bound to a data source field.</summary>
+        public B1MatrixColumn AddCheckBox(string uid, string title, int width, bool editable, bool visible, string table = null, string alias = null)
+        {
+            var column = AddBound(uid, BoFormItemTypes.it_CHECK_BOX, title, width, editable, visible, table, alias);
+            column.ValOn = "Y";
+            column.ValOff = "N";
+            return column;
+        }
+
+        private B1MatrixColumn AddBound(string uid, BoFormItemTypes type, string title, int width, bool editable, bool visible, string table, string alias)
+        {
+            var column = _matrix.AddColumn(uid, type, title, width, editable);
+            column.Visible = visible;
+            if (alias != null)
+            {
+                column.DataBind.SetBound(true, table ?? string.Empty, alias);
+            }
+            return column;
+        }
+
         public IEnumerator<B1MatrixColumn> GetEnumerator()
         {
             return _matrix.InnerMatrix.Columns.Cast<Column>().Select(c => new B1MatrixColumn(_matrix, c)).GetEnumerator();
@@ -180,6 +206,23 @@ namespace SBO.UI.FormItems
         public bool DisplayDesc { get { return InnerColumn.DisplayDesc; } set { InnerColumn.DisplayDesc = value; } }
         public bool RightJustified { get { return InnerColumn.RightJustified; } set { InnerColumn.RightJustified = value; } }
         public DataBind DataBind { get { return InnerColumn.DataBind; } }
+
+        /// <summary>The bound data source's value (of the row last read with GetLineData).</summary>
+        public string GetDataSourceValueAsString()
+        {
+            return string.IsNullOrEmpty(DataBind.TableName)
+                       ? _matrix.InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString
+                       : _matrix.InnerB1Form.DBDatasources[DataBind.TableName].GetValueAsString(DataBind.Alias);
+        }
+
+        /// <summary>Sets the bound data source's value (written to a row with SetLineData).</summary>
+        public void SetDatasourceValue(string value)
+        {
+            if (string.IsNullOrEmpty(DataBind.TableName))
+                _matrix.InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString = value ?? string.Empty;
+            else
+                _matrix.InnerB1Form.DBDatasources[DataBind.TableName].SetValue(DataBind.Alias, value ?? string.Empty);
+        }
         public SAPbouiCOM.ValidValues ValidValues { get { return InnerColumn.ValidValues; } }
         public BoExpandType ExpandType { get { return InnerColumn.ExpandType; } set { InnerColumn.ExpandType = value; } }
         public string ChooseFromListUID { get { return InnerColumn.ChooseFromListUID; } set { InnerColumn.ChooseFromListUID = value; } }
@@ -332,6 +375,7 @@ namespace SBO.UI.FormItems
         /// The row number (1-based).
         /// </summary>
         public int Row { get; private set; }
+        public int RowIndex { get { return Row; } }
 
         public bool IsSelected { get { return _matrix.IsRowSelected(Row); } }
 

@@ -1,0 +1,14 @@
+namespace SBO.AddonLogic.LRF
+{
+    /// <summary>
+    /// Framework texts used by quick create.
+    /// </summary>
+    public static partial class SboTranslation
+    {
+        public static string Active = "Active";
+        public static string Add = "Add";
+        public static string Default = "Default";
+        public static string Lead = "Lead";
+        public static string Supplier = "Supplier";
+    }
+}

@@ -1,0 +1,13 @@
+namespace QuickCreate.Model
+{
+    /// <summary>
+    /// The partner types the quick-create form offers for a calling form.
+    /// </summary>
+    public enum AllowedBusinessPartnerTypes
+    {
+        All,
+        OnlyCustomers,
+        OnlySuppliers,
+        LeadsAndCustomers
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using SBO;
+using SBO.AddonLogic;
+using SBO.DataAccess;
+using Xunit;
+
+namespace Tests.QuickCreate
+{
+    /// <summary>
+    /// Quick create (part 018, no licence check): a business partner or an item from End on an
+    /// empty code, and its configuration.
+    /// </summary>
+    public class QuickCreateTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Sql("DELETE FROM \"CRD1\" WHERE \"CardCode\" LIKE 'QC%'; DELETE FROM \"OCPR\" WHERE \"CardCode\" LIKE 'QC%'; DELETE FROM \"OCRD\" WHERE \"CardCode\" LIKE 'QC%'; DELETE FROM \"OITM\" WHERE \"ItemCode\" LIKE 'QC%'");
+            Sql("UPDATE \"@BOY_23_QCCFG\" SET \"U_BOY_UCCBP\" = 'Y', \"U_BOY_BP_UBTANDST\" = 'N', \"U_BOY_UCCITM\" = 'Y', \"U_BOY_BP_CFTID\" = 'N'");
+        }
+
+        private static void Sql(string sql)
+        {
+            DataLayer.ExecuteCommand(sql, QueryParsingOptions.NoConversion);
+        }
+
+        private static string Run(params string[] actions)
+        {
+            return Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new global::QuickCreate.Module(addonData));
+                return modules;
+            }, actions);
+        }
+
+        [Fact]
+        public void End_on_an_empty_partner_code_opens_quick_create_and_Add_creates_the_partner_with_contact_and_addresses()
+        {
+            Run("quit");
+            Sql("UPDATE \"@BOY_23_QCCFG\" SET \"U_BOY_BP_UBTANDST\" = 'Y'");
+
+            var output = Run("open 134", "menu 1282", "key 134 5 35", "dump BOY_23_01",
+                "select BOY_23_01 BOY_CB1 -1", "set BOY_23_01 BOY_23_14 QC1", "set BOY_23_01 BOY_23_15 \"Quick Partner\"", "set BOY_23_01 BOY_23_16 \"Main St 1\"",
+                "set BOY_23_01 BOY_23_18 Springfield", "set BOY_23_01 BOY_23_74 \"Jane Doe\"", "press BOY_23_01 BOY_23_31", "dump 134", "quit");
+
+            Assert.True(output.Contains("type=BOY_23_01 title=\"Quick Create\""), output);
+            Assert.True(output.Contains("[item] 5 it_EDIT \"QC1\""), output);
+            Assert.Equal("Quick Partner", DataLayer.GetValueAsString("SELECT \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" = 'QC1'"));
+            Assert.Equal(1, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OCPR\" WHERE \"CardCode\" = 'QC1' AND \"Name\" = 'Jane Doe'"));
+            Assert.Equal(2, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"CRD1\" WHERE \"CardCode\" = 'QC1' AND \"Street\" = 'Main St 1' AND \"City\" = 'Springfield'"));
+        }
+    
+        [Fact]
+        public void An_empty_name_is_refused_and_no_partner_is_added()
+        {
+            var output = Run("open 134", "menu 1282", "key 134 7 35", "select BOY_23_01 BOY_CB1 -1", "set BOY_23_01 BOY_23_14 QC2",
+                "press BOY_23_01 BOY_23_31", "quit");
+
+            Assert.True(output.Contains("[status:error] Enter a business partner name"), output);
+            Assert.Equal(0, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OCRD\" WHERE \"CardCode\" = 'QC2'"));
+        }
+
+        [Fact]
+        public void The_configuration_saves_its_switches_and_providers()
+        {
+            var output = Run("menu BOY_23_QCCONF", "check BOY_23_QCC BOY_S2", "check BOY_23_QCC BOY_S4", "press BOY_23_QCC BOY_M1 BOY_M1D 1", "press BOY_23_QCC 1", "quit");
+
+            Assert.False(output.Contains("[script]"), output);
+            Assert.Equal("N", DataLayer.GetValueAsString("SELECT \"U_BOY_UCCBP\" FROM \"@BOY_23_QCCFG\""));
+            Assert.Equal("Y", DataLayer.GetValueAsString("SELECT \"U_BOY_BP_CFTID\" FROM \"@BOY_23_QCCFG\""));
+            Assert.Equal("Y", DataLayer.GetValueAsString("SELECT \"U_BOY_ISACTIVE\" FROM \"@BOY_23_QCP\" WHERE \"Code\" = '2'"));
+            Assert.Equal(4, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"@BOY_23_QCP\""));
+        }
+
+        [Fact]
+        public void End_on_an_empty_item_code_quick_creates_the_item()
+        {
+            var output = Run("open 150", "menu 1282", "key 150 5 35", "set BOY_23_02 BOY_23_I1 QCI1", "set BOY_23_02 BOY_23_I2 \"Quick Item\"",
+                "press BOY_23_02 BOY_23_IA", "dump 150", "quit");
+
+            Assert.True(output.Contains("[item] 5 it_EDIT \"QCI1\""), output);
+            Assert.Equal("Quick Item", DataLayer.GetValueAsString("SELECT \"ItemName\" FROM \"OITM\" WHERE \"ItemCode\" = 'QCI1'"));
+        }
+    }
+}
