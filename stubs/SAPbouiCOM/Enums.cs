@@ -72,7 +72,8 @@ namespace SAPbouiCOM
         fm_OK_MODE = 1,
         fm_UPDATE_MODE = 2,
         fm_ADD_MODE = 3,
-        fm_VIEW_MODE = 4
+        fm_VIEW_MODE = 4,
+        fm_PRINT_MODE = 5
     }
 
     /// <summary>Bit set of form modes (FormSpy reads 1 OK, 2 Add, 4 Find, 8 View, -1 all).</summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using SBO.Businesslogic.UdfHelper;
+using Udf = SBO.Businesslogic.UdfHelper.Udf;
 
 namespace ValidationSystem.Model
 {

@@ -1,0 +1,107 @@
+namespace ValidationSystem.LRF
+{
+	/// <summary>
+	/// The validation system's user-visible texts, in English.
+	/// </summary>
+	public static class Translation
+	{
+		public static string ActiveWithShortcut = "Active with shortcut";
+		public static string AddB1ValidationConfiguration = "Add B1 Validation configuration";
+		public static string AddContent = "Add content";
+		public static string AddLineWithShortcut = "Add line with shortcut";
+		public static string AddNewTab = "Add new tab";
+		public static string AddOkUpdate = "Add OK update";
+		public static string AddUpdate = "Add update";
+		public static string AfterSap = "After the client";
+		public static string Alt = "Alt";
+		public static string AreYouSureYouWantRemoveThisConfiguration = "Are you sure you want remove this configuration";
+		public static string B1ValidationConfiguration = "B1 validation configuration";
+		public static string B1Validations = "B1 validations";
+		public static string BeforeSap = "Before the client";
+		public static string CharPressed = "Char pressed";
+		public static string CommonCharPressedTip = "Common char pressed tip";
+		public static string CommonFormTypeTip = "Common form type tip";
+		public static string CommonMenuUidTip = "Common menu uid tip";
+		public static string CommonSqlStructures = "Common SQL structures";
+		public static string ComparetypeContainsCanOnlyUseFormatTypeString = "Comparetype contains can only use format type string";
+		public static string ComparetypeEndsWithCanOnlyUseFormatTypeString = "Comparetype ends with can only use format type string";
+		public static string ComparetypeLessThanCannotBeUsedWithStrings = "Comparetype less than cannot be used with strings";
+		public static string ComparetypeNotContainsCanOnlyUseFormatTypeString = "Comparetype not contains can only use format type string";
+		public static string ComparetypeStartsWithCanOnlyUseFormatTypeString = "Comparetype starts with can only use format type string";
+		public static string ConditionResult = "Condition result";
+		public static string CreateNewTab = "Create new tab";
+		public static string CreateNewTabIsNotSupportedOnThisWindow = "Create new tab is not supported on this window";
+		public static string CreatingConfigurationPleaseWait = "Creating configuration please wait";
+		public static string Ctrl = "Ctrl";
+		public static string CurrentConfigurationDoesNotIncludeAFormtype = "Current configuration does not include a formtype";
+		public static string DoesNotContain = "Does not contain";
+		public static string DoesNotEndWith = "Does not end with";
+		public static string DoesNotStartWith = "Does not start with";
+		public static string DotNETCode = "Dot net code";
+		public static string EditB1ValidationConfigurations = "Edit B1 Validation configurations";
+		public static string EditTab = "Edit tab";
+		public static string EndWith = "End with";
+		public static string EqualsWith = "Equals with";
+		public static string ErrorDuringUseOfB1ValidationSystem = "Error during use of B1 Validation system";
+		public static string ErrorWhileDuplicatingData = "Error while duplicating data";
+		public static string Event = "Event";
+		public static string False = "False";
+		public static string FormMode = "Form mode";
+		public static string FunctionToExecute = "Function to execute";
+		public static string HistoryMode = "History mode";
+		public static string Modifier = "Modifier";
+		public static string NameOfTab = "Name of tab";
+		public static string NameOrASortNumberIsMissing = "Name or a sort number is missing";
+		public static string NoConditionJustExecuteFunction = "No condition just execute function";
+		public static string OkAndHistory = "Ok and history";
+		public static string OkAndHistoryAndReadOnly = "Ok and history and read only";
+		public static string OkAndReadOnly = "Ok and read only";
+		public static string OkUpdate = "Ok update";
+		public static string OpenConfigurationAfterCreateForAdvancedOptions = "Open configuration after create for advanced options";
+		public static string Other = "Other";
+		public static string OtherEvent = "Other event";
+		public static string PleaseEnterNameOfTab = "Please enter name of tab";
+		public static string ReadOnly = "Read only";
+		public static string RemoveLineWithShortcut = "Remove line with shortcut";
+		public static string RemoveTab = "Remove tab";
+		public static string ReplaceCurrentSql = "Replace current SQL";
+		public static string Row = "Row";
+		public static string Shift = "Shift";
+		public static string SimpleColumnOptional = "Simple column optional";
+		public static string SimpleCondition = "Simple condition";
+		public static string SimpleItem = "Simple item";
+		public static string SimpleUniversalFunctionToExecute = "Simple universal function to execute";
+		public static string SimpleValueToCompare = "Simple value to compare";
+		public static string Sort = "Sort";
+		public static string SqlCondition = "Sql condition";
+		public static string StringAka0 = "Text";
+		public static string TabCreatedSuccessfullyPleaseCloseTheWindowWhereTheTabHasBeenCreated = "Tab created successfully please close the window where the tab has been created";
+		public static string TabName = "Tab name";
+		public static string TheMenuEventYouNeedToSpecifyAMenuUid = "The menu event you need to specify a menu uid";
+		public static string Trigger = "Trigger";
+		public static string True = "True";
+		public static string UniversalFunctionToExecute = "Universal function to execute";
+		public static string UseToTargetMultipleFormsItemsMenus = "Use to target multiple forms items menus";
+		public static string ValueTypeExecutionFunction = "Value type execution function";
+		public static string WarningThisUniversalFunctionOfTypeContentCreator = "Warning this universal function of type content creator";
+		public static string WhenAMenuitemIsPressedFromThisWindow = "When a menuitem is pressed from this window";
+		public static string WhenChoosingNoConditionANoConditionUniversalFunctionMustBeSet = "When choosing no condition a no condition universal function must be set";
+		public static string WhenChoosingSimpleConditionAnItemAndAUniversalFunctionMustBeSet = "When choosing simple condition an item and a universal function must be set";
+		public static string WhenChoosingSqlConditionASqlStatementMustBeSet = "When choosing SQL condition a SQL statement must be set";
+		public static string WhenChoosingSqlConditionAtLeastOneConditionresultLineMustBeAdded = "When choosing SQL condition at least one conditionresult line must be added";
+		public static string WhenDataIsAddedFromThisWindow = "When data is added from this window";
+		public static string WhenDataIsDeletedFromThisWindow = "When data is deleted from this window";
+		public static string WhenDataIsLoadedIntoThisWindow = "When data is loaded into this window";
+		public static string WhenDataIsUpdateFromThisWindow = "When data is update from this window";
+		public static string WhenItemColumnComparisonType = "When item column comparison type";
+		public static string WhenThisItemIsPressedAfterSap = "When this {0} is pressed after the client";
+		public static string WhenThisItemIsPressedBeforeSap = "When this {0} is pressed before the client";
+		public static string WhenThisItemIsValidated = "When this {0} is validated";
+		public static string WhenThisItemSelectsANewValue = "When this {0} selects a new value";
+		public static string WhenThisItemsGoldenArrowIsPressed = "When this {0}'s golden arrow is pressed";
+		public static string WhenThisItemsPickerIsPressed = "When this {0}'s picker is pressed";
+		public static string WhenThisWindowHasBeenClosed = "When this window has been closed";
+		public static string WhenThisWindowIsAboutToClose = "When this window is about to close";
+		public static string WhenThisWindowOpens = "When this window opens";
+	}
+}
