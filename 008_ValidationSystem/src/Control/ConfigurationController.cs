@@ -59,26 +59,33 @@ namespace ValidationSystem.Control
 				foreach (var row in reader.Rows)
 				{
 					int docEntry = row.GetValueAsInteger("DocEntry");
-					var trigger = new ValidationConfigTrigger(row.GetValueAsString("U_BOY_FORM"), row.GetValueAsString("U_BOY_ITM"), row.GetValueAsString("U_BOY_COL"),
-					                                          row.GetValueAsInteger("U_BOY_ROW"), row.GetValueAsString("U_BOY_MENU"), (ValidationFormMode)row.GetValueAsInteger("U_BOY_MODE"),
-					                                          (BoEventTypes)row.GetValueAsInteger("U_BOY_EVT"), (Validation3State)row.GetValueAsInteger("U_BOY_BEA"),
-					                                          (Validation3State)row.GetValueAsInteger("U_BOY_ACS"), (Validation3State)row.GetValueAsInteger("U_BOY_ITC"),
-					                                          (Validation3State)row.GetValueAsInteger("U_BOY_INE"), (Validation3State)row.GetValueAsInteger("U_BOY_BBE"),
-					                                          row.GetValueAsInteger("U_BOY_CHP"), (BoModifiersEnum)row.GetValueAsInteger("U_BOY_MODI"));
-					var simple = new ValidationConfigSimpleCondition(row.GetValueAsString("U_BOY_SITM"), row.GetValueAsString("U_BOY_SCOL"), (ValidationComparer)row.GetValueAsInteger("U_BOY_SCOM"),
-					                                                 row.GetValueAsString("U_BOY_SVAL"), (DynamicItemDataFormatType)row.GetValueAsInteger("U_BOY_STYP"), row.GetValueAsString("U_BOY_SUF"));
-					var sql = new ValidationConfigSqlCondition(row.GetValueAsString("U_BOY_ASQL"), lines.ContainsKey(docEntry) ? lines[docEntry] : new List<ValidationConfigLine>());
-					int userSetting;
-					int.TryParse(row.GetValueAsString("U_BOY_USRS"), out userSetting);
-
-					collection.Add(new ValidationConfig(docEntry, row.GetValueAsString("U_BOY_NAME"), row.GetValueAsInteger("U_BOY_SORT"), row.GetValueAsString("U_BOY_USR"), (UserSetting)userSetting,
-					                                    trigger, (ValidationConditionType)row.GetValueAsInteger("U_BOY_TYPE"), new ValidationConfigNoCondition(row.GetValueAsString("U_BOY_NUP")),
-					                                    simple, sql, row.GetValueAsString("U_BOY_COMM"), row.GetValueAsString("U_BOY_AKT") != "N", row.GetValueAsString("U_BOY_CATE")));
+					collection.Add(CreateConfiguration(docEntry, row.GetValueAsString, lines.ContainsKey(docEntry) ? lines[docEntry] : new List<ValidationConfigLine>()));
 				}
 			}
 
 			_cache = collection;
 			return collection;
+		}
+
+		/// <summary>
+		/// A rule from its stored field values (U_BOY_… by name), as read from the table or a file.
+		/// </summary>
+		public static ValidationConfig CreateConfiguration(int docEntry, Func<string, string> value, List<ValidationConfigLine> lines)
+		{
+			Func<string, int> number = field =>
+			{
+				double parsed;
+				return double.TryParse(value(field), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out parsed) ? (int)parsed : 0;
+			};
+			var trigger = new ValidationConfigTrigger(value("U_BOY_FORM"), value("U_BOY_ITM"), value("U_BOY_COL"), number("U_BOY_ROW"), value("U_BOY_MENU"),
+			                                          (ValidationFormMode)number("U_BOY_MODE"), (BoEventTypes)number("U_BOY_EVT"), (Validation3State)number("U_BOY_BEA"),
+			                                          (Validation3State)number("U_BOY_ACS"), (Validation3State)number("U_BOY_ITC"), (Validation3State)number("U_BOY_INE"),
+			                                          (Validation3State)number("U_BOY_BBE"), number("U_BOY_CHP"), (BoModifiersEnum)number("U_BOY_MODI"));
+			var simple = new ValidationConfigSimpleCondition(value("U_BOY_SITM"), value("U_BOY_SCOL"), (ValidationComparer)number("U_BOY_SCOM"), value("U_BOY_SVAL"),
+			                                                 (DynamicItemDataFormatType)number("U_BOY_STYP"), value("U_BOY_SUF"));
+			return new ValidationConfig(docEntry, value("U_BOY_NAME"), number("U_BOY_SORT"), value("U_BOY_USR"), (UserSetting)number("U_BOY_USRS"), trigger,
+			                            (ValidationConditionType)number("U_BOY_TYPE"), new ValidationConfigNoCondition(value("U_BOY_NUP")), simple,
+			                            new ValidationConfigSqlCondition(value("U_BOY_ASQL"), lines), value("U_BOY_COMM"), value("U_BOY_AKT") != "N", value("U_BOY_CATE"));
 		}
 
 		/// <summary>

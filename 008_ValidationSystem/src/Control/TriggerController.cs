@@ -40,46 +40,17 @@ namespace ValidationSystem.Control
 
 		public void HandleItemEvent(B1ItemEvent pVal, B1Form eventForm)
 		{
-			foreach (ValidationConfig config in ConfigurationController.GetConfigurations().GetConfigsByFromType(pVal.FormTypeEx))
-			{
-				ValidationConfigTrigger trigger = config.Trigger;
-				if (trigger.EventType != pVal.EventType || !IsRelevant(config, eventForm, pVal.BeforeAction, pVal.ActionSuccess, pVal.InnerEvent, pVal.BubbleEvent)
-				    || !Matches(trigger.ItemChanged, pVal.ItemChanged)
-				    || !MatchesText(trigger.ItemUid, pVal.ItemUID) || !MatchesText(trigger.ColumnUid, pVal.ColUID)
-				    || (trigger.RowIndex > 0 && trigger.RowIndex != pVal.Row)
-				    || (trigger.CharPressed != 0 && (trigger.CharPressed != pVal.CharPressed || trigger.CharPressedModifiers != pVal.Modifiers)))
-				{
-					continue;
-				}
-				Run(config, pVal, eventForm, pVal.Row);
-			}
+			Run(GetFunctionsToRun(pVal, eventForm), pVal, eventForm);
 		}
 
 		public void HandleFormDataEvent(B1FormDataEvent pVal, B1Form eventForm)
 		{
-			foreach (ValidationConfig config in ConfigurationController.GetConfigurations().GetConfigsByFromType(eventForm.TypeEx))
-			{
-				if (config.Trigger.EventType == pVal.EventType && IsRelevant(config, eventForm, pVal.BeforeAction, pVal.ActionSuccess, false, pVal.BubbleEvent))
-				{
-					Run(config, pVal, eventForm, 0);
-				}
-			}
+			Run(GetFunctionsToRun(pVal, eventForm), pVal, eventForm);
 		}
 
 		public void HandleMenuEvent(B1MenuEvent pVal, B1Form eventForm)
 		{
-			if (eventForm == null)
-			{
-				return;
-			}
-			foreach (ValidationConfig config in ConfigurationController.GetConfigurations().GetConfigsByFromType(eventForm.TypeEx))
-			{
-				if (config.Trigger.EventType == BoEventTypes.et_MENU_CLICK && MatchesText(config.Trigger.MenuUid, pVal.MenuUID)
-				    && IsRelevant(config, eventForm, pVal.BeforeAction, !pVal.BeforeAction, pVal.InnerEvent, pVal.BubbleEvent))
-				{
-					Run(config, pVal, eventForm, 0);
-				}
-			}
+			Run(GetFunctionsToRun(pVal, eventForm), pVal, eventForm);
 		}
 
 		/// <summary>
@@ -87,11 +58,90 @@ namespace ValidationSystem.Control
 		/// </summary>
 		public void HandleStartupEvent(B1Form mainMenuForm)
 		{
+			Run(GetStartupFunctionsToRun(mainMenuForm), null, mainMenuForm);
+		}
+
+		/// <summary>
+		/// The rules whose trigger matches the item event and whose condition holds, each with the
+		/// universal function to run, in sort order. Each rule is looked at only when the one
+		/// before it has run, so a rule sees whether an earlier one blocked the event.
+		/// </summary>
+		public static IEnumerable<KeyValuePair<ValidationConfig, string>> GetFunctionsToRun(B1ItemEvent pVal, B1Form eventForm)
+		{
+			foreach (ValidationConfig config in ConfigurationController.GetConfigurations().GetConfigsByFromType(pVal.FormTypeEx))
+			{
+				ValidationConfigTrigger trigger = config.Trigger;
+				if (trigger.EventType == pVal.EventType && IsRelevant(config, eventForm, pVal.BeforeAction, pVal.ActionSuccess, pVal.InnerEvent, pVal.BubbleEvent)
+				    && Matches(trigger.ItemChanged, pVal.ItemChanged)
+				    && MatchesText(trigger.ItemUid, pVal.ItemUID) && MatchesText(trigger.ColumnUid, pVal.ColUID)
+				    && (trigger.RowIndex <= 0 || trigger.RowIndex == pVal.Row)
+				    && (trigger.CharPressed == 0 || (trigger.CharPressed == pVal.CharPressed && trigger.CharPressedModifiers == pVal.Modifiers)))
+				{
+					string universalFunction = GetUniversalFunctionToRun(config, eventForm, pVal.Row);
+					if (!string.IsNullOrEmpty(universalFunction))
+					{
+						yield return new KeyValuePair<ValidationConfig, string>(config, universalFunction);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// As for item events: the data-event rules of the form (add, update, delete, load).
+		/// </summary>
+		public static IEnumerable<KeyValuePair<ValidationConfig, string>> GetFunctionsToRun(B1FormDataEvent pVal, B1Form eventForm)
+		{
+			foreach (ValidationConfig config in ConfigurationController.GetConfigurations().GetConfigsByFromType(eventForm.TypeEx))
+			{
+				if (config.Trigger.EventType == pVal.EventType && IsRelevant(config, eventForm, pVal.BeforeAction, pVal.ActionSuccess, false, pVal.BubbleEvent))
+				{
+					string universalFunction = GetUniversalFunctionToRun(config, eventForm, 0);
+					if (!string.IsNullOrEmpty(universalFunction))
+					{
+						yield return new KeyValuePair<ValidationConfig, string>(config, universalFunction);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// As for item events: the menu-click rules of the active form, for the rule's menu UID (or
+		/// any menu when it has none).
+		/// </summary>
+		public static IEnumerable<KeyValuePair<ValidationConfig, string>> GetFunctionsToRun(B1MenuEvent pVal, B1Form eventForm)
+		{
+			if (eventForm == null)
+			{
+				yield break;
+			}
+			foreach (ValidationConfig config in ConfigurationController.GetConfigurations().GetConfigsByFromType(eventForm.TypeEx))
+			{
+				if (config.Trigger.EventType == BoEventTypes.et_MENU_CLICK && MatchesText(config.Trigger.MenuUid, pVal.MenuUID)
+				    && IsRelevant(config, eventForm, pVal.BeforeAction, !pVal.BeforeAction, pVal.InnerEvent, pVal.BubbleEvent))
+				{
+					string universalFunction = GetUniversalFunctionToRun(config, eventForm, 0);
+					if (!string.IsNullOrEmpty(universalFunction))
+					{
+						yield return new KeyValuePair<ValidationConfig, string>(config, universalFunction);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The start-up rules (event 999) for the logged-in user whose condition holds.
+		/// </summary>
+		public static IEnumerable<KeyValuePair<ValidationConfig, string>> GetStartupFunctionsToRun(B1Form mainMenuForm)
+		{
 			foreach (ValidationConfig config in ConfigurationController.GetConfigurations().GetConfigsByEvent((BoEventTypes)StartupEventType))
 			{
 				if (UserController.IsRelevantForUser(Addon.CurrentUsername, config.Users, config.UserSetting))
 				{
-					Run(config, null, mainMenuForm, 0);
+					string universalFunction = GetUniversalFunctionToRun(config, mainMenuForm, 0);
+					if (!string.IsNullOrEmpty(universalFunction))
+					{
+						yield return new KeyValuePair<ValidationConfig, string>(config, universalFunction);
+					}
 				}
 			}
 		}
@@ -189,12 +239,11 @@ namespace ValidationSystem.Control
 			}
 		}
 
-		private void Run(ValidationConfig config, object pVal, B1Form form, int row)
+		private void Run(IEnumerable<KeyValuePair<ValidationConfig, string>> functions, object pVal, B1Form form)
 		{
-			string universalFunction = GetUniversalFunctionToRun(config, form, row);
-			if (!string.IsNullOrEmpty(universalFunction))
+			foreach (KeyValuePair<ValidationConfig, string> function in functions)
 			{
-				ActivateUniversalFunction(config, pVal, form, universalFunction);
+				ActivateUniversalFunction(function.Key, pVal, form, function.Value);
 			}
 		}
 
