@@ -158,11 +158,12 @@ namespace Tests.ValidationSystem
                    Simple("CO_YES", "4", 7, "200", 0), Simple("NC_YES", "4", 8, "X", 0), Simple("SW_YES", "4", 9, "C2", 0),
                    Simple("NS_NO", "4", 10, "C2", 0), Simple("EW_YES", "4", 11, "00", 0), Simple("NW_YES", "4", 12, "1", 0),
                    Rule("SQL", "U_BOY_TYPE", "1", "U_BOY_ASQL", "SELECT CASE WHEN $[4] = 'C20000' THEN 'OK' ELSE 'NO' END FROM DUMMY"),
-                   Rule("AFTER", "U_BOY_BEA", "2"), Rule("OTHER_ITEM", "U_BOY_ITM", "2"), Rule("OFF", "U_BOY_AKT", "N"));
+                   Rule("AFTER", "U_BOY_BEA", "2"), Rule("OTHER_ITEM", "U_BOY_ITM", "2"), Rule("OFF", "U_BOY_AKT", "N"),
+                   Rule("MENU", "U_BOY_EVT", "32", "U_BOY_ITM", "", "U_BOY_MENU", "1282"), Rule("ALL_FORMS", "U_BOY_FORM", "-1"));
 
-            var output = Start.Run(Host, "open 139", "set 139 4 C20000", "set 139 5 150", "set 139 6 20260115", "press 139 1", "quit");
+            var output = Start.Run(Host, "open 139", "set 139 4 C20000", "set 139 5 150", "set 139 6 20260115", "press 139 1", "menu 1282", "quit");
 
-            foreach (var yes in new[] { "NONE", "EQ_YES", "NE_YES", "GT_YES", "GE_YES", "LT_YES", "LE_YES", "CO_YES", "NC_YES", "SW_YES", "EW_YES", "NW_YES", "AFTER" })
+            foreach (var yes in new[] { "NONE", "MENU", "ALL_FORMS", "EQ_YES", "NE_YES", "GT_YES", "GE_YES", "LT_YES", "LE_YES", "CO_YES", "NC_YES", "SW_YES", "EW_YES", "NW_YES", "AFTER" })
                 Assert.True(output.Contains("Rule " + yes + " runs " + yes), yes + ": " + output);
             foreach (var no in new[] { "EQ_NO", "GT_NO", "LT_NO", "NS_NO", "OTHER_ITEM", "OFF", "SQL_NO" })
                 Assert.False(output.Contains("runs " + no), no + ": " + output);
