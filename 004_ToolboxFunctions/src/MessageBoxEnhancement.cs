@@ -3,10 +3,10 @@ using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
 using Toolbox.Model;
-using LRF = Toolbox.LRF.Translation;
 
 namespace Toolbox.Functions
 {
+    using LRF = Toolbox.LRF.Translation;
 
     /// <summary>
     /// Allows more control over multi button messageboxes. 

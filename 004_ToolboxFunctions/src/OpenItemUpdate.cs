@@ -6,10 +6,10 @@ using SBO.UI.FormItems;
 using SAPbouiCOM;
 using System;
 using Toolbox.Model;
-using LRF = Toolbox.LRF.Translation;
 
 namespace Toolbox.Functions
 {
+    using LRF = Toolbox.LRF.Translation;
     /// <summary>
     /// Allows the user to update open items. 
     /// 

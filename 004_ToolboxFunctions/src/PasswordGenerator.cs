@@ -5,10 +5,10 @@ using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
 using Toolbox.Model;
-using LRF = Toolbox.LRF.Translation;
 
 namespace Toolbox.Functions
 {
+    using LRF = Toolbox.LRF.Translation;
     /// <summary>
     /// Makes it easy to generate a webshop password for a customer.
     /// 
@@ -17,7 +17,7 @@ namespace Toolbox.Functions
     /// 
     /// Control double click + choice or shortcut - only customers can be changed.
     /// </summary>
-    public class PasswordGenerator : IFunction
+    public class PasswordGenerator : IFunction, IFunctionItemEvent
     {
         /// <summary>
         /// Handles an item event.

@@ -5,10 +5,10 @@ using SBO.UI.FormItems;
 using SAPbouiCOM;
 using Toolbox.Control;
 using Toolbox.Model;
-using LRF = Toolbox.LRF.Translation;
 
 namespace Toolbox.Functions
 {
+    using LRF = Toolbox.LRF.Translation;
     /// <summary>
     /// Used when changing payment term on a business partner that has open documents with the current value.
     /// Ie. if the customer has business with 30 days but their payment term is changed to 60 days it will ask if you want

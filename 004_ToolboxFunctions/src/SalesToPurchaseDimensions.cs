@@ -4,10 +4,10 @@ using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
 using Toolbox.Model;
-using LRF = Toolbox.LRF.Translation;
 
 namespace Toolbox.Functions
 {
+    using LRF = Toolbox.LRF.Translation;
     /// <summary>
     /// Makes it possible to take the sales dimensions and apply to the purchase dimensions.
     /// </summary>

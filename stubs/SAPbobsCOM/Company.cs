@@ -138,6 +138,7 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oUserObjectsMD: return new UserObjectsMD(this);
                 case BoObjectTypes.oUsers: return new Users(this);
                 case BoObjectTypes.oUserPermissionTree: return new UserPermissionTree(this);
+                case BoObjectTypes.oOrders: return new Documents(this, objectType);
                 default: throw new NotSupportedException("DI stand-in: business object " + objectType + " is not available");
             }
         }

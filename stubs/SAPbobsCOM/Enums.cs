@@ -28,7 +28,7 @@ namespace SAPbobsCOM
     /// <summary>Business object types; the numbers are the object type codes the add-on uses.</summary>
     public enum BoObjectTypes
     {
-        oUsers = 12, oCreditNotes = 14, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
+        oUsers = 12, oCreditNotes = 14, oOrders = 17, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
         oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60,
         oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238,
         BoRecordset = 300

@@ -188,13 +188,13 @@ namespace SAPbouiCOM
         private bool Passes(BoEventTypes type, Form form) => _filter == null || _filter.Passes(type, form?.TypeEx);
 
         /// <summary>Raises an item event on a form (filled in from the form); returns BubbleEvent.</summary>
-        internal bool RaiseItem(Form form, ItemEvent pVal)
+        internal bool RaiseItem(Form form, ItemEvent pVal, BoFormMode? mode = null)
         {
             pVal.FormUID = form.UniqueID;
             pVal.FormTypeEx = form.TypeEx;
             pVal.FormType = form.Type;
             pVal.FormTypeCount = form.TypeCount;
-            pVal.FormMode = (int)form.Mode;
+            pVal.FormMode = (int)(mode ?? form.Mode);
             if (ItemEvent == null || !Passes(pVal.EventType, form)) return true;
             return Bubble(ItemEvent.GetInvocationList(), h =>
             {

@@ -23,11 +23,14 @@ namespace SAPbouiCOM
             return List.Add(new Item(_form, UniqueID, Type));
         }
 
-        /// <summary>An item by UID or index; on a client (system) form an unknown UID comes into being as an edit item.</summary>
+        /// <summary>
+        /// An item by UID or index; on a client (system) form an unknown UID comes into being as an
+        /// edit item, or as a button for "1" and "2" (every client form's OK and Cancel).
+        /// </summary>
         public Item Item(object Index)
         {
             if (_form.IsSystem && Index is string uid && List.Find(uid) == null)
-                return Add(uid, BoFormItemTypes.it_EDIT);
+                return Add(uid, uid == "1" || uid == "2" ? BoFormItemTypes.it_BUTTON : BoFormItemTypes.it_EDIT);
             return List.Get(Index);
         }
 

@@ -439,6 +439,7 @@ namespace SAPbouiCOM
                 return;
             }
             if (!_app.RaiseItem(form, E(BoEventTypes.et_ITEM_PRESSED, true))) return;
+            var modeAtPress = form.Mode;
             var success = true;
             var closeAfter = false;
             switch (item.Specific)
@@ -470,7 +471,8 @@ namespace SAPbouiCOM
             var after = E(BoEventTypes.et_ITEM_PRESSED, false);
             after.ActionSuccess = success;
             after.ItemChanged = item.Specific is CheckBox || item.Specific is OptionBtn;
-            _app.RaiseItem(form, after);
+            // As on the client, the event after the press carries the mode the form had when pressed.
+            _app.RaiseItem(form, after, modeAtPress);
             if (item.Specific is LinkedButton link && !string.IsNullOrEmpty(item.LinkTo)) OpenLinked(form, link, item.LinkTo);
             if (closeAfter && !form.Closed) CloseForm(form);
         }

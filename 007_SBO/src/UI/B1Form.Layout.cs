@@ -61,7 +61,7 @@ namespace SBO.UI
                     row[column].Left = columnLefts[column];
                     row[column].Top = top;
                     if (linkToFirstInRow && column > 0)
-                        row[column].LinkTo = row[0].UniqueID;
+                        row[column].LinkTo(row[0]);
                 }
                 top += row.Max(i => i.Height) + verticalSpacing;
             }

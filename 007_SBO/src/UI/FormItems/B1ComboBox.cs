@@ -9,7 +9,7 @@ namespace SBO.UI.FormItems
     /// <summary>
     /// Wraps a combo box: its valid values (value and description) and the chosen one.
     /// </summary>
-    public class B1ComboBox : B1Item
+    public partial class B1ComboBox : B1Item
     {
         private SAPbouiCOM.ComboBox _cachedInnerSpecific;
 

@@ -8,7 +8,7 @@ namespace SBO.UI.FormItems
     /// <summary>
     /// Wraps an edit field (or text area) with typed access to its value.
     /// </summary>
-    public class B1EditText : B1Item
+    public partial class B1EditText : B1Item
     {
         private SAPbouiCOM.EditText _cachedInnerSpecific;
 
@@ -97,7 +97,7 @@ namespace SBO.UI.FormItems
         /// </summary>
         public void LinkToLinkButton(B1LinkedButton linkedButton)
         {
-            linkedButton.LinkTo = UniqueID;
+            linkedButton.LinkTo(UniqueID);
             linkedButton.Width = 12;
             linkedButton.Height = Height;
             linkedButton.Top = Top;

@@ -8,7 +8,7 @@ namespace SBO.UI.FormItems
     /// Wraps an item of a form: its position, size, panes and state, and placement relative to
     /// other items. The typed wrappers (B1EditText, B1Button, …) add their item type's members.
     /// </summary>
-    public class B1Item
+    public partial class B1Item
     {
         /// <summary>
         /// Gap used by PlaceBelow and PlaceAboveEx when none is given, in pixels.
@@ -49,7 +49,12 @@ namespace SBO.UI.FormItems
         public bool Enabled { get { return _innerItem.Enabled; } set { _innerItem.Enabled = value; } }
         public int FromPane { get { return _innerItem.FromPane; } set { _innerItem.FromPane = value; } }
         public int ToPane { get { return _innerItem.ToPane; } set { _innerItem.ToPane = value; } }
-        public string LinkTo { get { return _innerItem.LinkTo; } set { _innerItem.LinkTo = value; } }
+        /// <summary>
+        /// Links the item to another (a label to its field), so they move and show together.
+        /// </summary>
+        public void LinkTo(string itemUid) { _innerItem.LinkTo = itemUid ?? string.Empty; }
+
+        public void LinkTo(B1Item item) { LinkTo(item.UniqueID); }
         public string Description { get { return _innerItem.Description; } set { _innerItem.Description = value; } }
         public bool AffectsFormMode { get { return _innerItem.AffectsFormMode; } set { _innerItem.AffectsFormMode = value; } }
         public bool DisplayDesc { get { return _innerItem.DisplayDesc; } set { _innerItem.DisplayDesc = value; } }

@@ -112,20 +112,20 @@ namespace SBO.UI.FormItems
         /// <summary>
         /// Adds a column; an empty title leaves the uid as title.
         /// </summary>
-        public B1MatrixColumn AddColumn(string uid, BoFormItemTypes type, string title = null, int width = 60, bool editable = true)
+        public B1Column AddColumn(string uid, BoFormItemTypes type, string title = null, int width = 60, bool editable = true)
         {
             var column = InnerMatrix.Columns.Add(uid, type);
             column.TitleObject.Caption = title ?? string.Empty;
             column.Width = width;
             column.Editable = editable;
-            return new B1MatrixColumn(this, column);
+            return new B1Column(this, column);
         }
     }
 
     /// <summary>
     /// The columns of a matrix, by uid or zero-based index.
     /// </summary>
-    public class B1MatrixColumns : IEnumerable<B1MatrixColumn>
+    public class B1MatrixColumns : IEnumerable<B1Column>
     {
         private readonly B1Matrix _matrix;
 
@@ -136,17 +136,17 @@ namespace SBO.UI.FormItems
 
         public int Count { get { return _matrix.InnerMatrix.Columns.Count; } }
 
-        public B1MatrixColumn this[string uid] { get { return new B1MatrixColumn(_matrix, _matrix.InnerMatrix.Columns.Item(uid)); } }
-        public B1MatrixColumn this[int index] { get { return new B1MatrixColumn(_matrix, _matrix.InnerMatrix.Columns.Item(index)); } }
+        public B1Column this[string uid] { get { return new B1Column(_matrix, _matrix.InnerMatrix.Columns.Item(uid)); } }
+        public B1Column this[int index] { get { return new B1Column(_matrix, _matrix.InnerMatrix.Columns.Item(index)); } }
 
-        public B1MatrixColumn Add(string uid, BoFormItemTypes type, string title = null, int width = 60, bool editable = true)
+        public B1Column Add(string uid, BoFormItemTypes type, string title = null, int width = 60, bool editable = true)
         {
             return _matrix.AddColumn(uid, type, title, width, editable);
         }
 
-        public IEnumerator<B1MatrixColumn> GetEnumerator()
+        public IEnumerator<B1Column> GetEnumerator()
         {
-            return _matrix.InnerMatrix.Columns.Cast<Column>().Select(c => new B1MatrixColumn(_matrix, c)).GetEnumerator();
+            return _matrix.InnerMatrix.Columns.Cast<Column>().Select(c => new B1Column(_matrix, c)).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -158,11 +158,11 @@ namespace SBO.UI.FormItems
     /// <summary>
     /// A column of a matrix with typed access to its cells (rows are 1-based).
     /// </summary>
-    public class B1MatrixColumn
+    public class B1Column
     {
         private readonly B1Matrix _matrix;
 
-        internal B1MatrixColumn(B1Matrix matrix, Column column)
+        internal B1Column(B1Matrix matrix, Column column)
         {
             _matrix = matrix;
             InnerColumn = column;
@@ -187,6 +187,15 @@ namespace SBO.UI.FormItems
         public string ValOn { get { return InnerColumn.ValOn; } set { InnerColumn.ValOn = value; } }
         public string ValOff { get { return InnerColumn.ValOff; } set { InnerColumn.ValOff = value; } }
         public ColumnSetting ColumnSetting { get { return InnerColumn.ColumnSetting; } }
+
+        /// <summary>
+        /// Selects the row and clicks its cell in this column, as the user would to go to it.
+        /// </summary>
+        public void Focus(int row)
+        {
+            _matrix.SelectRow(row);
+            InnerColumn.Click(row);
+        }
 
         /// <summary>
         /// The linked object type of a linked-button column.

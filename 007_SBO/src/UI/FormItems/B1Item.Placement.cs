@@ -1,0 +1,47 @@
+using SAPbouiCOM;
+
+namespace SBO.UI.FormItems
+{
+    public partial class B1Item
+    {
+        public void PlaceBelow(string itemUid, int spacing = DefaultVerticalSpacing)
+        {
+            PlaceBelow(InnerB1Form.Items[itemUid], spacing);
+        }
+
+        public void PlaceRightTo(string itemUid, int spacing = DefaultHorizontalSpacing)
+        {
+            PlaceRightTo(InnerB1Form.Items[itemUid], spacing);
+        }
+
+        public void PlaceLeftTo(string itemUid, int spacing = DefaultHorizontalSpacing)
+        {
+            PlaceLeftTo(InnerB1Form.Items[itemUid], spacing);
+        }
+
+        /// <summary>
+        /// Grows (or with negative numbers shrinks) the item by the given width and height.
+        /// </summary>
+        public void ResizeDynamic(int width, int height)
+        {
+            Width += width;
+            Height += height;
+        }
+
+        /// <summary>
+        /// Enables or disables the item in the given form modes (a BoAutoFormMode bit set).
+        /// </summary>
+        public void SetEnabledStatus(BoAutoFormMode formModes, bool enabled)
+        {
+            SetAutoManagedAttribute(BoAutoManagedAttr.ama_Editable, (int)formModes, enabled ? BoModeVisualBehavior.mvb_True : BoModeVisualBehavior.mvb_False);
+        }
+
+        /// <summary>
+        /// Keeps the item (and its data binding) on the form but out of the user's sight.
+        /// </summary>
+        public void MoveOffScreen()
+        {
+            Left = -10000;
+        }
+    }
+}

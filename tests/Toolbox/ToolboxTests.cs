@@ -1,0 +1,124 @@
+using System.Text.RegularExpressions;
+using SBO;
+using SBO.AddonLogic;
+using SBO.DataAccess;
+using Xunit;
+
+namespace Tests.Toolbox
+{
+    /// <summary>
+    /// The toolbox: its configuration form and its functions on the client's forms, each acting
+    /// only while switched on.
+    /// </summary>
+    public class ToolboxTests
+    {
+        private static bool _tableMade;
+
+        private static string Run(params string[] actions)
+        {
+            return Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new global::Toolbox.Module(addonData));
+                return modules;
+            }, actions);
+        }
+
+        /// <summary>
+        /// The configuration row with only the given switches on ("U_BOY_…" = 'Y'), as the next
+        /// start reads it.
+        /// </summary>
+        private static void Configure(params string[] switchesOn)
+        {
+            if (!_tableMade)
+                Run("quit");
+            _tableMade = true;
+            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_TOOLBOX_CONFIG\"", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_TOOLBOX_CONFIG\" (\"Code\", \"Name\", \"U_BOY_PWLEN\") VALUES ('Setup', 'Setup', 12)", QueryParsingOptions.NoConversion);
+            foreach (var field in switchesOn)
+                DataLayer.ExecuteCommand("UPDATE \"@BOY_TOOLBOX_CONFIG\" SET \"" + field + "\" = 'Y'", QueryParsingOptions.NoConversion);
+        }
+
+        private static string Flag(string field)
+        {
+            return DataLayer.GetValueAsString("SELECT \"" + field + "\" FROM \"@BOY_TOOLBOX_CONFIG\" WHERE \"Code\" = 'Setup'", QueryParsingOptions.NoConversion);
+        }
+
+        [Fact]
+        public void The_configuration_form_saves_the_switches_and_options_of_each_tab()
+        {
+            Configure();
+            var output = Run("menu BOY_TOOLBOX_CONFIG",
+                "check BOY_TOOLBOX_CONFIG BOY_10", "set BOY_TOOLBOX_CONFIG BOY_12 16",
+                "press BOY_TOOLBOX_CONFIG BOY_F_2", "check BOY_TOOLBOX_CONFIG BOY_20",
+                "press BOY_TOOLBOX_CONFIG BOY_F_5", "check BOY_TOOLBOX_CONFIG BOY_50", "select BOY_TOOLBOX_CONFIG BOY_50T 4", "set BOY_TOOLBOX_CONFIG BOY_50A 1010",
+                "press BOY_TOOLBOX_CONFIG BOY_F_7", "check BOY_TOOLBOX_CONFIG BOY_80",
+                "press BOY_TOOLBOX_CONFIG 1", "dump BOY_TOOLBOX_CONFIG", "quit");
+            Assert.True(output.Contains("mode=fm_OK_MODE pane=7"), output);
+            Assert.Equal("Y", Flag("U_BOY_PWGEN"));
+            Assert.Equal("16", Flag("U_BOY_PWLEN"));
+            Assert.Equal("Y", Flag("U_BOY_DIMS"));
+            Assert.Equal("Y", Flag("U_BOY_PMIN"));
+            Assert.Equal("4", Flag("U_BOY_PMINTAB"));
+            Assert.Equal("1010", Flag("U_BOY_PMINACT"));
+            Assert.Equal("Y", Flag("U_BOY_ARROW"));
+            Assert.Equal("N", Flag("U_BOY_LINES"));
+            Configure();
+        }
+
+        [Fact]
+        public void Purchasing_units_are_copied_to_sales_on_the_item_form_only_when_switched_on()
+        {
+            var actions = new[]
+            {
+                "open 150", "set 150 66 Box", "set 150 54 2", "set 150 61 10", "select 150 51 kg", "select 150 51 pcs", "select 150 75 kg",
+                "press 150 BOY_UP_1", "dump 150", "quit"
+            };
+            Configure("U_BOY_DIMS");
+            var output = Run(actions);
+            Assert.True(output.Contains("[item] 51 it_COMBO_BOX \"kg\""), output);
+            Assert.True(output.Contains("[item] 37 it_EDIT \"Box\""), output);
+            Assert.True(output.Contains("[item] 99 it_EDIT \"10\""), output);
+
+            Configure();
+            output = Run(actions);
+            Assert.True(output.Contains("[item] 51 it_COMBO_BOX \"pcs\""), output);
+            Assert.False(output.Contains("[item] 37 it_EDIT \"Box\""), output);
+        }
+
+        [Fact]
+        public void The_password_button_on_the_partner_form_writes_a_password_of_the_set_length()
+        {
+            Configure("U_BOY_PWGEN", "U_BOY_PWBTN");
+            var output = Run("open 134 C20000", "press 134 BOY_UP_1", "dump 134", "quit");
+            Assert.True(Regex.IsMatch(output, "\\[item\\] 185 it_EDIT \"[A-Za-z0-9]{12}\""), output);
+
+            // A password already there is only replaced once the user agrees.
+            output = Run("open 134 C20000", "set 134 185 secret", "press 134 BOY_UP_1", "dump 134", "quit");
+            Assert.True(output.Contains("A password already exists"), output);
+            Assert.True(Regex.IsMatch(output, "\\[item\\] 185 it_EDIT \"[A-Za-z0-9]{12}\""), output);
+            Configure();
+        }
+
+        [Fact]
+        public void A_changed_payment_term_is_given_to_the_open_sales_orders_of_the_partner()
+        {
+            Configure("U_BOY_PAYTRM");
+            DataLayer.ExecuteCommand("DELETE FROM \"ORDR\" WHERE \"DocEntry\" IN (9101, 9102, 9103)", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"ORDR\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"DocStatus\", \"GroupNum\") VALUES (9101, 9101, 'C30000', 'O', -1), (9102, 9102, 'C30000', 'O', -1), (9103, 9103, 'C30000', 'C', -1)", QueryParsingOptions.NoConversion);
+            try
+            {
+                var output = Run("open 134 C30000", "set 134 5 C30000", "select 134 75 1", "press 134 1", "press 134 1", "quit");
+                Assert.True(output.Contains("update the 2 open sales orders"), output);
+                Assert.True(output.Contains("The update of the sales orders is complete"), output);
+                Assert.Equal(2, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"ORDR\" WHERE \"DocEntry\" IN (9101, 9102) AND \"GroupNum\" = 1", QueryParsingOptions.NoConversion));
+                Assert.Equal(-1, DataLayer.GetValueAsInteger("SELECT \"GroupNum\" FROM \"ORDR\" WHERE \"DocEntry\" = 9103", QueryParsingOptions.NoConversion));
+            }
+            finally
+            {
+                DataLayer.ExecuteCommand("DELETE FROM \"ORDR\" WHERE \"DocEntry\" IN (9101, 9102, 9103)", QueryParsingOptions.NoConversion);
+                Configure();
+            }
+        }
+    }
+}
