@@ -8,7 +8,7 @@ namespace DefaultData.View
     using SAPbouiCOM;
     using SBO.AddonLogic;
     using SBO.AddonLogic.LRF;
-    using SBO.Businesslogic.ValidValuesHelper;
+    using SBO.Businesslogic;
     using SBO.Enviroment;
     using SBO.Logging;
     using SBO.UI;
@@ -558,6 +558,8 @@ namespace DefaultData.View
                 // Export is anchored at the bottom right. Import is positioned relative to Export,
                 // so Export must be created before the PlaceLeftTo call.
                 eventForm.Buttons.AddBottomRight(Button.Export, SboTranslation.Export);
+                eventForm.Buttons.AddOk();
+                eventForm.Buttons.AddCancel();
                 buttonImport.PlaceLeftTo(Button.Export);
 
                 eventForm.AddSupportForHebrewLanguage();

@@ -640,6 +640,11 @@ namespace SAPbouiCOM
                         break;
                 }
             }
+            // A client form shows its record through its items; its filled fields are listed too.
+            foreach (var ds in form.IsSystem ? form.DataSources.DBDataSources.Cast<DBDataSource>() : Enumerable.Empty<DBDataSource>())
+                if (ds.Size > 0)
+                    Application.Say($"  [data] {ds.TableName} " + string.Join(" ", ds.Fields.Cast<Field>()
+                        .Select(f => new { f.Name, Value = ds.GetValue(f.Name, ds.Offset).Trim() }).Where(f => f.Value.Length > 0).Select(f => $"{f.Name}=\"{f.Value}\"")));
         }
 
         private static string Shown(Item item)

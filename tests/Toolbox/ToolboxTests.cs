@@ -12,8 +12,6 @@ namespace Tests.Toolbox
     /// </summary>
     public class ToolboxTests
     {
-        private static bool _tableMade;
-
         private static string Run(params string[] actions)
         {
             return Start.Run(addonData =>
@@ -30,9 +28,10 @@ namespace Tests.Toolbox
         /// </summary>
         private static void Configure(params string[] switchesOn)
         {
-            if (!_tableMade)
+            Host.Connect();
+            // The add-on makes its table at start.
+            if (DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'BOY_TOOLBOX_CONFIG'", QueryParsingOptions.NoConversion) == 0)
                 Run("quit");
-            _tableMade = true;
             DataLayer.ExecuteCommand("DELETE FROM \"@BOY_TOOLBOX_CONFIG\"", QueryParsingOptions.NoConversion);
             DataLayer.ExecuteCommand("INSERT INTO \"@BOY_TOOLBOX_CONFIG\" (\"Code\", \"Name\", \"U_BOY_PWLEN\") VALUES ('Setup', 'Setup', 12)", QueryParsingOptions.NoConversion);
             foreach (var field in switchesOn)

@@ -6,7 +6,7 @@ namespace SBO.Businesslogic
     /// <summary>
     /// Valid values for combo boxes: value and description pairs, in the order shown.
     /// </summary>
-    public static class ValidValuesHelper
+    public static partial class ValidValuesHelper
     {
         /// <summary>
         /// Puts the fixed value first; an entry with the same value is dropped from the rest.

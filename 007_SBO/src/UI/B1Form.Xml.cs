@@ -112,7 +112,12 @@ namespace SBO.UI
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                var xml = _innerForm.GetAsXML().Replace(" visible=\"1\"", " visible=\"0\"");
+                // Only the form itself is saved hidden; its items keep their own visibility.
+                var xml = _innerForm.GetAsXML();
+                var formStart = xml.IndexOf("<form ", StringComparison.Ordinal);
+                var formVisible = formStart < 0 ? -1 : xml.IndexOf(" visible=\"1\"", formStart, StringComparison.Ordinal);
+                if (formVisible >= 0 && formVisible < xml.IndexOf('>', formStart))
+                    xml = xml.Remove(formVisible, 12).Insert(formVisible, " visible=\"0\"");
                 File.WriteAllText(path, xml);
             }
             catch (Exception e)

@@ -1,0 +1,16 @@
+namespace SBO.UI.Dialogs
+{
+    /// <summary>
+    /// Asks the user where to save a file.
+    /// </summary>
+    public static class SaveFileDialog
+    {
+        /// <summary>
+        /// The path the user chose, or an empty text when cancelled.
+        /// </summary>
+        public static string ChooseFile(CommonDialogFilterTypes filterType)
+        {
+            return CommonDialogFunctions.ChooseFile(new System.Windows.Forms.SaveFileDialog { RestoreDirectory = true, Filter = CommonDialogFunctions.GetFilter(filterType) });
+        }
+    }
+}
