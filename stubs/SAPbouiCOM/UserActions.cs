@@ -453,9 +453,9 @@ namespace SAPbouiCOM
                 return;
             }
             if (!_app.RaiseItem(form, E(BoEventTypes.et_ITEM_PRESSED, true))) return;
+            var modeAtPress = form.Mode;
             var success = true;
             var closeAfter = false;
-            var pressedMode = BoFormMode.fm_OK_MODE;
             switch (item.Specific)
             {
                 case CheckBox box when column == null:
@@ -475,7 +475,6 @@ namespace SAPbouiCOM
                     if (grouped is OptionBtn) Changed(form, item, true);
                     break;
                 case Button _ when uid == "1":
-                    pressedMode = form.Mode;
                     closeAfter = form.Mode == BoFormMode.fm_OK_MODE || form.Mode == BoFormMode.fm_VIEW_MODE;
                     if (!closeAfter) success = Save(form);
                     break;
@@ -484,11 +483,10 @@ namespace SAPbouiCOM
                     break;
             }
             var after = E(BoEventTypes.et_ITEM_PRESSED, false);
-            // The client reports the press of OK/Update with the mode the form had when pressed.
-            if (uid == "1") after.ModeAtEvent = pressedMode;
             after.ActionSuccess = success;
             after.ItemChanged = item.Specific is CheckBox || item.Specific is OptionBtn;
-            _app.RaiseItem(form, after);
+            // As on the client, the event after the press carries the mode the form had when pressed.
+            _app.RaiseItem(form, after, modeAtPress);
             if (item.Specific is LinkedButton link && !string.IsNullOrEmpty(item.LinkTo)) OpenLinked(form, link, item.LinkTo);
             if (closeAfter && !form.Closed) CloseForm(form);
         }
@@ -657,6 +655,11 @@ namespace SAPbouiCOM
                         break;
                 }
             }
+            // A client form shows its record through its items; its filled fields are listed too.
+            foreach (var ds in form.IsSystem ? form.DataSources.DBDataSources.Cast<DBDataSource>() : Enumerable.Empty<DBDataSource>())
+                if (ds.Size > 0)
+                    Application.Say($"  [data] {ds.TableName} " + string.Join(" ", ds.Fields.Cast<Field>()
+                        .Select(f => new { f.Name, Value = ds.GetValue(f.Name, ds.Offset).Trim() }).Where(f => f.Value.Length > 0).Select(f => $"{f.Name}=\"{f.Value}\"")));
         }
 
         private static string Shown(Item item)

@@ -8,7 +8,5 @@ namespace SBO.AddonLogic.LRF
         public static string Active = "Active";
         public static string Add = "Add";
         public static string Default = "Default";
-        public static string Lead = "Lead";
-        public static string Supplier = "Supplier";
     }
 }

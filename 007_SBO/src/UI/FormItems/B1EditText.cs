@@ -8,7 +8,7 @@ namespace SBO.UI.FormItems
     /// <summary>
     /// Wraps an edit field (or text area) with typed access to its value.
     /// </summary>
-    public class B1EditText : B1Item
+    public partial class B1EditText : B1Item
     {
         private SAPbouiCOM.EditText _cachedInnerSpecific;
 
@@ -84,16 +84,6 @@ namespace SBO.UI.FormItems
         public DataBind DataBind { get { return InnerEditText.DataBind; } }
 
         /// <summary>
-        /// The value of the data source the field is bound to (rather than the shown text).
-        /// </summary>
-        public string GetDataSourceValueAsString()
-        {
-            return string.IsNullOrEmpty(DataBind.TableName)
-                       ? InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString
-                       : InnerB1Form.DBDatasources[DataBind.TableName].GetValueAsString(DataBind.Alias);
-        }
-
-        /// <summary>
         /// Sets the user datasource the field is bound to, so the field shows the value
         /// (DateTime.MinValue empties a date).
         /// </summary>
@@ -107,10 +97,6 @@ namespace SBO.UI.FormItems
             InnerB1Form.UserDatasources[DataBind.Alias].ValueAsInteger = value;
         }
 
-        public void SetDatasourceValue(string value)
-        {
-            InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString = value;
-        }
 
         /// <summary>
         /// Lets the user pick the value from a choose-from-list by the given field of its object.

@@ -8,7 +8,7 @@ namespace SBO.UI.FormItems
     /// Wraps an item of a form: its position, size, panes and state, and placement relative to
     /// other items. The typed wrappers (B1EditText, B1Button, …) add their item type's members.
     /// </summary>
-    public class B1Item
+    public partial class B1Item
     {
         /// <summary>
         /// Gap used by PlaceBelow and PlaceAboveEx when none is given, in pixels.
