@@ -633,7 +633,8 @@ namespace SAPbouiCOM
 
         private static void Dump(Form form)
         {
-            Application.Say($"[form] {form.UniqueID} type={form.TypeEx} title=\"{form.Title}\" mode={form.Mode} pane={form.PaneLevel}" + (form.Visible ? string.Empty : " (hidden)"));
+            Application.Say($"[form] {form.UniqueID} type={form.TypeEx} title=\"{form.Title}\" mode={form.Mode} pane={form.PaneLevel}" + (form.Visible ? string.Empty : " (hidden)")
+                + (form.ActiveItem.Length > 0 ? " focus=" + form.ActiveItem : string.Empty));
             foreach (Item item in form.Items)
             {
                 var state = (item.Visible ? string.Empty : " (hidden)") + (item.Enabled ? string.Empty : " (disabled)");

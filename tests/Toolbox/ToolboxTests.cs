@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using SBO;
 using SBO.AddonLogic;
@@ -116,6 +117,28 @@ namespace Tests.Toolbox
             finally
             {
                 DataLayer.ExecuteCommand("DELETE FROM \"ORDR\" WHERE \"DocEntry\" IN (9101, 9102, 9103)", QueryParsingOptions.NoConversion);
+                Configure();
+            }
+        }
+
+        [Fact]
+        public void Forms_start_in_the_name_field_only_where_switched_on_and_again_in_find_mode()
+        {
+            Configure("U_BOY_BPSIN", "U_BOY_DOCSIN");
+            try
+            {
+                var output = Run("open 134", "dump 134", "set 134 5 C30000", "menu 1281", "dump 134",
+                    "open 139", "dump 139", "open 150", "dump 150", "quit");
+                var forms = Regex.Matches(output, @"\[form\] [^\n]*").Cast<Match>().Select(m => m.Value).ToList();
+                Assert.True(forms.Count == 4, output);
+                Assert.EndsWith("focus=7", forms[0].TrimEnd());
+                Assert.Contains("mode=fm_FIND_MODE", forms[1]);
+                Assert.EndsWith("focus=7", forms[1].TrimEnd());
+                Assert.EndsWith("focus=54", forms[2].TrimEnd());
+                Assert.DoesNotContain("focus=", forms[3]);
+            }
+            finally
+            {
                 Configure();
             }
         }
