@@ -14,8 +14,9 @@ wait_up() { for _ in $(seq 1 50); do up "$1" "$2" && return 0; sleep 0.2; done; 
 mkdir -p "$FTP_ROOT" "$state" /run/sshd
 
 if ! up "$FTP_HOST" "$FTP_PORT"; then
-  setsid /usr/bin/python3 -m pyftpdlib -i "$FTP_HOST" -p "$FTP_PORT" -u "$FTP_USER" -P "$FTP_PASSWORD" \
-    -d "$FTP_ROOT" -w >"$state/ftp.log" 2>&1 </dev/null &
+  # Started from / so that the server never stands in a folder that is later removed.
+  (cd / && setsid /usr/bin/python3 -m pyftpdlib -i "$FTP_HOST" -p "$FTP_PORT" -u "$FTP_USER" -P "$FTP_PASSWORD" \
+    -d "$FTP_ROOT" -w >"$state/ftp.log" 2>&1 </dev/null &)
   wait_up "$FTP_HOST" "$FTP_PORT" "The FTP server"
 fi
 

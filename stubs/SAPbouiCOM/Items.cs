@@ -25,12 +25,18 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// An item by UID or index; on a client (system) form an unknown UID comes into being as an
-        /// edit item, or as a button for "1" and "2" (every client form's OK and Cancel).
+        /// edit item (bound to the key field when it is the item that shows the form's key), or as a
+        /// button for "1" and "2" (every client form's OK and Cancel).
         /// </summary>
         public Item Item(object Index)
         {
             if (_form.IsSystem && Index is string uid && List.Find(uid) == null)
-                return Add(uid, uid == "1" || uid == "2" ? BoFormItemTypes.it_BUTTON : BoFormItemTypes.it_EDIT);
+            {
+                var item = Add(uid, uid == "1" || uid == "2" ? BoFormItemTypes.it_BUTTON : BoFormItemTypes.it_EDIT);
+                var known = ClientObjects.ForForm(_form.TypeEx);
+                if (known?.KeyItem == uid) item.DataBind.SetBound(true, known.Table, known.Key);
+                return item;
+            }
             return List.Get(Index);
         }
 

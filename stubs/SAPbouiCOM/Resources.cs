@@ -6,15 +6,15 @@ using System.Linq;
 
 namespace SAPbouiCOM
 {
-    /// <summary>The client's own forms and business objects this stand-in knows: form type, title, object type, table, key.</summary>
+    /// <summary>The client's own forms and business objects this stand-in knows: form type, title, object type, table, key, and the item that shows the key.</summary>
     internal sealed class ClientObjects
     {
-        internal string FormType, Title, ObjectType, Table, Key;
+        internal string FormType, Title, ObjectType, Table, Key, KeyItem;
 
         private static readonly List<ClientObjects> All = new List<ClientObjects>
         {
-            New("134", "Business Partner Master Data", "2", "OCRD", "CardCode"),
-            New("150", "Item Master Data", "4", "OITM", "ItemCode"),
+            New("134", "Business Partner Master Data", "2", "OCRD", "CardCode", "5"),
+            New("150", "Item Master Data", "4", "OITM", "ItemCode", "5"),
             New("139", "Sales Order", "17", "ORDR", "DocEntry"),
             New("149", "Sales Quotation", "23", "OQUT", "DocEntry"),
             New("140", "Delivery", "15", "ODLN", "DocEntry"),
@@ -31,9 +31,9 @@ namespace SAPbouiCOM
             New(null, "Warehouses", "64", "OWHS", "WhsCode")
         };
 
-        private static ClientObjects New(string formType, string title, string objectType, string table, string key)
+        private static ClientObjects New(string formType, string title, string objectType, string table, string key, string keyItem = null)
         {
-            return new ClientObjects { FormType = formType, Title = title, ObjectType = objectType, Table = table, Key = key };
+            return new ClientObjects { FormType = formType, Title = title, ObjectType = objectType, Table = table, Key = key, KeyItem = keyItem };
         }
 
         internal static ClientObjects ForForm(string formType) => All.FirstOrDefault(o => o.FormType != null && o.FormType == formType);

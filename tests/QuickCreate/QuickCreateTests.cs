@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using SBO;
 using SBO.AddonLogic;
 using SBO.DataAccess;
@@ -45,6 +46,8 @@ namespace Tests.QuickCreate
 
             Assert.True(output.Contains("type=BOY_23_01 title=\"Quick Create\""), output);
             Assert.True(output.Contains("[item] 5 it_EDIT \"QC1\""), output);
+            // The partner form finds and shows the new partner.
+            Assert.True(Regex.IsMatch(output, @"type=134 [^\n]*mode=fm_OK_MODE"), output);
             Assert.Equal("Quick Partner", DataLayer.GetValueAsString("SELECT \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" = 'QC1'"));
             Assert.Equal(1, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OCPR\" WHERE \"CardCode\" = 'QC1' AND \"Name\" = 'Jane Doe'"));
             Assert.Equal(2, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"CRD1\" WHERE \"CardCode\" = 'QC1' AND \"Street\" = 'Main St 1' AND \"City\" = 'Springfield'"));
