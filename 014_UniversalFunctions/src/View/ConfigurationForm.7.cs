@@ -11,7 +11,7 @@ namespace UniversalFunctions.View
     using SBO.AddonLogic;
     using SBO.Businesslogic.Control;
     using SBO.Businesslogic.DataObjectsHelpers;
-    using SBO.Businesslogic.UdfHelper;
+    using static SBO.Businesslogic.UdfHelper;
     using SBO.Enviroment;
     using SBO.UI;
     using SBO.UI.Events;

@@ -12,7 +12,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
     using SBO.AddonLogic;
     using SBO.AddonLogic.Model;
     using SBO.AddonLogic.View;
-    using SBO.Businesslogic.ValidValuesHelper;
+    using static SBO.Businesslogic.ValidValuesHelper;
     using SBO.DataAccess;
     using SBO.Enviroment;
     using SBO.ID;
