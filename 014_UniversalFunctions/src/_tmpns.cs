@@ -13,7 +13,6 @@ public partial class SqlVariableEntry {}
 public partial class UniversalFunctionBatch {}
 }
 namespace UniversalFunctions {
-public partial class B1Conditions {}
 public partial class BatchRunSelectionForm {}
 public partial class BatchRunnerResultForm {}
 public partial class BoFormActionEnum {}
@@ -24,7 +23,6 @@ public partial class ChoosePrinterForm {}
 public partial class ColorDialog {}
 public partial class CommonEventObject {}
 public partial class CommonExternalLauncherPrograms {}
-public partial class ConditionPairs {}
 public partial class ConfigurationContentCreatorLine {}
 public partial class ConfigurationFileExporterType {}
 public partial class ContentCreatorItemTypeController {}
@@ -65,7 +63,6 @@ public partial class ReportDocument {}
 public partial class ReportingGroupsForm {}
 public partial class SaveFileTypeController {}
 public partial class ScheduleFormPreview {}
-public partial class SelectUsers {}
 public partial class SqlErrorForm {}
 public partial class SqlReportChartForm {}
 public partial class SqlReportCollapsLevelController {}

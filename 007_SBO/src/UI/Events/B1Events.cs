@@ -18,6 +18,15 @@ namespace SBO.UI.Events
         public string MenuUID => RawEventInfo.MenuUID;
         public bool BeforeAction => RawEventInfo.BeforeAction;
         public bool InnerEvent => RawEventInfo.InnerEvent;
+
+        /// <summary>
+        /// After "add" (1282) on a form of the type, fills the item with the next number.
+        /// </summary>
+        public void SetupAutoNumberControl(B1Form form, string formType, string itemUid)
+        {
+            if (MenuUID == "1282" && !BeforeAction && form != null && form.TypeEx == formType)
+                form.SetNextAutoNumber(itemUid);
+        }
     }
 
     /// <summary>
@@ -64,6 +73,11 @@ namespace SBO.UI.Events
         public BoEventTypes EventType => RawEventInfo.EventType;
         public bool BeforeAction => RawEventInfo.BeforeAction;
         public bool ActionSuccess => RawEventInfo.ActionSuccess;
+
+        public bool IsDataLoad() => EventType == BoEventTypes.et_FORM_DATA_LOAD;
+        public bool IsDataAdd() => EventType == BoEventTypes.et_FORM_DATA_ADD;
+        public bool IsDataUpdate() => EventType == BoEventTypes.et_FORM_DATA_UPDATE;
+        public bool IsDataDelete() => EventType == BoEventTypes.et_FORM_DATA_DELETE;
     }
 
     /// <summary>

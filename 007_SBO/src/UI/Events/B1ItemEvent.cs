@@ -38,6 +38,7 @@ namespace SBO.UI.Events
         public bool IsFormModeAdd => FormMode == BoFormMode.fm_ADD_MODE;
         public bool IsFormModeOK => FormMode == BoFormMode.fm_OK_MODE;
         public bool IsFormModeUpdate => FormMode == BoFormMode.fm_UPDATE_MODE;
+        public bool IsFormModeFind => FormMode == BoFormMode.fm_FIND_MODE;
         public bool IsFormTypeSalesDocument => SBO.ID.FormType.IsSalesDocument(FormTypeEx);
         public bool IsFormTypePurchaseDocument => SBO.ID.FormType.IsPurchaseDocument(FormTypeEx);
 
@@ -112,6 +113,32 @@ namespace SBO.UI.Events
         public bool IsChooseFromList(string itemUid, string chooseFromListUid, EventState state = EventState.After)
         {
             return IsChooseFromList(itemUid, state) && ChooseFromListUID == chooseFromListUid;
+        }
+
+        /// <summary>
+        /// The linked-button arrow of a matrix column was pressed.
+        /// </summary>
+        public bool IsColumnLinkedButtonPressed(string matrixUid, string columnUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_MATRIX_LINK_PRESSED, matrixUid, state) && ColUID == columnUid;
+        }
+
+        /// <summary>
+        /// The item lost the focus.
+        /// </summary>
+        public bool LostFocus(string itemUid)
+        {
+            return Is(BoEventTypes.et_LOST_FOCUS, itemUid, EventState.After);
+        }
+
+        /// <summary>
+        /// After a record was added on a form of the type, fills the item of the new, empty
+        /// record with the next number.
+        /// </summary>
+        public void SetNextAutoNumberOnActionSucess(string formType, string itemUid)
+        {
+            if (FormTypeEx == formType && IsItemPressed(ButtonID.OK, BoFormMode.fm_ADD_MODE, EventState.AfterSuccess))
+                B1Form.GetForm(FormUID).SetNextAutoNumber(itemUid);
         }
 
         public bool IsFormLoading(EventState state = EventState.After)

@@ -112,6 +112,52 @@ namespace SBO.UI.FormItems
         /// <summary>
         /// Adds a column; an empty title leaves the uid as title.
         /// </summary>
+        /// <summary>
+        /// Adds and removes rows through the bound data source.
+        /// </summary>
+        public B1MatrixData Data { get { return new B1MatrixData(this); } }
+
+        /// <summary>
+        /// Places the buttons right of the matrix, the first at its top, the others below it.
+        /// </summary>
+        public void PlaceRelatedButtons(params B1Item[] buttons)
+        {
+            B1Item previous = null;
+            foreach (var button in buttons)
+            {
+                if (previous == null)
+                    button.PlaceRightTo(this, DefaultHorizontalSpacing);
+                else
+                    button.PlaceBelow(previous, DefaultHorizontalSpacing);
+                previous = button;
+            }
+        }
+
+        /// <summary>
+        /// Numbers the rows 1..n in the row-header column (the first, bound to LineId) after rows
+        /// were added, removed or loaded.
+        /// </summary>
+        public void UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate reason)
+        {
+            var header = Columns[0];
+            if (string.IsNullOrEmpty(header.DataBind.TableName))
+                return;
+            var dataSource = InnerB1Form.DBDatasources[header.DataBind.TableName];
+            FlushToDataSource();
+            for (var record = 0; record < dataSource.Size; record++)
+                dataSource.SetValue(header.DataBind.Alias, record, record + 1);
+            LoadFromDataSource();
+        }
+
+        /// <summary>
+        /// The row of the cell that has the focus, or null.
+        /// </summary>
+        public B1MatrixRow GetCellFocus()
+        {
+            var position = InnerMatrix.GetCellFocus();
+            return position == null ? null : new B1MatrixRow(this, position.rowIndex);
+        }
+
         public B1Column AddColumn(string uid, BoFormItemTypes type, string title = null, int width = 60, bool editable = true)
         {
             var column = InnerMatrix.Columns.Add(uid, type);
@@ -156,6 +202,22 @@ namespace SBO.UI.FormItems
             var column = AddBound(uid, BoFormItemTypes.it_CHECK_BOX, title, width, editable, visible, table, alias);
             column.ValOn = "Y";
             column.ValOff = "N";
+            return column;
+        }
+
+        /// <summary>Adds a combo-box column bound to a data source field; its valid values are set afterwards.</summary>
+        public B1Column AddComboBox(string uid, string title, int width, bool editable, bool visible, string table = null, string alias = null)
+        {
+            var column = AddBound(uid, BoFormItemTypes.it_COMBO_BOX, title, width, editable, visible, table, alias);
+            column.DisplayDesc = true;
+            return column;
+        }
+
+        /// <summary>Adds an edit-text column with a linked-button arrow to the object type, bound to a data source field.</summary>
+        public B1Column AddLinkedButton(string uid, string title, int width, bool editable, bool visible, string table, string alias, BoLinkedObject linkedObject)
+        {
+            var column = AddBound(uid, BoFormItemTypes.it_LINKED_BUTTON, title, width, editable, visible, table, alias);
+            ((LinkedButton)column.InnerColumn.ExtendedObject).LinkedObject = linkedObject;
             return column;
         }
 
@@ -213,6 +275,16 @@ namespace SBO.UI.FormItems
             return string.IsNullOrEmpty(DataBind.TableName)
                        ? _matrix.InnerB1Form.UserDatasources[DataBind.Alias].ValueAsString
                        : _matrix.InnerB1Form.DBDatasources[DataBind.TableName].GetValueAsString(DataBind.Alias);
+        }
+
+        public int GetDataSourceValueAsInteger()
+        {
+            return B1ValueText.ToInteger(GetDataSourceValueAsString());
+        }
+
+        public void SetDatasourceValue(bool value)
+        {
+            SetDatasourceValue(value ? ValOn : ValOff);
         }
 
         /// <summary>Sets the bound data source's value (written to a row with SetLineData).</summary>
@@ -398,6 +470,72 @@ namespace SBO.UI.FormItems
         public void SetValue(string columnUid, string value)
         {
             _matrix.Columns[columnUid].SetValue(Row, value);
+        }
+    }
+
+    /// <summary>
+    /// Why the row-header numbers of a matrix are rebuilt.
+    /// </summary>
+    public enum UpdateRowHeaderNumbersReasonForUpdate
+    {
+        Inserted,
+        AfterCollectionHasBeenRestored
+    }
+
+    /// <summary>
+    /// Rows of a matrix added and removed through its bound data source, so that they are saved
+    /// with the form's record.
+    /// </summary>
+    public class B1MatrixData
+    {
+        private readonly B1Matrix _matrix;
+
+        internal B1MatrixData(B1Matrix matrix)
+        {
+            _matrix = matrix;
+        }
+
+        /// <summary>
+        /// Appends an empty row, renumbers the rows when asked, gives the focus to the column of
+        /// the new row and, when asked, switches a form in OK mode to update mode.
+        /// </summary>
+        public void Add(B1ItemEvent pVal, B1DBDatasource dataSource, bool setUpdateMode, string focusColumnUid, bool updateRowHeaderNumbers = false)
+        {
+            _matrix.FlushToDataSource();
+            if (_matrix.RowCount == 0)
+                dataSource.Clear();
+            dataSource.InsertRecord(dataSource.Size);
+            _matrix.LoadFromDataSource();
+            if (updateRowHeaderNumbers)
+                _matrix.UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.Inserted);
+            SetUpdateMode(setUpdateMode);
+            if (!string.IsNullOrEmpty(focusColumnUid))
+                _matrix.Columns[focusColumnUid].Focus(_matrix.RowCount);
+        }
+
+        /// <summary>
+        /// Removes the selected row; with none selected it shows the message and changes nothing.
+        /// </summary>
+        public void RemoveSelected(B1ItemEvent pVal, B1DBDatasource dataSource, bool setUpdateMode, string noSelectionMessage, bool updateRowHeaderNumbers = false)
+        {
+            var row = _matrix.GetNextSelectedRow(0, BoOrderType.ot_RowOrder);
+            if (row < 1)
+            {
+                Notification.StatusbarWarning(noSelectionMessage);
+                return;
+            }
+            _matrix.FlushToDataSource();
+            dataSource.RemoveRecord(row - 1);
+            _matrix.LoadFromDataSource();
+            if (updateRowHeaderNumbers)
+                _matrix.UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.Inserted);
+            SetUpdateMode(setUpdateMode);
+        }
+
+        private void SetUpdateMode(bool setUpdateMode)
+        {
+            if (setUpdateMode && _matrix.InnerB1Form.Mode == BoFormMode.fm_OK_MODE)
+                _matrix.InnerB1Form.Mode = BoFormMode.fm_UPDATE_MODE;
         }
     }
 }
