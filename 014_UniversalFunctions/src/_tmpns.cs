@@ -75,7 +75,6 @@ public partial class SqlReportViewType {}
 public partial class SqlToDataLayerController {}
 public partial class SqlVariableParser {}
 public partial class SystemButtons {}
-public partial class Translation {}
 public partial class UfBatchImportExportForm {}
 public partial class UniversalFunctionBatchController {}
 public partial class UniversalFunctionBatchImportExportController {}
