@@ -2,11 +2,14 @@ namespace SBO
 {
     /// <summary>
     /// How a query's text is treated before it runs: Default converts T-SQL to HANA SQL on a HANA
-    /// connection; NoConversion sends the text as it is.
+    /// connection; NoConversion sends the text as it is. Named (a user's query whose column names
+    /// are shown) and FullOptimization are converted like Default.
     /// </summary>
     public enum QueryParsingOptions
     {
         Default,
-        NoConversion
+        NoConversion,
+        Named,
+        FullOptimization
     }
 }

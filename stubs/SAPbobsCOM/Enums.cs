@@ -29,7 +29,7 @@ namespace SAPbobsCOM
     public enum BoObjectTypes
     {
         oBusinessPartners = 2, oItems = 4, oUsers = 12, oCreditNotes = 14, oOrders = 17, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
-        oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60,
+        oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60, oJournalEntries = 30, oProductionOrders = 202,
         oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238,
         BoRecordset = 300, BoBridge = 301
     }

@@ -23,6 +23,11 @@ namespace SAPbouiCOM
         public int VisualRowCount => _rows.Count;
         public BoMatrixSelect SelectionMode { get; set; } = BoMatrixSelect.ms_None;
 
+        /// <summary>The cell the user last typed in or clicked, or null.</summary>
+        public CellPosition GetCellFocus() => Focused;
+
+        internal CellPosition Focused { get; set; }
+
         internal string GetCell(Column column, int row) => Row(row).TryGetValue(column.UniqueID, out var v) ? v : string.Empty;
 
         internal void SetCell(Column column, int row, string value) => Row(row)[column.UniqueID] = value ?? string.Empty;
@@ -189,6 +194,13 @@ namespace SAPbouiCOM
         public void Remove(object Index) => List.Remove(List.Get(Index));
 
         public IEnumerator GetEnumerator() => List.GetEnumerator();
+    }
+
+    /// <summary>A cell of a matrix: its row (1-based) and column index.</summary>
+    public class CellPosition
+    {
+        public int rowIndex { get; set; }
+        public int ColumnIndex { get; set; }
     }
 
     public class ColumnTitle
@@ -496,6 +508,13 @@ namespace SAPbouiCOM
             if (RowIndex < 0 || RowIndex >= _grid.Rows.Count) throw Errors.Com("Grid - Row " + RowIndex + " out of range");
             if (_grid.SelectionMode != BoMatrixSelect.ms_Auto) _rows.Clear();
             if (!_rows.Contains(RowIndex)) _rows.Add(RowIndex);
+        }
+
+        /// <summary>Selects Count rows from RowIndex on.</summary>
+        public void AddRange(int RowIndex, int Count)
+        {
+            for (var i = RowIndex; i < RowIndex + Count; i++)
+                if (!_rows.Contains(i)) _rows.Add(i);
         }
 
         public void Remove(int RowIndex) => _rows.Remove(RowIndex);

@@ -351,6 +351,7 @@ namespace SAPbouiCOM
                 var col = matrix.Columns.List.Find(column) ?? (form.IsSystem ? matrix.Columns.Add(column, BoFormItemTypes.it_EDIT) : matrix.Columns.Item(column));
                 if (!col.Editable) throw Errors.Com("Matrix - Column " + column + " is not editable");
                 while (matrix.RowCount < row) matrix.AddRow();
+                matrix.Focused = new CellPosition { rowIndex = row, ColumnIndex = matrix.Columns.List.IndexOf(col) };
                 old = matrix.GetCell(col, row);
                 if (col.Type == BoFormItemTypes.it_CHECK_BOX)
                 {
@@ -437,6 +438,7 @@ namespace SAPbouiCOM
             ItemEvent E(BoEventTypes type, bool before) => new ItemEvent { EventType = type, BeforeAction = before, ActionSuccess = !before, ItemUID = uid, ColUID = col, Row = row };
             if (!_app.RaiseItem(form, E(BoEventTypes.et_CLICK, true))) return;
             form.ActiveItem = uid;
+            if (item.Specific is Matrix clicked && column != null) clicked.Focused = new CellPosition { rowIndex = row, ColumnIndex = clicked.Columns.List.IndexOf(clicked.Columns.Item(column)) };
             _app.RaiseItem(form, E(BoEventTypes.et_CLICK, false));
             if (doubleClick)
             {

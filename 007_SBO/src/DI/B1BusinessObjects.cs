@@ -1,3 +1,4 @@
+using System.Globalization;
 using SAPbobsCOM;
 
 namespace SBO.DI
@@ -34,6 +35,52 @@ namespace SBO.DI
         public static class Users
         {
             public static SAPbobsCOM.Users TemplateObject => (SAPbobsCOM.Users)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oUsers);
+        }
+
+        public static class Documents
+        {
+            /// <summary>
+            /// The internal key of the document of the type with this number, 0 when there is none.
+            /// </summary>
+            public static int GetDocEntryFromDocNumber(BoObjectTypes objectType, string docNumber)
+            {
+                return GetKey("DocEntry", "DocNum", objectType, docNumber);
+            }
+        }
+
+        public static class Payments
+        {
+            /// <summary>
+            /// The internal key of the incoming or outgoing payment with this number, 0 when there is none.
+            /// </summary>
+            public static int GetDocEntryFromDocNumber(BoObjectTypes objectType, string docNumber)
+            {
+                return GetKey("DocEntry", "DocNum", objectType, docNumber);
+            }
+        }
+
+        public static class JournalEntries
+        {
+            public static int GetDocEntryFromDocNum(int number)
+            {
+                return GetKey("TransId", "Number", BoObjectTypes.oJournalEntries, number.ToString(CultureInfo.InvariantCulture));
+            }
+        }
+
+        public static class ProductionOrders
+        {
+            public static int GetDocEntryFromDocNum(int docNumber)
+            {
+                return GetKey("DocEntry", "DocNum", BoObjectTypes.oProductionOrders, docNumber.ToString(CultureInfo.InvariantCulture));
+            }
+        }
+
+        private static int GetKey(string keyField, string numberField, BoObjectTypes objectType, string number)
+        {
+            var table = SBO.ID.Table.GetFromObjectType(((int)objectType).ToString(CultureInfo.InvariantCulture));
+            var command = new B1RecordsetCommand(string.Format("SELECT \"{0}\" FROM \"{1}\" WHERE \"{2}\" = @Number", keyField, table, numberField), QueryParsingOptions.NoConversion);
+            command.AddParameter("@Number", number);
+            return command.ExecuteAndGetIntegerValue();
         }
     }
 }

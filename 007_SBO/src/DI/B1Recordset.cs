@@ -177,7 +177,7 @@ namespace SBO.DI {
                     // caller left the Default option, and the query cache switch is on.
                     // NoConversion callers, such as the object generator, pass SQL that is already
                     // written for the backend.
-                    if (Addon.IsHanaConnection && options == QueryParsingOptions.Default && SaveInQueryCache) {
+                    if (Addon.IsHanaConnection && options != QueryParsingOptions.NoConversion && SaveInQueryCache) {
                         //If we are indeed running on a hana connection
                         //Check if this is actually query that have been deliberately converted to HANA previously
                         //if so, no need to convert it (again)

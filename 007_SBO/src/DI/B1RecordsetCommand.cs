@@ -53,7 +53,7 @@ namespace SBO.DI {
         /// every parameter written in, longest names first so @Doc never eats part of @DocEntry.
         /// </summary>
         public StringBuilder GetSqlToExecute() {
-            var sql = Addon.IsHanaConnection && _options == QueryParsingOptions.Default
+            var sql = Addon.IsHanaConnection && _options != QueryParsingOptions.NoConversion
                 ? QueryCacheController.GetHanaFromTsql(_sql)
                 : _sql;
             foreach (var parameter in Parameters.OrderByDescending(x => x.Name.Length)) {

@@ -10,6 +10,7 @@ using SBO.UI.Dialogs;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
 using Shared;
+using Shared.Control;
 using UniversalFunctions.Control;
 using UniversalFunctions.LRF;
 using BoFormMode = SAPbouiCOM.BoFormMode;
@@ -61,7 +62,7 @@ namespace UniversalFunctions.View
 
             // Validation runs before the OK action so that setting BubbleEvent to false can still
             // cancel the add or update.
-            if (pVal.IsItemPressed(B1Button.Ok, EventState.Before) && (pVal.IsFormModeAdd || pVal.IsFormModeUpdate))
+            if (pVal.IsItemPressed(ButtonID.OK, EventState.Before) && (pVal.IsFormModeAdd || pVal.IsFormModeUpdate))
             {
                 // A new record gets an automatic code here if the user left Code empty, so the
                 // emptiness check below only fails when no code could be produced.
@@ -97,7 +98,7 @@ namespace UniversalFunctions.View
                 return;
             }
 
-            if (pVal.IsItemPressed(B1Button.Ok, EventState.After))
+            if (pVal.IsItemPressed(ButtonID.OK, EventState.After))
             {
                 // The form is still in add mode after a successful add, so a fresh code is
                 // prepared for the next record.
@@ -431,7 +432,7 @@ namespace UniversalFunctions.View
                 if (!string.IsNullOrEmpty(codeToOpen))
                 {
                     form.EditTexts[EditText.Code].ValueAsString = codeToOpen;
-                    form.Buttons[B1Button.Ok].Click();
+                    form.Buttons[ButtonID.OK].Click();
                 }
             }
             finally
@@ -510,10 +511,10 @@ namespace UniversalFunctions.View
             selecUsers.PlaceRightTo(users, 1);
             userInclude.PlaceRightTo(selecUsers, 2);
             userExclude.PlaceRightTo(userInclude);
-            active.PlaceAboveEx(B1Button.Ok, 10);
+            active.PlaceAboveEx(ButtonID.OK, 10);
             logging.PlaceRightTo(active);
             showIf.PlaceRightTo(logging);
-            message1.PlaceRightTo(B1Button.Cancel, 1);
+            message1.PlaceRightTo(ButtonID.Cancel, 1);
             universalFunction.SetChooseFromList(ChooseFromList.UniversalFunction, Column.Code);
             B1LinkedButton uniersalFunctionButton = form.LinkedButtons.Add(LinkedButton.UniversalFunction, EditText.UniversalFunction, BoLinkedObject.lf_None);
             universalFunction.LinkToLinkButton(uniersalFunctionButton);

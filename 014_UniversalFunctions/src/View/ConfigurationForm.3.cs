@@ -570,7 +570,7 @@ namespace UniversalFunctions.View
                     }
                     // The row numbers are renumbered here, inside the try. If the report fails to
                     // load, they are not.
-                    parametersMatrix.UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.E_ADD_ROW);
+                    parametersMatrix.UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.Inserted);
                 }
                 catch (Exception ex)
                 {

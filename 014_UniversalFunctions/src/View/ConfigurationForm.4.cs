@@ -207,7 +207,7 @@ namespace UniversalFunctions.View
                 eventFormEditTextCode.Left = 15;
             // The size tracks the client area minus scaled margins; for example, with a factor of
             // 1 and a width of 800, the box is 663 wide.
-            eventFormEditTextCode.ResizeAbsolute(
+            eventFormEditTextCode.Resize(
                     (int)(clientWidth - 137 * factor),
                     (int)(clientHeight - 150 * factor));
         }

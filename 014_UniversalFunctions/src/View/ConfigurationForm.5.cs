@@ -12,10 +12,7 @@ using SBO.Businesslogic;
 using SBO.UI;
 using SBO.UI.Dialogs;
 using SBO.UI.Events;
-using SBO.UI.Extensions;
 using SBO.UI.FormItems;
-using SBO.UI.FormItems.Grid;
-using SBO.UI.FormItems.Matrix;
 
 namespace UniversalFunctions.View
 {
@@ -34,7 +31,6 @@ namespace UniversalFunctions.View
                 // block still unfreezes the form.
                 var configurationFileExporterType = (ConfigurationFileExporterType)eventForm
                     .ComboBoxes["BOY_188"]
-                    .Selected
                     .ValueAsInteger;
                 var btnBodyCSharp = eventForm.Items["BOY_228"];
                 var btnHeaderCSharp = eventForm.Items["BOY_192"];
@@ -591,7 +587,7 @@ namespace UniversalFunctions.View
             if (Addon.CurrentRunningLanguage == BoLanguages.ln_Hebrew) ecMessageMsgTxt.Left = 15;
             // Sizes are scaled by factor. For example, with a client width of 800 and factor 1,
             // the width becomes 800 − 125 = 675, and a client height of 600 gives a height of 455.
-            ecMessageMsgTxt.ResizeAbsolute((int)(clientWidth - 125 * factor), (int)(clientHeight - 145 * factor));
+            ecMessageMsgTxt.Resize((int)(clientWidth - 125 * factor), (int)(clientHeight - 145 * factor));
         }
         #endregion
 

@@ -545,11 +545,11 @@ namespace UniversalFunctions.View
                         // views are refreshed.
                         ChangeFunctionConfigurationPanelevel(eventForm);
                         eventForm.EnableMenu("1287", true);
-                        eventForm.Matrixes["BOY_137"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.on_data_load);
-                        eventForm.Matrixes["BOY_138"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.on_data_load);
-                        eventForm.Matrixes["BOY_66"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.on_data_load);
-                        eventForm.Matrixes["BOY_32"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.on_data_load);
-                        eventForm.Matrixes["BOY_9"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.on_data_load);
+                        eventForm.Matrixes["BOY_137"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.AfterCollectionHasBeenRestored);
+                        eventForm.Matrixes["BOY_138"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.AfterCollectionHasBeenRestored);
+                        eventForm.Matrixes["BOY_66"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.AfterCollectionHasBeenRestored);
+                        eventForm.Matrixes["BOY_32"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.AfterCollectionHasBeenRestored);
+                        eventForm.Matrixes["BOY_9"].UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate.AfterCollectionHasBeenRestored);
                         UpdateFileImportData(eventForm);
                         ShowHideComponentsOfFileExporter(eventForm);
                     }

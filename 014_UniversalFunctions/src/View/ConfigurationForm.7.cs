@@ -10,7 +10,6 @@ namespace UniversalFunctions.View
 
     using SBO.AddonLogic;
     using SBO.Businesslogic.Control;
-    using SBO.Businesslogic.DataObjectsHelpers;
     using static SBO.Businesslogic.UdfHelper;
     using SBO.Enviroment;
     using SBO.UI;
@@ -80,7 +79,7 @@ namespace UniversalFunctions.View
                     eventForm.SwitchToFind();
                     eventForm.EditTexts[EditText.Code].Value = code;
                     // Clicking OK in find mode runs the search and loads the matching record.
-                    eventForm.Buttons[BoFormActionEnum.OK].Click();
+                    eventForm.Buttons[ButtonID.OK].Click();
                 }
             }
             finally

@@ -203,7 +203,7 @@ namespace UniversalFunctions.View
             // Worked example: with factor 1.0 and a 900x600 client area, the SQL box becomes 775
             // wide and 414 high. The 125 and 186 margins leave room for the label column on the
             // left and the variables row, checkboxes and refresh options below it.
-            sqlTextArea.ResizeAbsolute((int)(clientWidth - 125 * factor), (int)(clientHeight - 186 * factor)
+            sqlTextArea.Resize((int)(clientWidth - 125 * factor), (int)(clientHeight - 186 * factor)
                    );
         }
 
@@ -338,7 +338,7 @@ namespace UniversalFunctions.View
             // The height margin here is 115 rather than the 186 of the SQL pane, because only the
             // command row sits under the macro box. With factor 1.0 and a 900x600 client area it
             // becomes 775x485.
-            Macro.ResizeAbsolute((int)(clientWidth - 125 * factor), (int)(clientHeight - 115 * factor)
+            Macro.Resize((int)(clientWidth - 125 * factor), (int)(clientHeight - 115 * factor)
                   );
         }
 

@@ -134,7 +134,7 @@ namespace UniversalFunctions.View
             form.Buttons.AddCancel();
 
             resultGrid.Move(5, 5);
-            newButton.PlaceRightTo(BoFormActionEnum.Cancel, 5);
+            newButton.PlaceRightTo(ButtonID.Cancel, 5);
 
             form.AddSupportForHebrewLanguage();
 
@@ -185,7 +185,7 @@ namespace UniversalFunctions.View
                      var targetRow =  eventForm.UserDatasources[Userdatasource.TargetRow].ValueAsInteger;
                      // The list is closed first, then the configuration form is opened with the
                      // stored target data.
-                     eventForm.Buttons[BoFormActionEnum.Cancel].Click();
+                     eventForm.Buttons[ButtonID.Cancel].Click();
                      ConfigurationForm.OpenForm(targetFileUid, targetItem, targetCol, targetRow);
                  }
              }

@@ -5,6 +5,9 @@ namespace SBO.UI.Dialogs
     /// </summary>
     public enum CommonDialogFilterTypes
     {
-        All
+        All,
+        RPT,
+        CrystalReport,
+        XmlFiles
     }
 }

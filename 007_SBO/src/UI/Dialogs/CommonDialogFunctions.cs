@@ -9,7 +9,16 @@ namespace SBO.UI.Dialogs
     {
         public static string GetFilter(CommonDialogFilterTypes filterType = CommonDialogFilterTypes.All)
         {
-            return "All files (*.*)|*.*";
+            switch (filterType)
+            {
+                case CommonDialogFilterTypes.RPT:
+                case CommonDialogFilterTypes.CrystalReport:
+                    return "Crystal Reports (*.rpt)|*.rpt|All files (*.*)|*.*";
+                case CommonDialogFilterTypes.XmlFiles:
+                    return "XML files (*.xml)|*.xml|All files (*.*)|*.*";
+                default:
+                    return "All files (*.*)|*.*";
+            }
         }
 
         /// <summary>

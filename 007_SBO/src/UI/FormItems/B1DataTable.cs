@@ -68,7 +68,7 @@ namespace SBO.UI.FormItems
             {
                 // The T-SQL to HANA translation runs only on a HANA connection and only with the
                 // Default option. Any other option sends the text to the data table unchanged.
-                if (Addon.IsHanaConnection && options == QueryParsingOptions.Default)
+                if (Addon.IsHanaConnection && options != QueryParsingOptions.NoConversion)
                 {
                     query = QueryCacheController.GetHanaFromTsql(sql);
                 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using SAPbouiCOM;
 using SBO.Businesslogic;
+using SBO.UI.Events;
 
 namespace SBO.UI.FormItems
 {

@@ -15,9 +15,6 @@ using SBO.AddonLogic.Model;
 using SBO.AddonLogic.View;
 using SBO.Businesslogic;
 using SBO.DataAccess;
-using SBO.DataAccess.Control;
-using SBO.Enum;
-using SBO.Globals;
 using SBO.ID;
 using SBO.Logging;
 using SBO.UI;
@@ -1393,7 +1390,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
                                                                                    currentTotal));
                         }
                         current++;
-                        var index = grid.GetDataTableRowIndex(row.GridRowIndex);
+                        var index = grid.GetDataTableRowIndex(row.RowIndex);
                         // Column 0 holds the selection checkbox; only checked rows are copied.
                         if (dt.GetValueAsBoolean(0, index))
                         {

@@ -405,7 +405,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
         {
             // A text box without a choose-from-list has nothing to link to, so the default
             // handling goes ahead.
-            string chooseFromListUid = eventForm.EditTexts[editUid].ChooseFromListUid;
+            string chooseFromListUid = eventForm.EditTexts[editUid].ChooseFromListUID;
             if (string.IsNullOrEmpty(chooseFromListUid))
             {
                 return;

@@ -5,8 +5,6 @@ using System.Text;
 using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
-using SBO.AddonLogic.SapHelpers;
-using SBO.AddonLogic.Types.SystemForms;
 using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
@@ -38,7 +36,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
                 {
                     AutoSuggestCaption(pVal, eventForm);
                 }
-                else if (pVal.IsItemPressed(SystemButtons.OK, BoFormMode.fm_UPDATE_MODE))
+                else if (pVal.IsItemPressed(ButtonID.OK, BoFormMode.fm_UPDATE_MODE))
                 {
                     ValidateAndUpdateVariables(pVal, eventForm);
                 }

@@ -4,7 +4,7 @@ using SAPbouiCOM;
 using SBO.UI.Events;
 using SBO.UI.Collections;
 using SBO.Businesslogic;
-using SBO.Extensions;
+using SBO.UI.FormItems;
 using System.Text.RegularExpressions;
 using Enum = System.Enum;
 using System.Globalization;
