@@ -10,12 +10,9 @@ public partial class FormatType {}
 public partial class IFunctionActivationArguments {}
 public partial class SqlVariableDataObject {}
 public partial class SqlVariableEntry {}
-public partial class UniversalFunctionBatch {}
 }
 namespace UniversalFunctions {
 public partial class B1Conditions {}
-public partial class BatchRunSelectionForm {}
-public partial class BatchRunnerResultForm {}
 public partial class BoFormActionEnum {}
 public partial class CSharpEditorForm {}
 public partial class CSharpImportTemplateController {}
@@ -53,7 +50,6 @@ public partial class LineLoopFinalResultConditionController {}
 public partial class MacroCommandSyntax {}
 public partial class MacroWizardController {}
 public partial class MacroWizardForm {}
-public partial class MenuId {}
 public partial class Module {}
 public partial class NewItemUidController {}
 public partial class OpenEditor {}
@@ -64,7 +60,6 @@ public partial class RefreshOption {}
 public partial class ReportDocument {}
 public partial class ReportingGroupsForm {}
 public partial class SaveFileTypeController {}
-public partial class ScheduleFormPreview {}
 public partial class SelectUsers {}
 public partial class SqlErrorForm {}
 public partial class SqlReportChartForm {}
@@ -76,11 +71,5 @@ public partial class SqlToDataLayerController {}
 public partial class SqlVariableParser {}
 public partial class SystemButtons {}
 public partial class Translation {}
-public partial class UfBatchImportExportForm {}
-public partial class UniversalFunctionBatchController {}
-public partial class UniversalFunctionBatchImportExportController {}
-public partial class UniversalFunctionCompanySchedule {}
-public partial class UniversalFunctionGenerationStatus {}
-public partial class UniversalFunctionScheduleController {}
 public partial class UpdateRowHeaderNumbersReasonForUpdate {}
 }

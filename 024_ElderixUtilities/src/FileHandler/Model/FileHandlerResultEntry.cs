@@ -32,6 +32,12 @@ namespace Elderix.Utilities.FileHandler.Model
         public string Action { get; set; }
 
         /// <summary>
+        /// The key of the record the file was made from or went into (e.g. a document entry); set
+        /// by the action.
+        /// </summary>
+        public string TargetKey { get; set; }
+
+        /// <summary>
         /// E.g. "a.txt: Failed - Error during upload: (550) … (moved to /err/a.txt)".
         /// </summary>
         public override string ToString()
