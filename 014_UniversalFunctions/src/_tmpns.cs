@@ -8,11 +8,8 @@ public partial class FormatType {}
 public partial class IFunctionActivationArguments {}
 public partial class SqlVariableDataObject {}
 public partial class SqlVariableEntry {}
-public partial class UniversalFunctionBatch {}
 }
 namespace UniversalFunctions {
-public partial class BatchRunSelectionForm {}
-public partial class BatchRunnerResultForm {}
 public partial class BoFormActionEnum {}
 public partial class CSharpEditorForm {}
 public partial class CSharpImportTemplateController {}
@@ -49,7 +46,6 @@ public partial class LineLoopFinalResultConditionController {}
 public partial class MacroCommandSyntax {}
 public partial class MacroWizardController {}
 public partial class MacroWizardForm {}
-public partial class MenuId {}
 public partial class Module {}
 public partial class NewItemUidController {}
 public partial class OpenEditor {}
@@ -60,7 +56,6 @@ public partial class RefreshOption {}
 public partial class ReportDocument {}
 public partial class ReportingGroupsForm {}
 public partial class SaveFileTypeController {}
-public partial class ScheduleFormPreview {}
 public partial class SqlErrorForm {}
 public partial class SqlReportChartForm {}
 public partial class SqlReportCollapsLevelController {}
@@ -70,11 +65,5 @@ public partial class SqlReportViewType {}
 public partial class SqlToDataLayerController {}
 public partial class SqlVariableParser {}
 public partial class SystemButtons {}
-public partial class UfBatchImportExportForm {}
-public partial class UniversalFunctionBatchController {}
-public partial class UniversalFunctionBatchImportExportController {}
-public partial class UniversalFunctionCompanySchedule {}
-public partial class UniversalFunctionGenerationStatus {}
-public partial class UniversalFunctionScheduleController {}
 public partial class UpdateRowHeaderNumbersReasonForUpdate {}
 }
