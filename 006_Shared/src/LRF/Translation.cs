@@ -5,11 +5,14 @@ namespace Shared.LRF
     /// </summary>
     public static class Translation
     {
+        public static string AdditionalReferences = "Additional references";
+        public static string AdditionalUsingsImports = "Additional using/imports";
         public static string AssigNewCode = "Assign new code";
         public static string ConfigurationCategories = "Configuration Categories";
         public static string Convert = "Convert";
         public static string ConvertingPleaseWait = "Converting, please wait...";
         public static string Description = "Description";
+        public static string DotNetCode = ".NET code";
         public static string Export = "Export";
         public static string HanaConverterDisclaimer = "Please check the converted SQL: not every statement can be converted automatically.";
         public static string HanaSql = "HANA SQL";
