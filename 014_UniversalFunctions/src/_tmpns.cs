@@ -1,7 +1,6 @@
 namespace UniversalFunctions.Control { class _x{} } namespace UniversalFunctions.Model { class _x{} } namespace UniversalFunctions.LRF { class _x{} } namespace UniversalFunctions.Functions { class _x{} }
 namespace UniversalFunctions.Functions.SqlReport.Control { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Model { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Database { class _x{} }
 namespace UniversalFunctions.Functions.FileImporter { class _x{} } namespace UniversalFunctions.Functions.FileImporter.Control { class _x{} } namespace UniversalFunctions.Functions.LineLoop.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Model { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.View { class _x{} } namespace UniversalFunctions.Functions.DynamicCode { class _x{} } namespace UniversalFunctions.Functions.DynamicCode.Model { class _x{} } namespace UniversalFunctions.Functions.ContentCreator.Control { class _x{} } namespace UniversalFunctions.Functions.FileExporter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Scripter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.View { class _x{} } 
-namespace Shared.Control { class FixMissingDatasourcesController{} } namespace QWhale.Editor { class _x{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
 namespace UniversalFunctions.Control { public class ConfigurationController{} public class UniversalFunctionController{} } namespace UniversalFunctions.Model { public class ConfigurationSqlReport{} public class Configuration{} }
 namespace UniversalFunctions {
 public partial class FormatType {}
@@ -11,25 +10,14 @@ public partial class SqlVariableEntry {}
 }
 namespace UniversalFunctions {
 public partial class BoFormActionEnum {}
-public partial class CSharpEditorForm {}
-public partial class CSharpImportTemplateController {}
-public partial class CSharpTemplateController {}
 public partial class ColorDialog {}
 public partial class CommonEventObject {}
-public partial class DotNetCodeForm {}
 public partial class DynamicItemData {}
 public partial class ElderixExternalEventSender {}
-public partial class ExtendedDataStore {}
-public partial class Function {}
 public partial class FunctionActivationArguments {}
 public partial class ImportExportController {}
-public partial class MacroCommandSyntax {}
-public partial class MacroWizardController {}
-public partial class MacroWizardForm {}
 public partial class Module {}
 public partial class NewItemUidController {}
-public partial class OpenEditor {}
-public partial class ProgrammingLanguage {}
 public partial class RefreshOption {}
 public partial class ReportingGroupsForm {}
 public partial class SqlErrorForm {}
@@ -43,3 +31,4 @@ public partial class SqlVariableParser {}
 public partial class SystemButtons {}
 public partial class UpdateRowHeaderNumbersReasonForUpdate {}
 }
+namespace Shared.Control { class FixMissingDatasourcesController{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
