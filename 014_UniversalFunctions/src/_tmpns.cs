@@ -1,22 +1,16 @@
 namespace UniversalFunctions.Control { class _x{} } namespace UniversalFunctions.Model { class _x{} } namespace UniversalFunctions.LRF { class _x{} } namespace UniversalFunctions.Functions { class _x{} }
 namespace UniversalFunctions.Functions.SqlReport.Control { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Model { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Database { class _x{} }
 namespace UniversalFunctions.Functions.FileImporter { class _x{} } namespace UniversalFunctions.Functions.FileImporter.Control { class _x{} } namespace UniversalFunctions.Functions.LineLoop.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Model { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.View { class _x{} } namespace UniversalFunctions.Functions.DynamicCode { class _x{} } namespace UniversalFunctions.Functions.DynamicCode.Model { class _x{} } namespace UniversalFunctions.Functions.ContentCreator.Control { class _x{} } namespace UniversalFunctions.Functions.FileExporter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Scripter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.View { class _x{} } 
-namespace UniversalFunctions.Control { public class ConfigurationController{} public class UniversalFunctionController{} } namespace UniversalFunctions.Model { public class ConfigurationSqlReport{} public class Configuration{} }
+namespace UniversalFunctions.Model { public class ConfigurationSqlReport{} }
 namespace UniversalFunctions {
 public partial class FormatType {}
-public partial class IFunctionActivationArguments {}
 public partial class SqlVariableDataObject {}
 public partial class SqlVariableEntry {}
 }
 namespace UniversalFunctions {
-public partial class BoFormActionEnum {}
 public partial class ColorDialog {}
-public partial class CommonEventObject {}
 public partial class DynamicItemData {}
 public partial class ElderixExternalEventSender {}
-public partial class FunctionActivationArguments {}
-public partial class ImportExportController {}
-public partial class Module {}
 public partial class NewItemUidController {}
 public partial class RefreshOption {}
 public partial class ReportingGroupsForm {}
@@ -28,7 +22,5 @@ public partial class SqlReportStateController {}
 public partial class SqlReportViewType {}
 public partial class SqlToDataLayerController {}
 public partial class SqlVariableParser {}
-public partial class SystemButtons {}
-public partial class UpdateRowHeaderNumbersReasonForUpdate {}
 }
 namespace Shared.Control { class FixMissingDatasourcesController{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
