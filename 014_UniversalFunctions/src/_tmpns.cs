@@ -1,15 +1,11 @@
 namespace SBO.DataAccess.Control { class _x{} } namespace SBO.Enum { class _x{} } namespace SBO.Globals { class _x{} } namespace SBO.UI.Collections { class _x{} } namespace SBO.Extensions { class _x{} } namespace SBO.UI.Extensions { class _x{} } namespace SBO.UI.FormItems.Grid { class _x{} } namespace SBO.UI.FormItems.Matrix { class _x{} } namespace SBO.AddonLogic.SapHelpers { class _x{} } namespace SBO.AddonLogic.Types { class _x{} } namespace SBO.Businesslogic.DataObjectsHelpers { class _x{} }
 namespace UniversalFunctions.Control { class _x{} } namespace UniversalFunctions.Model { class _x{} } namespace UniversalFunctions.LRF { class _x{} } namespace UniversalFunctions.Functions { class _x{} }
-namespace UniversalFunctions.Functions.SqlReport.Control { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Model { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Database { class _x{} }
 namespace UniversalFunctions.Functions.FileImporter { class _x{} } namespace UniversalFunctions.Functions.FileImporter.Control { class _x{} } namespace UniversalFunctions.Functions.LineLoop.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Model { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.View { class _x{} } namespace UniversalFunctions.Functions.DynamicCode { class _x{} } namespace UniversalFunctions.Functions.DynamicCode.Model { class _x{} } namespace UniversalFunctions.Functions.ContentCreator.Control { class _x{} } namespace UniversalFunctions.Functions.FileExporter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Scripter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.View { class _x{} } 
 namespace Shared.Control { class FixMissingDatasourcesController{} } namespace QWhale.Editor { class _x{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
 namespace SBO.UI.Collections { public class ValidValues : System.Collections.Generic.Dictionary<string,string>{} } namespace SBO.AddonLogic.Types.SystemForms { class _x{} }
-namespace UniversalFunctions.Control { public class ConfigurationController{} public class UniversalFunctionController{} } namespace UniversalFunctions.Model { public class ConfigurationSqlReport{} public class Configuration{} }
+namespace UniversalFunctions.Control { public class ConfigurationController{} public class UniversalFunctionController{} } namespace UniversalFunctions.Model { public class Configuration{} }
 namespace UniversalFunctions {
-public partial class FormatType {}
 public partial class IFunctionActivationArguments {}
-public partial class SqlVariableDataObject {}
-public partial class SqlVariableEntry {}
 public partial class UniversalFunctionBatch {}
 }
 namespace UniversalFunctions {
@@ -60,20 +56,10 @@ public partial class OpenEditor {}
 public partial class ParameterField {}
 public partial class ParameterValueKind {}
 public partial class ProgrammingLanguage {}
-public partial class RefreshOption {}
 public partial class ReportDocument {}
-public partial class ReportingGroupsForm {}
 public partial class SaveFileTypeController {}
 public partial class ScheduleFormPreview {}
 public partial class SelectUsers {}
-public partial class SqlErrorForm {}
-public partial class SqlReportChartForm {}
-public partial class SqlReportCollapsLevelController {}
-public partial class SqlReportFormatWizardForm {}
-public partial class SqlReportStateController {}
-public partial class SqlReportViewType {}
-public partial class SqlToDataLayerController {}
-public partial class SqlVariableParser {}
 public partial class SystemButtons {}
 public partial class Translation {}
 public partial class UfBatchImportExportForm {}

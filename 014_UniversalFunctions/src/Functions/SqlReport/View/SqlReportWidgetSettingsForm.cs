@@ -14,7 +14,6 @@ using UniversalFunctions.Functions;
 using UniversalFunctions.LRF;
 using UniversalFunctions.Functions.SqlReport.Model;
 using UniversalFunctions.Functions.SqlReport.Control;
-using UniversalFunctions.Functions.SqlReport.Database;
 
 namespace UniversalFunctions.Functions.SqlReport.View
 {
