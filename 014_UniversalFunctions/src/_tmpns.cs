@@ -1,26 +1,13 @@
 namespace UniversalFunctions.Control { class _x{} } namespace UniversalFunctions.Model { class _x{} } namespace UniversalFunctions.LRF { class _x{} } namespace UniversalFunctions.Functions { class _x{} }
-namespace UniversalFunctions.Functions.SqlReport.Control { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Model { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Database { class _x{} }
 namespace UniversalFunctions.Functions.FileImporter { class _x{} } namespace UniversalFunctions.Functions.FileImporter.Control { class _x{} } namespace UniversalFunctions.Functions.LineLoop.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Model { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.View { class _x{} } namespace UniversalFunctions.Functions.DynamicCode { class _x{} } namespace UniversalFunctions.Functions.DynamicCode.Model { class _x{} } namespace UniversalFunctions.Functions.ContentCreator.Control { class _x{} } namespace UniversalFunctions.Functions.FileExporter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Scripter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.View { class _x{} } 
 namespace UniversalFunctions.Model { public class ConfigurationSqlReport{} }
 namespace UniversalFunctions {
-public partial class FormatType {}
-public partial class SqlVariableDataObject {}
-public partial class SqlVariableEntry {}
 }
 namespace UniversalFunctions {
 public partial class ColorDialog {}
 public partial class DynamicItemData {}
 public partial class ElderixExternalEventSender {}
 public partial class NewItemUidController {}
-public partial class RefreshOption {}
-public partial class ReportingGroupsForm {}
-public partial class SqlErrorForm {}
-public partial class SqlReportChartForm {}
-public partial class SqlReportCollapsLevelController {}
-public partial class SqlReportFormatWizardForm {}
-public partial class SqlReportStateController {}
-public partial class SqlReportViewType {}
-public partial class SqlToDataLayerController {}
-public partial class SqlVariableParser {}
 }
 namespace Shared.Control { class FixMissingDatasourcesController{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
+namespace UniversalFunctions.Control { public class ConfigurationController{} public class UniversalFunctionController{} } namespace UniversalFunctions.Model { public class Configuration{} }
