@@ -104,5 +104,11 @@ namespace SAPbouiCOM
         public string FormUID { get; internal set; }
         public BoWidgetEventTypes EventType { get; internal set; }
         public bool BeforeAction { get; internal set; }
+
+        /// <summary>The values the widget keeps between sessions, by key (empty when none).</summary>
+        public string GetValue(string Key) => Values.TryGetValue(Key, out var value) ? value : string.Empty;
+        public void SetValue(string Key, string Value) => Values[Key] = Value ?? string.Empty;
+
+        internal System.Collections.Generic.Dictionary<string, string> Values { get; set; } = new System.Collections.Generic.Dictionary<string, string>();
     }
 }

@@ -368,6 +368,8 @@ namespace SAPbouiCOM
 
         [System.Runtime.CompilerServices.IndexerName("ByIndex")]
         public ValidValue this[int index] => Item(index, BoSearchKey.psk_Index);
+        [System.Runtime.CompilerServices.IndexerName("ByIndex")]
+        public ValidValue this[string value] => Item(value);
 
         public ValidValue Item(object Index, BoSearchKey SearchKey = BoSearchKey.psk_ByValue)
         {

@@ -452,6 +452,11 @@ namespace SBO.UI
                 .ToList();
         }
 
+        public static bool IsFormOpen(string uniqueIdOrType)
+        {
+            return IsFormOpen(uniqueIdOrType, false);
+        }
+
         public static bool IsFormOpen(string uniqueIdOrType, bool select)
         {
             B1Form form;

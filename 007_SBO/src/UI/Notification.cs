@@ -132,7 +132,7 @@ namespace SBO.UI
         /// <param name="defaultButton">De knop die als default getoond moet worden (range van 1 - 4)</param>
         /// <returns>Met een switch kijken welke knop is geselecteerd</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static MessageBoxButton Prompt(string question, string button1Caption, string button2Caption, string button3Caption, MessageBoxButton defaultButton)
+        public static MessageBoxButton Prompt(string question, string button1Caption, string button2Caption, string button3Caption, MessageBoxButton defaultButton = MessageBoxButton.Button1)
         {
             // The returned value is the number of the chosen button as given by the client, cast
             // to MessageBoxButton, so callers can switch on it.

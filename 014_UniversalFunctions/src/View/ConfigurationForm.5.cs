@@ -337,7 +337,7 @@ namespace UniversalFunctions.View
                     // Only user-defined fields are checked: the "U_" prefix is stripped before
                     // looking the name up in the table's UDF list, so "U_Foo" is matched against
                     // "Foo". Fields without the prefix are never checked here.
-                    foreach (var x in grp.Where(x => x.BindingField.StartsWith("U_") && !udfsFromTable.Contains(x.BindingField.Remove(0, 2))))
+                    foreach (var x in grp.Where(x => x.BindingField.StartsWith("U_") && !udfsFromTable.Any(udf => udf.Alias == x.BindingField.Remove(0, 2))))
                     {
                         // Each unknown field asks the user whether to continue. Declining sets
                         // BubbleEvent to false, which cancels the event and stops checking any

@@ -11,7 +11,7 @@ namespace SBO.UI.Dialogs
         /// <summary>
         /// The folder the user chose, or null when the dialog was cancelled.
         /// </summary>
-        public static string ChooseFolder(string description)
+        public static string ChooseFolder(string description = "")
         {
             string folder = null;
             var thread = new Thread(() =>

@@ -8,7 +8,7 @@ namespace SBO.UI.Dialogs
         /// <summary>
         /// The existing file the user chose, or an empty text when cancelled.
         /// </summary>
-        public static string ChooseFile(CommonDialogFilterTypes filterType)
+        public static string ChooseFile(CommonDialogFilterTypes filterType = CommonDialogFilterTypes.All)
         {
             return CommonDialogFunctions.ChooseFile(new System.Windows.Forms.OpenFileDialog { RestoreDirectory = true, CheckFileExists = true, Filter = CommonDialogFunctions.GetFilter(filterType) });
         }

@@ -158,5 +158,17 @@ namespace SBO.UI.Events
         {
             return WidgetType == widgetType && EventType == BoWidgetEventTypes.wet_Created && !BeforeAction;
         }
+
+        /// <summary>
+        /// The widget's content is saved with the cockpit: the time to store its values.
+        /// </summary>
+        public bool IsWidgetContentSaved(string widgetType)
+        {
+            return WidgetType == widgetType && EventType == BoWidgetEventTypes.wet_ContentSaved && !BeforeAction;
+        }
+
+        public string GetWidgetKeyValue(string key) => RawEventInfo.GetValue(key);
+
+        public void SetWidgetKeyValue(string key, string value) => RawEventInfo.SetValue(key, value);
     }
 }

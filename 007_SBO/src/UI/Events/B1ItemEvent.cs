@@ -90,6 +90,14 @@ namespace SBO.UI.Events
             return Is(BoEventTypes.et_COMBO_SELECT, itemUid, state);
         }
 
+        /// <summary>
+        /// A value was chosen in a combo cell of the column of a matrix or grid.
+        /// </summary>
+        public bool IsComboSelect(string itemUid, string columnUid, EventState state = EventState.After)
+        {
+            return IsComboSelect(itemUid, state) && ColUID == columnUid;
+        }
+
         public bool IsDoubleClick(string itemUid, EventState state = EventState.After)
         {
             return Is(BoEventTypes.et_DOUBLE_CLICK, itemUid, state);
@@ -103,6 +111,14 @@ namespace SBO.UI.Events
         public bool IsValidate(string itemUid, EventState state = EventState.After)
         {
             return Is(BoEventTypes.et_VALIDATE, itemUid, state);
+        }
+
+        /// <summary>
+        /// A cell of the column of a matrix or grid was validated.
+        /// </summary>
+        public bool IsValidate(string itemUid, string columnUid, EventState state = EventState.After)
+        {
+            return IsValidate(itemUid, state) && ColUID == columnUid;
         }
 
         public bool IsChooseFromList(string itemUid, EventState state = EventState.After)
@@ -140,6 +156,16 @@ namespace SBO.UI.Events
             if (FormTypeEx == formType && IsItemPressed(ButtonID.OK, BoFormMode.fm_ADD_MODE, EventState.AfterSuccess))
                 B1Form.GetForm(FormUID).SetNextAutoNumber(itemUid);
         }
+
+        /// <summary>
+        /// The about and settings buttons of a cockpit widget's form were pressed.
+        /// </summary>
+        public bool IsWidgetAboutPressed() => IsItemPressed(WidgetAboutButton);
+
+        public bool IsWidgetSettingsPressed() => IsItemPressed(WidgetSettingsButton);
+
+        public const string WidgetAboutButton = "WidgetAbout";
+        public const string WidgetSettingsButton = "WidgetSettings";
 
         public bool IsFormLoading(EventState state = EventState.After)
         {

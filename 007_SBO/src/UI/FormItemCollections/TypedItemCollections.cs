@@ -40,6 +40,11 @@ namespace SBO.UI.FormItemCollections
         {
         }
 
+        public B1EditText Add(string uid, string caption, int width)
+        {
+            return AddEdit(0, uid, caption, null, null, width, DefaultHeight, BoFormItemTypes.it_EDIT, true);
+        }
+
         public B1EditText Add(string uid, string caption, string bindingDataSource = null, int width = DefaultWidth)
         {
             return AddEdit(0, uid, caption, null, bindingDataSource, width, DefaultHeight, BoFormItemTypes.it_EDIT, true);
@@ -273,6 +278,11 @@ namespace SBO.UI.FormItemCollections
     {
         public ComboBoxCollection(B1Form form) : base(form, (i, f) => new B1ComboBox(i, f), BoFormItemTypes.it_COMBO_BOX, BoFormItemTypes.it_PANE_COMBO_BOX)
         {
+        }
+
+        public B1ComboBox Add(string uid, bool displayDescription, int width)
+        {
+            return Add(uid, displayDescription, (string)null, width);
         }
 
         public B1ComboBox Add(string uid, bool displayDescription = false, string bindingDataSource = null, int width = DefaultWidth)

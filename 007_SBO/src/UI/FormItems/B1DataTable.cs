@@ -95,6 +95,17 @@ namespace SBO.UI.FormItems
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        /// <summary>The value of the column in the first row (e.g. of the rows chosen in a choose-from-list).</summary>
+        public string GetValueAsString(string columnUid)
+        {
+            return GetValueAsString(columnUid, 0);
+        }
+
+        public string GetValueAsString(int columnIndex)
+        {
+            return GetValueAsString(columnIndex, 0);
+        }
+
         public string GetValueAsString(string columnUid, int rowIndex)
         {
             return _innerDataTable.GetValue(columnUid, rowIndex).ToString();

@@ -144,6 +144,11 @@ namespace SBO.UI.FormItems
             Top = item.Top + item.Height + spacing;
         }
 
+        public void PlaceAboveEx(string itemUid, int spacing = DefaultVerticalSpacing)
+        {
+            PlaceAboveEx(InnerB1Form.Items[itemUid], spacing);
+        }
+
         public void PlaceAboveEx(B1Item item, int spacing = DefaultVerticalSpacing)
         {
             Left = item.Left;

@@ -121,15 +121,25 @@ namespace SBO.UI.FormItems
         /// <summary>
         /// Places the buttons right of the matrix, the first at its top, the others below it.
         /// </summary>
+        public void PlaceRelatedButtons(params string[] buttonUids)
+        {
+            PlaceRelatedButtons(DefaultHorizontalSpacing, buttonUids.Select(uid => InnerB1Form.Items[uid]).ToArray());
+        }
+
         public void PlaceRelatedButtons(params B1Item[] buttons)
+        {
+            PlaceRelatedButtons(DefaultHorizontalSpacing, buttons);
+        }
+
+        public void PlaceRelatedButtons(int spacing, params B1Item[] buttons)
         {
             B1Item previous = null;
             foreach (var button in buttons)
             {
                 if (previous == null)
-                    button.PlaceRightTo(this, DefaultHorizontalSpacing);
+                    button.PlaceRightTo(this, spacing);
                 else
-                    button.PlaceBelow(previous, DefaultHorizontalSpacing);
+                    button.PlaceBelow(previous, spacing);
                 previous = button;
             }
         }
