@@ -1,7 +1,7 @@
 namespace UniversalFunctions.Control { class _x{} } namespace UniversalFunctions.Model { class _x{} } namespace UniversalFunctions.LRF { class _x{} } namespace UniversalFunctions.Functions { class _x{} }
 namespace UniversalFunctions.Functions.SqlReport.Control { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Model { class _x{} } namespace UniversalFunctions.Functions.SqlReport.Database { class _x{} }
 namespace UniversalFunctions.Functions.FileImporter { class _x{} } namespace UniversalFunctions.Functions.FileImporter.Control { class _x{} } namespace UniversalFunctions.Functions.LineLoop.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Control { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.Model { class _x{} } namespace UniversalFunctions.Functions.CrystalReport.View { class _x{} } namespace UniversalFunctions.Functions.DynamicCode { class _x{} } namespace UniversalFunctions.Functions.DynamicCode.Model { class _x{} } namespace UniversalFunctions.Functions.ContentCreator.Control { class _x{} } namespace UniversalFunctions.Functions.FileExporter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.Scripter.Control { class _x{} } namespace UniversalFunctions.Functions.Macro.View { class _x{} } 
-namespace Shared.Control { class FixMissingDatasourcesController{} } namespace QWhale.Editor { class _x{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
+namespace QWhale.Editor { class _x{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
 namespace UniversalFunctions.Control { public class ConfigurationController{} public class UniversalFunctionController{} } namespace UniversalFunctions.Model { public class ConfigurationSqlReport{} public class Configuration{} }
 namespace UniversalFunctions {
 public partial class FormatType {}
@@ -18,7 +18,6 @@ public partial class CSharpEditorForm {}
 public partial class CSharpImportTemplateController {}
 public partial class CSharpTemplateController {}
 public partial class ChoosePrinterForm {}
-public partial class ColorDialog {}
 public partial class CommonEventObject {}
 public partial class CommonExternalLauncherPrograms {}
 public partial class ConfigurationContentCreatorLine {}
@@ -33,8 +32,6 @@ public partial class CrystalReportSaveFormat {}
 public partial class CrystalReportViewerTypeController {}
 public partial class DatabaseInformationInternalForm {}
 public partial class DotNetCodeForm {}
-public partial class DynamicItemData {}
-public partial class ElderixExternalEventSender {}
 public partial class EncodingsController {}
 public partial class ExtendedDataStore {}
 public partial class FileExporterTypeController {}
@@ -51,7 +48,6 @@ public partial class MacroWizardController {}
 public partial class MacroWizardForm {}
 public partial class MenuId {}
 public partial class Module {}
-public partial class NewItemUidController {}
 public partial class OpenEditor {}
 public partial class ParameterField {}
 public partial class ParameterValueKind {}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SBO.Businesslogic;
 using SBO.DataAccess;
 
 namespace Shared.Control
@@ -22,6 +23,16 @@ namespace Shared.Control
                 }
             }
 
+            return categories;
+        }
+
+        /// <summary>
+        /// The categories as combo valid values, with an empty entry in front for "no category".
+        /// </summary>
+        public static Dictionary<string, string> GetCategoriesAsValidValues()
+        {
+            var categories = GetCategories();
+            ValidValuesHelper.AddFixedValidValueInFront(new KeyValuePair<string, string>(string.Empty, string.Empty), ref categories);
             return categories;
         }
     }
