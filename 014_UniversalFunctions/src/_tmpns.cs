@@ -3,9 +3,6 @@ namespace UniversalFunctions.Functions.FileImporter { class _x{} } namespace Uni
 namespace UniversalFunctions {
 }
 namespace UniversalFunctions {
-public partial class ColorDialog {}
-public partial class DynamicItemData {}
-public partial class ElderixExternalEventSender {}
-public partial class NewItemUidController {}
 }
 namespace Shared.Control { class FixMissingDatasourcesController{} }
+namespace QWhale.Editor { class _x{} } namespace CrystalDecisions.CrystalReports.Engine { class _x{} } namespace CrystalDecisions.Shared { class _x{} }
