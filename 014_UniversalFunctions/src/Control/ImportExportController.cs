@@ -9,6 +9,7 @@ using SBO.DataAccess;
 using SBO.DI;
 using SBO.UI;
 using SBO.UI.FormItems;
+using UniversalFunctions.LRF;
 using UniversalFunctions.Model;
 
 namespace UniversalFunctions.Control
@@ -132,7 +133,7 @@ namespace UniversalFunctions.Control
                     }
                     catch (Exception e)
                     {
-                        if (!Notification.Prompt(string.Format(SboTranslation.ErrorDuringImportContinue, configuration.Code, e.Message)))
+                        if (!Notification.Prompt(string.Format(Translation.ErrorDuringImportOfUniversalFunctionsContinueImport, configuration.Code, e.Message)))
                             return new ImportResult(true, codeMappings);
                     }
                 }
@@ -187,6 +188,13 @@ namespace UniversalFunctions.Control
             return configuration;
         }
 
+        private static void Save(Configuration configuration, string path)
+        {
+            new XElement(Root, configuration.Tables.Select(table => new XElement("Table", new XAttribute("Name", table.Key),
+                table.Value.Select(row => new XElement("Row", row.Select(field => new XElement(field.Key, field.Value)))))))
+                .Save(path);
+        }
+
         private static Dictionary<string, string> GetRecord(B1DBDatasource dataSource, int row)
         {
             var record = new Dictionary<string, string>();
@@ -214,8 +222,9 @@ namespace UniversalFunctions.Control
                 var rows = new List<Dictionary<string, string>>();
                 using (var reader = DataLayer.GetRecords(command, SBO.QueryParsingOptions.NoConversion))
                 {
+                    var columns = Enumerable.Range(0, reader.ColumnCount).Select(reader.GetColumnName).Where(c => IsExchanged(c, table == HeaderTable)).ToList();
                     foreach (var row in reader.Rows)
-                        rows.Add(row.ColumnNames.Where(c => IsExchanged(c, table == HeaderTable)).ToDictionary(c => c, c => row.GetValueAsString(c)));
+                        rows.Add(columns.ToDictionary(c => c, c => row.GetValueAsString(c)));
                 }
 
                 configuration.Tables[table] = rows;

@@ -1,5 +1,6 @@
 using SBO.AddonLogic;
 using SBO.UI;
+using SBO.UI.Events;
 
 namespace UniversalFunctions
 {
@@ -44,6 +45,18 @@ namespace UniversalFunctions
             FormTypeEx = formTypeEx;
             ItemUid = itemUid;
             RawEvent = rawEvent;
+        }
+
+        /// <summary>
+        /// The event as the caller got it: an item event with its row, type and item; any other
+        /// event only for its form.
+        /// </summary>
+        public static CommonEventObject FromEvent(object pVal, B1Form form)
+        {
+            var itemEvent = pVal as B1ItemEvent;
+            if (itemEvent != null)
+                return new CommonEventObject(itemEvent.BubbleEvent, itemEvent.Row, (int)itemEvent.EventType, itemEvent.FormTypeEx, itemEvent.ItemUID, itemEvent.RawEventInfo);
+            return new CommonEventObject(true, 0, 0, form == null ? null : form.TypeEx, null, pVal);
         }
 
         public bool BubbleEvent { get; set; }

@@ -61,6 +61,7 @@ namespace UniversalFunctions.LRF
         public static string EditOk = "Edit (OK)";
         public static string EditThisSqlReportConfiguration = "Edit this SQL report configuration";
         public static string EmptyValue = "Empty value";
+        public static string ErrorDuringImportOfUniversalFunctionsContinueImport = "The universal function {0} could not be imported ({1}). Do you want to continue the import?";
         public static string EndBy = "End by";
         public static string ErrorEmail = "Error e-mail";
         public static string ErrorFolder = "Error folder";
@@ -207,6 +208,8 @@ namespace UniversalFunctions.LRF
         public static string UniversalFunction = "Universal function";
         public static string UniversalFunctionBatchRunner = "Universal function batch runner";
         public static string UniversalFunctionConfiguration = "Universal function configuration";
+        public static string UniversalFunctionDoesNotExist = "The universal function {0} does not exist";
+        public static string UniversalFunctionWithThisCodeAlreadyExists = "A universal function with this code already exists";
         public static string UniversalFunctionSchedules = "Universal function schedules";
         public static string UnversalFunctionBatchConfiguration = "Universal function batch configuration";
         public static string UpdateCaptionWithNewSourceDescription = "Update the caption with the new source description?";

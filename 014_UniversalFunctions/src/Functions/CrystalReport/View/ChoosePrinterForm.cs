@@ -24,7 +24,7 @@ namespace UniversalFunctions.Functions.CrystalReport.View
         /// <summary>
         /// The form type; the item events of other forms are ignored.
         /// </summary>
-        public const string FormType = "BOY_41_CHOOSEPRN";
+        public const string FormType = "BOY_41_PRINTER";
 
         public ChoosePrinterForm(AddonData addonData) : base(addonData)
         {

@@ -25,7 +25,7 @@ namespace UniversalFunctions.Functions.FileExporter.View
         /// <summary>
         /// The form type; the item events of other forms are ignored.
         /// </summary>
-        public const string FormType = "BOY_41_FE_DEFFORMAT";
+        public const string FormType = "BOY_41_FE_DFF";
 
         private const string ConfigurationTable = "@BOY_41_FUNCTIONS";
 

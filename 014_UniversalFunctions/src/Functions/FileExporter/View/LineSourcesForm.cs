@@ -25,7 +25,7 @@ namespace UniversalFunctions.Functions.FileExporter.View
         /// <summary>
         /// The form type; the item events of other forms are ignored.
         /// </summary>
-        public const string FormType = "BOY_41_FE_LINESRC";
+        public const string FormType = "BOY_41_FE_LSDF";
 
         private const string LineSourcesTable = "@BOY_41_FUNC_L06";
 

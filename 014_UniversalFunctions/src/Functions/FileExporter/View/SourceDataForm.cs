@@ -35,7 +35,7 @@ namespace UniversalFunctions.Functions.FileExporter.View
         /// <summary>
         /// The form type; the item events of other forms are ignored.
         /// </summary>
-        public const string FormType = "BOY_41_FE_SRCDATA";
+        public const string FormType = "BOY_41_FE_SDF";
 
         private const string ConfigurationTable = "@BOY_41_FUNCTIONS";
 
