@@ -43,6 +43,7 @@ namespace SAPbouiCOM
             var form = Create(creationPackage.UniqueID, creationPackage.FormType, false);
             form.BorderStyle = creationPackage.BorderStyle;
             form.BusinessObject.Type = creationPackage.ObjectType ?? string.Empty;
+            UdoForms.AddDataSources(_application, form);
             return form;
         }
 

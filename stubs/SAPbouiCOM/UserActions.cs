@@ -246,6 +246,7 @@ namespace SAPbouiCOM
             {
                 foreach (DBDataSource ds in form.DataSources.DBDataSources) ds.Clear();
                 main.InsertRecord(0);
+                if (mode == BoFormMode.fm_ADD_MODE) UdoForms.SetDefaults(form, main);
             }
             form.BusinessObject.Key = string.Empty;
             form.Mode = mode;
@@ -281,6 +282,7 @@ namespace SAPbouiCOM
             c.CondVal = key;
             main.Query(conditions);
             if (main.Size == 0) throw new InvalidOperationException("no record " + key + " in " + main.TableName);
+            UdoForms.LoadLines(form, c.Alias, key);
             form.BusinessObject.Key = key;
             form.Mode = BoFormMode.fm_OK_MODE;
         }
@@ -317,6 +319,8 @@ namespace SAPbouiCOM
             var field = main == null ? "Key" : KeyField(form, main) ?? "Key";
             var key = form.BusinessObject.Key.Length > 0 || main == null || main.Size == 0 ? form.BusinessObject.Key : main.GetValue(field, main.Offset);
             if (!_app.RaiseFormData(form, new BusinessObjectInfo { EventType = type, BeforeAction = true, ObjectKey = KeyXml(field, key) })) return false;
+            if ((type == BoEventTypes.et_FORM_DATA_ADD || type == BoEventTypes.et_FORM_DATA_UPDATE) && !UdoForms.Write(form, type == BoEventTypes.et_FORM_DATA_ADD)) return false;
+            if (type == BoEventTypes.et_FORM_DATA_DELETE) UdoForms.Remove(form, field, key);
             _app.RaiseFormData(form, new BusinessObjectInfo { EventType = type, ActionSuccess = true, ObjectKey = KeyXml(field, key) });
             return true;
         }

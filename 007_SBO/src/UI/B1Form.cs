@@ -50,8 +50,19 @@ namespace SBO.UI
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public B1Form(string title, string formType, BoFormBorderStyle borderStyle = BoFormBorderStyle.fbs_Fixed, int width = 400, int height = 300,
-            bool visible = false, string defaultButton = null)
-            : this(null, title, formType, borderStyle, width, height, visible, defaultButton)
+            bool visible = false, string udoType = null)
+            : this(null, title, formType, borderStyle, width, height, visible, udoType)
+        {
+        }
+
+        /// <summary>
+        /// Creates a new add-on form that edits the user-defined object (udoType): the client
+        /// gives it the data sources of the object's tables and saves its records; the form gets
+        /// the OK and Cancel buttons.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public B1Form(string title, string formType, BoFormBorderStyle borderStyle, int width, int height, string udoType, bool visible = false)
+            : this(null, title, formType, borderStyle, width, height, visible, udoType)
         {
         }
 
@@ -59,19 +70,17 @@ namespace SBO.UI
         /// Creates a new add-on form with the given unique id (an empty id generates one).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public B1Form(string title, string formType, BoFormBorderStyle borderStyle, int width, int height, string uniqueId, bool visible = false)
-            : this(uniqueId, title, formType, borderStyle, width, height, visible, null)
-        {
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public B1Form(string uniqueId, string title, string formType, BoFormBorderStyle borderStyle, int width, int height, bool visible = false, string defaultButton = null)
+        public B1Form(string uniqueId, string title, string formType, BoFormBorderStyle borderStyle, int width, int height, bool visible = false, string udoType = null)
         {
             _typeEx = formType;
-            CreateInnerForm(string.IsNullOrEmpty(uniqueId) ? GenerateUniqueFormUid() : uniqueId, title, width, height, formType, borderStyle, null, visible);
+            CreateInnerForm(string.IsNullOrEmpty(uniqueId) ? GenerateUniqueFormUid() : uniqueId, title, width, height, formType, borderStyle, udoType, visible);
             SetupFormItemCollections();
-            if (!string.IsNullOrEmpty(defaultButton))
-                DefButton = defaultButton;
+            // A form of an object has the client's OK (add, update, find) and Cancel buttons.
+            if (!string.IsNullOrEmpty(udoType))
+            {
+                Buttons.AddOk();
+                Buttons.AddCancel();
+            }
         }
 
         #region Inner form

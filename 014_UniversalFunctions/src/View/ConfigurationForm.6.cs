@@ -767,7 +767,7 @@ namespace UniversalFunctions.View
             {
                 eventForm = new B1Form(LRF.Translation.UniversalFunctionConfiguration, FormType,
                                              width: 810, height: 450,
-                                             defaultButton: "BOY_41_FUNCTIONS");
+                                             udoType: "BOY_41_FUNCTIONS");
 
                 eventForm.UserDatasources.Add("BOY_89", BoDataType.dt_SHORT_TEXT, 3);
                 eventForm.UserDatasources.Add("BOY_92", BoDataType.dt_SHORT_TEXT, 20);
