@@ -165,6 +165,8 @@ namespace SAPbouiCOM
                             ApplyItem(item, element);
                         });
                 }
+            foreach (var browser in XmlText.Children(e, "DataBrowser"))
+                XmlText.Text(browser, v => form.DataBrowser.BrowseBy = v, "BrowseBy");
             foreach (var settings in XmlText.Children(e, "Settings"))
             {
                 XmlText.Flag(settings, v => form.Settings.Enabled = v, "Enabled");
@@ -339,6 +341,7 @@ namespace SAPbouiCOM
                 x.Append("</action></items>");
             }
             x.AppendFormat("<Settings Enabled=\"{0}\" MatrixUID=\"{1}\"/>", B(form.Settings.Enabled), E(form.Settings.MatrixUID));
+            if (form.DataBrowser.BrowseBy.Length > 0) x.AppendFormat("<DataBrowser BrowseBy=\"{0}\"/>", E(form.DataBrowser.BrowseBy));
             return x.Append("</form></action></forms></Application>").ToString();
         }
 

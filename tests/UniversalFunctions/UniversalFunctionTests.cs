@@ -1,3 +1,4 @@
+using System.IO;
 using SBO;
 using SBO.AddonLogic;
 using SBO.DataAccess;
@@ -11,6 +12,8 @@ namespace Tests.UniversalFunctions
     /// </summary>
     public class UniversalFunctionTests
     {
+        private const string Form = "BOY_41_Config";
+
         private static string Run(params string[] actions)
         {
             return Start.Run(addonData =>
@@ -28,13 +31,67 @@ namespace Tests.UniversalFunctions
             return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
         }
 
-        [Fact]
-        public void A_sql_report_is_added_with_its_checks_and_found_again()
+        /// <summary>
+        /// Removes the functions, so each test starts without any (the first one added is UF1).
+        /// </summary>
+        private static void Clean()
         {
-            var output = Run("menu BOY_41_FUNCTIONS", "menu 1282", "set BOY_41_Config BOY_6 Partners", "select BOY_41_Config BOY_8 00000003",
-                "press BOY_41_Config 1", "set BOY_41_Config BOY_17 SELECT CardCode, CardName FROM OCRD", "press BOY_41_Config 1",
-                "menu 1281", "set BOY_41_Config BOY_5 UF1", "press BOY_41_Config 1", "dump BOY_41_Config", "quit");
-            Assert.True(false, output);
+            Host.Connect();
+            if (DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'BOY_41_FUNCTIONS'", QueryParsingOptions.NoConversion) == 0)
+                Run("quit");
+            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_41_FUNCTIONS\"", QueryParsingOptions.NoConversion);
+            for (var line = 1; line <= 10; line++)
+                DataLayer.ExecuteCommand("DELETE FROM \"@BOY_41_FUNC_L" + line.ToString("00") + "\"", QueryParsingOptions.NoConversion);
+        }
+
+        private static string[] AddSqlReport(string name, string sql)
+        {
+            return new[] { "menu BOY_41_FUNCTIONS", "menu 1282", "set " + Form + " BOY_6 " + name, "select " + Form + " BOY_8 00000003", "set " + Form + " BOY_17 " + sql, "press " + Form + " 1" };
+        }
+
+        [Fact]
+        public void A_sql_report_is_checked_added_found_again_and_updated()
+        {
+            Clean();
+            var output = Run("menu BOY_41_FUNCTIONS", "menu 1282", "set " + Form + " BOY_6 Partners", "select " + Form + " BOY_8 00000003",
+                "press " + Form + " 1", "set " + Form + " BOY_17 SELECT CardCode, CardName FROM OCRD", "press " + Form + " 1",
+                "menu 1281", "set " + Form + " BOY_5 UF1", "press " + Form + " 1", "set " + Form + " BOY_6 All partners", "press " + Form + " 1",
+                "dump " + Form, "quit");
+            Assert.True(output.Contains("[status:error] No SQL defined"), output);
+            Assert.True(output.Contains("mode=fm_OK_MODE pane=3"), output);
+            Assert.Equal("All partners", Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("00000003", Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("UF1", Value("SELECT \"U_BOY_FT_SUFFIX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("SELECT CardCode, CardName FROM OCRD", Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+        }
+
+        /// <summary>
+        /// The first save is refused with the type's own message while its required fields are
+        /// empty; once they are filled the function is added (types without checks at once).
+        /// </summary>
+        [Theory]
+        [InlineData("00000001", null, null)]
+        [InlineData("00000002", null, null)]
+        [InlineData("00000004", null, null)]
+        [InlineData("00000005", null, null)]
+        [InlineData("00000006", null, null)]
+        [InlineData("00000007", "No Crystal report file was chosen", "BOY_59 /tmp/report.rpt|check BOY_41_Config BOY_68")]
+        [InlineData("00000008", null, null)]
+        [InlineData("00000009", "The item UID is mandatory for a line loop configuration", "BOY_108 38")]
+        [InlineData("00000010", "Please specify a log folder", "BOY_223 /tmp/uffe")]
+        [InlineData("00000011", "Please specify a log folder", "BOY_212 /tmp/uffi")]
+        public void Each_type_is_saved_once_its_own_required_fields_are_filled(string type, string message, string fields)
+        {
+            Clean();
+            var actions = new System.Collections.Generic.List<string> { "menu BOY_41_FUNCTIONS", "menu 1282", "set " + Form + " BOY_6 Function", "select " + Form + " BOY_8 " + type, "press " + Form + " 1" };
+            foreach (var field in (fields ?? string.Empty).Split(new[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries))
+                actions.Add(field.StartsWith("check ") ? field : "set " + Form + " " + field);
+            actions.Add("press " + Form + " 1");
+            actions.Add("quit");
+            var output = Run(actions.ToArray());
+            if (message != null)
+                Assert.True(output.Contains("[status:error] " + message), output);
+            Assert.True(type == Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
         }
     }
 }
