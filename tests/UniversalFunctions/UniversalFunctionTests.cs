@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using SBO;
 using SBO.AddonLogic;
 using SBO.DataAccess;
@@ -92,6 +93,47 @@ namespace Tests.UniversalFunctions
             if (message != null)
                 Assert.True(output.Contains("[status:error] " + message), output);
             Assert.True(type == Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
+        }
+
+        [Fact]
+        public void A_function_is_duplicated_under_a_new_code_and_removed()
+        {
+            Clean();
+            var actions = new System.Collections.Generic.List<string>(AddSqlReport("Partners", "SELECT CardCode FROM OCRD"));
+            actions.AddRange(new[]
+            {
+                "menu 1281", "set " + Form + " BOY_5 UF1", "press " + Form + " 1", "menu 1287", "set " + Form + " BOY_6 Copy", "press " + Form + " 1",
+                "menu 1281", "set " + Form + " BOY_5 UF1", "press " + Form + " 1", "menu 1283", "quit"
+            });
+            var output = Run(actions.ToArray());
+            Assert.True("SELECT CardCode FROM OCRD" == Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF2' AND \"Name\" = 'Copy'"), output);
+            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+        }
+
+        [Fact]
+        public void The_choose_from_list_offers_the_functions_matching_the_typed_code_and_hands_the_choice_back()
+        {
+            Clean();
+            var actions = new System.Collections.Generic.List<string>(AddSqlReport("One", "SELECT 1 FROM DUMMY"));
+            actions.AddRange(AddSqlReport("Two", "SELECT 2 FROM DUMMY").Skip(1));
+            actions.AddRange(new[]
+            {
+                "select " + Form + " BOY_8 00000009", "set " + Form + " BOY_109 2", "dump BOY_41_SELECTUF", "press BOY_41_SELECTUF BOY_5", "dump " + Form, "quit"
+            });
+            var output = Run(actions.ToArray());
+            Assert.True(output.Contains("UF2") && !output.Contains("\"UF1\""), output);
+            Assert.True(output.Contains("[item] BOY_109 it_EDIT \"UF2\""), output);
+        }
+
+        [Fact]
+        public void A_function_created_from_the_choose_from_list_sends_its_code_back_to_the_field()
+        {
+            Clean();
+            var output = Run("menu BOY_41_FUNCTIONS", "menu 1282", "select " + Form + " BOY_8 00000009", "set " + Form + " BOY_109 NEW", "press BOY_41_SELECTUF BOY_6",
+                "set " + Form + " BOY_6 Created", "select " + Form + " BOY_8 00000003", "set " + Form + " BOY_17 SELECT 1 FROM DUMMY", "press " + Form + " 1",
+                "dump " + Form, "quit");
+            Assert.Equal("Created", Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.True(output.Contains("[item] BOY_109 it_EDIT \"UF1\""), output);
         }
     }
 }
