@@ -173,7 +173,8 @@ namespace UniversalFunctions
                 MacroWizardForm.FormType, SourceDataForm.FormType, LineSourcesForm.FormType, DefaultFormattingForm.FormType,
                 ChoosePrinterForm.FormType, DatabaseInformationInternalForm.FormType, SqlReportWidget
             };
-            ConfigurationController.GetConfigurations();
+            // The report form types follow the functions' suffixes as stored now.
+            ConfigurationController.Refresh();
             formTypes.AddRange(PossibleSqlReportFormTypes);
             formTypes.AddRange(PossibleSqlReportVarFormTypes);
             var types = formTypes.ToArray();

@@ -102,10 +102,12 @@ namespace SAPbouiCOM
             }
         }
 
-        /// <summary>Shows a message box: printed as "[messagebox] text -> button", answered with the default button.</summary>
+        /// <summary>Shows a message box: printed as "[messagebox] text -> button", answered with the button the user chose beforehand (action answer), else the default button.</summary>
         public int MessageBox(string Text, int DefaultBtn = 1, string Btn1Caption = "Ok", string Btn2Caption = "", string Btn3Caption = "")
         {
             var captions = new[] { string.IsNullOrEmpty(Btn1Caption) ? "Ok" : Btn1Caption, Btn2Caption, Btn3Caption };
+            if (NextAnswer > 0) DefaultBtn = NextAnswer;
+            NextAnswer = 0;
             var answer = DefaultBtn >= 1 && DefaultBtn <= 3 && !string.IsNullOrEmpty(captions[DefaultBtn - 1]) ? DefaultBtn : 1;
             Say("[messagebox] " + Text + " -> " + captions[answer - 1].Replace("&", string.Empty));
             return answer;
@@ -167,6 +169,9 @@ namespace SAPbouiCOM
             _zOrder.Remove(form);
             Forms.List.Remove(form);
         }
+
+        /// <summary>The button (1-3) that answers the next message box; 0 for its default.</summary>
+        internal int NextAnswer { get; set; }
 
         internal void ShowStatus(string text, BoStatusBarMessageType type)
         {

@@ -118,6 +118,7 @@ namespace SAPbouiCOM
                 case "close": Need(a, 1); CloseForm(FormOf(a[0])); break;
                 case "dump": Dump(a.Count > 0 ? FormOf(a[0]) : _app.ActiveForm ?? throw new InvalidOperationException("no form is open")); break;
                 case "menus": Menus(_app.Menus, 0); break;
+                case "answer": Need(a, 1); _app.NextAnswer = int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture); break;
                 case "quit": Quit(); break;
                 default: throw new InvalidOperationException("unknown action '" + verb + "'");
             }

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
 using SBO;
 using SBO.AddonLogic;
 using SBO.DataAccess;
@@ -50,45 +48,6 @@ namespace Tests.DefaultData
             return DataLayer.GetValueAsString("SELECT \"" + field + "\" FROM \"@BOY_DEFAULT_CONFIG\" WHERE \"Code\" = 'Setup'", QueryParsingOptions.NoConversion);
         }
 
-        /// <summary>
-        /// Answers the next file dialog with the path, as the user would type it and confirm.
-        /// </summary>
-        private static void AnswerFileDialog(string path)
-        {
-            new Thread(() =>
-            {
-                for (var i = 0; i < 300; i++)
-                {
-                    Thread.Sleep(100);
-                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        var controls = All(form).ToList();
-                        // The file name box: the plain combo box that is not the file type list.
-                        var name = controls.Where(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*.")).Cast<ComboBox>().FirstOrDefault();
-                        var confirm = controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open");
-                        if (name == null || confirm == null)
-                            continue;
-                        form.BeginInvoke(new Action(() =>
-                        {
-                            name.Text = path;
-                            confirm.PerformClick();
-                        }));
-                        return;
-                    }
-                }
-            }) { IsBackground = true }.Start();
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> All(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (var grandChild in All(child))
-                    yield return grandChild;
-            }
-        }
-
         [Fact]
         public void The_configuration_form_saves_its_item_and_partner_panes_in_the_setup_row()
         {
@@ -116,13 +75,13 @@ namespace Tests.DefaultData
             try
             {
                 Configure("U_BOY_PU", "Carton", "U_BOY_FPV", "DKK", "U_BOY_PUR", "Y");
-                AnswerFileDialog(file);
+                Dialogs.AnswerFileDialog(file);
                 var output = Run("menu BOY_DEFAULT_CONFIG", "press BOY_DEFAULT_CONFIG BOY_98", "quit");
                 Assert.True(output.Contains("Export complete"), output);
                 Assert.Contains("Carton", File.ReadAllText(file));
 
                 Configure();
-                AnswerFileDialog(file);
+                Dialogs.AnswerFileDialog(file);
                 output = Run("menu BOY_DEFAULT_CONFIG", "press BOY_DEFAULT_CONFIG BOY_97", "press BOY_DEFAULT_CONFIG 1", "quit");
                 Assert.True(output.Contains("Import complete"), output);
                 Assert.Equal("Carton", Stored("U_BOY_PU"));

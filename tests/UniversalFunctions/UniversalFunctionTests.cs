@@ -135,5 +135,60 @@ namespace Tests.UniversalFunctions
             Assert.Equal("Created", Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
             Assert.True(output.Contains("[item] BOY_109 it_EDIT \"UF1\""), output);
         }
+
+        [Fact]
+        public void One_function_is_exported_to_a_file_with_its_lines_and_imported_again()
+        {
+            Clean();
+            var file = Path.Combine(Path.GetTempPath(), "uf-export-" + Path.GetRandomFileName() + ".xml");
+            try
+            {
+                Dialogs.AnswerFileDialog(file);
+                var output = Run("menu BOY_41_FUNCTIONS", "menu 1282", "set " + Form + " BOY_6 Required", "select " + Form + " BOY_8 00000001",
+                    "press " + Form + " BOY_10", "set " + Form + " BOY_9 BOY_9b 1 4", "set " + Form + " BOY_9 BOY_9d 1 Customer", "press " + Form + " 1",
+                    "menu 1281", "set " + Form + " BOY_5 UF1", "press " + Form + " 1", "press " + Form + " BOY_52", "quit");
+                Assert.True(output.Contains("Export complete"), output);
+                Assert.Contains("Customer", File.ReadAllText(file));
+
+                Clean();
+                Dialogs.AnswerFileDialog(file);
+                output = Run("menu BOY_41_FUNCTIONS", "press " + Form + " BOY_51", "press " + Form + " 1", "quit");
+                Assert.True("Required" == Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1' AND \"U_BOY_FUNC\" = '00000001'"), output);
+                Assert.Equal("Customer", Value("SELECT \"U_BOY_DESC\" FROM \"@BOY_41_FUNC_L01\" WHERE \"Code\" = 'UF1' AND \"U_BOY_ITM\" = '4'"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void Several_functions_are_exported_to_a_folder_and_imported_again_existing_codes_under_a_new_one()
+        {
+            Clean();
+            var folder = Path.Combine(Path.GetTempPath(), "uf-export-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var actions = new System.Collections.Generic.List<string>(AddSqlReport("One", "SELECT 1 FROM DUMMY"));
+                actions.AddRange(AddSqlReport("Two", "SELECT 2 FROM DUMMY").Skip(1));
+                actions.AddRange(new[] { "press " + Form + " BOY_52", "press BOY_41_IE BOY_12", "quit" });
+                Dialogs.AnswerFolderDialog(folder);
+                var output = Run(actions.ToArray());
+                Assert.True(Directory.GetFiles(folder, "*.xml").Length == 2, output);
+
+                DataLayer.ExecuteCommand("DELETE FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF2'", QueryParsingOptions.NoConversion);
+                Dialogs.AnswerFolderDialog(folder);
+                output = Run("menu BOY_41_FUNCTIONS", "answer 2", "press " + Form + " BOY_51", "dump BOY_41_IE", "press BOY_41_IE BOY_15", "press BOY_41_IE BOY_11", "quit");
+                Assert.True(output.Contains("Import complete"), output);
+                Assert.Equal("SELECT 2 FROM DUMMY", Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF2'"));
+                // UF1 was still there: imported under the next free code.
+                Assert.Equal("SELECT 1 FROM DUMMY", Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF3'"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

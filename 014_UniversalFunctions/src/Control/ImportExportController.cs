@@ -116,7 +116,8 @@ namespace UniversalFunctions.Control
             try
             {
                 var codeMappings = new List<KeyValuePair<string, string>>();
-                var codesInUse = new List<string>();
+                // The codes the other files keep are taken too, so no new code repeats one of them.
+                var codesInUse = configurations.Where(c => !c.Value).Select(c => c.Key.Code).ToList();
                 foreach (KeyValuePair<Configuration, bool> configuration in configurations.Where(c => c.Value))
                 {
                     string nextCode = ConfigurationController.GetNextCode(codesInUse);
