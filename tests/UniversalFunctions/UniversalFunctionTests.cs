@@ -8,6 +8,37 @@ using Xunit;
 namespace Tests.UniversalFunctions
 {
     /// <summary>
+    /// A module that runs a universal function on the active form from a menu entry, as the
+    /// function buttons and validation rules of the other modules do: menu BOY_TEST_UF_&lt;code&gt;.
+    /// </summary>
+    public class RunFunctionModule : ModuleAdapter
+    {
+        public RunFunctionModule(AddonData addonData) : base(addonData)
+        {
+        }
+
+        public override AddonEventFilter SetupEventFilter()
+        {
+            EventFilter.Add(SAPbouiCOM.BoEventTypes.et_MENU_CLICK);
+            return EventFilter;
+        }
+
+        public override void SetupMenuItems()
+        {
+            base.SetupMenuItems();
+            foreach (var code in new[] { "UF1", "UF2" })
+                AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_UF_" + code, "Run " + code);
+        }
+
+        public override void EventMenu(SBO.UI.Events.B1MenuEvent pVal, SBO.UI.B1Form eventForm)
+        {
+            base.EventMenu(pVal, eventForm);
+            if (!pVal.BeforeAction && pVal.MenuUID.StartsWith("BOY_TEST_UF_"))
+                global::UniversalFunctions.Module.ActivateUniversalFunction(AddonData, pVal, SBO.UI.B1Form.ActiveForm, pVal.MenuUID.Substring(12));
+        }
+    }
+
+    /// <summary>
     /// Universal functions (part 014) from the add-on's start on the stand-ins: the setup form,
     /// its import and export, the choose-from-list and the SQL reports.
     /// </summary>
@@ -22,6 +53,7 @@ namespace Tests.UniversalFunctions
                 var modules = new AddonModules();
                 modules.Add(new global::Shared.Module(addonData));
                 modules.Add(new global::UniversalFunctions.Module(addonData));
+                modules.Add(new RunFunctionModule(addonData));
                 return modules;
             }, actions);
         }
@@ -189,6 +221,48 @@ namespace Tests.UniversalFunctions
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        /// <summary>
+        /// Stores a SQL report directly (setting field, value, …).
+        /// </summary>
+        private static void StoreSqlReport(string code, string sql, params string[] fieldsAndValues)
+        {
+            Host.Connect();
+            var command = new DataLayerCommand("INSERT INTO \"@BOY_41_FUNCTIONS\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_FUNC\", \"U_BOY_SQL\", \"U_BOY_WDT\", \"U_BOY_HGT\", \"U_BOY_GRIDORCHART\", \"U_BOY_CL\") VALUES (@Code, @Code, @Entry, '00000003', @Sql, '600', '400', '1', '0')");
+            command.AddParameter("@Code", code);
+            command.AddParameter("@Entry", int.Parse(code.Substring(2)));
+            command.AddParameter("@Sql", sql);
+            DataLayer.ExecuteCommand(command, QueryParsingOptions.NoConversion);
+            for (var i = 0; i < fieldsAndValues.Length; i += 2)
+            {
+                var update = new DataLayerCommand("UPDATE \"@BOY_41_FUNCTIONS\" SET \"" + fieldsAndValues[i] + "\" = @Value WHERE \"Code\" = @Code");
+                update.AddParameter("@Value", fieldsAndValues[i + 1]);
+                update.AddParameter("@Code", code);
+                DataLayer.ExecuteCommand(update, QueryParsingOptions.NoConversion);
+            }
+        }
+
+        [Fact]
+        public void A_sql_report_shows_its_rows_formatted_and_selects_a_row_into_the_form_it_was_run_on()
+        {
+            Clean();
+            StoreSqlReport("UF1", "SELECT T0.[CardCode], T0.[CardName] FROM OCRD T0 WHERE T0.[CardCode] = 'C20000'",
+                "U_BOY_TIT", "Partners", "U_BOY_FOREX", "2[CAP:Partner name]", "U_BOY_SSDTEX", "$[$4.0.0]");
+            var output = Run("open 139", "menu BOY_TEST_UF_UF1", "dump BOY_41_SQLREPORT", "press BOY_41_SQLREPORT BOY_1 CardCode 0", "press BOY_41_SQLREPORT BOY_10", "dump 139", "quit");
+            Assert.True(output.Contains("title=\"Partners\""), output);
+            Assert.True(output.Contains("CardName=\""), output);
+            Assert.True(output.Contains("[item] 4 it_EDIT \"C20000\""), output);
+        }
+
+        [Fact]
+        public void A_sql_error_shows_the_error_form()
+        {
+            Clean();
+            StoreSqlReport("UF1", "SELECT NoSuchColumn FROM OCRD");
+            var output = Run("open 139", "menu BOY_TEST_UF_UF1", "dump BOY_SBO_SQLERROR", "quit");
+            Assert.True(output.Contains("type=BOY_SBO_SQLERROR"), output);
+            Assert.True(output.Contains("NoSuchColumn"), output);
         }
     }
 }
