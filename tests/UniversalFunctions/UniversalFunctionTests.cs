@@ -264,5 +264,32 @@ namespace Tests.UniversalFunctions
             Assert.True(output.Contains("type=BOY_SBO_SQLERROR"), output);
             Assert.True(output.Contains("NoSuchColumn"), output);
         }
+
+        [Fact]
+        public void A_sql_report_with_variables_asks_for_them_and_shows_the_rows_they_select()
+        {
+            Clean();
+            StoreSqlReport("UF1", "SELECT T0.[CardCode], T0.[CardName] FROM OCRD T0 WHERE T0.[CardCode] = '[%0]'", "U_BOY_SQLVAREX", "%0[0|Customer code];");
+            var output = Run("open 139", "menu BOY_TEST_UF_UF1", "dump BOY_41_SQLREPORTVAR", "set BOY_41_SQLREPORTVAR BOY_18 C20000", "press BOY_41_SQLREPORTVAR BOY_1",
+                "dump BOY_41_SQLREPORT", "quit");
+            Assert.True(output.Contains("\"Customer code\""), output);
+            Assert.True(output.Contains("[row 0] CardCode=\"C20000\""), output);
+            Assert.False(output.Contains("[row 1]"), output);
+        }
+
+        [Fact]
+        public void The_variables_wizard_writes_the_definition_back_into_the_setup_form()
+        {
+            Clean();
+            var actions = new System.Collections.Generic.List<string>(AddSqlReport("Partners", "SELECT CardCode FROM OCRD WHERE CardCode = '[%0]'"));
+            actions.AddRange(new[]
+            {
+                "menu 1281", "set " + Form + " BOY_5 UF1", "press " + Form + " 1", "press " + Form + " BOY_132",
+                "set SBO_41_SQLVARW BOY_G1 BOY_DT1b 0 OCRD", "set SBO_41_SQLVARW BOY_G1 BOY_DT1d 0 Partner", "press SBO_41_SQLVARW 1",
+                "press " + Form + " 1", "quit"
+            });
+            var output = Run(actions.ToArray());
+            Assert.True("%0[OCRD|Partner];" == Value("SELECT \"U_BOY_SQLVAREX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
+        }
     }
 }

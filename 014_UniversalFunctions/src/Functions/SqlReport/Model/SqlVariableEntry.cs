@@ -7,7 +7,7 @@ namespace UniversalFunctions.Functions.SqlReport.Model
     /// BOY_DT1), and an entry "%n[source|caption];" of U_BOY_SQLVAREX.
     /// </summary>
     [B1Data("BOY_DT1")]
-    public class SqlVariableEntry
+    public class SqlVariableEntry : IB1Object
     {
         /// <summary>The variable's number ("3" for [%3]); a grid row holds it as "%3".</summary>
         [B1DataColumn("BOY_DT1e")]

@@ -329,6 +329,8 @@ namespace UniversalFunctions.Functions.SqlReport.View
                     // The SQL column is limited to 254 characters by this definition.
                     variables.Columns.Add(DataTable.Variables.Columns.Sql, BoFieldsType.ft_Text, 254);
                     f.Grids.Add(Grid.Variables, variables, 480, 350, BoMatrixSelect.ms_Auto).Move(5, 5);
+                    f.Buttons.AddOk();
+                    f.Buttons.AddCancel();
                     f.AddSupportForHebrewLanguage();
                     f.SaveToXML();
                 }
