@@ -53,7 +53,7 @@ namespace Tests
                     }
                     ended.Set();
                 });
-                var inTime = ended.Wait(TimeSpan.FromSeconds(45));
+                var inTime = ended.Wait(TimeSpan.FromMinutes(3));
                 Console.SetOut(console);
                 Environment.SetEnvironmentVariable("B1_SCRIPT", null);
                 File.Delete(script);

@@ -101,7 +101,8 @@ namespace SAPbouiCOM
     {
         public string WidgetUID { get; internal set; }
         public string WidgetType { get; internal set; }
-        public string FormUID { get; internal set; }
+        /// <summary>The form the add-on shows in the widget; the add-on sets it when the widget is created.</summary>
+        public string FormUID { get; set; }
         public BoWidgetEventTypes EventType { get; internal set; }
         public bool BeforeAction { get; internal set; }
 

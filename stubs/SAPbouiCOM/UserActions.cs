@@ -118,6 +118,7 @@ namespace SAPbouiCOM
                 case "close": Need(a, 1); CloseForm(FormOf(a[0])); break;
                 case "dump": Dump(a.Count > 0 ? FormOf(a[0]) : _app.ActiveForm ?? throw new InvalidOperationException("no form is open")); break;
                 case "menus": Menus(_app.Menus, 0); break;
+                case "widget": Need(a, 2); Widget(a[0], a[1]); break;
                 case "answer": Need(a, 1); _app.NextAnswer = int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture); break;
                 case "quit": Quit(); break;
                 default: throw new InvalidOperationException("unknown action '" + verb + "'");
@@ -332,6 +333,50 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Types a value into an item or a cell: the value changes, then validate (before, after) and lost focus.</summary>
+        /// <summary>
+        /// A cockpit widget: "widget &lt;type&gt; &lt;uid&gt;" places one (created, before and after);
+        /// "widget &lt;uid&gt; settings|about" presses a button of its title bar, which reaches its form as
+        /// an item press of WidgetSettings or WidgetAbout; "widget &lt;uid&gt; save" saves the cockpit
+        /// (content saved). A widget keeps its values and form while the client runs.
+        /// </summary>
+        private void Widget(string first, string second)
+        {
+            if (!_widgets.TryGetValue(first, out var widget))
+            {
+                widget = new WidgetData { WidgetUID = second, WidgetType = first, FormUID = string.Empty };
+                if (_widgets.TryGetValue(second, out var placed)) widget.Values = placed.Values;
+                _widgets[second] = widget;
+                RaiseWidget(widget, BoWidgetEventTypes.wet_Created);
+                return;
+            }
+            switch (second)
+            {
+                case "save":
+                    RaiseWidget(widget, BoWidgetEventTypes.wet_ContentSaved);
+                    break;
+                case "settings":
+                case "about":
+                    var form = _app.Forms.Item(widget.FormUID);
+                    var uid = second == "settings" ? "WidgetSettings" : "WidgetAbout";
+                    if (_app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_ITEM_PRESSED, BeforeAction = true, ItemUID = uid }))
+                        _app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_ITEM_PRESSED, ActionSuccess = true, ItemUID = uid });
+                    break;
+                default:
+                    throw new InvalidOperationException("widget " + first + ": no action " + second);
+            }
+        }
+
+        private void RaiseWidget(WidgetData widget, BoWidgetEventTypes type)
+        {
+            widget.EventType = type;
+            widget.BeforeAction = true;
+            if (!_app.RaiseWidget(widget)) return;
+            widget.BeforeAction = false;
+            _app.RaiseWidget(widget);
+        }
+
+        private readonly Dictionary<string, WidgetData> _widgets = new Dictionary<string, WidgetData>();
+
         /// <summary>A key pressed in an item (or a matrix cell), by its character code (35 = End).</summary>
         private void Key(Form form, string uid, string column, int row, int charPressed)
         {

@@ -291,5 +291,19 @@ namespace Tests.UniversalFunctions
             var output = Run(actions.ToArray());
             Assert.True("%0[OCRD|Partner];" == Value("SELECT \"U_BOY_SQLVAREX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
         }
+
+        [Fact]
+        public void A_sql_report_widget_is_set_up_through_its_settings_and_shows_the_report_again_after_the_cockpit_was_saved()
+        {
+            Clean();
+            StoreSqlReport("UF1", "SELECT T0.[CardCode] FROM OCRD T0 WHERE T0.[CardCode] = 'C20000'");
+            StoreSqlReport("UF2", "SELECT T0.[CardCode] FROM OCRD T0 WHERE T0.[CardCode] = '[%0]'");
+            var output = Run("open 139", "widget BOY_41_WID_SQL W1", "widget W1 settings",
+                "choose BOY_41_SQLREPORTWS BOY_E1 UF2", "press BOY_41_SQLREPORTWS 1",
+                "widget W1 settings", "choose BOY_41_SQLREPORTWS BOY_E1 UF1", "press BOY_41_SQLREPORTWS 1", "widget W1 save",
+                "widget BOY_41_WID_SQL W1", "dump BOY_41_SQLREPORT", "quit");
+            Assert.True(output.Contains("[status:error] " + global::UniversalFunctions.LRF.Translation.CantChooseSqlVarsReportError), output);
+            Assert.True(output.Contains("[row 0] CardCode=\"C20000\""), output);
+        }
     }
 }

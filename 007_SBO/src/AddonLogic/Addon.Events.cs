@@ -137,6 +137,9 @@ namespace SBO.AddonLogic
                 foreach (IModule module in _modules)
                     module.EventWidget(e);
             });
+            // The form a module made for the widget is the one the client shows in it.
+            if (e.B1Form != null)
+                widgetData.FormUID = e.B1Form.UniqueID;
             bubbleEvent = e.BubbleEvent;
         }
 

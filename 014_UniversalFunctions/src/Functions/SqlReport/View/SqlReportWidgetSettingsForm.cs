@@ -165,6 +165,8 @@ namespace UniversalFunctions.Functions.SqlReport.View
 				sqlReportStaticText.Move(5, 5);
 				sqlReport.PlaceRightTo(sqlReportStaticText);
 				sqlReport.LinkToLinkButton(sqlReportLinkedButton);
+				form.Buttons.AddOk();
+				form.Buttons.AddCancel();
 
 				form.SaveToXML();
 			}
