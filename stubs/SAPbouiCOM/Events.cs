@@ -101,8 +101,15 @@ namespace SAPbouiCOM
     {
         public string WidgetUID { get; internal set; }
         public string WidgetType { get; internal set; }
-        public string FormUID { get; internal set; }
+        /// <summary>The form the add-on shows in the widget; the add-on sets it when the widget is created.</summary>
+        public string FormUID { get; set; }
         public BoWidgetEventTypes EventType { get; internal set; }
         public bool BeforeAction { get; internal set; }
+
+        /// <summary>The values the widget keeps between sessions, by key (empty when none).</summary>
+        public string GetValue(string Key) => Values.TryGetValue(Key, out var value) ? value : string.Empty;
+        public void SetValue(string Key, string Value) => Values[Key] = Value ?? string.Empty;
+
+        internal System.Collections.Generic.Dictionary<string, string> Values { get; set; } = new System.Collections.Generic.Dictionary<string, string>();
     }
 }

@@ -118,6 +118,8 @@ namespace SAPbouiCOM
                 case "close": Need(a, 1); CloseForm(FormOf(a[0])); break;
                 case "dump": Dump(a.Count > 0 ? FormOf(a[0]) : _app.ActiveForm ?? throw new InvalidOperationException("no form is open")); break;
                 case "menus": Menus(_app.Menus, 0); break;
+                case "widget": Need(a, 2); Widget(a[0], a[1]); break;
+                case "answer": Need(a, 1); _app.NextAnswer = int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture); break;
                 case "quit": Quit(); break;
                 default: throw new InvalidOperationException("unknown action '" + verb + "'");
             }
@@ -246,6 +248,7 @@ namespace SAPbouiCOM
             {
                 foreach (DBDataSource ds in form.DataSources.DBDataSources) ds.Clear();
                 main.InsertRecord(0);
+                if (mode == BoFormMode.fm_ADD_MODE) UdoForms.SetDefaults(form, main);
             }
             form.BusinessObject.Key = string.Empty;
             form.Mode = mode;
@@ -281,6 +284,7 @@ namespace SAPbouiCOM
             c.CondVal = key;
             main.Query(conditions);
             if (main.Size == 0) throw new InvalidOperationException("no record " + key + " in " + main.TableName);
+            UdoForms.LoadLines(form, c.Alias, key);
             form.BusinessObject.Key = key;
             form.Mode = BoFormMode.fm_OK_MODE;
         }
@@ -317,6 +321,8 @@ namespace SAPbouiCOM
             var field = main == null ? "Key" : KeyField(form, main) ?? "Key";
             var key = form.BusinessObject.Key.Length > 0 || main == null || main.Size == 0 ? form.BusinessObject.Key : main.GetValue(field, main.Offset);
             if (!_app.RaiseFormData(form, new BusinessObjectInfo { EventType = type, BeforeAction = true, ObjectKey = KeyXml(field, key) })) return false;
+            if ((type == BoEventTypes.et_FORM_DATA_ADD || type == BoEventTypes.et_FORM_DATA_UPDATE) && !UdoForms.Write(form, type == BoEventTypes.et_FORM_DATA_ADD)) return false;
+            if (type == BoEventTypes.et_FORM_DATA_DELETE) UdoForms.Remove(form, field, key);
             _app.RaiseFormData(form, new BusinessObjectInfo { EventType = type, ActionSuccess = true, ObjectKey = KeyXml(field, key) });
             return true;
         }
@@ -327,6 +333,50 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Types a value into an item or a cell: the value changes, then validate (before, after) and lost focus.</summary>
+        /// <summary>
+        /// A cockpit widget: "widget &lt;type&gt; &lt;uid&gt;" places one (created, before and after);
+        /// "widget &lt;uid&gt; settings|about" presses a button of its title bar, which reaches its form as
+        /// an item press of WidgetSettings or WidgetAbout; "widget &lt;uid&gt; save" saves the cockpit
+        /// (content saved). A widget keeps its values and form while the client runs.
+        /// </summary>
+        private void Widget(string first, string second)
+        {
+            if (!_widgets.TryGetValue(first, out var widget))
+            {
+                widget = new WidgetData { WidgetUID = second, WidgetType = first, FormUID = string.Empty };
+                if (_widgets.TryGetValue(second, out var placed)) widget.Values = placed.Values;
+                _widgets[second] = widget;
+                RaiseWidget(widget, BoWidgetEventTypes.wet_Created);
+                return;
+            }
+            switch (second)
+            {
+                case "save":
+                    RaiseWidget(widget, BoWidgetEventTypes.wet_ContentSaved);
+                    break;
+                case "settings":
+                case "about":
+                    var form = _app.Forms.Item(widget.FormUID);
+                    var uid = second == "settings" ? "WidgetSettings" : "WidgetAbout";
+                    if (_app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_ITEM_PRESSED, BeforeAction = true, ItemUID = uid }))
+                        _app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_ITEM_PRESSED, ActionSuccess = true, ItemUID = uid });
+                    break;
+                default:
+                    throw new InvalidOperationException("widget " + first + ": no action " + second);
+            }
+        }
+
+        private void RaiseWidget(WidgetData widget, BoWidgetEventTypes type)
+        {
+            widget.EventType = type;
+            widget.BeforeAction = true;
+            if (!_app.RaiseWidget(widget)) return;
+            widget.BeforeAction = false;
+            _app.RaiseWidget(widget);
+        }
+
+        private readonly Dictionary<string, WidgetData> _widgets = new Dictionary<string, WidgetData>();
+
         /// <summary>A key pressed in an item (or a matrix cell), by its character code (35 = End).</summary>
         private void Key(Form form, string uid, string column, int row, int charPressed)
         {
@@ -351,6 +401,7 @@ namespace SAPbouiCOM
                 var col = matrix.Columns.List.Find(column) ?? (form.IsSystem ? matrix.Columns.Add(column, BoFormItemTypes.it_EDIT) : matrix.Columns.Item(column));
                 if (!col.Editable) throw Errors.Com("Matrix - Column " + column + " is not editable");
                 while (matrix.RowCount < row) matrix.AddRow();
+                matrix.Focused = new CellPosition { rowIndex = row, ColumnIndex = matrix.Columns.List.IndexOf(col) };
                 old = matrix.GetCell(col, row);
                 if (col.Type == BoFormItemTypes.it_CHECK_BOX)
                 {
@@ -437,6 +488,7 @@ namespace SAPbouiCOM
             ItemEvent E(BoEventTypes type, bool before) => new ItemEvent { EventType = type, BeforeAction = before, ActionSuccess = !before, ItemUID = uid, ColUID = col, Row = row };
             if (!_app.RaiseItem(form, E(BoEventTypes.et_CLICK, true))) return;
             form.ActiveItem = uid;
+            if (item.Specific is Matrix clicked && column != null) clicked.Focused = new CellPosition { rowIndex = row, ColumnIndex = clicked.Columns.List.IndexOf(clicked.Columns.Item(column)) };
             _app.RaiseItem(form, E(BoEventTypes.et_CLICK, false));
             if (doubleClick)
             {

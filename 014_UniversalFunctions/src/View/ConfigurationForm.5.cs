@@ -12,10 +12,7 @@ using SBO.Businesslogic;
 using SBO.UI;
 using SBO.UI.Dialogs;
 using SBO.UI.Events;
-using SBO.UI.Extensions;
 using SBO.UI.FormItems;
-using SBO.UI.FormItems.Grid;
-using SBO.UI.FormItems.Matrix;
 
 namespace UniversalFunctions.View
 {
@@ -34,7 +31,6 @@ namespace UniversalFunctions.View
                 // block still unfreezes the form.
                 var configurationFileExporterType = (ConfigurationFileExporterType)eventForm
                     .ComboBoxes["BOY_188"]
-                    .Selected
                     .ValueAsInteger;
                 var btnBodyCSharp = eventForm.Items["BOY_228"];
                 var btnHeaderCSharp = eventForm.Items["BOY_192"];
@@ -341,7 +337,7 @@ namespace UniversalFunctions.View
                     // Only user-defined fields are checked: the "U_" prefix is stripped before
                     // looking the name up in the table's UDF list, so "U_Foo" is matched against
                     // "Foo". Fields without the prefix are never checked here.
-                    foreach (var x in grp.Where(x => x.BindingField.StartsWith("U_") && !udfsFromTable.Contains(x.BindingField.Remove(0, 2))))
+                    foreach (var x in grp.Where(x => x.BindingField.StartsWith("U_") && !udfsFromTable.Any(udf => udf.Alias == x.BindingField.Remove(0, 2))))
                     {
                         // Each unknown field asks the user whether to continue. Declining sets
                         // BubbleEvent to false, which cancels the event and stops checking any
@@ -591,7 +587,7 @@ namespace UniversalFunctions.View
             if (Addon.CurrentRunningLanguage == BoLanguages.ln_Hebrew) ecMessageMsgTxt.Left = 15;
             // Sizes are scaled by factor. For example, with a client width of 800 and factor 1,
             // the width becomes 800 − 125 = 675, and a client height of 600 gives a height of 455.
-            ecMessageMsgTxt.ResizeAbsolute((int)(clientWidth - 125 * factor), (int)(clientHeight - 145 * factor));
+            ecMessageMsgTxt.Resize((int)(clientWidth - 125 * factor), (int)(clientHeight - 145 * factor));
         }
         #endregion
 

@@ -38,6 +38,7 @@ namespace SBO.UI.Events
         public bool IsFormModeAdd => FormMode == BoFormMode.fm_ADD_MODE;
         public bool IsFormModeOK => FormMode == BoFormMode.fm_OK_MODE;
         public bool IsFormModeUpdate => FormMode == BoFormMode.fm_UPDATE_MODE;
+        public bool IsFormModeFind => FormMode == BoFormMode.fm_FIND_MODE;
         public bool IsFormTypeSalesDocument => SBO.ID.FormType.IsSalesDocument(FormTypeEx);
         public bool IsFormTypePurchaseDocument => SBO.ID.FormType.IsPurchaseDocument(FormTypeEx);
 
@@ -89,6 +90,14 @@ namespace SBO.UI.Events
             return Is(BoEventTypes.et_COMBO_SELECT, itemUid, state);
         }
 
+        /// <summary>
+        /// A value was chosen in a combo cell of the column of a matrix or grid.
+        /// </summary>
+        public bool IsComboSelect(string itemUid, string columnUid, EventState state = EventState.After)
+        {
+            return IsComboSelect(itemUid, state) && ColUID == columnUid;
+        }
+
         public bool IsDoubleClick(string itemUid, EventState state = EventState.After)
         {
             return Is(BoEventTypes.et_DOUBLE_CLICK, itemUid, state);
@@ -104,6 +113,14 @@ namespace SBO.UI.Events
             return Is(BoEventTypes.et_VALIDATE, itemUid, state);
         }
 
+        /// <summary>
+        /// A cell of the column of a matrix or grid was validated.
+        /// </summary>
+        public bool IsValidate(string itemUid, string columnUid, EventState state = EventState.After)
+        {
+            return IsValidate(itemUid, state) && ColUID == columnUid;
+        }
+
         public bool IsChooseFromList(string itemUid, EventState state = EventState.After)
         {
             return Is(BoEventTypes.et_CHOOSE_FROM_LIST, itemUid, state);
@@ -113,6 +130,42 @@ namespace SBO.UI.Events
         {
             return IsChooseFromList(itemUid, state) && ChooseFromListUID == chooseFromListUid;
         }
+
+        /// <summary>
+        /// The linked-button arrow of a matrix column was pressed.
+        /// </summary>
+        public bool IsColumnLinkedButtonPressed(string matrixUid, string columnUid, EventState state = EventState.After)
+        {
+            return Is(BoEventTypes.et_MATRIX_LINK_PRESSED, matrixUid, state) && ColUID == columnUid;
+        }
+
+        /// <summary>
+        /// The item lost the focus.
+        /// </summary>
+        public bool LostFocus(string itemUid)
+        {
+            return Is(BoEventTypes.et_LOST_FOCUS, itemUid, EventState.After);
+        }
+
+        /// <summary>
+        /// After a record was added on a form of the type, fills the item of the new, empty
+        /// record with the next number.
+        /// </summary>
+        public void SetNextAutoNumberOnActionSucess(string formType, string itemUid)
+        {
+            if (FormTypeEx == formType && IsItemPressed(ButtonID.OK, BoFormMode.fm_ADD_MODE, EventState.AfterSuccess))
+                B1Form.GetForm(FormUID).SetNextAutoNumber(itemUid);
+        }
+
+        /// <summary>
+        /// The about and settings buttons of a cockpit widget's form were pressed.
+        /// </summary>
+        public bool IsWidgetAboutPressed() => IsItemPressed(WidgetAboutButton);
+
+        public bool IsWidgetSettingsPressed() => IsItemPressed(WidgetSettingsButton);
+
+        public const string WidgetAboutButton = "WidgetAbout";
+        public const string WidgetSettingsButton = "WidgetSettings";
 
         public bool IsFormLoading(EventState state = EventState.After)
         {

@@ -5,8 +5,6 @@ using System.Text;
 using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
-using SBO.AddonLogic.SapHelpers;
-using SBO.AddonLogic.Types.SystemForms;
 using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
@@ -38,7 +36,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
                 {
                     AutoSuggestCaption(pVal, eventForm);
                 }
-                else if (pVal.IsItemPressed(SystemButtons.OK, BoFormMode.fm_UPDATE_MODE))
+                else if (pVal.IsItemPressed(ButtonID.OK, BoFormMode.fm_UPDATE_MODE))
                 {
                     ValidateAndUpdateVariables(pVal, eventForm);
                 }
@@ -331,6 +329,8 @@ namespace UniversalFunctions.Functions.SqlReport.View
                     // The SQL column is limited to 254 characters by this definition.
                     variables.Columns.Add(DataTable.Variables.Columns.Sql, BoFieldsType.ft_Text, 254);
                     f.Grids.Add(Grid.Variables, variables, 480, 350, BoMatrixSelect.ms_Auto).Move(5, 5);
+                    f.Buttons.AddOk();
+                    f.Buttons.AddCancel();
                     f.AddSupportForHebrewLanguage();
                     f.SaveToXML();
                 }

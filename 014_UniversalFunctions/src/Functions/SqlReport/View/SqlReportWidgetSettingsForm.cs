@@ -4,7 +4,7 @@ using SAPbouiCOM;
 using SBO.UI.Events;
 using SBO.UI.Collections;
 using SBO.Businesslogic;
-using SBO.Extensions;
+using SBO.UI.FormItems;
 using System.Text.RegularExpressions;
 using Enum = System.Enum;
 using System.Globalization;
@@ -14,7 +14,6 @@ using UniversalFunctions.Functions;
 using UniversalFunctions.LRF;
 using UniversalFunctions.Functions.SqlReport.Model;
 using UniversalFunctions.Functions.SqlReport.Control;
-using UniversalFunctions.Functions.SqlReport.Database;
 
 namespace UniversalFunctions.Functions.SqlReport.View
 {
@@ -166,6 +165,8 @@ namespace UniversalFunctions.Functions.SqlReport.View
 				sqlReportStaticText.Move(5, 5);
 				sqlReport.PlaceRightTo(sqlReportStaticText);
 				sqlReport.LinkToLinkButton(sqlReportLinkedButton);
+				form.Buttons.AddOk();
+				form.Buttons.AddCancel();
 
 				form.SaveToXML();
 			}
