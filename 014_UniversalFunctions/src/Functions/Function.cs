@@ -28,13 +28,51 @@ namespace UniversalFunctions
 
             switch (Convert.ToInt32(configuration.Function))
             {
+                case 1:
+                    ActivateMustHaveValue(arguments, configuration);
+                    break;
+                case 2:
+                    ActivateMessage(arguments, configuration);
+                    break;
                 case 3:
                     ActivateSqlReport(arguments, configuration);
+                    break;
+                case 4:
+                    ActivateContentCreator(arguments, configuration);
+                    break;
+                case 5:
+                    ActivateExternalLauncher(arguments, configuration);
+                    break;
+                case 7:
+                    ActivateCrystalReport(arguments, configuration);
+                    break;
+                case 8:
+                    ActivateDynamicCode(arguments, configuration);
+                    break;
+                case 9:
+                    ActivateLineLoop(arguments, configuration);
+                    break;
+                case 10:
+                    ActivateFileExporter(arguments, configuration);
+                    break;
+                case 11:
+                    ActivateFileImporter(arguments, configuration);
                     break;
                 default:
                     throw new NotSupportedException(string.Format("Universal function {0} is of type {1}, which cannot be run", configuration.Code, configuration.Function));
             }
         }
+
+        // Each type's runtime is in its own piece of this class (Function.<Type>.cs).
+        partial void ActivateMustHaveValue(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateMessage(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateContentCreator(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateExternalLauncher(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateCrystalReport(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateDynamicCode(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateLineLoop(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateFileExporter(IFunctionActivationArguments arguments, Configuration configuration);
+        partial void ActivateFileImporter(IFunctionActivationArguments arguments, Configuration configuration);
 
         /// <summary>
         /// Shows the report: the keywords of its SQL are filled from the session and the form;

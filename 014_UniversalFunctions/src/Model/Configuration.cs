@@ -9,7 +9,7 @@ namespace UniversalFunctions.Model
     /// is also the pane of the setup form.
     /// </summary>
     [B1Table("@BOY_41_FUNCTIONS")]
-    public class Configuration : IB1Object
+    public partial class Configuration : IB1Object
     {
         [B1Field("Code")]
         public string Code { get; set; }

@@ -6,11 +6,6 @@ namespace UniversalFunctions.Functions.Macro.Control
     public enum MacroCommandSyntax
     {
         UniversalFunction = 1,
-        Block = 2,
-        Set = 3,
-        Click = 4,
-        ActivateMenu = 5,
-        Message = 6,
-        StatusBar = 7
+        Block = 2
     }
 }

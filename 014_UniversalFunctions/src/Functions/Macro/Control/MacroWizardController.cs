@@ -19,12 +19,7 @@ namespace UniversalFunctions.Functions.Macro.Control
         private static readonly Dictionary<MacroCommandSyntax, string> Syntax = new Dictionary<MacroCommandSyntax, string>
         {
             { MacroCommandSyntax.UniversalFunction, "UF(code)" },
-            { MacroCommandSyntax.Block, "Block()" },
-            { MacroCommandSyntax.Set, "Set(item, value)" },
-            { MacroCommandSyntax.Click, "Click(item)" },
-            { MacroCommandSyntax.ActivateMenu, "ActivateMenu(menuUid)" },
-            { MacroCommandSyntax.Message, "Message(text)" },
-            { MacroCommandSyntax.StatusBar, "StatusBar(text)" }
+            { MacroCommandSyntax.Block, "Block()" }
         };
 
         /// <summary>
@@ -32,9 +27,8 @@ namespace UniversalFunctions.Functions.Macro.Control
         /// </summary>
         private static readonly MacroCommandSyntax[][] Groups =
         {
-            new[] { MacroCommandSyntax.UniversalFunction, MacroCommandSyntax.Block },
-            new[] { MacroCommandSyntax.Set, MacroCommandSyntax.Click },
-            new[] { MacroCommandSyntax.ActivateMenu, MacroCommandSyntax.Message, MacroCommandSyntax.StatusBar }
+            new[] { MacroCommandSyntax.UniversalFunction },
+            new[] { MacroCommandSyntax.Block }
         };
 
         /// <summary>
