@@ -20,10 +20,17 @@ namespace SAPbouiCOM
             return new[] { header.Rows[0][0] }.Concat(children.Rows.Select(r => r[0])).Select(t => "@" + Values.Text(t)).ToArray();
         }
 
+        /// <summary>The object's data sources; the form starts in add mode on a new record.</summary>
         internal static void AddDataSources(Application application, Form form)
         {
-            foreach (var table in Tables(application, form.BusinessObject.Type) ?? new string[0])
+            var tables = Tables(application, form.BusinessObject.Type);
+            if (tables == null) return;
+            foreach (var table in tables)
                 if (form.DataSources.DBDataSources.List.Find(table) == null) form.DataSources.DBDataSources.Add(table);
+            var main = form.DataSources.DBDataSources.Item(tables[0]);
+            main.InsertRecord(0);
+            SetDefaults(form, main);
+            form.Mode = BoFormMode.fm_ADD_MODE;
         }
 
         /// <summary>A new record of the object starts with the default values of its user fields.</summary>
