@@ -57,5 +57,17 @@ namespace Tests.UniversalFunctions
             Assert.True(output.Contains("Every night"), output);
             Assert.Equal(code, Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'"));
         }
+
+        [Fact]
+        public void A_schedule_of_a_batch_is_saved_with_its_recurrence()
+        {
+            Clean();
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT 1 FROM DUMMY')", QueryParsingOptions.NoConversion);
+            var output = Run("menu BOY_41_UFSCHEDULES", "choose BOY_41_UFSCHEDULE BOY_100 UFB-1", "set BOY_41_UFSCHEDULE BOY_58 22", "set BOY_41_UFSCHEDULE BOY_59 30",
+                "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE 1", "quit");
+            var confId = Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
+            Assert.True(!string.IsNullOrEmpty(confId), output);
+            Assert.Contains("ops@example.com", Value("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\""));
+        }
     }
 }
