@@ -9,6 +9,7 @@ using Microsoft.VisualBasic;
 using SBO.Logging;
 using SBO.UI;
 using UniversalFunctions.Functions.DynamicCode.Model;
+using UniversalFunctions.Model;
 
 namespace UniversalFunctions
 {
@@ -22,6 +23,15 @@ namespace UniversalFunctions
         /// The name of the class (C#) or module (VB.Net) that wraps the code.
         /// </summary>
         private const string DynamicCodeTypeName = "DynamicCode";
+
+        /// <summary>
+        /// Dynamic code: compiles and runs the stored code on the arguments' form; errors are shown.
+        /// </summary>
+        partial void ActivateDynamicCode(IFunctionActivationArguments arguments, Configuration configuration)
+        {
+            ConfigurationDynamicCode dynamicCode = configuration.DynamicCode;
+            CompileAndRunCode(dynamicCode.Code, dynamicCode.Language, dynamicCode.References, dynamicCode.Usings, arguments, false);
+        }
 
         /// <summary>
         /// Compiles the code as the body of a method with the variables company
