@@ -1,3 +1,4 @@
+using System.Linq;
 using SBO;
 using SBO.AddonLogic;
 using SBO.DataAccess;
@@ -6,7 +7,7 @@ using Xunit;
 namespace Tests.UniversalFunctions
 {
     /// <summary>
-    /// Batches and schedules of universal functions (part 014) from the add-on's start.
+    /// Running universal functions, their batches and schedules (part 014) from the add-on's start.
     /// </summary>
     public class BatchTests
     {
@@ -19,6 +20,7 @@ namespace Tests.UniversalFunctions
                 var modules = new AddonModules();
                 modules.Add(new global::Shared.Module(addonData));
                 modules.Add(new global::UniversalFunctions.Module(addonData));
+                modules.Add(new RunFunctionModule(addonData));
                 return modules;
             }, actions);
         }
@@ -68,6 +70,79 @@ namespace Tests.UniversalFunctions
             var confId = Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
             Assert.True(!string.IsNullOrEmpty(confId), output);
             Assert.Contains("ops@example.com", Value("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\""));
+        }
+
+        /// <summary>
+        /// Stores function UF2 of the type (setting field, value, …).
+        /// </summary>
+        private static void StoreFunction(string type, params string[] fieldsAndValues)
+        {
+            Host.Connect();
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNCTIONS\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_FUNC\", \"U_BOY_GRIDORCHART\") VALUES ('UF2', 'Function', 2, '" + type + "', '1')", QueryParsingOptions.NoConversion);
+            for (var i = 0; i < fieldsAndValues.Length; i += 2)
+            {
+                var update = new DataLayerCommand("UPDATE \"@BOY_41_FUNCTIONS\" SET \"" + fieldsAndValues[i] + "\" = @Value WHERE \"Code\" = 'UF2'");
+                update.AddParameter("@Value", fieldsAndValues[i + 1]);
+                DataLayer.ExecuteCommand(update, QueryParsingOptions.NoConversion);
+            }
+        }
+
+        [Fact]
+        public void A_dynamic_code_function_compiles_and_runs_its_code_on_the_form()
+        {
+            Clean();
+            StoreFunction("00000008", "U_BOY_DYCOL", "0", "U_BOY_DYCO", "application.SetStatusBarMessage(\"Ran on \" + form.TypeEx, SAPbouiCOM.BoMessageTime.bmt_Short, false);");
+            var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+            Assert.True(output.Contains("Ran on 139"), output);
+        }
+
+        [Fact]
+        public void A_file_exporter_writes_its_template_once_a_row_of_its_data()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
+            try
+            {
+                StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "0", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\", \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" IN ('C20000', 'C30000') ORDER BY \"CardCode\"",
+                    "U_BOY_FE_BTEMPLATE", "@CardCode;@CardName", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"), "U_BOY_FE_LOG", folder);
+                var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+                var file = System.IO.Path.Combine(folder, "partners.txt");
+                Assert.True(System.IO.File.Exists(file), output);
+                Assert.Equal(new[] { "C20000;Norm Thompson", "C30000;Maxi-Teq" }, System.IO.File.ReadAllLines(file));
+            }
+            finally
+            {
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void A_file_importer_moves_a_good_file_to_success_and_a_bad_one_to_error()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffi-" + System.IO.Path.GetRandomFileName());
+            foreach (var sub in new[] { "work", "success", "error", "log" })
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "bad.txt"), "bad");
+                var guid = System.Guid.NewGuid().ToString();
+                new global::Shared.Control.ExtendedDataStore().AddOrUpdateData(guid,
+                    "public class FileImport { public void Import(SAPbobsCOM.Company company, string file) { if (System.IO.File.ReadAllText(file) == \"bad\") throw new System.Exception(\"Not importable\"); } }");
+                StoreFunction("00000011", "U_BOY_FI_WORK", System.IO.Path.Combine(folder, "work"), "U_BOY_FI_SUCCESS", System.IO.Path.Combine(folder, "success"),
+                    "U_BOY_FI_ERROR", System.IO.Path.Combine(folder, "error"), "U_BOY_FI_LOG", System.IO.Path.Combine(folder, "log"), "U_BOY_FI_GUIDOFCO", guid,
+                    "U_BOY_FI_CODEREF", "System.dll;System.Core.dll;SAPbobsCOM.dll");
+                var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+                Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")).Any(f => f.Contains("good")), output);
+                Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "error")).Any(f => f.Contains("bad")), output);
+                Assert.Empty(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "work")));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
         }
     }
 }
