@@ -118,6 +118,27 @@ namespace Tests.UniversalFunctions
         }
 
         [Fact]
+        public void The_template_writes_conditional_lines_by_the_rows_values()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
+            try
+            {
+                StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "0", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\" FROM \"OCRD\" WHERE \"CardCode\" IN ('C20000', 'C30000') ORDER BY \"CardCode\"",
+                    "U_BOY_FE_BTEMPLATE", "#If @CardCode = 'C20000'\nfirst @CardCode\n#Else\nother @CardCode\n#End", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"), "U_BOY_FE_LOG", folder);
+                var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+                var file = System.IO.Path.Combine(folder, "partners.txt");
+                Assert.True(System.IO.File.Exists(file), output);
+                Assert.Equal(new[] { "first C20000", "other C30000" }, System.IO.File.ReadAllLines(file));
+            }
+            finally
+            {
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void A_file_importer_moves_a_good_file_to_success_and_a_bad_one_to_error()
         {
             Clean();
