@@ -7,6 +7,7 @@ using SBO.Businesslogic;
 using SBO.DI.Metadata;
 using SBO.UI;
 using SBO.UI.Cockpit;
+using SBO.UI.Events;
 using UniversalFunctions.Control;
 using UniversalFunctions.Functions.CrystalReport.View;
 using UniversalFunctions.Functions.FileExporter.View;
@@ -101,6 +102,8 @@ namespace UniversalFunctions
 
         /// <summary>
         /// Runs the universal function with the code on the form, for the event that started it.
+        /// A function that blocks the event (clears the CommonEvent's BubbleEvent) blocks the
+        /// caller's item, form data or menu event, so the client cancels it.
         /// </summary>
         public static void ActivateUniversalFunction(AddonData addonData, object pVal, B1Form form, string code)
         {
@@ -111,6 +114,9 @@ namespace UniversalFunctions
                 CurrentForm = form
             };
             new Function().Activate(arguments);
+
+            if (!arguments.CommonEvent.BubbleEvent)
+                BlockEvent(pVal);
         }
 
         public override void SetupTables(ref bool metadataChanges)
@@ -193,6 +199,19 @@ namespace UniversalFunctions
             }
 
             return EventFilter;
+        }
+
+        private static void BlockEvent(object pVal)
+        {
+            var itemEvent = pVal as B1ItemEvent;
+            if (itemEvent != null)
+                itemEvent.BubbleEvent = false;
+            var formDataEvent = pVal as B1FormDataEvent;
+            if (formDataEvent != null)
+                formDataEvent.BubbleEvent = false;
+            var menuEvent = pVal as B1MenuEvent;
+            if (menuEvent != null)
+                menuEvent.BubbleEvent = false;
         }
 
         private static string LineTable(int line)

@@ -574,7 +574,7 @@ namespace FunctionButtons.View {
 						ExternalLauncher.Execute(targetMenuUidOrParam, pVal.Row, eventForm);
 						break;
 					case "036":
-						Module.ActivateUniversalFunction(AddonData, pVal, eventForm, universalFunction);
+						UniversalFunctions.Module.ActivateUniversalFunction(AddonData, pVal, eventForm, universalFunction);
 						break;
 					case "043":
 						ActivateWindow.ExecuteBlanketAgreement(eventForm);

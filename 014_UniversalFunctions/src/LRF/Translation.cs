@@ -124,6 +124,10 @@ namespace UniversalFunctions.LRF
         public static string Monday = "Monday";
         public static string Monthly = "Monthly";
         public static string MustHaveSpecificValue = "Must have specific value";
+        public static string MustHaveSpecificValueCorrect = "Please correct these values:";
+        public static string MustHaveSpecificValueMissing = "{0}: the value is missing";
+        public static string MustHaveSpecificValueNotValid = "{0}: {1} is not valid (valid values: {2})";
+        public static string MustHaveSpecificValueRow = "{0}, row {1}";
         public static string NameUniversalFunctionAndEmailRequired = "Name, universal function and error e-mail are required";
         public static string NoAdditionalOptions = "No additional options";
         public static string NoCommandSelected = "No command selected";

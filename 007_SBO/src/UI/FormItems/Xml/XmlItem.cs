@@ -24,6 +24,8 @@ namespace SBO.UI.FormItems.Xml
             EditableInOkMode = true;
             Description = string.Empty;
             LinkTo = string.Empty;
+            ForeColor = -1;
+            BackColor = -1;
         }
 
         public BoFormItemTypes Type { get; private set; }
@@ -43,6 +45,22 @@ namespace SBO.UI.FormItems.Xml
         public bool RightJustified { get; set; }
 
         /// <summary>
+        /// The client's text style bits; 0 (normal) is not written.
+        /// </summary>
+        public int TextStyle { get; set; }
+
+        /// <summary>
+        /// The font size; 0 (the client's) is not written.
+        /// </summary>
+        public int FontSize { get; set; }
+
+        /// <summary>
+        /// Fore and back colour as OLE colours; -1 (the client's) is not written.
+        /// </summary>
+        public int ForeColor { get; set; }
+        public int BackColor { get; set; }
+
+        /// <summary>
         /// Whether the user may edit the item in add, find and OK/update mode; a mode switched
         /// off is written as an auto-managed attribute.
         /// </summary>
@@ -58,11 +76,18 @@ namespace SBO.UI.FormItems.Xml
         /// </summary>
         protected string GetBaseXml()
         {
+            // The look is written only where it differs from the client's.
+            var look = new StringBuilder();
+            if (TextStyle != 0) look.AppendFormat(CultureInfo.InvariantCulture, " text_style=\"{0}\"", TextStyle);
+            if (FontSize > 0) look.AppendFormat(CultureInfo.InvariantCulture, " font_size=\"{0}\"", FontSize);
+            if (ForeColor >= 0) look.AppendFormat(CultureInfo.InvariantCulture, " forecolor=\"{0}\"", ForeColor);
+            if (BackColor >= 0) look.AppendFormat(CultureInfo.InvariantCulture, " backcolor=\"{0}\"", BackColor);
+
             var xml = new StringBuilder();
             xml.AppendFormat(CultureInfo.InvariantCulture,
-                "<item uid=\"{0}\" type=\"{1}\" left=\"{2}\" top=\"{3}\" width=\"{4}\" height=\"{5}\" visible=\"{6}\" enabled=\"{7}\" from_pane=\"{8}\" to_pane=\"{9}\" linkto=\"{10}\" description=\"{11}\" AffectsFormMode=\"{12}\" disp_desc=\"{13}\" right_just=\"{14}\" supp_zeros=\"0\">",
+                "<item uid=\"{0}\" type=\"{1}\" left=\"{2}\" top=\"{3}\" width=\"{4}\" height=\"{5}\" visible=\"{6}\" enabled=\"{7}\" from_pane=\"{8}\" to_pane=\"{9}\" linkto=\"{10}\" description=\"{11}\" AffectsFormMode=\"{12}\" disp_desc=\"{13}\" right_just=\"{14}\"{15} supp_zeros=\"0\">",
                 TransformIllegalXmlChars(UniqueId), (int)Type, Left, Top, Width, Height, Flag(Visible), Flag(Enabled), FromPane, ToPane,
-                TransformIllegalXmlChars(LinkTo), TransformIllegalXmlChars(Description), Flag(AffectsFormMode), Flag(DisplayDesc), Flag(RightJustified));
+                TransformIllegalXmlChars(LinkTo), TransformIllegalXmlChars(Description), Flag(AffectsFormMode), Flag(DisplayDesc), Flag(RightJustified), look);
             var notEditable = 0;
             if (!EditableInAddMode) notEditable |= (int)BoAutoFormMode.afm_Add;
             if (!EditableInFindMode) notEditable |= (int)BoAutoFormMode.afm_Find;
@@ -190,6 +215,52 @@ namespace SBO.UI.FormItems.Xml
         public override string GetAsXml()
         {
             return GetBaseXml().Replace("$SPECIFIC$", string.Format(CultureInfo.InvariantCulture, "<specific caption=\"{0}\" pane=\"{1}\"/>", TransformIllegalXmlChars(Caption), Pane));
+        }
+    }
+
+    /// <summary>
+    /// An option button; the option buttons bound to one data source each hold their own ValOn.
+    /// </summary>
+    public class XmlOptionButton : XmlItem
+    {
+        public XmlOptionButton(string uniqueId, string caption) : base(BoFormItemTypes.it_OPTION_BUTTON, uniqueId)
+        {
+            Caption = caption;
+            ValOn = "1";
+            ValOff = "0";
+        }
+
+        public string Caption { get; set; }
+        public string ValOn { get; set; }
+        public string ValOff { get; set; }
+        public string DatabindAlias { get; set; }
+        public string DataBindTable { get; set; }
+
+        public override string GetAsXml()
+        {
+            var specific = string.Format(CultureInfo.InvariantCulture, "<specific caption=\"{0}\" AffectsFormMode=\"{1}\" val_on=\"{2}\" val_off=\"{3}\">{4}</specific>",
+                TransformIllegalXmlChars(Caption), AffectsFormMode ? 1 : 0, TransformIllegalXmlChars(ValOn), TransformIllegalXmlChars(ValOff), GetDataBindXml(DataBindTable, DatabindAlias));
+            return GetBaseXml().Replace("$SPECIFIC$", specific);
+        }
+    }
+
+    /// <summary>
+    /// A linked button (golden arrow) that opens the record of the object type named by the item
+    /// it is linked to (LinkTo).
+    /// </summary>
+    public class XmlLinkedButton : XmlItem
+    {
+        public XmlLinkedButton(string uniqueId, string linkedObjectType) : base(BoFormItemTypes.it_LINKED_BUTTON, uniqueId)
+        {
+            LinkedObjectType = linkedObjectType;
+            Width = 12;
+        }
+
+        public string LinkedObjectType { get; set; }
+
+        public override string GetAsXml()
+        {
+            return GetBaseXml().Replace("$SPECIFIC$", string.Format("<specific LinkedObjectType=\"{0}\"/>", TransformIllegalXmlChars(LinkedObjectType)));
         }
     }
 
