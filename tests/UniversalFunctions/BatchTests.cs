@@ -87,6 +87,18 @@ namespace Tests.UniversalFunctions
             }
         }
 
+        [Theory]
+        [InlineData("Y", false)]
+        [InlineData("N", true)]
+        public void A_message_function_shows_its_text_and_blocks_the_press_only_when_set_to(string block, bool pressed)
+        {
+            Clean();
+            StoreFunction("00000002", "U_BOY_MSG", "Check the delivery date", "U_BOY_MSGT", "ERROR", "U_BOY_MSGB", block);
+            var output = Run("open 139", "press 139 1", "quit");
+            Assert.True(output.Contains("[status:error] Check the delivery date"), output);
+            Assert.Equal(pressed, output.Contains("Order pressed"));
+        }
+
         [Fact]
         public void A_dynamic_code_function_compiles_and_runs_its_code_on_the_form()
         {

@@ -20,6 +20,7 @@ namespace Tests.UniversalFunctions
         public override AddonEventFilter SetupEventFilter()
         {
             EventFilter.Add(SAPbouiCOM.BoEventTypes.et_MENU_CLICK);
+            EventFilter.Add(SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, "139");
             return EventFilter;
         }
 
@@ -35,6 +36,21 @@ namespace Tests.UniversalFunctions
             base.EventMenu(pVal, eventForm);
             if (!pVal.BeforeAction && pVal.MenuUID.StartsWith("BOY_TEST_UF_"))
                 global::UniversalFunctions.Module.ActivateUniversalFunction(AddonData, pVal, SBO.UI.B1Form.ActiveForm, pVal.MenuUID.Substring(12));
+        }
+
+        /// <summary>
+        /// OK on a sales order runs UF2 before the press, as a validation rule would; the press
+        /// itself is reported when it goes through.
+        /// </summary>
+        public override void EventItem(SBO.UI.Events.B1ItemEvent pVal, SBO.UI.B1Form eventForm)
+        {
+            base.EventItem(pVal, eventForm);
+            if (pVal.FormTypeEx != "139" || pVal.ItemUID != "1" || pVal.EventType != SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED)
+                return;
+            if (pVal.BeforeAction)
+                global::UniversalFunctions.Module.ActivateUniversalFunction(AddonData, pVal, eventForm, "UF2");
+            else
+                SBO.UI.Notification.StatusbarSuccess("Order pressed");
         }
     }
 
