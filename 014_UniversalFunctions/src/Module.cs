@@ -153,6 +153,15 @@ namespace UniversalFunctions
             UniversalFunctionBatchController.CreateMetadata(ref metadataChanges);
         }
 
+        /// <summary>
+        /// The batches are read anew at start.
+        /// </summary>
+        public override void SetupData()
+        {
+            base.SetupData();
+            UniversalFunctionBatchController.Refresh();
+        }
+
         public override void SetupMenuItems()
         {
             base.SetupMenuItems();
@@ -174,7 +183,7 @@ namespace UniversalFunctions
             var formTypes = new List<string>
             {
                 ConfigurationForm.FormType, CustomUfChooseFromListForm.FormType, ImportExportForm.FormType, BatchConfigurationForm.FormType,
-                UfBatchImportExportForm.FormType, ScheduleForm.FormType,
+                BatchRunForm.FormType, BatchRunSelectionForm.FormType, UfBatchImportExportForm.FormType, ScheduleForm.FormType,
                 SqlReportVarsWizardForm.FormType, SqlReportWidgetSettingsForm.FormType, SqlReportFormatWizardForm.FormType, ReportingGroupsForm.FormType,
                 MacroWizardForm.FormType, SourceDataForm.FormType, LineSourcesForm.FormType, DefaultFormattingForm.FormType,
                 ChoosePrinterForm.FormType, DatabaseInformationInternalForm.FormType, SqlReportWidget

@@ -119,6 +119,7 @@ namespace SAPbouiCOM
                 case "dump": Dump(a.Count > 0 ? FormOf(a[0]) : _app.ActiveForm ?? throw new InvalidOperationException("no form is open")); break;
                 case "menus": Menus(_app.Menus, 0); break;
                 case "widget": Need(a, 2); Widget(a[0], a[1]); break;
+                case "wait": Need(a, 1); Thread.Sleep(int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "answer": Need(a, 1); _app.NextAnswer = int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture); break;
                 case "quit": Quit(); break;
                 default: throw new InvalidOperationException("unknown action '" + verb + "'");

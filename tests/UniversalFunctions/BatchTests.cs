@@ -150,6 +150,15 @@ namespace Tests.UniversalFunctions
             }
         }
 
+        private static void StoreImporter(string folder, string code)
+        {
+            var guid = System.Guid.NewGuid().ToString();
+            new global::Shared.Control.ExtendedDataStore().AddOrUpdateData(guid, code);
+            StoreFunction("00000011", "U_BOY_FI_WORK", System.IO.Path.Combine(folder, "work"), "U_BOY_FI_SUCCESS", System.IO.Path.Combine(folder, "success"),
+                "U_BOY_FI_ERROR", System.IO.Path.Combine(folder, "error"), "U_BOY_FI_LOG", System.IO.Path.Combine(folder, "log"), "U_BOY_FI_GUIDOFCO", guid,
+                "U_BOY_FI_CODEREF", "System.dll;System.Core.dll;SAPbobsCOM.dll");
+        }
+
         [Fact]
         public void A_file_importer_moves_a_good_file_to_success_and_a_bad_one_to_error()
         {
@@ -161,12 +170,7 @@ namespace Tests.UniversalFunctions
             {
                 System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
                 System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "bad.txt"), "bad");
-                var guid = System.Guid.NewGuid().ToString();
-                new global::Shared.Control.ExtendedDataStore().AddOrUpdateData(guid,
-                    "public class FileImport { public void Import(SAPbobsCOM.Company company, string file) { if (System.IO.File.ReadAllText(file) == \"bad\") throw new System.Exception(\"Not importable\"); } }");
-                StoreFunction("00000011", "U_BOY_FI_WORK", System.IO.Path.Combine(folder, "work"), "U_BOY_FI_SUCCESS", System.IO.Path.Combine(folder, "success"),
-                    "U_BOY_FI_ERROR", System.IO.Path.Combine(folder, "error"), "U_BOY_FI_LOG", System.IO.Path.Combine(folder, "log"), "U_BOY_FI_GUIDOFCO", guid,
-                    "U_BOY_FI_CODEREF", "System.dll;System.Core.dll;SAPbobsCOM.dll");
+                StoreImporter(folder, "public class FileImport { public void Import(SAPbobsCOM.Company company, string file) { if (System.IO.File.ReadAllText(file) == \"bad\") throw new System.Exception(\"Not importable\"); } }");
                 var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
                 Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")).Any(f => f.Contains("good")), output);
                 Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "error")).Any(f => f.Contains("bad")), output);
