@@ -150,6 +150,28 @@ namespace Tests.UniversalFunctions
             }
         }
 
+        [Fact]
+        public void A_batch_of_a_file_importer_is_run_now_in_the_background_and_shows_its_result()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffi-" + System.IO.Path.GetRandomFileName());
+            foreach (var sub in new[] { "work", "success", "error", "log" })
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
+                StoreImporter(folder, "public class FileImport { public void Import(SAPbobsCOM.Company company, string file) { } }");
+                DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SHOWIF\", \"U_BOY_USETTINGS\") VALUES ('UFB-1', 'Import', 1, 'UF2', 'Y', 'Y', '0')", QueryParsingOptions.NoConversion);
+                var output = Run("menu BOY_41_UFBATCHRUN", "dump BOY_41_BATCCRFROM", "select BOY_41_BATCCRFROM BOY_CB1 UFB-1", "press BOY_41_BATCCRFROM BOY_B1", "wait 10000", "dump BOY_41_BATCHRSERFROM", "quit");
+                Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")).Any(f => f.Contains("good")), output);
+                Assert.True(output.Contains("good"), output);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         private static void StoreImporter(string folder, string code)
         {
             var guid = System.Guid.NewGuid().ToString();
