@@ -10,6 +10,7 @@ bash stubs/ftp-servers.sh || exit 1
 # Forms cached as XML by an earlier build are made anew from code.
 rm -rf "$HOME/.config/TORLAVIK/Cache"
 dotnet build Torlavik.sln -nologo -v q -clp:ErrorsOnly || exit 1
+rm -f tests/bin/results.xml
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noappdomain -xml tests/bin/results.xml "$@"
 rc=$?

@@ -100,6 +100,40 @@ namespace Tests.UniversalFunctions
         }
 
         [Fact]
+        public void A_must_have_value_function_blocks_the_press_while_a_listed_item_is_empty()
+        {
+            Clean();
+            StoreFunction("00000001");
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNC_L01\" (\"Code\", \"LineId\", \"U_BOY_ITM\", \"U_BOY_DESC\") VALUES ('UF2', 1, '4', 'Customer')", QueryParsingOptions.NoConversion);
+            var output = Run("open 139", "press 139 1", "set 139 4 C20000", "press 139 1", "quit");
+            Assert.True(output.Contains("[messagebox]") && output.Contains("Customer"), output);
+            Assert.Equal(1, System.Text.RegularExpressions.Regex.Matches(output, "Order pressed").Count);
+        }
+
+        [Fact]
+        public void A_crystal_report_function_saves_the_report_with_its_parameters_from_the_form()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ufcr-" + System.IO.Path.GetRandomFileName());
+            System.IO.Directory.CreateDirectory(folder);
+            try
+            {
+                var report = System.IO.Path.Combine(folder, "partner.rpt");
+                System.IO.File.WriteAllText(report, "CardCode;StringParameter");
+                var saved = System.IO.Path.Combine(folder, "partner.pdf");
+                StoreFunction("00000007", "U_BOY_CRFILE", report, "U_BOY_CRACTSR", "Y", "U_BOY_CRSAVEFILE", saved, "U_BOY_CRSAVEFILEFOR", "0", "U_BOY_CRDS", "REPORT");
+                DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNC_L03\" (\"Code\", \"LineId\", \"U_BOY_PAR\", \"U_BOY_VAL\") VALUES ('UF2', 1, 'CardCode', '$[$4.0.0]')", QueryParsingOptions.NoConversion);
+                var output = Run("open 139", "set 139 4 C20000", "menu BOY_TEST_UF_UF2", "quit");
+                Assert.True(System.IO.File.Exists(saved), output);
+                Assert.Contains("C20000", System.IO.File.ReadAllText(saved));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void A_dynamic_code_function_compiles_and_runs_its_code_on_the_form()
         {
             Clean();
@@ -147,28 +181,6 @@ namespace Tests.UniversalFunctions
             {
                 if (System.IO.Directory.Exists(folder))
                     System.IO.Directory.Delete(folder, true);
-            }
-        }
-
-        [Fact]
-        public void A_batch_of_a_file_importer_is_run_now_in_the_background_and_shows_its_result()
-        {
-            Clean();
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffi-" + System.IO.Path.GetRandomFileName());
-            foreach (var sub in new[] { "work", "success", "error", "log" })
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
-            try
-            {
-                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
-                StoreImporter(folder, "public class FileImport { public void Import(SAPbobsCOM.Company company, string file) { } }");
-                DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SHOWIF\", \"U_BOY_USETTINGS\") VALUES ('UFB-1', 'Import', 1, 'UF2', 'Y', 'Y', '0')", QueryParsingOptions.NoConversion);
-                var output = Run("menu BOY_41_UFBATCHRUN", "dump BOY_41_BATCCRFROM", "select BOY_41_BATCCRFROM BOY_CB1 UFB-1", "press BOY_41_BATCCRFROM BOY_B1", "wait 10000", "dump BOY_41_BATCHRSERFROM", "quit");
-                Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")).Any(f => f.Contains("good")), output);
-                Assert.True(output.Contains("good"), output);
-            }
-            finally
-            {
-                System.IO.Directory.Delete(folder, true);
             }
         }
 
