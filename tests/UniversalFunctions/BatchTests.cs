@@ -69,7 +69,9 @@ namespace Tests.UniversalFunctions
                 "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE 1", "quit");
             var confId = Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
             Assert.True(!string.IsNullOrEmpty(confId), output);
-            Assert.Contains("ops@example.com", Value("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\""));
+            var command = new DataLayerCommand("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\" WHERE \"U_BOY_DATA\" LIKE @ConfId");
+            command.AddParameter("@ConfId", "%" + confId + "%");
+            Assert.Contains("ops@example.com", DataLayer.GetValueAsString(command, QueryParsingOptions.NoConversion));
         }
 
         /// <summary>
