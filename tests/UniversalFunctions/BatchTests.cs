@@ -1,0 +1,221 @@
+using System.Linq;
+using SBO;
+using SBO.AddonLogic;
+using SBO.DataAccess;
+using Xunit;
+
+namespace Tests.UniversalFunctions
+{
+    /// <summary>
+    /// Running universal functions, their batches and schedules (part 014) from the add-on's start.
+    /// </summary>
+    public class BatchTests
+    {
+        private const string Form = "BOY_41_BATCHCFFORM";
+
+        private static string Run(params string[] actions)
+        {
+            return Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new global::Shared.Module(addonData));
+                modules.Add(new global::UniversalFunctions.Module(addonData));
+                modules.Add(new RunFunctionModule(addonData));
+                return modules;
+            }, actions);
+        }
+
+        private static string Value(string sql)
+        {
+            Host.Connect();
+            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
+        }
+
+        /// <summary>
+        /// No batches, schedules or functions but a file exporter UF1.
+        /// </summary>
+        private static void Clean()
+        {
+            Host.Connect();
+            if (DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'BOY_41_UFBATCHES'", QueryParsingOptions.NoConversion) == 0)
+                Run("quit");
+            foreach (var table in new[] { "@BOY_41_UFBATCHES", "@BOY_41_UFSCHEDULES", "@BOY_41_FUNCTIONS" })
+                DataLayer.ExecuteCommand("DELETE FROM \"" + table + "\"", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNCTIONS\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_FUNC\", \"U_BOY_GRIDORCHART\") VALUES ('UF1', 'Export', 1, '00000010', '1')", QueryParsingOptions.NoConversion);
+        }
+
+        [Fact]
+        public void A_batch_of_a_file_exporter_needs_its_sql_and_cannot_be_removed_while_a_schedule_uses_it()
+        {
+            Clean();
+            var output = Run("menu BOY_41_UFBATCH", "set " + Form + " BOY_E2 Nightly", "choose " + Form + " BOY_E6 UF1", "press " + Form + " 1",
+                "set " + Form + " BOY_E4 SELECT CardCode FROM OCRD", "press " + Form + " 1", "quit");
+            Assert.True(output.Contains("[status:error] Missing: "), output);
+            var code = Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'");
+            Assert.True(Value("SELECT \"U_BOY_UNI\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'") == "UF1", output);
+
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFSCHEDULES\" (\"DocEntry\", \"DocNum\", \"U_BOY_NAME\", \"U_BOY_UNI\") VALUES (1, 1, 'Every night', '" + code + "')", QueryParsingOptions.NoConversion);
+            output = Run("menu BOY_41_UFBATCH", "menu 1281", "set " + Form + " BOY_E1 " + code, "press " + Form + " 1", "menu 1283", "quit");
+            Assert.True(output.Contains("Every night"), output);
+            Assert.Equal(code, Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'"));
+        }
+
+        [Fact]
+        public void A_schedule_of_a_batch_is_saved_with_its_recurrence()
+        {
+            Clean();
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT 1 FROM DUMMY')", QueryParsingOptions.NoConversion);
+            var output = Run("menu BOY_41_UFSCHEDULES", "choose BOY_41_UFSCHEDULE BOY_100 UFB-1", "set BOY_41_UFSCHEDULE BOY_58 22", "set BOY_41_UFSCHEDULE BOY_59 30",
+                "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE 1", "quit");
+            var confId = Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
+            Assert.True(!string.IsNullOrEmpty(confId), output);
+            var command = new DataLayerCommand("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\" WHERE \"U_BOY_DATA\" LIKE @ConfId");
+            command.AddParameter("@ConfId", "%" + confId + "%");
+            Assert.Contains("ops@example.com", DataLayer.GetValueAsString(command, QueryParsingOptions.NoConversion));
+        }
+
+        /// <summary>
+        /// Stores function UF2 of the type (setting field, value, …).
+        /// </summary>
+        private static void StoreFunction(string type, params string[] fieldsAndValues)
+        {
+            Host.Connect();
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNCTIONS\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_FUNC\", \"U_BOY_GRIDORCHART\") VALUES ('UF2', 'Function', 2, '" + type + "', '1')", QueryParsingOptions.NoConversion);
+            for (var i = 0; i < fieldsAndValues.Length; i += 2)
+            {
+                var update = new DataLayerCommand("UPDATE \"@BOY_41_FUNCTIONS\" SET \"" + fieldsAndValues[i] + "\" = @Value WHERE \"Code\" = 'UF2'");
+                update.AddParameter("@Value", fieldsAndValues[i + 1]);
+                DataLayer.ExecuteCommand(update, QueryParsingOptions.NoConversion);
+            }
+        }
+
+        [Theory]
+        [InlineData("Y", false)]
+        [InlineData("N", true)]
+        public void A_message_function_shows_its_text_and_blocks_the_press_only_when_set_to(string block, bool pressed)
+        {
+            Clean();
+            StoreFunction("00000002", "U_BOY_MSG", "Check the delivery date", "U_BOY_MSGT", "ERROR", "U_BOY_MSGB", block);
+            var output = Run("open 139", "press 139 1", "quit");
+            Assert.True(output.Contains("[status:error] Check the delivery date"), output);
+            Assert.Equal(pressed, output.Contains("Order pressed"));
+        }
+
+        [Fact]
+        public void A_must_have_value_function_blocks_the_press_while_a_listed_item_is_empty()
+        {
+            Clean();
+            StoreFunction("00000001");
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNC_L01\" (\"Code\", \"LineId\", \"U_BOY_ITM\", \"U_BOY_DESC\") VALUES ('UF2', 1, '4', 'Customer')", QueryParsingOptions.NoConversion);
+            var output = Run("open 139", "press 139 1", "set 139 4 C20000", "press 139 1", "quit");
+            Assert.True(output.Contains("[messagebox]") && output.Contains("Customer"), output);
+            Assert.Equal(1, System.Text.RegularExpressions.Regex.Matches(output, "Order pressed").Count);
+        }
+
+        [Fact]
+        public void A_crystal_report_function_saves_the_report_with_its_parameters_from_the_form()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ufcr-" + System.IO.Path.GetRandomFileName());
+            System.IO.Directory.CreateDirectory(folder);
+            try
+            {
+                var report = System.IO.Path.Combine(folder, "partner.rpt");
+                System.IO.File.WriteAllText(report, "CardCode;StringParameter");
+                var saved = System.IO.Path.Combine(folder, "partner.pdf");
+                StoreFunction("00000007", "U_BOY_CRFILE", report, "U_BOY_CRACTSR", "Y", "U_BOY_CRSAVEFILE", saved, "U_BOY_CRSAVEFILEFOR", "0", "U_BOY_CRDS", "REPORT");
+                DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNC_L03\" (\"Code\", \"LineId\", \"U_BOY_PAR\", \"U_BOY_VAL\") VALUES ('UF2', 1, 'CardCode', '$[$4.0.0]')", QueryParsingOptions.NoConversion);
+                var output = Run("open 139", "set 139 4 C20000", "menu BOY_TEST_UF_UF2", "quit");
+                Assert.True(System.IO.File.Exists(saved), output);
+                Assert.Contains("C20000", System.IO.File.ReadAllText(saved));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void A_dynamic_code_function_compiles_and_runs_its_code_on_the_form()
+        {
+            Clean();
+            StoreFunction("00000008", "U_BOY_DYCOL", "0", "U_BOY_DYCO", "application.SetStatusBarMessage(\"Ran on \" + form.TypeEx, SAPbouiCOM.BoMessageTime.bmt_Short, false);");
+            var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+            Assert.True(output.Contains("Ran on 139"), output);
+        }
+
+        [Fact]
+        public void A_file_exporter_writes_its_template_once_a_row_of_its_data()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
+            try
+            {
+                StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "0", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\", \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" IN ('C20000', 'C30000') ORDER BY \"CardCode\"",
+                    "U_BOY_FE_BTEMPLATE", "@CardCode;@CardName", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"), "U_BOY_FE_LOG", folder);
+                var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+                var file = System.IO.Path.Combine(folder, "partners.txt");
+                Assert.True(System.IO.File.Exists(file), output);
+                Assert.Equal(new[] { "C20000;Norm Thompson", "C30000;Maxi-Teq" }, System.IO.File.ReadAllLines(file));
+            }
+            finally
+            {
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void The_template_writes_conditional_lines_by_the_rows_values()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
+            try
+            {
+                StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "0", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\" FROM \"OCRD\" WHERE \"CardCode\" IN ('C20000', 'C30000') ORDER BY \"CardCode\"",
+                    "U_BOY_FE_BTEMPLATE", "#If @CardCode = 'C20000'\nfirst @CardCode\n#Else\nother @CardCode\n#End", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"), "U_BOY_FE_LOG", folder);
+                var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+                var file = System.IO.Path.Combine(folder, "partners.txt");
+                Assert.True(System.IO.File.Exists(file), output);
+                Assert.Equal(new[] { "first C20000", "other C30000" }, System.IO.File.ReadAllLines(file));
+            }
+            finally
+            {
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        private static void StoreImporter(string folder, string code)
+        {
+            var guid = System.Guid.NewGuid().ToString();
+            new global::Shared.Control.ExtendedDataStore().AddOrUpdateData(guid, code);
+            StoreFunction("00000011", "U_BOY_FI_WORK", System.IO.Path.Combine(folder, "work"), "U_BOY_FI_SUCCESS", System.IO.Path.Combine(folder, "success"),
+                "U_BOY_FI_ERROR", System.IO.Path.Combine(folder, "error"), "U_BOY_FI_LOG", System.IO.Path.Combine(folder, "log"), "U_BOY_FI_GUIDOFCO", guid,
+                "U_BOY_FI_CODEREF", "System.dll;System.Core.dll;SAPbobsCOM.dll");
+        }
+
+        [Fact]
+        public void A_file_importer_moves_a_good_file_to_success_and_a_bad_one_to_error()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffi-" + System.IO.Path.GetRandomFileName());
+            foreach (var sub in new[] { "work", "success", "error", "log" })
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "bad.txt"), "bad");
+                StoreImporter(folder, "public class FileImport { public void Import(SAPbobsCOM.Company company, string file) { if (System.IO.File.ReadAllText(file) == \"bad\") throw new System.Exception(\"Not importable\"); } }");
+                var output = Run("open 139", "menu BOY_TEST_UF_UF2", "quit");
+                Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")).Any(f => f.Contains("good")), output);
+                Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "error")).Any(f => f.Contains("bad")), output);
+                Assert.Empty(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "work")));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+    }
+}
