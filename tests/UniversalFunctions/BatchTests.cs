@@ -136,6 +136,47 @@ namespace Tests.UniversalFunctions
         }
 
         [Fact]
+        public void A_content_creator_function_adds_its_active_items_to_the_form()
+        {
+            Clean();
+            StoreFunction("00000004", "U_BOY_CCRENMODE", "CODE");
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNC_L02\" (\"Code\", \"LineId\", \"U_BOY_ACT\", \"U_BOY_UID\", \"U_BOY_TYP\", \"U_BOY_DESC\", \"U_BOY_LFT\", \"U_BOY_TOP\", \"U_BOY_WDT\", \"U_BOY_HGT\") VALUES "
+                + "('UF2', 1, 'Y', 'BOY_CC1', '1', 'Delivery note', 10, 10, 100, 14), ('UF2', 2, 'N', 'BOY_CC2', '0', 'Inactive', 10, 30, 100, 14)", QueryParsingOptions.NoConversion);
+            var output = Run("open 139", "menu BOY_TEST_UF_UF2", "dump 139", "quit");
+            Assert.True(output.Contains("[item] BOY_CC1 it_STATIC \"Delivery note\""), output);
+            Assert.DoesNotContain("BOY_CC2", output);
+        }
+
+        [Fact]
+        public void An_external_launcher_function_starts_its_program_with_the_forms_values_as_arguments()
+        {
+            Clean();
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uflaunch-" + System.IO.Path.GetRandomFileName());
+            try
+            {
+                StoreFunction("00000005", "U_BOY_FILE", "/usr/bin/touch", "U_BOY_ARGSEX", file + "-$[$4.0.0]", "U_BOY_STY", "HID");
+                var output = Run("open 139", "set 139 4 C20000", "menu BOY_TEST_UF_UF2", "quit");
+                for (var i = 0; i < 50 && !System.IO.File.Exists(file + "-C20000"); i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.True(System.IO.File.Exists(file + "-C20000"), output);
+            }
+            finally
+            {
+                System.IO.File.Delete(file + "-C20000");
+            }
+        }
+
+        [Fact]
+        public void A_line_loop_function_runs_its_line_function_for_each_matrix_line()
+        {
+            Clean();
+            StoreFunction("00000009", "U_BOY_LL_IUID", "38", "U_BOY_LL_CT", "1", "U_BOY_LL_NCLUF", "UF3", "U_BOY_LL_ILL", "N");
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNCTIONS\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_FUNC\", \"U_BOY_GRIDORCHART\", \"U_BOY_MSG\", \"U_BOY_MSGT\") VALUES ('UF3', 'Line', 3, '00000002', '1', 'Line checked', 'WARNING')", QueryParsingOptions.NoConversion);
+            var output = Run("open 139", "set 139 38 1 1 A00001", "set 139 38 1 2 A00002", "menu BOY_TEST_UF_UF2", "quit");
+            Assert.True(System.Text.RegularExpressions.Regex.Matches(output, "Line checked").Count == 2, output);
+        }
+
+        [Fact]
         public void A_dynamic_code_function_compiles_and_runs_its_code_on_the_form()
         {
             Clean();
