@@ -61,6 +61,29 @@ namespace Tests.UniversalFunctions
         }
 
         [Fact]
+        public void A_batch_is_exported_to_a_file_and_imported_again()
+        {
+            Clean();
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\", \"U_BOY_USERS\", \"U_BOY_USETTINGS\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT 1 FROM DUMMY', 'manager', '0')", QueryParsingOptions.NoConversion);
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ufbatch-" + System.IO.Path.GetRandomFileName() + ".xml");
+            try
+            {
+                Dialogs.AnswerFileDialog(file);
+                var output = Run("menu BOY_41_UFBATCH", "menu 1281", "set " + Form + " BOY_E1 UFB-1", "press " + Form + " 1", "press " + Form + " BOY_B3", "quit");
+                Assert.True(output.Contains("Export complete"), output);
+
+                DataLayer.ExecuteCommand("DELETE FROM \"@BOY_41_UFBATCHES\"", QueryParsingOptions.NoConversion);
+                Dialogs.AnswerFileDialog(file);
+                output = Run("menu BOY_41_UFBATCH", "press " + Form + " BOY_B4", "press " + Form + " 1", "quit");
+                Assert.True("manager" == Value("SELECT \"U_BOY_USERS\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly' AND \"U_BOY_UNI\" = 'UF1'"), output);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void A_schedule_of_a_batch_is_saved_with_its_recurrence()
         {
             Clean();
