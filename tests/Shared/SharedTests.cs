@@ -142,28 +142,38 @@ namespace Tests.Shared
         }
 
         [Fact]
-        public void User_groups_export_as_xml_and_import_with_new_codes_and_user_lists_resolve_groups()
+        public void User_groups_export_to_a_folder_through_their_form_and_import_with_new_codes_warning_of_unknown_users()
         {
             Host.Connect();
             var folder = Path.Combine(Path.GetTempPath(), "ugie-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            var group = new global::Shared.Model.UserGroup("EXP1", "Exported");
-            group.Lines.Add(new global::Shared.Model.UserGroupLine("manager"));
-            global::Shared.Control.UserGroupController.Save(group);
-            global::Shared.Control.ImportExportController.ExportAll(folder, new[] { group }.ToList());
-            var file = Assert.Single(Directory.GetFiles(folder, "*.xml"));
-            Assert.True(global::Shared.Control.ImportExportController.IsUsergroupConfiguration(file));
-            global::Shared.Control.ImportExportController.ImportAll(new System.Collections.Generic.Dictionary<string, bool> { { file, true } });
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'"));
-            Assert.True(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.MeOnly));
-            Assert.False(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.Exclude));
-            Assert.True(global::Shared.Control.UserController.IsRelevantForUser("other", "", global::Shared.Model.UserSetting.Include));
-            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUPL\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported')", QueryParsingOptions.NoConversion);
-            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'", QueryParsingOptions.NoConversion);
-            global::Shared.Control.UserGroupController.ResetCache();
-            Directory.Delete(folder, true);
+            try
+            {
+                var group = new global::Shared.Model.UserGroup("EXP1", "Exported");
+                group.Lines.Add(new global::Shared.Model.UserGroupLine("manager"));
+                group.Lines.Add(new global::Shared.Model.UserGroupLine("nobody"));
+                global::Shared.Control.UserGroupController.Save(group);
+                Dialogs.AnswerFolderDialog(folder);
+                var output = Run("menu BOY_SOLVABEX_SHARED", "press BOY_SOLVABEX_USERGROUP BOY_B2", "press BOY_SOLVABEX_UGIE BOY_12");
+                Assert.True(Directory.GetFiles(folder, "*.xml").Any(f => File.ReadAllText(f).Contains("Exported")), output);
+
+                Dialogs.AnswerFolderDialog(folder);
+                output = Run("menu BOY_SOLVABEX_SHARED", "press BOY_SOLVABEX_USERGROUP BOY_B3", "dump BOY_SOLVABEX_UGIE", "press BOY_SOLVABEX_UGIE BOY_15", "press BOY_SOLVABEX_UGIE BOY_11");
+                Assert.Contains("One or more users are missing", output);
+                Assert.Equal(2, Count("SELECT COUNT(*) FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'"));
+                Assert.True(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.MeOnly));
+                Assert.False(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.Exclude));
+                Assert.True(global::Shared.Control.UserController.IsRelevantForUser("other", "", global::Shared.Model.UserSetting.Include));
+            }
+            finally
+            {
+                DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUPL\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported')", QueryParsingOptions.NoConversion);
+                DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'", QueryParsingOptions.NoConversion);
+                global::Shared.Control.UserGroupController.ResetCache();
+                Directory.Delete(folder, true);
+            }
         }
-    
+
         [Fact]
         public void Configuration_categories_are_added_updated_and_their_overview_event_is_raised()
         {
