@@ -34,6 +34,39 @@ namespace Tests.Shared
     }
 
     /// <summary>
+    /// A module that opens the T-SQL to HANA converter for the remarks field (16) of the active
+    /// form from a menu entry, as the validation rules' SQL field does.
+    /// </summary>
+    public class ConverterCallerModule : ModuleAdapter
+    {
+        public ConverterCallerModule(AddonData addonData) : base(addonData)
+        {
+        }
+
+        public override AddonEventFilter SetupEventFilter()
+        {
+            EventFilter.Add(SAPbouiCOM.BoEventTypes.et_MENU_CLICK);
+            return EventFilter;
+        }
+
+        public override void SetupMenuItems()
+        {
+            base.SetupMenuItems();
+            AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_HCONV", "Convert remarks");
+        }
+
+        public override void EventMenu(SBO.UI.Events.B1MenuEvent pVal, SBO.UI.B1Form eventForm)
+        {
+            base.EventMenu(pVal, eventForm);
+            if (!pVal.BeforeAction && pVal.MenuUID == "BOY_TEST_HCONV")
+            {
+                var form = SBO.UI.B1Form.ActiveForm;
+                global::Shared.View.HanaHelpConverterForm.OpenForm(form.EditTexts["16"].ValueAsString, form.UniqueID, "16");
+            }
+        }
+    }
+
+    /// <summary>
     /// The shared module (part 006) from the add-on's start on the stand-ins.
     /// </summary>
     public class SharedTests
@@ -45,6 +78,7 @@ namespace Tests.Shared
                 var modules = new AddonModules();
                 modules.Add(new global::Shared.Module(addonData));
                 modules.Add(new RightClickModule(addonData));
+                modules.Add(new ConverterCallerModule(addonData));
                 return modules;
             }, actions.Concat(new[] { "quit" }).ToArray());
             return o;
@@ -114,6 +148,29 @@ namespace Tests.Shared
             Assert.Equal(1, Count("SELECT U_BOY_SOLVABEX_RCS FROM OUSR WHERE USER_CODE = 'manager'"));
             Run("menu BOY_SOLVABEX_SHARED", "rightclick BOY_SOLVABEX_USERGROUP BOY_E1 then menu BOY_SOLVABEX_RCSTCM");
             Assert.Equal(0, Count("SELECT U_BOY_SOLVABEX_RCS FROM OUSR WHERE USER_CODE = 'manager'"));
+        }
+
+        [Fact]
+        public void The_converter_sends_the_converted_sql_back_into_the_field_it_came_from()
+        {
+            var output = Run("open 139", "set 139 16 SELECT TOP 1 [CardCode] FROM OCRD", "menu BOY_TEST_HCONV", "press BOY_SOLVABEX_HANACONVERT BOY_B2", "dump 139");
+            Assert.True(output.Contains("[item] 16 it_EDIT") && output.Contains("\"CardCode\" FROM") && !output.Contains("[CardCode]"), output);
+        }
+
+        [Fact]
+        public void The_module_reports_its_usage_with_the_user_group_counts_once_the_groups_were_read()
+        {
+            global::Shared.Module shared = null;
+            var output = Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                shared = new global::Shared.Module(addonData);
+                modules.Add(shared);
+                return modules;
+            }, "menu BOY_SOLVABEX_SHARED", "set BOY_SOLVABEX_USERGROUP BOY_E1 X", "press BOY_SOLVABEX_USERGROUP BOY_B1", "quit");
+            var feedback = shared.ReportFeedback();
+            Assert.True(feedback.Entries.Any(e => e.Name == "User groups"), output);
+            Assert.Contains(feedback.Entries, e => e.Name == "Html Editor Open Count");
         }
 
         [Fact]
