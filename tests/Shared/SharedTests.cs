@@ -34,6 +34,39 @@ namespace Tests.Shared
     }
 
     /// <summary>
+    /// A module that opens the T-SQL to HANA converter for the remarks field (16) of the active
+    /// form from a menu entry, as the validation rules' SQL field does.
+    /// </summary>
+    public class ConverterCallerModule : ModuleAdapter
+    {
+        public ConverterCallerModule(AddonData addonData) : base(addonData)
+        {
+        }
+
+        public override AddonEventFilter SetupEventFilter()
+        {
+            EventFilter.Add(SAPbouiCOM.BoEventTypes.et_MENU_CLICK);
+            return EventFilter;
+        }
+
+        public override void SetupMenuItems()
+        {
+            base.SetupMenuItems();
+            AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_HCONV", "Convert remarks");
+        }
+
+        public override void EventMenu(SBO.UI.Events.B1MenuEvent pVal, SBO.UI.B1Form eventForm)
+        {
+            base.EventMenu(pVal, eventForm);
+            if (!pVal.BeforeAction && pVal.MenuUID == "BOY_TEST_HCONV")
+            {
+                var form = SBO.UI.B1Form.ActiveForm;
+                global::Shared.View.HanaHelpConverterForm.OpenForm(form.EditTexts["16"].ValueAsString, form.UniqueID, "16");
+            }
+        }
+    }
+
+    /// <summary>
     /// The shared module (part 006) from the add-on's start on the stand-ins.
     /// </summary>
     public class SharedTests
@@ -45,6 +78,7 @@ namespace Tests.Shared
                 var modules = new AddonModules();
                 modules.Add(new global::Shared.Module(addonData));
                 modules.Add(new RightClickModule(addonData));
+                modules.Add(new ConverterCallerModule(addonData));
                 return modules;
             }, actions.Concat(new[] { "quit" }).ToArray());
             return o;
@@ -117,6 +151,29 @@ namespace Tests.Shared
         }
 
         [Fact]
+        public void The_converter_sends_the_converted_sql_back_into_the_field_it_came_from()
+        {
+            var output = Run("open 139", "set 139 16 SELECT TOP 1 [CardCode] FROM OCRD", "menu BOY_TEST_HCONV", "press BOY_SOLVABEX_HANACONVERT BOY_B2", "dump 139");
+            Assert.True(output.Contains("[item] 16 it_EDIT") && output.Contains("\"CardCode\" FROM") && !output.Contains("[CardCode]"), output);
+        }
+
+        [Fact]
+        public void The_module_reports_its_usage_with_the_user_group_counts_once_the_groups_were_read()
+        {
+            global::Shared.Module shared = null;
+            var output = Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                shared = new global::Shared.Module(addonData);
+                modules.Add(shared);
+                return modules;
+            }, "menu BOY_SOLVABEX_SHARED", "set BOY_SOLVABEX_USERGROUP BOY_E1 X", "press BOY_SOLVABEX_USERGROUP BOY_B1", "quit");
+            var feedback = shared.ReportFeedback();
+            Assert.True(feedback.Entries.Any(e => e.Name == "User groups"), output);
+            Assert.Contains(feedback.Entries, e => e.Name == "Html Editor Open Count");
+        }
+
+        [Fact]
         public void The_converter_form_converts_to_hana_and_keeps_the_dynamic_syntax()
         {
             var output = Run("menu BOY_SOLVABEX_HCONVERT",
@@ -142,28 +199,38 @@ namespace Tests.Shared
         }
 
         [Fact]
-        public void User_groups_export_as_xml_and_import_with_new_codes_and_user_lists_resolve_groups()
+        public void User_groups_export_to_a_folder_through_their_form_and_import_with_new_codes_warning_of_unknown_users()
         {
             Host.Connect();
             var folder = Path.Combine(Path.GetTempPath(), "ugie-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            var group = new global::Shared.Model.UserGroup("EXP1", "Exported");
-            group.Lines.Add(new global::Shared.Model.UserGroupLine("manager"));
-            global::Shared.Control.UserGroupController.Save(group);
-            global::Shared.Control.ImportExportController.ExportAll(folder, new[] { group }.ToList());
-            var file = Assert.Single(Directory.GetFiles(folder, "*.xml"));
-            Assert.True(global::Shared.Control.ImportExportController.IsUsergroupConfiguration(file));
-            global::Shared.Control.ImportExportController.ImportAll(new System.Collections.Generic.Dictionary<string, bool> { { file, true } });
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'"));
-            Assert.True(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.MeOnly));
-            Assert.False(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.Exclude));
-            Assert.True(global::Shared.Control.UserController.IsRelevantForUser("other", "", global::Shared.Model.UserSetting.Include));
-            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUPL\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported')", QueryParsingOptions.NoConversion);
-            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'", QueryParsingOptions.NoConversion);
-            global::Shared.Control.UserGroupController.ResetCache();
-            Directory.Delete(folder, true);
+            try
+            {
+                var group = new global::Shared.Model.UserGroup("EXP1", "Exported");
+                group.Lines.Add(new global::Shared.Model.UserGroupLine("manager"));
+                group.Lines.Add(new global::Shared.Model.UserGroupLine("nobody"));
+                global::Shared.Control.UserGroupController.Save(group);
+                Dialogs.AnswerFolderDialog(folder);
+                var output = Run("menu BOY_SOLVABEX_SHARED", "press BOY_SOLVABEX_USERGROUP BOY_B2", "press BOY_SOLVABEX_UGIE BOY_12");
+                Assert.True(Directory.GetFiles(folder, "*.xml").Any(f => File.ReadAllText(f).Contains("Exported")), output);
+
+                Dialogs.AnswerFolderDialog(folder);
+                output = Run("menu BOY_SOLVABEX_SHARED", "press BOY_SOLVABEX_USERGROUP BOY_B3", "dump BOY_SOLVABEX_UGIE", "press BOY_SOLVABEX_UGIE BOY_15", "press BOY_SOLVABEX_UGIE BOY_11");
+                Assert.Contains("One or more users are missing", output);
+                Assert.Equal(2, Count("SELECT COUNT(*) FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'"));
+                Assert.True(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.MeOnly));
+                Assert.False(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.Exclude));
+                Assert.True(global::Shared.Control.UserController.IsRelevantForUser("other", "", global::Shared.Model.UserSetting.Include));
+            }
+            finally
+            {
+                DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUPL\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported')", QueryParsingOptions.NoConversion);
+                DataLayer.ExecuteCommand("DELETE FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'", QueryParsingOptions.NoConversion);
+                global::Shared.Control.UserGroupController.ResetCache();
+                Directory.Delete(folder, true);
+            }
         }
-    
+
         [Fact]
         public void Configuration_categories_are_added_updated_and_their_overview_event_is_raised()
         {
