@@ -89,6 +89,8 @@ namespace SAPbouiCOM
             var errors = new List<string>();
             var touched = Batch(application, xml, string.IsNullOrEmpty(uid) ? null : uid, errors, string.IsNullOrEmpty(type) ? null : type);
             if (errors.Count > 0) throw Errors.Com(errors[0]);
+            // A form of a user-defined object starts on a new record, as one made from creation parameters.
+            UdoForms.AddDataSources(application, application.Forms.Item(touched.Single()));
             return touched.Single();
         }
 

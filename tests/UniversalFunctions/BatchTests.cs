@@ -87,7 +87,7 @@ namespace Tests.UniversalFunctions
         public void A_schedule_of_a_batch_is_saved_with_its_recurrence()
         {
             Clean();
-            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT 1 FROM DUMMY')", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT T0.[CardCode] FROM OCRD T0 WHERE T0.[CardCode] = ''C20000''')", QueryParsingOptions.NoConversion);
             var output = Run("menu BOY_41_UFSCHEDULES", "choose BOY_41_UFSCHEDULE BOY_100 UFB-1", "set BOY_41_UFSCHEDULE BOY_58 22", "set BOY_41_UFSCHEDULE BOY_59 30",
                 "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE 1", "quit");
             var confId = Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
@@ -95,6 +95,11 @@ namespace Tests.UniversalFunctions
             var command = new DataLayerCommand("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\" WHERE \"U_BOY_DATA\" LIKE @ConfId");
             command.AddParameter("@ConfId", "%" + confId + "%");
             Assert.Contains("ops@example.com", DataLayer.GetValueAsString(command, QueryParsingOptions.NoConversion));
+
+            // The preview of a saved schedule shows the rows of its batch's SQL.
+            var number = Value("SELECT \"DocNum\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
+            output = Run("menu BOY_41_UFSCHEDULES", "menu 1281", "set BOY_41_UFSCHEDULE BOY_29 " + number, "press BOY_41_UFSCHEDULE 1", "press BOY_41_UFSCHEDULE BOY_91", "dump BOY_41_SCHPREV", "quit");
+            Assert.True(output.Contains("\"C20000\""), output);
         }
 
         /// <summary>
