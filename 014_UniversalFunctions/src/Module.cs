@@ -154,11 +154,12 @@ namespace UniversalFunctions
         }
 
         /// <summary>
-        /// The batches are read anew at start.
+        /// The functions and batches are read anew at start.
         /// </summary>
         public override void SetupData()
         {
             base.SetupData();
+            ConfigurationController.Refresh();
             UniversalFunctionBatchController.Refresh();
         }
 
@@ -188,8 +189,8 @@ namespace UniversalFunctions
                 MacroWizardForm.FormType, SourceDataForm.FormType, LineSourcesForm.FormType, DefaultFormattingForm.FormType,
                 ChoosePrinterForm.FormType, DatabaseInformationInternalForm.FormType, SqlReportWidget
             };
-            // The report form types follow the functions' suffixes as stored now.
-            ConfigurationController.Refresh();
+            // The report form types follow the functions' suffixes (read at start and after each save).
+            ConfigurationController.GetConfigurations();
             formTypes.AddRange(PossibleSqlReportFormTypes);
             formTypes.AddRange(PossibleSqlReportVarFormTypes);
             var types = formTypes.ToArray();
