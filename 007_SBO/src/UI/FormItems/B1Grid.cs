@@ -65,22 +65,6 @@ namespace SBO.UI.FormItems
         {
             InnerGrid.CommonSetting.SetRowBackColor(row, ColorTranslator.ToWin32(color));
         }
-
-        /// <summary>
-        /// Stacks buttons to the right of the grid, from its top down, with spacing between them.
-        /// </summary>
-        public void PlaceRelatedButtons(int spacing, params B1Button[] buttons)
-        {
-            B1Item previous = null;
-            foreach (var button in buttons)
-            {
-                if (previous == null)
-                    button.PlaceRightTo(this, spacing);
-                else
-                    button.PlaceBelow(previous, spacing);
-                previous = button;
-            }
-        }
     }
 
     /// <summary>

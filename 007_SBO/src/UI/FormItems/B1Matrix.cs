@@ -131,19 +131,6 @@ namespace SBO.UI.FormItems
             PlaceRelatedButtons(DefaultHorizontalSpacing, buttons);
         }
 
-        public void PlaceRelatedButtons(int spacing, params B1Item[] buttons)
-        {
-            B1Item previous = null;
-            foreach (var button in buttons)
-            {
-                if (previous == null)
-                    button.PlaceRightTo(this, spacing);
-                else
-                    button.PlaceBelow(previous, spacing);
-                previous = button;
-            }
-        }
-
         /// <summary>
         /// Numbers the rows 1..n in the row-header column (the first, bound to LineId) after rows
         /// were added, removed or loaded.
