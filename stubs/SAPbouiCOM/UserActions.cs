@@ -6,7 +6,7 @@
 //   choose <form> <item> [<column> <row>] <value> | rightclick <form> <item> [<column> <row>] [then <action>]
 //   (the action after "then" is done while the context menu is open, e.g. "then menu <menuUid>")
 //   key <form> <item> [<column> <row>] <charCode> (e.g. 35 = End)
-//   close <form> | dump [<form>] | menus | quit
+//   close <form> | dump [<form>] | menus | wait <ms> [<formType>] | quit
 // <form> is a form's UID or type (the newest form of that type). Values with blanks go in quotes.
 using System;
 using System.Collections.Concurrent;
@@ -119,10 +119,33 @@ namespace SAPbouiCOM
                 case "dump": Dump(a.Count > 0 ? FormOf(a[0]) : _app.ActiveForm ?? throw new InvalidOperationException("no form is open")); break;
                 case "menus": Menus(_app.Menus, 0); break;
                 case "widget": Need(a, 2); Widget(a[0], a[1]); break;
-                case "wait": Need(a, 1); Thread.Sleep(int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "wait": Need(a, 1); Wait(int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture), a.Count > 1 ? a[1] : null); break;
                 case "answer": Need(a, 1); _app.NextAnswer = int.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture); break;
                 case "quit": Quit(); break;
                 default: throw new InvalidOperationException("unknown action '" + verb + "'");
+            }
+        }
+
+        /// <summary>
+        /// Waits the milliseconds, or with a form type only until the add-on's background work
+        /// has shown a form of that type (open, visible and not frozen), as a user waits for it.
+        /// </summary>
+        private void Wait(int milliseconds, string formType)
+        {
+            var until = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (DateTime.UtcNow < until && (formType == null || !Shown(formType)))
+                Thread.Sleep(50);
+        }
+
+        private bool Shown(string formType)
+        {
+            try
+            {
+                return _app.Forms.List.ToList().Any(f => f.TypeEx == formType && f.Visible && !f.Frozen);
+            }
+            catch (InvalidOperationException)
+            {
+                return false; // the forms changed while they were read: look again
             }
         }
 

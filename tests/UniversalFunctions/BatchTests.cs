@@ -286,5 +286,52 @@ namespace Tests.UniversalFunctions
                 System.IO.Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void A_batch_of_a_file_importer_runs_now_in_the_background_and_shows_a_line_a_file()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffi-" + System.IO.Path.GetRandomFileName());
+            foreach (var sub in new[] { "work", "success", "error", "log" })
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "bad.txt"), "bad");
+                StoreImporter(folder, "public class FileImport { public void Import(SAPbobsCOM.Company company, string file) { if (System.IO.File.ReadAllText(file) == \"bad\") throw new System.Exception(\"Not importable\"); } }");
+                DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SHOWIF\", \"U_BOY_LOGGING\", \"U_BOY_USETTINGS\") VALUES ('UFB-2', 'Import', 2, 'UF2', 'Y', 'Y', 'Y', '0')", QueryParsingOptions.NoConversion);
+                var output = Run("menu BOY_41_UFBATCHRUN", "select BOY_41_BATCCRFROM BOY_CB1 UFB-2", "press BOY_41_BATCCRFROM BOY_B1", "wait 20000 BOY_41_BATCHRSERFROM", "dump BOY_41_BATCHRSERFROM", "quit");
+                Assert.True(output.Contains("Not importable"), output);
+                Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")));
+                Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "log")));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void A_batch_of_a_file_exporter_exports_the_records_ticked_in_the_selection_form()
+        {
+            Clean();
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
+            try
+            {
+                StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "1", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\" FROM \"OCRD\" WHERE \"CardCode\" = '$[KEY]'",
+                    "U_BOY_FE_BTEMPLATE", "@CardCode", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"));
+                DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SHOWIF\", \"U_BOY_SQL\", \"U_BOY_USETTINGS\") VALUES ('UFB-3', 'Export', 3, 'UF2', 'Y', 'Y', 'SELECT \"CardCode\" FROM \"OCRD\" WHERE \"CardCode\" IN (''C20000'', ''C30000'', ''C40000'') ORDER BY \"CardCode\"', '0')", QueryParsingOptions.NoConversion);
+                var output = Run("menu BOY_41_UFBATCHRUN", "select BOY_41_BATCCRFROM BOY_CB1 UFB-3", "press BOY_41_BATCCRFROM BOY_B1",
+                    "set BOY_41_BATCHRSFROM BOY_G1 BOY_SEL 0 Y", "set BOY_41_BATCHRSFROM BOY_G1 BOY_SEL 2 Y", "press BOY_41_BATCHRSFROM BOY_B1", "wait 20000 BOY_41_BATCHRSERFROM", "quit");
+                var file = System.IO.Path.Combine(folder, "partners.txt");
+                Assert.True(System.IO.File.Exists(file), output);
+                Assert.Equal(new[] { "C20000", "C40000" }, System.IO.File.ReadAllLines(file));
+            }
+            finally
+            {
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -38,6 +38,7 @@ namespace SBO.AddonLogic
             _modules = modules;
 
             UI.Connection.Connect();
+            UI.ControlManager.RegisterUiThread();
             addonData.ConnectedToUi = true;
             DI.Connection.Connect();
             addonData.ConnectedToDi = true;

@@ -25,30 +25,22 @@ namespace UniversalFunctions.View
         /// </summary>
         public static void OpenForm(List<UniversalFunctionGenerationStatus> result)
         {
+            // A matrix on user data sources, as a batch's runner thread opens the form and data
+            // tables may only be used on the UI thread.
             B1Form form = DesignForm();
             try
             {
                 form.Freeze();
-                B1DataTable lines = form.DataTables[DataTable.Uid];
-                lines.Rows.Add(result.Count);
-                for (int row = 0; row < result.Count; row++)
+                B1Matrix lines = form.Matrixes[Matrix.Result];
+                foreach (UniversalFunctionGenerationStatus status in result)
                 {
-                    lines.SetValue(DataTable.Columns.Key, row, result[row].Key ?? string.Empty);
-                    lines.SetValue(DataTable.Columns.Success, row, result[row].Success ? "Y" : "N");
-                    lines.SetValue(DataTable.Columns.Message, row, result[row].Message ?? string.Empty);
+                    form.UserDatasources[Matrix.Columns.Key].ValueAsString = status.Key ?? string.Empty;
+                    form.UserDatasources[Matrix.Columns.Success].ValueAsString = status.Success ? "Y" : "N";
+                    form.UserDatasources[Matrix.Columns.Message].ValueAsString = status.Message ?? string.Empty;
+                    lines.AddRow();
                 }
 
-                B1Grid grid = form.Grids[Grid.Result];
-                B1GridColumn key = grid.Columns[DataTable.Columns.Key];
-                key.TitleObject.Caption = SboTranslation.Code;
-                key.Editable = false;
-                B1GridColumnCheckBox success = grid.CheckBoxColumns[DataTable.Columns.Success];
-                success.TitleObject.Caption = Translation.Result;
-                success.Editable = false;
-                B1GridColumn message = grid.Columns[DataTable.Columns.Message];
-                message.TitleObject.Caption = SboTranslation.Description;
-                message.Editable = false;
-                grid.AutoResizeColumns();
+                lines.AutoResizeColumns();
             }
             finally
             {
@@ -65,12 +57,14 @@ namespace UniversalFunctions.View
             }
 
             form = new B1Form(Translation.Result, FormType, BoFormBorderStyle.fbs_Sizable, 700, 400);
-            B1DataTable lines = form.DataTables.Add(DataTable.Uid);
-            lines.Columns.Add(DataTable.Columns.Key, BoFieldsType.ft_AlphaNumeric, 254);
-            lines.Columns.Add(DataTable.Columns.Success, BoFieldsType.ft_AlphaNumeric, 1);
-            lines.Columns.Add(DataTable.Columns.Message, BoFieldsType.ft_Text);
-            B1Grid grid = form.Grids.Add(Grid.Result, lines, 670, 310, BoMatrixSelect.ms_None);
-            grid.Move(5, 5);
+            form.UserDatasources.Add(Matrix.Columns.Key, BoDataType.dt_SHORT_TEXT, 254);
+            form.UserDatasources.Add(Matrix.Columns.Success, BoDataType.dt_SHORT_TEXT, 1);
+            form.UserDatasources.Add(Matrix.Columns.Message, BoDataType.dt_LONG_TEXT);
+            B1Matrix lines = form.Matrixes.Add(Matrix.Result, 670, 310, BoMatrixSelect.ms_None);
+            lines.Columns.AddEditText(Matrix.Columns.Key, SboTranslation.Code, 120, false, true, null, Matrix.Columns.Key);
+            lines.Columns.AddCheckBox(Matrix.Columns.Success, Translation.Result, 60, false, true, null, Matrix.Columns.Success);
+            lines.Columns.AddEditText(Matrix.Columns.Message, SboTranslation.Description, 470, false, true, null, Matrix.Columns.Message);
+            lines.Move(5, 5);
             // The only button has the client's close id "2", so pressing it closes the form.
             form.Buttons.AddOk("2", SboTranslation.Ok);
             form.AddSupportForHebrewLanguage();
@@ -78,21 +72,19 @@ namespace UniversalFunctions.View
             return form;
         }
 
-        private struct DataTable
+        private struct Matrix
         {
-            public const string Uid = "BOY_DT1";
+            public const string Result = "BOY_M1";
 
+            /// <summary>
+            /// Each also the user data source of its column.
+            /// </summary>
             public struct Columns
             {
-                public const string Key = "BOY_DT1a";
-                public const string Success = "BOY_DT1b";
-                public const string Message = "BOY_DT1c";
+                public const string Key = "BOY_U1";
+                public const string Success = "BOY_U2";
+                public const string Message = "BOY_U3";
             }
-        }
-
-        private struct Grid
-        {
-            public const string Result = "BOY_G1";
         }
     }
 }
