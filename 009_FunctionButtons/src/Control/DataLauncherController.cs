@@ -179,5 +179,10 @@ namespace FunctionButtons.Control
         {
             return value == null ? null : value.Replace("'", "''");
         }
+
+        // SKELETON (helper fb-exec fills this in)
+        public static void CreateMetadata(ref bool metadataChanges)
+        {
+        }
     }
 }
