@@ -306,8 +306,26 @@ namespace SAPbouiCOM
             }
             root.Add("1024", "&Window", BoMenuType.mt_POPUP, -1);
             root.Add("3328", "&Tools", BoMenuType.mt_POPUP, -1).SubMenus.Add("3333", "Exchange Rates and Indexes", BoMenuType.mt_STRING, -1);
-            root.Add("43520", "&Modules", BoMenuType.mt_POPUP, -1).SubMenus.Add("43535", "&Business Partners", BoMenuType.mt_POPUP, -1);
+            var modules = root.Add("43520", "&Modules", BoMenuType.mt_POPUP, -1).SubMenus;
+            modules.Add("43535", "&Business Partners", BoMenuType.mt_POPUP, -1);
+            var windows = modules.Add("43540", "&Windows", BoMenuType.mt_POPUP, -1).SubMenus;
+            foreach (var entry in Windows) windows.Add(entry.Key, entry.Value.Split(':')[1], BoMenuType.mt_STRING, -1);
             root.Add("1536", "&Help", BoMenuType.mt_POPUP, -1);
         }
+
+        /// <summary>The client's menu entries that open one of its windows: menu UID → "form type:title".</summary>
+        internal static readonly Dictionary<string, string> Windows = new Dictionary<string, string>
+        {
+            { "2049", "149:Sales Quotation" }, { "2050", "139:Sales Order" }, { "2051", "140:Delivery" },
+            { "2052", "180:Return" }, { "2053", "133:A/R Invoice" }, { "2055", "179:A/R Credit Memo" },
+            { "2071", "65300:A/R Down Payment" }, { "2305", "142:Purchase Order" }, { "2306", "143:Goods Receipt PO" },
+            { "2307", "182:Goods Return" }, { "2308", "141:A/P Invoice" }, { "2309", "181:A/P Credit Memo" },
+            { "2317", "65301:A/P Down Payment" }, { "2563", "651:Activity" }, { "2566", "320:Sales Opportunity" },
+            { "2817", "170:Incoming Payments" }, { "2818", "426:Outgoing Payments" }, { "3078", "721:Goods Receipt" },
+            { "3079", "720:Goods Issue" }, { "3080", "940:Inventory Transfer" }, { "3587", "60110:Service Call" },
+            { "8456", "10000:Posting Periods" }, { "9459", "120060805:Internal Reconciliation" },
+            { "11778", "333:Special Prices" }, { "11786", "60009:Discount Groups" }, { "12545", "10001:Last Prices Report" },
+            { "1794", "10002:Customer Receivables Aging" }, { "1062", "1250000100:Blanket Agreement" }
+        };
     }
 }

@@ -212,7 +212,8 @@ namespace SAPbouiCOM
             var item = _app.Menus.Find(uid) ?? form?.Menu.Find(uid) ?? throw Errors.Com("Menu - Not found (" + uid + ")");
             if (!item.Enabled || (form != null && !form.IsMenuEnabled(uid))) throw new InvalidOperationException("menu " + uid + " is disabled");
             if (!_app.RaiseMenu(new MenuEvent { MenuUID = uid, BeforeAction = true })) return;
-            if (form != null) ClientMenu(form, uid);
+            if (ClientMenus.Windows.TryGetValue(uid, out var window)) Open(window.Split(':')[0], null);
+            else if (form != null) ClientMenu(form, uid);
             _app.RaiseMenu(new MenuEvent { MenuUID = uid, BeforeAction = false });
         }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SBO.DataAccess;
 using FunctionButtons.Model;
 using SBO.DI;
+using SBO.DI.Metadata;
 using SBO.Businesslogic;
 
 namespace FunctionButtons.Control
@@ -180,9 +181,28 @@ namespace FunctionButtons.Control
             return value == null ? null : value.Replace("'", "''");
         }
 
-        // SKELETON (helper fb-exec fills this in)
+        /// <summary>
+        /// Creates the data launcher's tables: the elements of a record (@BOY_BUTTONS_DL), the
+        /// functions (@BOY_BUTTONS_DLF) and which functions an element offers (@BOY_BUTTONS_DLAF).
+        /// </summary>
         public static void CreateMetadata(ref bool metadataChanges)
         {
+            UserDefinedTables.Add("BOY_BUTTONS_DL", "FB: Data launcher elements", SAPbobsCOM.BoUTBTableType.bott_NoObject, ref metadataChanges);
+            UserDefinedTables.Add("BOY_BUTTONS_DLF", "FB: Data launcher functions", SAPbobsCOM.BoUTBTableType.bott_NoObject, ref metadataChanges);
+            UserDefinedTables.Add("BOY_BUTTONS_DLAF", "FB: Data launcher element func.", SAPbobsCOM.BoUTBTableType.bott_NoObject, ref metadataChanges);
+
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DL", "BOY_TYPE", "Form type", 100, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DL", "BOY_KEY", "Record key", 100, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DL", "BOY_DESC", "Description", 100, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DL", "BOY_DATA", "Data", 254, ref metadataChanges);
+            UserDefinedFields.AddNumeric("BOY_BUTTONS_DL", "BOY_SORT", "Sort", 11, ref metadataChanges);
+
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DLF", "BOY_NAME", "Name", 100, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DLF", "BOY_FILE", "Program or file", 254, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DLF", "BOY_ARG", "Arguments", 254, ref metadataChanges);
+
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DLAF", "BOY_DATA", "Element", 50, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular("BOY_BUTTONS_DLAF", "BOY_FUNK", "Function", 50, ref metadataChanges);
         }
     }
 }
