@@ -12,13 +12,15 @@ namespace FunctionButtons.View.FunctionExecution
         /// <summary>
         /// The button's text is the program followed by its arguments ("program args…"; a program
         /// path with spaces is written in double quotes). Dynamic keywords ($[$item.column.type])
-        /// are filled from the form, a matrix cell from the event's row, and the special keywords
-        /// from the session.
+        /// are filled with the form's values as they are (a matrix cell from the event's row), and
+        /// the special keywords from the session.
         /// </summary>
         public static void Execute(string parameters, int row, B1Form form)
         {
-            string text = DynamicItemData.ReplaceDynamicKeywordsWithData(row, form, (parameters ?? string.Empty).Trim(), string.Empty);
-            text = UniversalFunctions.Module.ReplaceSpecialKeywords(text, true);
+            // Written as one text literal, each keyword gets its value without SQL quotes.
+            string literal = "'" + (parameters ?? string.Empty).Trim().Replace("'", "''") + "'";
+            literal = DynamicItemData.ReplaceDynamicKeywordsWithData(row, form, literal, string.Empty);
+            string text = UniversalFunctions.Module.ReplaceSpecialKeywords(literal.Substring(1, literal.Length - 2).Replace("''", "'"), true);
 
             string file;
             string arguments;
