@@ -172,6 +172,14 @@ namespace SBO.UI.Events
             return EventType == BoEventTypes.et_FORM_LOAD && EventStateMatcher.Matches(state, BeforeAction, ActionSuccess);
         }
 
+        /// <summary>
+        /// A UDO's form (form type UDO_…) became visible.
+        /// </summary>
+        public bool IsUdoFormVisible(EventState state = EventState.After)
+        {
+            return EventType == BoEventTypes.et_FORM_VISIBLE && FormTypeEx.StartsWith("UDO") && EventStateMatcher.Matches(state, BeforeAction, ActionSuccess);
+        }
+
         public bool IsFormResized(B1Form form)
         {
             return EventType == BoEventTypes.et_FORM_RESIZE && !BeforeAction && FormUID == form.UniqueID;

@@ -19,7 +19,9 @@ namespace SBO.UI.Events
     /// </summary>
     public enum ExternalEventType
     {
-        FormVisible
+        FormVisible,
+        /// <summary>The client's window was activated again (e.g. after another program had the focus).</summary>
+        WindowsActivate
     }
 
     /// <summary>

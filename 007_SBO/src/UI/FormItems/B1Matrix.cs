@@ -477,7 +477,8 @@ namespace SBO.UI.FormItems
     public enum UpdateRowHeaderNumbersReasonForUpdate
     {
         Inserted,
-        AfterCollectionHasBeenRestored
+        AfterCollectionHasBeenRestored,
+        StartUp
     }
 
     /// <summary>
