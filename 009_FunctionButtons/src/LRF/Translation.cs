@@ -48,7 +48,6 @@ namespace FunctionButtons.LRF
         public static string DataLauncherNeedsASavedRecord = "The data launcher needs a saved record";
         public static string DataLauncherProgram = "Program";
         public static string DescriptionIsMissing = "The description is missing";
-        public static string ErrorDuringActivationOfButton = "Error during activation of button";
         public static string FunctionSaved = "The function is saved";
         public static string Launch = "Launch";
         public static string MoveDown = "Move down";
