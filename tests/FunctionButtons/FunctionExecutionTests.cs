@@ -79,7 +79,7 @@ namespace Tests.FunctionButtons
         public void A_formatted_search_button_fills_its_target_from_the_query_on_its_field()
         {
             Buttons("BOY_991|000||7", "BOY_992|000||7");
-            Sql("INSERT INTO \"OUQR\" (\"IntrnalKey\", \"QName\", \"QString\") VALUES (1, 'Partner name', 'SELECT \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" = $[$5.0.0]')");
+            Sql("INSERT INTO \"OUQR\" (\"IntrnalKey\", \"QName\", \"QString\") VALUES (1, 'Partner name', 'SELECT \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" = $[OCRD.CardCode.0]')");
             Sql("INSERT INTO \"CSHS\" (\"IndexID\", \"FormID\", \"ItemID\", \"ActionT\", \"QueryId\") VALUES (1, '134', 'BOY_991E', 2, 1)");
             var output = Run("open 134 C20000", "press 134 BOY_991", "dump 134", "press 134 BOY_992", "quit");
             Assert.True(output.Contains("7 it_EDIT \"Norm Thompson\""), output);
@@ -106,7 +106,7 @@ namespace Tests.FunctionButtons
             Directory.CreateDirectory(folder);
             try
             {
-                Buttons("BOY_991|035|/usr/bin/touch " + folder + "/launched-$[$5.0.0]");
+                Buttons("BOY_991|035|/usr/bin/touch " + folder + "/launched-$[OCRD.CardCode.0]");
                 var output = Run("open 134 C20000", "press 134 BOY_991", "quit");
                 Assert.True(WaitForFile(Path.Combine(folder, "launched-C20000")), output);
             }

@@ -68,7 +68,7 @@ namespace FunctionButtons.View.FunctionExecution
         public override void EventItem(B1ItemEvent pVal, B1Form eventForm)
         {
             base.EventItem(pVal, eventForm);
-            if (pVal.FormTypeEx != FormType || pVal.BeforeAction)
+            if (pVal.FormTypeEx != FormType || pVal.BeforeAction || pVal.ItemUID == "2" || !(pVal.IsClick(Items.Elements) || pVal.EventType == BoEventTypes.et_ITEM_PRESSED))
             {
                 return;
             }

@@ -49,7 +49,8 @@ namespace FunctionButtons.View.FunctionExecution
         public override void EventItem(B1ItemEvent pVal, B1Form eventForm)
         {
             base.EventItem(pVal, eventForm);
-            if (pVal.FormTypeEx != FormType)
+            bool save = pVal.IsItemPressed("1", EventState.Before);
+            if (pVal.FormTypeEx != FormType || !(save || pVal.IsComboSelect(Items.Function) || pVal.IsItemPressed(Items.Remove)))
             {
                 return;
             }
@@ -59,7 +60,7 @@ namespace FunctionButtons.View.FunctionExecution
                 var functions = DataLauncherController.GetAllFunctions();
                 eventForm.UserDatasources[Items.Name].ValueAsString = functions.ContainsKey(code) ? functions[code] : string.Empty;
             }
-            else if (pVal.IsItemPressed("1", EventState.Before))
+            else if (save)
             {
                 pVal.BubbleEvent = false;
                 var function = new DataLauncherFunction
