@@ -61,9 +61,12 @@ namespace FunctionButtons.View.FunctionExecution
                 pVal.BubbleEvent = false;
                 if (AddElement(eventForm))
                 {
-                    B1Form parent = B1Form.GetForm(eventForm.UserDatasources[Items.Parent].ValueAsString);
+                    string parentUid = eventForm.UserDatasources[Items.Parent].ValueAsString;
                     eventForm.Close();
-                    DataLauncher.Refresh(parent);
+                    if (B1Form.IsFormOpen(parentUid))
+                    {
+                        DataLauncher.Refresh(B1Form.GetForm(parentUid));
+                    }
                 }
             }
         }
