@@ -175,19 +175,14 @@ namespace FunctionButtons.View
             };
             for (int row = 0; row < lines.Size; row++)
             {
-                var button = new ConfigurationButton
+                configuration.Buttons.Add(new ConfigurationButton
                 {
                     ButtonUid = lines.GetValueAsString("U_BOY_UID", row).Trim(),
                     Caption = lines.GetValueAsString("U_BOY_CAP", row).Trim(),
                     Function = lines.GetValueAsString("U_BOY_FUNC", row).Trim(),
                     UniversalFunction = lines.GetValueAsString("U_BOY_UF", row).Trim(),
                     MultiButton = lines.GetValueAsString("U_BOY_MB", row).Trim()
-                };
-                // An untouched new row is not saved, so it is not checked either.
-                if (button.ButtonUid.Length > 0 || button.Caption.Length > 0 || button.UniversalFunction.Length > 0 || button.MultiButton.Length > 0)
-                {
-                    configuration.Buttons.Add(button);
-                }
+                });
             }
             return configuration;
         }
@@ -205,6 +200,7 @@ namespace FunctionButtons.View
                 form.Mode = BoFormMode.fm_FIND_MODE;
                 form.EditTexts[Item.Code].ValueAsString = existing.Code;
                 form.Buttons[ButtonID.OK].Click();
+                form.Matrixes[Item.Matrix].LoadFromDataSource();
             }
             else
             {
@@ -272,8 +268,6 @@ namespace FunctionButtons.View
             var addRow = form.Buttons.Add(Item.AddRow, SboTranslation.Add);
             var removeRow = form.Buttons.Add(Item.RemoveRow, SboTranslation.Remove);
             matrix.PlaceRelatedButtons(addRow, removeRow);
-            form.Buttons.AddOk(ButtonID.OK, SboTranslation.Ok);
-            form.Buttons.AddCancel();
             form.BrowseBy = Item.Code;
             return form;
         }

@@ -1,0 +1,87 @@
+using SBO;
+using SBO.AddonLogic;
+using SBO.DataAccess;
+using Xunit;
+
+namespace Tests.FunctionButtons
+{
+    /// <summary>
+    /// Function buttons (part 009) from the add-on's start: buttons placed on a client window,
+    /// their setup through the right-click entry and the "New" button of the choose-from-list.
+    /// </summary>
+    public class FunctionButtonTests
+    {
+        private const string Setup = "BOY_BUTTON_CONFIG";
+
+        private static string Run(params string[] actions)
+        {
+            return Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new global::Shared.Module(addonData));
+                modules.Add(new global::FunctionButtons.Module(addonData));
+                modules.Add(new global::UniversalFunctions.Module(addonData));
+                return modules;
+            }, actions);
+        }
+
+        private static string Value(string sql)
+        {
+            Host.Connect();
+            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
+        }
+
+        /// <summary>
+        /// No configurations; the tables are made by a first start.
+        /// </summary>
+        private static void Clean()
+        {
+            Host.Connect();
+            if (DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'BOY_BUTTONS_EX'", QueryParsingOptions.NoConversion) == 0)
+                Run("quit");
+            foreach (var table in new[] { "@BOY_BUTTONS_EX", "@BOY_BUTTONS_EXL" })
+                DataLayer.ExecuteCommand("DELETE FROM \"" + table + "\"", QueryParsingOptions.NoConversion);
+        }
+
+        [Fact]
+        public void Configured_buttons_are_added_to_the_window_of_their_form_type_for_their_users_only()
+        {
+            Clean();
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_BUTTONS_EX\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_ACT\", \"U_BOY_FTEX\", \"U_BOY_USR\", \"U_BOY_USETTINGS\", \"U_BOY_FW\", \"U_BOY_FH\", \"U_BOY_BW\") VALUES ('FB-1', 'Order', 1, 'Y', '139', '', '0', 600, 400, 0)", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_BUTTONS_EXL\" (\"Code\", \"LineId\", \"U_BOY_UID\", \"U_BOY_CAP\", \"U_BOY_FUNC\", \"U_BOY_AOK\", \"U_BOY_AADD\", \"U_BOY_AFIND\") VALUES ('FB-1', 1, 'BOY_991', 'First', '037', 'Y', 'Y', 'N'), ('FB-1', 2, 'BOY_992', 'Second', '037', 'N', 'Y', 'N')", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_BUTTONS_EX\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_ACT\", \"U_BOY_FTEX\", \"U_BOY_USR\", \"U_BOY_USETTINGS\") VALUES ('FB-2', 'Partner', 2, 'Y', '134', 'someoneelse', '2')", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_BUTTONS_EXL\" (\"Code\", \"LineId\", \"U_BOY_UID\", \"U_BOY_CAP\", \"U_BOY_FUNC\") VALUES ('FB-2', 1, 'BOY_995', 'Hidden', '037')", QueryParsingOptions.NoConversion);
+
+            var output = Run("open 139", "dump 139", "open 134", "dump 134", "quit");
+            var order = output.Substring(output.IndexOf("139"));
+            Assert.True(order.Contains("BOY_991") && order.Contains("First") && order.Contains("BOY_992") && order.Contains("Second") && order.Contains("BOY_991E"), output);
+            Assert.False(output.Contains("BOY_995"), output);
+        }
+
+        [Fact]
+        public void The_right_click_entry_opens_the_setup_of_the_window_which_checks_and_saves_its_buttons()
+        {
+            Clean();
+            var output = Run("open 139", "rightclick 139 4 then menu BOY_BUTTONS_ADD", "dump " + Setup,
+                "set " + Setup + " BOY_M1 BOY_C1 1 \"\"", "set " + Setup + " BOY_M1 BOY_C2 1 Hello", "press " + Setup + " 1",
+                "set " + Setup + " BOY_M1 BOY_C1 1 BOY_991", "press " + Setup + " 1",
+                "close " + Setup, "open 139", "dump 139", "rightclick 139 4 then menu BOY_BUTTONS_ADD", "dump " + Setup, "quit");
+            Assert.True(output.Contains("One or more lines are missing an item UID"), output);
+            Assert.Equal("139", Value("SELECT \"U_BOY_FTEX\" FROM \"@BOY_BUTTONS_EX\""));
+            Assert.Equal("Hello", Value("SELECT \"U_BOY_CAP\" FROM \"@BOY_BUTTONS_EXL\" WHERE \"U_BOY_UID\" = 'BOY_991'"));
+            Assert.True(output.Contains("[item] BOY_991 it_BUTTON \"Hello\""), output);
+            // The second right-click opens the saved configuration.
+            Assert.True(output.LastIndexOf("type=BOY_BUTTON_CONFIG title=\"Function buttons\" mode=fm_OK_MODE") < output.LastIndexOf("BOY_C2=\"Hello\""), output);
+        }
+
+        [Fact]
+        public void The_new_button_of_the_choose_from_list_opens_a_new_universal_function_for_the_cell()
+        {
+            Clean();
+            var output = Run("open 139", "rightclick 139 4 then menu BOY_BUTTONS_ADD", "choose " + Setup + " BOY_M1 BOY_C4 1 NONE",
+                "open 9999", "dump 9999", "press 9999 BOY_99_1", "dump BOY_41_Config", "quit");
+            Assert.True(output.Contains("[item] BOY_99_1 it_BUTTON \"New\""), output);
+            Assert.True(output.Contains("type=BOY_41_Config"), output);
+        }
+    }
+}
