@@ -35,6 +35,23 @@ namespace FunctionButtons.LRF
 
 
         // Multi-buttons: setup, import and export
+        public static string AssignNewCode = "Assign new code";
+        public static string CodeAssignedDuringImport = "Code Assigned During Import";
+        public static string CodeFromImportFile = "Code From Import File";
+        public static string CouldNotImportConfiguration = "Could not import the configuration: ";
+        public static string ErrorDuringImportOfMultiButtonsContinueImport = "Error during import of multi-button {0}: {1}{2}Continue the import?";
+        public static string ImportContainedMbCodeMappings = "The import gave some multi-buttons new codes";
+        public static string MbAlreadyExistImportWithNewCode = "The multi-button code already exists: it is imported with a new code. ";
+        public static string MultiButtonCodeMustBeANumber = "The multi-button's code must be a number";
+        public static string MultiButtonConfiguration = "Multi-Button Configuration";
+        public static string MultiButtonFileKind = "multi-button";
+        public static string MultiButtonLineNeedsCaptionAndFunction = "Every line needs a caption and a function";
+        public static string MultiButtonLineNeedsUniversalFunction = "A line with function 036 needs a universal function";
+        public static string MultiButtonNameIsMissing = "The multi-button has no name";
+        public static string NoConfigurationsSelected = "No configurations selected";
+        public static string OneOrMoreUniversalFunctionsAreMissing = "One or more universal functions are missing";
+        public static string UniversalFunctionForConfigurationDoesNotExist = "Multi-button {0}: the universal function {1} does not exist";
+        public static string UniversalFunctionOnLinelevelDoesNotExist = "The universal function {0} does not exist";
 
 
         // Running a button's function and the data launcher

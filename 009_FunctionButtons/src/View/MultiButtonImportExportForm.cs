@@ -15,6 +15,9 @@ using SBO.UI.Dialogs;
 using UniversalFunctions.Control;
 using UniversalFunctions.Model;
 using Elderix.Utilities;
+using Configuration = UniversalFunctions.Model.Configuration;
+using ConfigurationController = UniversalFunctions.Control.ConfigurationController;
+using ImportResult = FunctionButtons.Control.ImportResult;
 
 namespace FunctionButtons.View
 {

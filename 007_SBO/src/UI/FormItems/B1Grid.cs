@@ -88,6 +88,16 @@ namespace SBO.UI.FormItems
         public int Width { get { return InnerColumn.Width; } set { InnerColumn.Width = value; } }
 
         /// <summary>
+        /// Sets whether the column is editable, its width and its title in one call.
+        /// </summary>
+        public void SetInfo(bool editable, int width, string caption)
+        {
+            Editable = editable;
+            Width = width;
+            TitleObject.Caption = caption;
+        }
+
+        /// <summary>
         /// The text colour of the column's cells (set through the grid's common settings).
         /// </summary>
         public System.Drawing.Color ForeColorEx
