@@ -37,7 +37,10 @@ namespace Tests.FunctionButtons
         {
             var command = new DataLayerCommand(sql);
             for (var i = 0; i < values.Length; i++)
-                command.AddParameter("@p" + i, values[i]);
+                if (values[i] is int number)
+                    command.AddParameter("@p" + i, number);
+                else
+                    command.AddParameter("@p" + i, (string)values[i]);
             DataLayer.ExecuteCommand(command, QueryParsingOptions.NoConversion);
         }
 
@@ -67,7 +70,7 @@ namespace Tests.FunctionButtons
                 Execute("INSERT INTO \"@BOY_99_MBCL\" (\"Code\", \"LineId\", \"U_BOY_CAP\", \"U_BOY_TYPE\") VALUES (@p0, @p1, @p2, @p3)", code, i / 2 + 1, captionsAndFunctions[i], captionsAndFunctions[i + 1]);
         }
 
-        private static readonly string[] OpenMultiButton = { "open 139", "rightclick 139 BOY_99_1 then BOY_BUTTONS_GT_MB" };
+        private static readonly string[] OpenMultiButton = { "open 139", "rightclick 139 BOY_99_1 then menu BOY_BUTTONS_GT_MB" };
 
         [Fact]
         public void A_multi_button_is_opened_from_its_button_checked_updated_and_duplicated_under_a_new_code()

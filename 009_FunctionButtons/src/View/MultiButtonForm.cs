@@ -121,6 +121,18 @@ namespace FunctionButtons.View
             }
         }
 
+        /// <summary>
+        /// Shows the loaded record's lines in the matrix.
+        /// </summary>
+        public override void EventFormData(B1FormDataEvent pVal, B1Form eventForm)
+        {
+            base.EventFormData(pVal, eventForm);
+            if (pVal.FormTypeEx == FormType && pVal.IsDataLoad() && pVal.ActionSuccess)
+            {
+                eventForm.Matrixes[Matrix.Lines].LoadFromDataSource();
+            }
+        }
+
         public override void EventMenu(B1MenuEvent pVal, B1Form eventForm)
         {
             base.EventMenu(pVal, eventForm);
