@@ -59,6 +59,24 @@ namespace Tests.FunctionButtons
         }
 
         [Fact]
+        public void A_button_and_a_multi_button_line_run_their_universal_function()
+        {
+            Clean();
+            if (DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" IN ('BOY_41_FUNCTIONS', 'BOY_99_MBC')", QueryParsingOptions.NoConversion) < 2)
+                Run("quit");
+            foreach (var table in new[] { "@BOY_41_FUNCTIONS", "@BOY_99_MBC", "@BOY_99_MBCL" })
+                DataLayer.ExecuteCommand("DELETE FROM \"" + table + "\"", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNCTIONS\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_FUNC\", \"U_BOY_GRIDORCHART\", \"U_BOY_MSG\", \"U_BOY_MSGT\", \"U_BOY_MSGB\") VALUES ('UF1', 'Message', 1, '00000002', '1', 'Run from a button', 'ERROR', 'N')", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_99_MBC\" (\"Code\", \"Name\", \"DocEntry\") VALUES ('1', 'Choices', 1)", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_99_MBCL\" (\"Code\", \"LineId\", \"U_BOY_CAP\", \"U_BOY_TYPE\", \"U_BOY_UF\") VALUES ('1', 1, 'Nothing', '037', ''), ('1', 2, 'Message', '036', 'UF1')", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_BUTTONS_EX\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_ACT\", \"U_BOY_FTEX\", \"U_BOY_USETTINGS\") VALUES ('FB-1', 'Order', 1, 'Y', '139', '0')", QueryParsingOptions.NoConversion);
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_BUTTONS_EXL\" (\"Code\", \"LineId\", \"U_BOY_UID\", \"U_BOY_CAP\", \"U_BOY_FUNC\", \"U_BOY_UF\", \"U_BOY_MB\", \"U_BOY_AOK\", \"U_BOY_AADD\", \"U_BOY_AFIND\") VALUES ('FB-1', 1, 'BOY_991', 'Check', '036', 'UF1', '', 'Y', 'Y', 'Y'), ('FB-1', 2, 'BOY_992', 'More', '042', '', '1', 'Y', 'Y', 'Y')", QueryParsingOptions.NoConversion);
+
+            var output = Run("open 139", "press 139 BOY_991", "select 139 BOY_992 1_1", "select 139 BOY_992 1_2", "quit");
+            Assert.True(output.Split(new[] { "[status:error] Run from a button" }, System.StringSplitOptions.None).Length == 3, output);
+        }
+
+        [Fact]
         public void The_right_click_entry_opens_the_setup_of_the_window_which_checks_and_saves_its_buttons()
         {
             Clean();
