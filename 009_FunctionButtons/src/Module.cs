@@ -73,12 +73,13 @@ namespace FunctionButtons
         }
 
         /// <summary>
-        /// The configurations are read anew at start.
+        /// The configurations and multi-buttons are read anew at start.
         /// </summary>
         public override void SetupData()
         {
             base.SetupData();
             ConfigurationController.Refresh();
+            MultiButtonController.Refresh();
         }
 
         /// <summary>
