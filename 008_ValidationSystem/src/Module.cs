@@ -16,11 +16,9 @@ using SBO.Enviroment;
 using SBO.Feedback.Control;
 using SBO.Feedback.Model;
 using SBO.Logging;
-using SBO.Logging.B1AL;
 using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
-using SBO.Utilities.Formatting;
 
 using SAPbobsCOM;
 using SAPbouiCOM;
@@ -859,7 +857,7 @@ namespace ValidationSystem
                 // The start-up trigger needs a form; without a main menu it is logged and skipped
                 // instead of failing start-up.
                 var formList = B1Form.GetFormsOfType("169");
-                if (formList.Length > 0)
+                if (formList.Count > 0)
                 {
                     triggerController.HandleStartupEvent(formList[0]);
                 }

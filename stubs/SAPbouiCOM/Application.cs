@@ -308,6 +308,8 @@ namespace SAPbouiCOM
             root.Add("3328", "&Tools", BoMenuType.mt_POPUP, -1).SubMenus.Add("3333", "Exchange Rates and Indexes", BoMenuType.mt_STRING, -1);
             var modules = root.Add("43520", "&Modules", BoMenuType.mt_POPUP, -1).SubMenus;
             modules.Add("43535", "&Business Partners", BoMenuType.mt_POPUP, -1);
+            foreach (var section in new[] { "2560:Sales Opportunities", "2048:&Sales - A/R", "2304:&Purchasing - A/P", "43537:Ban&king", "3072:&Inventory", "4352:Productio&n", "43543:&MRP", "3584:Ser&vice" })
+                modules.Add(section.Split(':')[0], section.Split(':')[1], BoMenuType.mt_POPUP, -1);
             var windows = modules.Add("43540", "&Windows", BoMenuType.mt_POPUP, -1).SubMenus;
             foreach (var entry in Windows) windows.Add(entry.Key, entry.Value.Split(':')[1], BoMenuType.mt_STRING, -1);
             root.Add("1536", "&Help", BoMenuType.mt_POPUP, -1);

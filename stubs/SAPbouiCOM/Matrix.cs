@@ -22,6 +22,7 @@ namespace SAPbouiCOM
         public int RowCount => _rows.Count;
         public int VisualRowCount => _rows.Count;
         public BoMatrixSelect SelectionMode { get; set; } = BoMatrixSelect.ms_None;
+        public bool EnableArrowKey { get; set; }
 
         /// <summary>The cell the user last typed in or clicked, or null.</summary>
         public CellPosition GetCellFocus() => Focused;

@@ -52,8 +52,9 @@ namespace SAPbouiCOM
         {
             var open = _application.Forms.List.LastOrDefault(f => f.TypeEx == FormType);
             var known = ClientObjects.ForForm(FormType);
-            if (open == null && known == null) throw Errors.Com("Form - Invalid form type (" + FormType + ")");
-            return new FormInfo(FormType, open?.Title ?? known.Title, open);
+            // Every number is a form type of the client; those this stand-in has no title for carry their number.
+            if (open == null && known == null && (FormType.Length == 0 || !FormType.All(char.IsDigit))) throw Errors.Com("Form - Invalid form type (" + FormType + ")");
+            return new FormInfo(FormType, open?.Title ?? known?.Title ?? FormType, open);
         }
     }
 

@@ -14,92 +14,33 @@ using Xunit;
 
 namespace Tests.ValidationSystem
 {
-    /// <summary>
-    /// Until part 008's Module compiles (it opens the rule form, which needs part 014), this test
-    /// module sets up the rule tables as the Module does and hands the client's events to the rule
-    /// engine. It stands where the universal functions runtime (part 014) will run: it shows each
-    /// function the engine picks, and a function named BLOCK blocks the event.
-    /// </summary>
-    public class RuleHost : ModuleAdapter
-    {
-        private static readonly string[] Numeric = { "BEA", "ACS", "INE", "ITC", "BBE", "CHP", "SCOM", "STYP", "TYPE", "EVT", "MODE", "MODI", "ROW", "SORT" };
-
-        public RuleHost(AddonData addonData) : base(addonData) { }
-
-        public override void SetupTables(ref bool metadataChanges)
-        {
-            UserDefinedTables.Add("BOY_40_CONFIG", "Validation System", BoUTBTableType.bott_Document, ref metadataChanges);
-            UserDefinedTables.Add("BOY_40_CONFIGLINES", "Validation System Lines", BoUTBTableType.bott_DocumentLines, ref metadataChanges);
-        }
-
-        public override void SetupFields(ref bool metadataChanges)
-        {
-            foreach (var field in ImportExportController.HeaderFields.Select(f => f.Substring(2)))
-            {
-                if (Numeric.Contains(field.Substring(4))) UserDefinedFields.AddNumeric("BOY_40_CONFIG", field, field, ref metadataChanges);
-                else UserDefinedFields.AddAlphaRegular("BOY_40_CONFIG", field, field, 254, ref metadataChanges);
-            }
-            UserDefinedFields.AddAlphaRegular("BOY_40_CONFIGLINES", "BOY_RES", "Condition Result", 100, ref metadataChanges);
-            UserDefinedFields.AddAlphaRegular("BOY_40_CONFIGLINES", "BOY_UF", "Universal Function", 30, ref metadataChanges);
-        }
-
-        public override void SetupUDO(ref bool metadataChanges)
-        {
-            var lines = new UserDefinedObjectsLines();
-            lines.Add("BOY_40_CONFIGLINES", "ABOY_40_CONFIGLINES");
-            UserDefinedObjects.AddDocumentUdo("BOY_40_CONFIG", "B1 Validation Config", "BOY_40_CONFIG", false, false, true, false, false, new UserDefinedObjectsSearchFields(), "ABOY_40_CONFIG", lines, ref metadataChanges);
-        }
-
-        public override AddonEventFilter SetupEventFilter()
-        {
-            foreach (var type in new[] { BoEventTypes.et_ITEM_PRESSED, BoEventTypes.et_VALIDATE, BoEventTypes.et_MENU_CLICK })
-                EventFilter.Add(type, new[] { "139" });
-            return EventFilter;
-        }
-
-        public override void PostStartup()
-        {
-            ConfigurationController.Refresh();
-            // As the Module: the start-up rules run on the main menu form, when the client has one.
-            var mainMenu = B1Form.GetFormsOfType("169").FirstOrDefault();
-            if (mainMenu != null) Show(TriggerController.GetStartupFunctionsToRun(mainMenu), null);
-        }
-
-        public override void EventItem(B1ItemEvent pVal, B1Form eventForm)
-        {
-            Show(TriggerController.GetFunctionsToRun(pVal, eventForm), b => pVal.BubbleEvent = b);
-        }
-
-        public override void EventMenu(B1MenuEvent pVal, B1Form eventForm)
-        {
-            Show(TriggerController.GetFunctionsToRun(pVal, eventForm), b => pVal.BubbleEvent = b);
-        }
-
-        private static void Show(IEnumerable<KeyValuePair<ValidationConfig, string>> functions, System.Action<bool> bubble)
-        {
-            try
-            {
-                foreach (var function in functions)
-                {
-                    Notification.StatusbarWarning("Rule " + function.Key.Name + " runs " + function.Value);
-                    if (function.Value == "BLOCK" && bubble != null) bubble(false);
-                }
-            }
-            catch (System.Exception e)
-            {
-                Notification.StatusbarError("Rule engine failed: " + e);
-            }
-        }
-    }
-
     public class RuleEngineTests
     {
         private static AddonModules Host(AddonData addonData)
         {
             var modules = new AddonModules();
             modules.Add(new global::Shared.Module(addonData));
-            modules.Add(new RuleHost(addonData));
+            modules.Add(new global::UniversalFunctions.Module(addonData));
+            modules.Add(new global::ValidationSystem.Module(addonData));
             return modules;
+        }
+
+        /// <summary>
+        /// One message function per code, showing "runs CODE" as a warning; BLOCK also blocks the
+        /// event that ran it.
+        /// </summary>
+        private static void Functions(params string[] codes)
+        {
+            DataLayer.ExecuteCommand("DELETE FROM \"@BOY_41_FUNCTIONS\"");
+            for (var i = 0; i < codes.Length; i++)
+            {
+                var command = new DataLayerCommand("INSERT INTO \"@BOY_41_FUNCTIONS\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_FUNC\", \"U_BOY_MSG\", \"U_BOY_MSGT\", \"U_BOY_MSGB\", \"U_BOY_GRIDORCHART\") VALUES (@Code, @Code, @Entry, '00000002', @Text, 'WARNING', @Block, '1')");
+                command.AddParameter("@Code", codes[i]);
+                command.AddParameter("@Entry", i + 1);
+                command.AddParameter("@Text", "runs " + codes[i]);
+                command.AddParameter("@Block", codes[i] == "BLOCK" ? "Y" : "N");
+                DataLayer.ExecuteCommand(command);
+            }
         }
 
         /// <summary>
@@ -151,6 +92,8 @@ namespace Tests.ValidationSystem
         public void Conditions_pick_the_function_by_comparer_sql_or_none()
         {
             Start.Run(Host, "quit");
+            Functions("NONE", "EQ_YES", "EQ_NO", "NE_YES", "GT_YES", "GT_NO", "GE_YES", "LT_YES", "LT_NO", "LE_YES", "CO_YES", "NC_YES", "SW_YES", "NS_NO", "EW_YES", "NW_YES",
+                      "SQL_OK", "SQL_NO", "AFTER", "OTHER_ITEM", "OFF", "MENU", "ALL_FORMS");
             Import(Rule("NONE"),
                    Simple("EQ_YES", "4", 1, "C20000", 0), Simple("EQ_NO", "4", 1, "C2", 0), Simple("NE_YES", "4", 2, "C2", 0),
                    Simple("GT_YES", "5", 3, "99", 1), Simple("GT_NO", "5", 3, "150", 1), Simple("GE_YES", "5", 4, "150", 1),
@@ -164,10 +107,10 @@ namespace Tests.ValidationSystem
             var output = Start.Run(Host, "open 139", "set 139 4 C20000", "set 139 5 150", "set 139 6 20260115", "press 139 1", "menu 1282", "quit");
 
             foreach (var yes in new[] { "NONE", "MENU", "ALL_FORMS", "EQ_YES", "NE_YES", "GT_YES", "GE_YES", "LT_YES", "LE_YES", "CO_YES", "NC_YES", "SW_YES", "EW_YES", "NW_YES", "AFTER" })
-                Assert.True(output.Contains("Rule " + yes + " runs " + yes), yes + ": " + output);
+                Assert.True(output.Contains("runs " + yes + "\n"), yes + ": " + output);
             foreach (var no in new[] { "EQ_NO", "GT_NO", "LT_NO", "NS_NO", "OTHER_ITEM", "OFF", "SQL_NO" })
                 Assert.False(output.Contains("runs " + no), no + ": " + output);
-            Assert.True(output.Contains("Rule SQL runs SQL_OK"), output);
+            Assert.True(output.Contains("runs SQL_OK\n"), output);
             Clean();
         }
 
@@ -175,13 +118,14 @@ namespace Tests.ValidationSystem
         public void A_blocking_rule_stops_the_event_and_the_rules_that_need_it_unblocked()
         {
             Start.Run(Host, "quit");
+            Functions("BLOCK", "NEEDS_OPEN", "WHEN_BLOCKED", "AFTER");
             Import(Rule("BLOCK"), Rule("NEEDS_OPEN", "U_BOY_SORT", "200", "U_BOY_BBE", "1"), Rule("WHEN_BLOCKED", "U_BOY_SORT", "300", "U_BOY_BBE", "2"),
                    Rule("AFTER", "U_BOY_BEA", "2"));
 
             var output = Start.Run(Host, "open 139", "press 139 1", "quit");
 
-            Assert.True(output.Contains("Rule BLOCK runs BLOCK"), output);
-            Assert.True(output.Contains("Rule WHEN_BLOCKED runs WHEN_BLOCKED"), output);
+            Assert.True(output.Contains("runs BLOCK\n"), output);
+            Assert.True(output.Contains("runs WHEN_BLOCKED\n"), output);
             Assert.False(output.Contains("runs NEEDS_OPEN"), output);
             Assert.False(output.Contains("runs AFTER"), output);
             Clean();

@@ -5,7 +5,7 @@ namespace SBO.Businesslogic
     /// <summary>
     /// The company's details from the company database (OADM): name, currencies and address.
     /// </summary>
-    public class B1CompanyInfo
+    public partial class B1CompanyInfo
     {
         private B1CompanyInfo()
         {

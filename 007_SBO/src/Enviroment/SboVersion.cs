@@ -23,6 +23,14 @@ namespace SBO.Enviroment
             return Raw >= 880000;
         }
 
+        /// <summary>
+        /// The purchase quotation came with release 9.0.
+        /// </summary>
+        public static bool IsPurchaseQuotationSupported()
+        {
+            return Raw >= 900000;
+        }
+
         public static SboVersionMajor Major
         {
             get

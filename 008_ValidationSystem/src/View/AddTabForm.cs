@@ -36,7 +36,7 @@ namespace ValidationSystem.View
 
             // This runs for every item event, before the form-type check. The form type is passed
             // in so the call can filter on it.
-            pVal.DisableGridColumnSelect(AddTabForm.FormType, Grids.Content, "RowsHeader");
+            pVal.DisableGridColumnSelect(AddTabForm.FormType, Grids.Content);
 
             if (pVal.FormTypeEx == FormType)
             {

@@ -16,7 +16,6 @@ using SBO.UI.Events;
 using SBO.UI.FormItems;
 using ValidationSystem.Control;
 using ValidationSystem.Model;
-using ValidationSystem.Model.DashboardModel;
 using UniversalFunctions;
 using UniversalFunctions.Control;
 using UniversalFunctions.View;
@@ -26,6 +25,8 @@ using Shared.View;
 using ValidationSystem.LRF;
 using Connection = SBO.UI.Connection;
 using Form = SAPbouiCOM.Form;
+using ConfigurationController = ValidationSystem.Control.ConfigurationController;
+using ImportExportController = ValidationSystem.Control.ImportExportController;
 
 namespace ValidationSystem.View
 {
@@ -369,7 +370,7 @@ namespace ValidationSystem.View
             B1Matrix matrix =eventForm.Matrixes[Matrix.Lines.Uid];
             if (matrix.RowCount == pVal.Row)
             {
-                matrix.Data.Add(pVal, eventForm.DBDatasources["@BOY_40_CONFIGLINES"], false);//Add new auto line
+                matrix.Data.Add(pVal, eventForm.DBDatasources["@BOY_40_CONFIGLINES"], false, null);//Add new auto line
                 matrix.Columns[Matrix.Lines.Columns.FunctionToExecute].Focus(pVal.Row);
             }            
         }
@@ -451,7 +452,7 @@ namespace ValidationSystem.View
         {
             B1Matrix matrix = eventForm.Matrixes[Matrix.Lines.Uid];
             B1DBDatasource dbDatasourceLines = eventForm.DBDatasources["@BOY_40_CONFIGLINES"];
-            matrix.Data.Add(false, dbDatasourceLines, true, true);
+            matrix.Data.Add(null, dbDatasourceLines, true, null, true);
         }
 
         /// <summary>
@@ -888,13 +889,13 @@ namespace ValidationSystem.View
                 B1StaticText sortNo = eventForm.StaticTexts.Add(StaticText.Sort, Translation.Sort, 25);
 
                 B1StaticText trigger = eventForm.StaticTexts.Add(StaticText.Trigger, Translation.Trigger);
-                trigger.TextStyle = BoTextStyle.ts_BOLD;
+                trigger.TextStyle = (int)BoTextStyle.ts_BOLD;
 
                 B1StaticText condition = eventForm.StaticTexts.Add(StaticText.Condition, SboTranslation.Condition);
-                condition.TextStyle = BoTextStyle.ts_BOLD;
+                condition.TextStyle = (int)BoTextStyle.ts_BOLD;
 
                 B1StaticText comments = eventForm.StaticTexts.Add(StaticText.Comments, SboTranslation.Comments);
-                comments.TextStyle = BoTextStyle.ts_BOLD;
+                comments.TextStyle = (int)BoTextStyle.ts_BOLD;
 
                 B1StaticText charPressed = eventForm.StaticTexts.Add(StaticText.CharPressed,Translation.CharPressed, 100);
                 B1StaticText column = eventForm.StaticTexts.Add(StaticText.Column, SboTranslation.Column, 100);
@@ -1187,7 +1188,7 @@ namespace ValidationSystem.View
             {
                 eventForm.Freeze();
                 eventForm.AddEnviromentInformationToTitle();
-                eventForm.SetNextAutoNumber();
+                eventForm.SetNextAutoNumber(EditText.Number);
                 eventForm.EditTexts[EditText.Number].SetEnabledStatus(BoAutoFormMode.afm_All, false);
                 // The enabled state is set for all modes first and then enabled again for add, so
                 // the number can only be edited in add mode.
@@ -1205,7 +1206,7 @@ namespace ValidationSystem.View
 
                 if (docEntry.HasValue)
                 {
-                    B1MenuItem.ActivateMenuItem("1281");
+                    eventForm.Mode = BoFormMode.fm_FIND_MODE; // the find menu would act on the active form, which this hidden form is not yet
                     eventForm.EditTexts[EditText.Number].ValueAsInteger = docEntry.Value;
                     eventForm.Buttons["1"].Click();
                 }

@@ -272,7 +272,7 @@ namespace ValidationSystem.View
 				dataTable.Columns.Add(DataTable.Validations.Columns.Event, BoFieldsType.ft_AlphaNumeric, 20);
 				dataTable.Columns.Add(DataTable.Validations.Columns.Condition, BoFieldsType.ft_AlphaNumeric, 20);
 					
-				f.Grids.Add(Grid.Validations, dataTable, 670, 330).Move(x: 5, y: 5);
+				f.Grids.Add(Grid.Validations, dataTable, 670, 330).Move(left: 5, top: 5);
 				
 				f.Buttons.AddBottomRight(Button.Refresh, SBO.AddonLogic.LRF.SboTranslation.Refresh);
 

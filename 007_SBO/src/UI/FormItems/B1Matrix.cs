@@ -12,7 +12,7 @@ namespace SBO.UI.FormItems
     /// <summary>
     /// Wraps a matrix: rows of cells (1-based), columns by uid, and the selected rows.
     /// </summary>
-    public class B1Matrix : B1Item
+    public partial class B1Matrix : B1Item
     {
         private SAPbouiCOM.Matrix _cachedInnerSpecific;
 
