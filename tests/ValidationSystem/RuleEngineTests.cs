@@ -115,6 +115,20 @@ namespace Tests.ValidationSystem
         }
 
         [Fact]
+        public void A_start_up_rule_runs_its_function_once_the_add_on_has_started()
+        {
+            Start.Run(Host, "quit");
+            Functions("STARTUP", "OTHER");
+            Import(Rule("STARTUP", "U_BOY_FORM", "169", "U_BOY_EVT", "999", "U_BOY_ITM", ""), Rule("OTHER"));
+
+            var output = Start.Run(Host, "quit");
+
+            Assert.True(output.Contains("runs STARTUP\n"), output);
+            Assert.False(output.Contains("runs OTHER"), output);
+            Clean();
+        }
+
+        [Fact]
         public void A_blocking_rule_stops_the_event_and_the_rules_that_need_it_unblocked()
         {
             Start.Run(Host, "quit");
