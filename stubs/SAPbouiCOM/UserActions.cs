@@ -683,8 +683,15 @@ namespace SAPbouiCOM
         {
             form.Items.Item(uid);
             if (!_app.RaiseRightClick(form, new ContextMenuInfo { ItemUID = uid, ColUID = column ?? string.Empty, Row = row, BeforeAction = true })) return;
-            if (picked != null && picked.Count > 0) Dispatch(picked[0].ToLowerInvariant(), picked.Skip(1).ToList());
-            _app.RaiseRightClick(form, new ContextMenuInfo { ItemUID = uid, ColUID = column ?? string.Empty, Row = row, ActionSuccess = true });
+            try
+            {
+                if (picked != null && picked.Count > 0) Dispatch(picked[0].ToLowerInvariant(), picked.Skip(1).ToList());
+            }
+            finally
+            {
+                // The context menu closes whatever the picked action did.
+                _app.RaiseRightClick(form, new ContextMenuInfo { ItemUID = uid, ColUID = column ?? string.Empty, Row = row, ActionSuccess = true });
+            }
         }
 
         /// <summary>Closes a form: close before (may stop it) and after, unload before, the form goes, unload after.</summary>
