@@ -136,9 +136,7 @@ namespace UniversalFunctions
             }
             else if (entries.Count > 1)
             {
-                BatchRunnerResultForm.OpenForm(entries
-                    .Select(x => new UniversalFunctionGenerationStatus(x.TargetKey, x.FileHandlerResultStatus == FileHandlerResultStatus.Success, x.ToString()))
-                    .ToList());
+                BatchRunnerResultForm.OpenForm(entries);
             }
         }
     }

@@ -213,16 +213,9 @@ namespace UniversalFunctions.View
                     Notification.StatusbarWarning(Translation.Running);
                     Function function = new Function();
                     List<Elderix.Utilities.FileHandler.Model.FileHandlerResultEntry> result = function.ActivateFunctionServer(_configurationToRun.UniversalFunction, _configurationToRun.LoggingEnabled, _keys).FileHandlerResultCollection;
-                    var resultList = new List<UniversalFunctionGenerationStatus>();
-                    foreach (Elderix.Utilities.FileHandler.Model.FileHandlerResultEntry resultEntry in result)
+                    if (result.Count > 0)
                     {
-                        bool success = resultEntry.FileHandlerResultStatus == Elderix.Utilities.FileHandler.Model.FileHandlerResultStatus.Success;
-                        resultList.Add(new UniversalFunctionGenerationStatus(resultEntry.TargetKey, success, resultEntry.ToString()));
-                    }
-
-                    if (resultList.Count > 0)
-                    {
-                        BatchRunnerResultForm.OpenForm(resultList);
+                        BatchRunnerResultForm.OpenForm(result);
                     }
                     else
                     {

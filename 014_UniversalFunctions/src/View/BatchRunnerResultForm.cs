@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Elderix.Utilities.FileHandler.Model;
 using SAPbouiCOM;
 using SBO.AddonLogic.LRF;
 using SBO.UI;
@@ -46,6 +48,17 @@ namespace UniversalFunctions.View
             {
                 form.UnFreeze();
             }
+        }
+
+        /// <summary>
+        /// Opens a new result form with a line a file-handler entry; only a success counts as
+        /// one.
+        /// </summary>
+        public static void OpenForm(IEnumerable<FileHandlerResultEntry> entries)
+        {
+            OpenForm(entries
+                .Select(x => new UniversalFunctionGenerationStatus(x.TargetKey, x.FileHandlerResultStatus == FileHandlerResultStatus.Success, x.ToString()))
+                .ToList());
         }
 
         private static B1Form DesignForm()
