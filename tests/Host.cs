@@ -1,4 +1,6 @@
+using SBO;
 using SBO.AddonLogic;
+using SBO.DataAccess;
 
 namespace Tests
 {
@@ -16,6 +18,15 @@ namespace Tests
                 return;
             Start.Run(addonData => new AddonModules(), "quit");
             _started = true;
+        }
+
+        /// <summary>
+        /// The first value the SQL selects, as stored.
+        /// </summary>
+        public static string Value(string sql)
+        {
+            Connect();
+            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
         }
     }
 }

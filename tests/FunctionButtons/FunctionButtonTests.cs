@@ -25,12 +25,6 @@ namespace Tests.FunctionButtons
             }, actions);
         }
 
-        private static string Value(string sql)
-        {
-            Host.Connect();
-            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
-        }
-
         /// <summary>
         /// No configurations; the tables are made by a first start.
         /// </summary>
@@ -85,8 +79,8 @@ namespace Tests.FunctionButtons
                 "set " + Setup + " BOY_M1 BOY_C1 1 BOY_991", "press " + Setup + " 1",
                 "close " + Setup, "open 139", "dump 139", "rightclick 139 4 then menu BOY_BUTTONS_ADD", "dump " + Setup, "quit");
             Assert.True(output.Contains("One or more lines are missing an item UID"), output);
-            Assert.Equal("139", Value("SELECT \"U_BOY_FTEX\" FROM \"@BOY_BUTTONS_EX\""));
-            Assert.Equal("Hello", Value("SELECT \"U_BOY_CAP\" FROM \"@BOY_BUTTONS_EXL\" WHERE \"U_BOY_UID\" = 'BOY_991'"));
+            Assert.Equal("139", Host.Value("SELECT \"U_BOY_FTEX\" FROM \"@BOY_BUTTONS_EX\""));
+            Assert.Equal("Hello", Host.Value("SELECT \"U_BOY_CAP\" FROM \"@BOY_BUTTONS_EXL\" WHERE \"U_BOY_UID\" = 'BOY_991'"));
             Assert.True(output.Contains("[item] BOY_991 it_BUTTON \"Hello\""), output);
             // The second right-click opens the saved configuration.
             Assert.True(output.LastIndexOf("type=BOY_BUTTON_CONFIG title=\"Function buttons\" mode=fm_OK_MODE") < output.LastIndexOf("BOY_C2=\"Hello\""), output);

@@ -26,12 +26,6 @@ namespace Tests.FunctionButtons
             }, actions);
         }
 
-        private static string Value(string sql)
-        {
-            Host.Connect();
-            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
-        }
-
         private static void Sql(string sql)
         {
             DataLayer.ExecuteCommand(sql, QueryParsingOptions.NoConversion);
@@ -129,7 +123,7 @@ namespace Tests.FunctionButtons
                     "set BOY_BUTTON_DLF BOY_NAME Touch", "set BOY_BUTTON_DLF BOY_FILE /usr/bin/touch", "set BOY_BUTTON_DLF BOY_ARG $data",
                     "press BOY_BUTTON_DLF 1", "close BOY_BUTTON_DLF", "quit");
                 Assert.True(output.Contains("[status:error] The data launcher needs a saved record"), output);
-                var function = Value("SELECT \"Code\" FROM \"@BOY_BUTTONS_DLF\" WHERE \"U_BOY_NAME\" = 'Touch' AND \"U_BOY_FILE\" = '/usr/bin/touch' AND \"U_BOY_ARG\" = '$data'");
+                var function = Host.Value("SELECT \"Code\" FROM \"@BOY_BUTTONS_DLF\" WHERE \"U_BOY_NAME\" = 'Touch' AND \"U_BOY_FILE\" = '/usr/bin/touch' AND \"U_BOY_ARG\" = '$data'");
                 Assert.True(function.Length > 0, output);
 
                 output = Run("open 134 C20000", "press 134 BOY_991",
@@ -140,9 +134,9 @@ namespace Tests.FunctionButtons
                     "press " + dl + " BOY_G1 Desc 1", "press " + dl + " BOY_REM", "dump " + dl, "quit");
                 Assert.True(output.Contains("[row 0] Code=") && output.IndexOf("Desc=\"Second\"", StringComparison.Ordinal) < output.IndexOf("Desc=\"First\"", StringComparison.Ordinal), output);
                 Assert.True(WaitForFile(Path.Combine(folder, "second")), output);
-                Assert.Equal("Second", Value("SELECT \"U_BOY_DESC\" FROM \"@BOY_BUTTONS_DL\" WHERE \"U_BOY_TYPE\" = '134' AND \"U_BOY_KEY\" = 'C20000' AND \"U_BOY_SORT\" = 1"));
-                Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@BOY_BUTTONS_DL\""));
-                Assert.Equal("1", Value("SELECT COUNT(*) FROM \"@BOY_BUTTONS_DLAF\""));
+                Assert.Equal("Second", Host.Value("SELECT \"U_BOY_DESC\" FROM \"@BOY_BUTTONS_DL\" WHERE \"U_BOY_TYPE\" = '134' AND \"U_BOY_KEY\" = 'C20000' AND \"U_BOY_SORT\" = 1"));
+                Assert.Equal("1", Host.Value("SELECT COUNT(*) FROM \"@BOY_BUTTONS_DL\""));
+                Assert.Equal("1", Host.Value("SELECT COUNT(*) FROM \"@BOY_BUTTONS_DLAF\""));
             }
             finally
             {

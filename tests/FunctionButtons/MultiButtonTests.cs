@@ -27,12 +27,6 @@ namespace Tests.FunctionButtons
             }, actions);
         }
 
-        private static string Value(string sql)
-        {
-            Host.Connect();
-            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
-        }
-
         private static void Execute(string sql, params object[] values)
         {
             var command = new DataLayerCommand(sql);
@@ -87,9 +81,9 @@ namespace Tests.FunctionButtons
             Assert.True(output.Contains("BOY_5b=\"Invoice\" BOY_5c=\"004\""), output);
             Assert.True(output.Contains("[status:error] Every line needs a caption and a function"), output);
             Assert.True(output.Contains("[status:error] A line with function 036 needs a universal function"), output);
-            Assert.Equal("Delivery", Value("SELECT \"U_BOY_CAP\" FROM \"@BOY_99_MBCL\" WHERE \"Code\" = '1' AND \"LineId\" = 3 AND \"U_BOY_TYPE\" = '003'"));
-            Assert.True("Copy" == Value("SELECT \"Name\" FROM \"@BOY_99_MBC\" WHERE \"Code\" = '2'"), output);
-            Assert.Equal("3", Value("SELECT COUNT(*) FROM \"@BOY_99_MBCL\" WHERE \"Code\" = '2'"));
+            Assert.Equal("Delivery", Host.Value("SELECT \"U_BOY_CAP\" FROM \"@BOY_99_MBCL\" WHERE \"Code\" = '1' AND \"LineId\" = 3 AND \"U_BOY_TYPE\" = '003'"));
+            Assert.True("Copy" == Host.Value("SELECT \"Name\" FROM \"@BOY_99_MBC\" WHERE \"Code\" = '2'"), output);
+            Assert.Equal("3", Host.Value("SELECT COUNT(*) FROM \"@BOY_99_MBCL\" WHERE \"Code\" = '2'"));
         }
 
         [Fact]
@@ -118,8 +112,8 @@ namespace Tests.FunctionButtons
                 Assert.True(output.Contains("BOY_6b=\"1\" BOY_6d=\"Documents\""), output);
                 Assert.True(output.Contains("Import complete"), output);
                 Assert.True(output.Contains("BOY_3a=\"1\" BOY_3b=\"3\""), output);
-                Assert.Equal("040", Value("SELECT \"U_BOY_TYPE\" FROM \"@BOY_99_MBCL\" WHERE \"Code\" = '2' AND \"U_BOY_CAP\" = 'Transfer'"));
-                Assert.Equal("Documents", Value("SELECT \"Name\" FROM \"@BOY_99_MBC\" WHERE \"Code\" = '3'"));
+                Assert.Equal("040", Host.Value("SELECT \"U_BOY_TYPE\" FROM \"@BOY_99_MBCL\" WHERE \"Code\" = '2' AND \"U_BOY_CAP\" = 'Transfer'"));
+                Assert.Equal("Documents", Host.Value("SELECT \"Name\" FROM \"@BOY_99_MBC\" WHERE \"Code\" = '3'"));
                 // The result form's link opened the new code's setup.
                 Assert.True(output.Contains("[item] BOY_2 it_EDIT \"3\""), output);
             }

@@ -25,12 +25,6 @@ namespace Tests.UniversalFunctions
             }, actions);
         }
 
-        private static string Value(string sql)
-        {
-            Host.Connect();
-            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
-        }
-
         /// <summary>
         /// No batches, schedules or functions but a file exporter UF1.
         /// </summary>
@@ -51,13 +45,13 @@ namespace Tests.UniversalFunctions
             var output = Run("menu BOY_41_UFBATCH", "set " + Form + " BOY_E2 Nightly", "choose " + Form + " BOY_E6 UF1", "press " + Form + " 1",
                 "set " + Form + " BOY_E4 SELECT CardCode FROM OCRD", "press " + Form + " 1", "quit");
             Assert.True(output.Contains("[status:error] Missing: "), output);
-            var code = Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'");
-            Assert.True(Value("SELECT \"U_BOY_UNI\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'") == "UF1", output);
+            var code = Host.Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'");
+            Assert.True(Host.Value("SELECT \"U_BOY_UNI\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'") == "UF1", output);
 
             DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFSCHEDULES\" (\"DocEntry\", \"DocNum\", \"U_BOY_NAME\", \"U_BOY_UNI\") VALUES (1, 1, 'Every night', '" + code + "')", QueryParsingOptions.NoConversion);
             output = Run("menu BOY_41_UFBATCH", "menu 1281", "set " + Form + " BOY_E1 " + code, "press " + Form + " 1", "menu 1283", "quit");
             Assert.True(output.Contains("Every night"), output);
-            Assert.Equal(code, Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'"));
+            Assert.Equal(code, Host.Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'"));
         }
 
         [Fact]
@@ -75,7 +69,7 @@ namespace Tests.UniversalFunctions
                 DataLayer.ExecuteCommand("DELETE FROM \"@BOY_41_UFBATCHES\"", QueryParsingOptions.NoConversion);
                 Dialogs.AnswerFileDialog(file);
                 output = Run("menu BOY_41_UFBATCH", "press " + Form + " BOY_B4", "press " + Form + " 1", "quit");
-                Assert.True("manager" == Value("SELECT \"U_BOY_USERS\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly' AND \"U_BOY_UNI\" = 'UF1'"), output);
+                Assert.True("manager" == Host.Value("SELECT \"U_BOY_USERS\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly' AND \"U_BOY_UNI\" = 'UF1'"), output);
             }
             finally
             {
@@ -90,14 +84,14 @@ namespace Tests.UniversalFunctions
             DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT T0.[CardCode] FROM OCRD T0 WHERE T0.[CardCode] = ''C20000''')", QueryParsingOptions.NoConversion);
             var output = Run("menu BOY_41_UFSCHEDULES", "choose BOY_41_UFSCHEDULE BOY_100 UFB-1", "set BOY_41_UFSCHEDULE BOY_58 22", "set BOY_41_UFSCHEDULE BOY_59 30",
                 "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE 1", "quit");
-            var confId = Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
+            var confId = Host.Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
             Assert.True(!string.IsNullOrEmpty(confId), output);
             var command = new DataLayerCommand("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\" WHERE \"U_BOY_DATA\" LIKE @ConfId");
             command.AddParameter("@ConfId", "%" + confId + "%");
             Assert.Contains("ops@example.com", DataLayer.GetValueAsString(command, QueryParsingOptions.NoConversion));
 
             // The preview of a saved schedule shows the rows of its batch's SQL.
-            var number = Value("SELECT \"DocNum\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
+            var number = Host.Value("SELECT \"DocNum\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
             output = Run("menu BOY_41_UFSCHEDULES", "menu 1281", "set BOY_41_UFSCHEDULE BOY_29 " + number, "press BOY_41_UFSCHEDULE 1", "press BOY_41_UFSCHEDULE BOY_91", "dump BOY_41_SCHPREV", "quit");
             Assert.True(output.Contains("\"C20000\""), output);
         }
@@ -144,10 +138,9 @@ namespace Tests.UniversalFunctions
         public void A_crystal_report_function_saves_the_report_with_its_parameters_from_the_form()
         {
             Clean();
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ufcr-" + System.IO.Path.GetRandomFileName());
-            System.IO.Directory.CreateDirectory(folder);
-            try
+            InFolder(folder =>
             {
+                System.IO.Directory.CreateDirectory(folder);
                 var report = System.IO.Path.Combine(folder, "partner.rpt");
                 System.IO.File.WriteAllText(report, "CardCode;StringParameter");
                 var saved = System.IO.Path.Combine(folder, "partner.pdf");
@@ -156,11 +149,7 @@ namespace Tests.UniversalFunctions
                 var output = Run("open 139", "set 139 4 C20000", "menu BOY_TEST_UF_UF2", "quit");
                 Assert.True(System.IO.File.Exists(saved), output);
                 Assert.Contains("C20000", System.IO.File.ReadAllText(saved));
-            }
-            finally
-            {
-                System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -217,8 +206,7 @@ namespace Tests.UniversalFunctions
         public void A_file_exporter_writes_its_template_once_a_row_of_its_data()
         {
             Clean();
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
-            try
+            InFolder(folder =>
             {
                 StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "0", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\", \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" IN ('C20000', 'C30000') ORDER BY \"CardCode\"",
                     "U_BOY_FE_BTEMPLATE", "@CardCode;@CardName", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"), "U_BOY_FE_LOG", folder);
@@ -226,20 +214,14 @@ namespace Tests.UniversalFunctions
                 var file = System.IO.Path.Combine(folder, "partners.txt");
                 Assert.True(System.IO.File.Exists(file), output);
                 Assert.Equal(new[] { "C20000;Norm Thompson", "C30000;Maxi-Teq" }, System.IO.File.ReadAllLines(file));
-            }
-            finally
-            {
-                if (System.IO.Directory.Exists(folder))
-                    System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
         public void The_template_writes_conditional_lines_by_the_rows_values()
         {
             Clean();
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
-            try
+            InFolder(folder =>
             {
                 StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "0", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\" FROM \"OCRD\" WHERE \"CardCode\" IN ('C20000', 'C30000') ORDER BY \"CardCode\"",
                     "U_BOY_FE_BTEMPLATE", "#If @CardCode = 'C20000'\nfirst @CardCode\n#Else\nother @CardCode\n#End", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"), "U_BOY_FE_LOG", folder);
@@ -247,6 +229,21 @@ namespace Tests.UniversalFunctions
                 var file = System.IO.Path.Combine(folder, "partners.txt");
                 Assert.True(System.IO.File.Exists(file), output);
                 Assert.Equal(new[] { "first C20000", "other C30000" }, System.IO.File.ReadAllLines(file));
+            });
+        }
+
+        /// <summary>
+        /// Runs the test with the path of a new temporary folder (made only with the subfolders
+        /// given), deleted after.
+        /// </summary>
+        private static void InFolder(System.Action<string> test, params string[] subfolders)
+        {
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uf-" + System.IO.Path.GetRandomFileName());
+            foreach (var sub in subfolders)
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
+            try
+            {
+                test(folder);
             }
             finally
             {
@@ -268,10 +265,7 @@ namespace Tests.UniversalFunctions
         public void A_file_importer_moves_a_good_file_to_success_and_a_bad_one_to_error()
         {
             Clean();
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffi-" + System.IO.Path.GetRandomFileName());
-            foreach (var sub in new[] { "work", "success", "error", "log" })
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
-            try
+            InFolder(folder =>
             {
                 System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
                 System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "bad.txt"), "bad");
@@ -280,21 +274,14 @@ namespace Tests.UniversalFunctions
                 Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")).Any(f => f.Contains("good")), output);
                 Assert.True(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "error")).Any(f => f.Contains("bad")), output);
                 Assert.Empty(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "work")));
-            }
-            finally
-            {
-                System.IO.Directory.Delete(folder, true);
-            }
+            }, "work", "success", "error", "log");
         }
 
         [Fact]
         public void A_batch_of_a_file_importer_runs_now_in_the_background_and_shows_a_line_a_file()
         {
             Clean();
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffi-" + System.IO.Path.GetRandomFileName());
-            foreach (var sub in new[] { "work", "success", "error", "log" })
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, sub));
-            try
+            InFolder(folder =>
             {
                 System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "good.txt"), "fine");
                 System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "work", "bad.txt"), "bad");
@@ -304,19 +291,14 @@ namespace Tests.UniversalFunctions
                 Assert.True(output.Contains("Not importable"), output);
                 Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "success")));
                 Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "log")));
-            }
-            finally
-            {
-                System.IO.Directory.Delete(folder, true);
-            }
+            }, "work", "success", "error", "log");
         }
 
         [Fact]
         public void A_batch_of_a_file_exporter_exports_the_records_ticked_in_the_selection_form()
         {
             Clean();
-            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "uffe-" + System.IO.Path.GetRandomFileName());
-            try
+            InFolder(folder =>
             {
                 StoreFunction("00000010", "U_BOY_FE_EXPORTTYPE", "1", "U_BOY_FE_BODYDATA", "SELECT \"CardCode\" FROM \"OCRD\" WHERE \"CardCode\" = '$[KEY]'",
                     "U_BOY_FE_BTEMPLATE", "@CardCode", "U_BOY_FE_FILENAME", System.IO.Path.Combine(folder, "partners.txt"));
@@ -326,12 +308,7 @@ namespace Tests.UniversalFunctions
                 var file = System.IO.Path.Combine(folder, "partners.txt");
                 Assert.True(System.IO.File.Exists(file), output);
                 Assert.Equal(new[] { "C20000", "C40000" }, System.IO.File.ReadAllLines(file));
-            }
-            finally
-            {
-                if (System.IO.Directory.Exists(folder))
-                    System.IO.Directory.Delete(folder, true);
-            }
+            });
         }
     }
 }

@@ -74,12 +74,6 @@ namespace Tests.UniversalFunctions
             }, actions);
         }
 
-        private static string Value(string sql)
-        {
-            Host.Connect();
-            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
-        }
-
         /// <summary>
         /// Removes the functions, so each test starts without any (the first one added is UF1).
         /// </summary>
@@ -108,10 +102,10 @@ namespace Tests.UniversalFunctions
                 "dump " + Form, "quit");
             Assert.True(output.Contains("[status:error] No SQL defined"), output);
             Assert.True(output.Contains("mode=fm_OK_MODE pane=3"), output);
-            Assert.Equal("All partners", Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
-            Assert.Equal("00000003", Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
-            Assert.Equal("UF1", Value("SELECT \"U_BOY_FT_SUFFIX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
-            Assert.Equal("SELECT CardCode, CardName FROM OCRD", Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("All partners", Host.Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("00000003", Host.Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("UF1", Host.Value("SELECT \"U_BOY_FT_SUFFIX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("SELECT CardCode, CardName FROM OCRD", Host.Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
         }
 
         /// <summary>
@@ -140,7 +134,7 @@ namespace Tests.UniversalFunctions
             var output = Run(actions.ToArray());
             if (message != null)
                 Assert.True(output.Contains("[status:error] " + message), output);
-            Assert.True(type == Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
+            Assert.True(type == Host.Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
         }
 
         [Fact]
@@ -154,8 +148,8 @@ namespace Tests.UniversalFunctions
                 "menu 1281", "set " + Form + " BOY_5 UF1", "press " + Form + " 1", "menu 1283", "quit"
             });
             var output = Run(actions.ToArray());
-            Assert.True("SELECT CardCode FROM OCRD" == Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF2' AND \"Name\" = 'Copy'"), output);
-            Assert.Equal("0", Value("SELECT COUNT(*) FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.True("SELECT CardCode FROM OCRD" == Host.Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF2' AND \"Name\" = 'Copy'"), output);
+            Assert.Equal("0", Host.Value("SELECT COUNT(*) FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
         }
 
         [Fact]
@@ -180,7 +174,7 @@ namespace Tests.UniversalFunctions
             var output = Run("menu BOY_41_FUNCTIONS", "menu 1282", "select " + Form + " BOY_8 00000009", "set " + Form + " BOY_109 NEW", "press BOY_41_SELECTUF BOY_6",
                 "set " + Form + " BOY_6 Created", "select " + Form + " BOY_8 00000003", "set " + Form + " BOY_17 SELECT 1 FROM DUMMY", "press " + Form + " 1",
                 "dump " + Form, "quit");
-            Assert.Equal("Created", Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("Created", Host.Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
             Assert.True(output.Contains("[item] BOY_109 it_EDIT \"UF1\""), output);
         }
 
@@ -201,8 +195,8 @@ namespace Tests.UniversalFunctions
                 Clean();
                 Dialogs.AnswerFileDialog(file);
                 output = Run("menu BOY_41_FUNCTIONS", "press " + Form + " BOY_51", "press " + Form + " 1", "quit");
-                Assert.True("Required" == Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1' AND \"U_BOY_FUNC\" = '00000001'"), output);
-                Assert.Equal("Customer", Value("SELECT \"U_BOY_DESC\" FROM \"@BOY_41_FUNC_L01\" WHERE \"Code\" = 'UF1' AND \"U_BOY_ITM\" = '4'"));
+                Assert.True("Required" == Host.Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1' AND \"U_BOY_FUNC\" = '00000001'"), output);
+                Assert.Equal("Customer", Host.Value("SELECT \"U_BOY_DESC\" FROM \"@BOY_41_FUNC_L01\" WHERE \"Code\" = 'UF1' AND \"U_BOY_ITM\" = '4'"));
             }
             finally
             {
@@ -229,9 +223,9 @@ namespace Tests.UniversalFunctions
                 Dialogs.AnswerFolderDialog(folder);
                 output = Run("menu BOY_41_FUNCTIONS", "answer 2", "press " + Form + " BOY_51", "dump BOY_41_IE", "press BOY_41_IE BOY_15", "press BOY_41_IE BOY_11", "quit");
                 Assert.True(output.Contains("Import complete"), output);
-                Assert.Equal("SELECT 2 FROM DUMMY", Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF2'"));
+                Assert.Equal("SELECT 2 FROM DUMMY", Host.Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF2'"));
                 // UF1 was still there: imported under the next free code.
-                Assert.Equal("SELECT 1 FROM DUMMY", Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF3'"));
+                Assert.Equal("SELECT 1 FROM DUMMY", Host.Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF3'"));
             }
             finally
             {
@@ -305,7 +299,7 @@ namespace Tests.UniversalFunctions
                 "press " + Form + " 1", "quit"
             });
             var output = Run(actions.ToArray());
-            Assert.True("%0[OCRD|Partner];" == Value("SELECT \"U_BOY_SQLVAREX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
+            Assert.True("%0[OCRD|Partner];" == Host.Value("SELECT \"U_BOY_SQLVAREX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
         }
 
         [Fact]

@@ -26,12 +26,6 @@ namespace Tests.ValidationSystem
             }, actions);
         }
 
-        private static string Value(string sql)
-        {
-            Host.Connect();
-            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
-        }
-
         /// <summary>
         /// No rules; a message function UF_BLOCK that shows an error and blocks the event.
         /// </summary>
@@ -61,10 +55,10 @@ namespace Tests.ValidationSystem
         {
             Clean();
             var output = Run(AddBlockingRule.Concat(new[] { "open 139", "press 139 1", "dump 139", "quit" }).ToArray());
-            Assert.True("UF_BLOCK" == Value("SELECT \"U_BOY_NUP\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders' AND \"U_BOY_FORM\" = '139'"), output);
+            Assert.True("UF_BLOCK" == Host.Value("SELECT \"U_BOY_NUP\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders' AND \"U_BOY_FORM\" = '139'"), output);
             Assert.True(output.Contains("[status:error] Order blocked"), output);
 
-            var number = Value("SELECT \"DocEntry\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders'");
+            var number = Host.Value("SELECT \"DocEntry\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders'");
             output = Run("menu " + Form, "menu 1281", "set " + Form + " BOY_14 " + number, "press " + Form + " 1", "dump " + Form, "quit");
             Assert.True(output.Contains("BOY_16 it_EDIT \"139\"") && output.Contains("mode=fm_OK_MODE"), output);
         }
@@ -90,7 +84,7 @@ namespace Tests.ValidationSystem
         {
             Clean();
             Run(AddBlockingRule.Concat(new[] { "quit" }).ToArray());
-            var number = Value("SELECT \"DocEntry\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders'");
+            var number = Host.Value("SELECT \"DocEntry\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders'");
             var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "val-" + System.IO.Path.GetRandomFileName() + ".xml");
             var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "val-" + System.IO.Path.GetRandomFileName());
             System.IO.Directory.CreateDirectory(folder);
@@ -103,13 +97,13 @@ namespace Tests.ValidationSystem
                 DataLayer.ExecuteCommand("DELETE FROM \"@BOY_40_CONFIG\"", QueryParsingOptions.NoConversion);
                 Dialogs.AnswerFileDialog(file);
                 output = Run("menu " + Form, "press " + Form + " BOY_65", "press " + Form + " 1", "quit");
-                Assert.True("UF_BLOCK" == Value("SELECT \"U_BOY_NUP\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders' AND \"U_BOY_FORM\" = '139'"), output);
+                Assert.True("UF_BLOCK" == Host.Value("SELECT \"U_BOY_NUP\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders' AND \"U_BOY_FORM\" = '139'"), output);
 
                 output = Run("menu " + Form, "answer 2", "press " + Form + " BOY_66", "set BOY_40_IE BOY_1 " + folder, "press BOY_40_IE 1", "quit");
                 Assert.True(System.IO.Directory.GetFiles(folder).Length == 1, output);
                 DataLayer.ExecuteCommand("DELETE FROM \"@BOY_40_CONFIG\"", QueryParsingOptions.NoConversion);
                 output = Run("menu " + Form, "answer 2", "press " + Form + " BOY_65", "set BOY_40_IE BOY_1 " + folder, "press BOY_40_IE 1", "quit");
-                Assert.True(output.Contains("Import complete") && "1" == Value("SELECT COUNT(*) FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders'"), output);
+                Assert.True(output.Contains("Import complete") && "1" == Host.Value("SELECT COUNT(*) FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders'"), output);
             }
             finally
             {
