@@ -9,6 +9,7 @@ namespace SBO
     {
         Default,
         NoConversion,
+        ApplyNoParsing = NoConversion,
         Named,
         FullOptimization
     }

@@ -19,7 +19,6 @@ using SBO.UI;
 using SBO.UI.Dialogs;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
-using SBO.UI.Scaffolds;
 using BoFormMode = SAPbouiCOM.BoFormMode;
 using BoFormStateEnum = SAPbouiCOM.BoFormStateEnum;
 using BoLanguages = SAPbouiCOM.BoLanguages;
@@ -30,6 +29,7 @@ using BoAutoFormMode = SAPbouiCOM.BoAutoFormMode;
 using BoEventTypes = SAPbouiCOM.BoEventTypes;
 using BoFormBorderStyle = SAPbouiCOM.BoFormBorderStyle;
 using Table = SBO.ID.Table;
+using ImportExportController = ItemPlacementTool.Control.ImportExportController;
 
 namespace ItemPlacementTool.View {
 
@@ -275,9 +275,7 @@ namespace ItemPlacementTool.View {
         /// before the list window is shown.
         /// </summary>
         private static void PrepareForUniversalFunctionBeingShown(SBO.UI.Events.B1ItemEvent pVal, B1Form eventForm) {
-            ChooseFromListForm.AddTargetFormUid = eventForm.UniqueID;
-            ChooseFromListForm.AddTargetItemUid = pVal.ItemUID;
-            ChooseFromListForm.ChooseFromListWindowAboutToBeShown = true;
+            FunctionButtons.View.ChooseFromListForm.ReadyForOpen(eventForm.UniqueID, FunctionButtons.Control.AddTargetType.UniversalFunction, pVal.ItemUID, null, 0);
         }
 
         private static void ChooseUniversalFunction(SBO.UI.Events.B1ItemEvent pVal, B1Form eventForm) {
@@ -861,7 +859,7 @@ namespace ItemPlacementTool.View {
                 })
                 .ToList<SystemLine>();
             foreach (var line in activeAndNonEmpty) {
-                if (line.PlacementType != SystemLine.PlacementTypes.Absolute && string.IsNullOrEmpty(line.PlacementItem)) {
+                if (line.PlacementType != PlacementType.PixelPlacement && string.IsNullOrEmpty(line.PlacementItem)) {
                     errorMessage += string.Format(Translation.LineWithItemIsSetToRelativeButNo, line.ItemUid);
                 }
             }

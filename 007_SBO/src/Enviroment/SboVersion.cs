@@ -31,6 +31,14 @@ namespace SBO.Enviroment
             return Raw >= 900000;
         }
 
+        /// <summary>
+        /// The form-visible event came with release 8.8.
+        /// </summary>
+        public static bool IsEventFormVisibleSupported()
+        {
+            return Raw >= 880000;
+        }
+
         public static SboVersionMajor Major
         {
             get

@@ -245,6 +245,8 @@ namespace SBO.UI
         public BoFormStateEnum State { get { return _innerForm.State; } set { _innerForm.State = value; } }
         public BoFormBorderStyle BorderStyle { get { return _innerForm.BorderStyle; } }
         public string BrowseBy { get { return _innerForm.DataBrowser.BrowseBy; } set { _innerForm.DataBrowser.BrowseBy = value; } }
+
+        public SAPbouiCOM.DataBrowser DataBrowser { get { return _innerForm.DataBrowser; } }
         public BusinessObject BusinessObject { get { return _innerForm.BusinessObject; } }
         public FormSettings Settings { get { return _innerForm.Settings; } }
         public string UdfFormUid { get { return _innerForm.UDFFormUID; } }

@@ -138,6 +138,23 @@ namespace SBO.UI
 				Connection.SboApplication.Menus.RemoveEx(menuUid);
 		}
 
+		/// <summary>
+		/// The client's entry that opens the window of a user table without object (under Tools,
+		/// User-Defined Windows, "51200"; its text starts with the table's name); null when there is
+		/// none.
+		/// </summary>
+		public static string GetMenuUidFromUserdefinedTable(string table)
+		{
+			if (!Connection.SboApplication.Menus.Exists("51200"))
+				return null;
+			foreach (MenuItem entry in GetMenuItem("51200").GetInnerSubMenus())
+			{
+				if (entry.String.StartsWith(table.TrimStart('@') + " "))
+					return entry.UID;
+			}
+			return null;
+		}
+
 		public static void ActivateMenuItem(string menuUid)
 		{
 			Connection.SboApplication.ActivateMenuItem(menuUid);

@@ -1,12 +1,9 @@
 using System.IO;
 using System.Linq;
-using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
 using SBO.UI;
-using SBO.UI.Dialogs;
-using SBO.UI.Events;
-using SBO.UI.FormItems;
+using Shared.View;
 using ValidationSystem.Control;
 using ValidationSystem.Model;
 
@@ -16,7 +13,7 @@ namespace ValidationSystem.View
 	/// Imports every rule file of a folder, or exports every rule into a folder (one XML file a
 	/// rule, named after the rule).
 	/// </summary>
-	public class ImportExportForm : ModuleFormAdapter
+	public class ImportExportForm : FolderImportExportForm
 	{
 		public const string FormType = "BOY_40_IE";
 
@@ -26,51 +23,14 @@ namespace ValidationSystem.View
 			Export
 		}
 
-		private struct Item
-		{
-			public const string Folder = "BOY_1";
-			public const string Browse = "BOY_2";
-			public const string Ok = "1";
-		}
-
-		private struct UserDatasource
-		{
-			public const string Folder = "BOY_u1";
-			public const string Mode = "BOY_u2";
-		}
-
 		public ImportExportForm(AddonData addonData) : base(addonData) {}
 
-		public override void EventItem(B1ItemEvent pVal, B1Form eventForm)
+		protected override string Type
 		{
-			base.EventItem(pVal, eventForm);
-			if (pVal.FormTypeEx != FormType)
-				return;
-			if (pVal.IsItemPressed(Item.Browse))
-			{
-				string folder = FolderBrowserDialog.ChooseFolder(SboTranslation.ChooseFolder);
-				if (!string.IsNullOrEmpty(folder))
-					eventForm.UserDatasources[UserDatasource.Folder].ValueAsString = folder;
-			}
-			else if (pVal.IsItemPressed(Item.Ok, EventState.Before))
-			{
-				string folder = eventForm.UserDatasources[UserDatasource.Folder].ValueAsString;
-				if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
-				{
-					Notification.StatusbarError(SboTranslation.ChooseFolder);
-					pVal.BubbleEvent = false;
-					return;
-				}
-				if (eventForm.UserDatasources[UserDatasource.Mode].ValueAsString == Mode.Import.ToString())
-					Import(folder);
-				else
-					Export(folder);
-				eventForm.Close();
-				pVal.BubbleEvent = false;
-			}
+			get { return FormType; }
 		}
 
-		private static void Import(string folder)
+		protected override void ImportFolder(string folder)
 		{
 			if (!ImportExportController.ImportAll(ImportExportController.GetConfigurationsFromFolder(folder)))
 			{
@@ -79,7 +39,7 @@ namespace ValidationSystem.View
 			}
 		}
 
-		private static void Export(string folder)
+		protected override void ExportFolder(string folder)
 		{
 			foreach (ValidationConfig configuration in ConfigurationController.GetConfigurations())
 			{
@@ -91,20 +51,7 @@ namespace ValidationSystem.View
 
 		public static void OpenForm(Mode mode)
 		{
-			B1Form form = B1Form.GetFromXml(FormType);
-			if (form == null)
-			{
-				form = new B1Form(SboTranslation.Import + " / " + SboTranslation.Export, FormType, BoFormBorderStyle.fbs_Fixed, 400, 120, true);
-				form.UserDatasources.Add(UserDatasource.Folder, BoDataType.dt_LONG_TEXT);
-				form.UserDatasources.Add(UserDatasource.Mode, BoDataType.dt_SHORT_TEXT);
-				form.EditTexts.Add(Item.Folder, SboTranslation.Folder, UserDatasource.Folder, 250);
-				form.Buttons.Add(Item.Browse, "...", 20, 14).Move(365, 5);
-				form.Buttons.AddOk(Item.Ok, SboTranslation.Ok);
-				form.SaveToXML();
-			}
-			form.Title = mode == Mode.Import ? SboTranslation.FolderToImportFrom : SboTranslation.FolderToExportTo;
-			form.UserDatasources[UserDatasource.Mode].ValueAsString = mode.ToString();
-			form.Visible = true;
+			OpenForm(FormType, mode == Mode.Import);
 		}
 	}
 }

@@ -48,6 +48,8 @@ namespace SBO.AddonLogic.LRF
         public static string FontSize = "Font size";
         public static string ForeColor = "Fore color";
         public static string FormWidth = "Form width";
+        public static string FormHeight = "Form height";
+        public static string UniversalFunction = "Universal function";
         public static string FreightCode = "Freight";
         public static string GlAccount = "G/L account";
         public static string GoodsIssue = "Goods issue";

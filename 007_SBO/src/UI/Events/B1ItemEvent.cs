@@ -167,6 +167,14 @@ namespace SBO.UI.Events
         public const string WidgetAboutButton = "WidgetAbout";
         public const string WidgetSettingsButton = "WidgetSettings";
 
+        /// <summary>
+        /// The form was closed (its unload, after the client has done it).
+        /// </summary>
+        public bool IsFormClosed()
+        {
+            return EventType == BoEventTypes.et_FORM_UNLOAD && !BeforeAction;
+        }
+
         public bool IsFormLoading(EventState state = EventState.After)
         {
             return EventType == BoEventTypes.et_FORM_LOAD && EventStateMatcher.Matches(state, BeforeAction, ActionSuccess);

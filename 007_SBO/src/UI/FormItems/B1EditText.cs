@@ -106,17 +106,5 @@ namespace SBO.UI.FormItems
             ChooseFromListUID = chooseFromListUid;
             ChooseFromListAlias = alias;
         }
-
-        /// <summary>
-        /// Places a linked button (the golden arrow) to the left of the field and links it here.
-        /// </summary>
-        public void LinkToLinkButton(B1LinkedButton linkedButton)
-        {
-            linkedButton.LinkTo(UniqueID);
-            linkedButton.Width = 12;
-            linkedButton.Height = Height;
-            linkedButton.Top = Top;
-            linkedButton.Left = Left - linkedButton.Width - 1;
-        }
     }
 }

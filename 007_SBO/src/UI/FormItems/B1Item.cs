@@ -58,6 +58,18 @@ namespace SBO.UI.FormItems
         public void LinkTo(B1Item item) { LinkTo(item.UniqueID); }
 
         /// <summary>
+        /// Places a linked button (the golden arrow) to the left of the field and links it here.
+        /// </summary>
+        public void LinkToLinkButton(B1LinkedButton linkedButton)
+        {
+            linkedButton.LinkTo(UniqueID);
+            linkedButton.Width = 12;
+            linkedButton.Height = Height;
+            linkedButton.Top = Top;
+            linkedButton.Left = Left - linkedButton.Width - 1;
+        }
+
+        /// <summary>
         /// The text colour as a colour (ForeColor holds it as the client's RGB number).
         /// </summary>
         public System.Drawing.Color ForeColorEx { get { return System.Drawing.ColorTranslator.FromOle(ForeColor); } set { ForeColor = System.Drawing.ColorTranslator.ToOle(value); } }

@@ -32,15 +32,6 @@ namespace SBO.UI.FormItems
                 comboBox.InnerB1Form.DBDatasources[dataBind.TableName].SetValue(dataBind.Alias, value ?? string.Empty);
         }
 
-        public static void LinkToLinkButton(this B1ComboBox comboBox, B1LinkedButton linkedButton)
-        {
-            linkedButton.LinkTo(comboBox.UniqueID);
-            linkedButton.Width = 12;
-            linkedButton.Height = comboBox.Height;
-            linkedButton.Top = comboBox.Top;
-            linkedButton.Left = comboBox.Left - 13;
-        }
-
         public static int GetDataSourceValueAsInteger(this B1ComboBox comboBox)
         {
             return B1ValueText.ToInteger(GetDataSourceValue(comboBox, comboBox.DataBind));

@@ -135,7 +135,7 @@ namespace SBO.UI.FormItems
         /// Numbers the rows 1..n in the row-header column (the first, bound to LineId) after rows
         /// were added, removed or loaded.
         /// </summary>
-        public void UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate reason)
+        public void UpdateRowHeaderNumbers(UpdateRowHeaderNumbersReasonForUpdate reason = UpdateRowHeaderNumbersReasonForUpdate.StartUp)
         {
             var header = Columns[0];
             if (string.IsNullOrEmpty(header.DataBind.TableName))
@@ -498,6 +498,11 @@ namespace SBO.UI.FormItems
         /// Appends an empty row, renumbers the rows when asked, gives the focus to the column of
         /// the new row and, when asked, switches a form in OK mode to update mode.
         /// </summary>
+        public void Add(bool setUpdateMode, B1DBDatasource dataSource)
+        {
+            Add(null, dataSource, setUpdateMode, null);
+        }
+
         public void Add(B1ItemEvent pVal, B1DBDatasource dataSource, bool setUpdateMode, string focusColumnUid, bool updateRowHeaderNumbers = false)
         {
             _matrix.FlushToDataSource();

@@ -18,5 +18,7 @@ namespace SBO.UI.FormItems
         }
 
         public string Picture { get { return InnerPictureBox.Picture; } set { InnerPictureBox.Picture = value; } }
+
+        public SAPbouiCOM.DataBind DataBind { get { return InnerPictureBox.DataBind; } }
     }
 }

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Globalization;
 using System.Text;
 using SAPbouiCOM;
@@ -24,8 +25,6 @@ namespace SBO.UI.FormItems.Xml
             EditableInOkMode = true;
             Description = string.Empty;
             LinkTo = string.Empty;
-            ForeColor = -1;
-            BackColor = -1;
         }
 
         public BoFormItemTypes Type { get; private set; }
@@ -57,8 +56,8 @@ namespace SBO.UI.FormItems.Xml
         /// <summary>
         /// Fore and back colour as OLE colours; -1 (the client's) is not written.
         /// </summary>
-        public int ForeColor { get; set; }
-        public int BackColor { get; set; }
+        public Color ForeColor { get; set; }
+        public Color BackColor { get; set; }
 
         /// <summary>
         /// Whether the user may edit the item in add, find and OK/update mode; a mode switched
@@ -80,8 +79,8 @@ namespace SBO.UI.FormItems.Xml
             var look = new StringBuilder();
             if (TextStyle != 0) look.AppendFormat(CultureInfo.InvariantCulture, " text_style=\"{0}\"", TextStyle);
             if (FontSize > 0) look.AppendFormat(CultureInfo.InvariantCulture, " font_size=\"{0}\"", FontSize);
-            if (ForeColor >= 0) look.AppendFormat(CultureInfo.InvariantCulture, " forecolor=\"{0}\"", ForeColor);
-            if (BackColor >= 0) look.AppendFormat(CultureInfo.InvariantCulture, " backcolor=\"{0}\"", BackColor);
+            if (!ForeColor.IsEmpty) look.AppendFormat(CultureInfo.InvariantCulture, " forecolor=\"{0}\"", ColorTranslator.ToOle(ForeColor));
+            if (!BackColor.IsEmpty) look.AppendFormat(CultureInfo.InvariantCulture, " backcolor=\"{0}\"", ColorTranslator.ToOle(BackColor));
 
             var xml = new StringBuilder();
             xml.AppendFormat(CultureInfo.InvariantCulture,

@@ -126,8 +126,8 @@ namespace UniversalFunctions.Functions.ContentCreator.Control
             item.RightJustified = line.RightJustified;
             item.TextStyle = line.TextStyle;
             item.FontSize = line.FontSize;
-            item.ForeColor = GetColor(line.ForeColor);
-            item.BackColor = GetColor(line.BackColor);
+            item.ForeColor = GetColor(line.ForeColor) >= 0 ? System.Drawing.ColorTranslator.FromOle(GetColor(line.ForeColor)) : System.Drawing.Color.Empty;
+            item.BackColor = GetColor(line.BackColor) >= 0 ? System.Drawing.ColorTranslator.FromOle(GetColor(line.BackColor)) : System.Drawing.Color.Empty;
             if (IsInput(line.Type))
             {
                 item.EditableInAddMode = line.EditableInAddMode;
