@@ -121,6 +121,7 @@ namespace SAPbouiCOM
     {
         private readonly Form _form;
         private readonly List<string[]> _records = new List<string[]>();
+        private string[] _defaults;
         private int _offset;
 
         internal DBDataSource(Form form, string tableName)
@@ -186,7 +187,20 @@ namespace SAPbouiCOM
         public void InsertRecord(int RecordNumber)
         {
             if (RecordNumber < 0 || RecordNumber > _records.Count) throw Errors.Com("Data source - Invalid record (" + RecordNumber + ")");
-            _records.Insert(RecordNumber, Enumerable.Repeat(string.Empty, Fields.Count).ToArray());
+            _records.Insert(RecordNumber, (_defaults ?? (_defaults = Defaults())).ToArray());
+        }
+
+        /// <summary>A new record starts with the default values of the table's user fields.</summary>
+        private string[] Defaults()
+        {
+            var record = Enumerable.Repeat(string.Empty, Fields.Count).ToArray();
+            var defaults = CompanyDb.Query(_form.Application, "SELECT \"AliasID\", \"Dflt\" FROM \"CUFD\" WHERE \"TableID\" = '" + TableName.Replace("'", "''") + "' AND \"Dflt\" IS NOT NULL AND \"Dflt\" <> ''");
+            foreach (var row in defaults.Rows)
+            {
+                var field = Fields.Cast<Field>().ToList().FindIndex(f => string.Equals(f.Name, "U_" + Values.Text(row[0]), StringComparison.OrdinalIgnoreCase));
+                if (field >= 0) record[field] = Values.Text(row[1]);
+            }
+            return record;
         }
 
         public void RemoveRecord(int RecordNumber)

@@ -78,7 +78,8 @@ namespace SAPbouiCOM
                     var userFields = lines.Fields.Cast<Field>().Where(f => f.Name.StartsWith("U_", StringComparison.Ordinal)).ToList();
                     if (userFields.All(f => lines.GetValue(f.Name, row).Trim().Length == 0)) continue;
                     var line = child.Add();
-                    foreach (var field in userFields) line.SetProperty(field.Name, Value(lines.GetValue(field.Name, row)));
+                    // A field left empty is not given, so the object service takes its default.
+                    foreach (var field in userFields.Where(f => Value(lines.GetValue(f.Name, row)) != null)) line.SetProperty(field.Name, Value(lines.GetValue(field.Name, row)));
                 }
             }
             try

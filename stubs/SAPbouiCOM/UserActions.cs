@@ -277,6 +277,18 @@ namespace SAPbouiCOM
             }
             form.BusinessObject.Key = string.Empty;
             form.Mode = mode;
+            ReloadMatrices(form);
+        }
+
+        /// <summary>The matrices bound to the form's DB data sources show its records anew (the matrix load).</summary>
+        private static void ReloadMatrices(Form form)
+        {
+            foreach (var item in form.Items.List.Where(i => i.Specific is Matrix m && m.Columns.List.Any(c => c.DataBind.DataBound && c.DataBind.TableName.Length > 0)).ToList())
+            {
+                if (!form.Application.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_MATRIX_LOAD, BeforeAction = true, ItemUID = item.UniqueID })) continue;
+                ((Matrix)item.Specific).LoadFromDataSource();
+                form.Application.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_MATRIX_LOAD, ActionSuccess = true, ItemUID = item.UniqueID });
+            }
         }
 
         /// <summary>The DB data source of the form's object (the known table, else the first one).</summary>
@@ -312,6 +324,7 @@ namespace SAPbouiCOM
             UdoForms.LoadLines(form, c.Alias, key);
             form.BusinessObject.Key = key;
             form.Mode = BoFormMode.fm_OK_MODE;
+            ReloadMatrices(form);
         }
 
         /// <summary>First, next, previous or last record of the form's main table, by its key.</summary>

@@ -21,7 +21,10 @@ namespace ItemPlacementTool.Control
             try
             {
                 eventForm.Freeze();
-                foreach (var line in config.SystemLines.Where(l => l.Active && !string.IsNullOrEmpty(l.ItemUid) && eventForm.Items.Contains(l.ItemUid)))
+                // A system item placed next to an item that the UDF lines add is placed once they
+                // are added.
+                var systemLines = config.SystemLines.Where(l => l.Active && !string.IsNullOrEmpty(l.ItemUid)).ToLookup(l => IsRelative(l.PlacementType) && !eventForm.Items.Contains(l.PlacementItem));
+                foreach (var line in systemLines[false])
                 {
                     ApplySystemLine(eventForm, line);
                 }
@@ -31,6 +34,10 @@ namespace ItemPlacementTool.Control
                     PlacementUdfLinesController.ApplyUdfLines(eventForm, udfLines);
                 else
                     PlacementUdfLinesController.ApplyUdfLinesViaXml(eventForm, udfLines);
+                foreach (var line in systemLines[true])
+                {
+                    ApplySystemLine(eventForm, line);
+                }
                 if (config.UseDescriptionAsFormTitle && !string.IsNullOrEmpty(config.Description))
                     eventForm.Title = config.Description;
             }
@@ -101,7 +108,7 @@ namespace ItemPlacementTool.Control
                 if (line.Top != 0)
                     item.Top = line.Top;
             }
-            else if (line.PlacementType != PlacementType.Normal && eventForm.Items.Contains(line.PlacementItem))
+            else if (IsRelative(line.PlacementType) && eventForm.Items.Contains(line.PlacementItem))
             {
                 var anchor = eventForm.Items[line.PlacementItem];
                 var position = Place(line.PlacementType, anchor.Left, anchor.Top, anchor.Width, anchor.Height, item.Width, item.Height, line.PlacementSpacing);
@@ -154,7 +161,7 @@ namespace ItemPlacementTool.Control
         /// </summary>
         private static void PlaceRelativeUdfLines(B1Form eventForm, List<UdfLine> udfLines)
         {
-            foreach (var line in udfLines.Where(l => l.PlacementType != PlacementType.PixelPlacement && l.PlacementType != PlacementType.Normal && !string.IsNullOrEmpty(l.PlacementItem)))
+            foreach (var line in udfLines.Where(l => IsRelative(l.PlacementType) && !string.IsNullOrEmpty(l.PlacementItem)))
             {
                 int left, top, width, height, fromPane, toPane;
                 var anchorLine = udfLines.FirstOrDefault(l => l.ItemUid == line.PlacementItem && l != line);
@@ -199,6 +206,11 @@ namespace ItemPlacementTool.Control
                 }
                 line.UdfLineLabel = label;
             }
+        }
+
+        private static bool IsRelative(PlacementType type)
+        {
+            return type != PlacementType.PixelPlacement && type != PlacementType.Normal;
         }
 
         /// <summary>

@@ -1369,6 +1369,7 @@ namespace ItemPlacementTool.View {
         }
 
         private static void AddOnTheFlyToExistingConfiguration(B1Form configForm, string codeToUse, bool switchToUpdate) {
+            configForm.SwitchToFind();
             configForm.EditTexts[EditText.Code].ValueAsString = codeToUse;
             // Pressing "1" here runs the find that loads the setup with this code into the form.
             configForm.Buttons["1"].Click();
