@@ -695,6 +695,8 @@ namespace SAPbouiCOM
         private void RightClick(Form form, string uid, string column, int row, List<string> picked)
         {
             form.Items.Item(uid);
+            // A right-click brings its form to the front; the picked entry acts on it.
+            _app.Activate(form);
             if (!_app.RaiseRightClick(form, new ContextMenuInfo { ItemUID = uid, ColUID = column ?? string.Empty, Row = row, BeforeAction = true })) return;
             try
             {

@@ -151,12 +151,28 @@ namespace Tests.ItemPlacementTool
         }
 
         [Fact]
+        public void A_udo_window_and_an_add_on_window_get_their_configuration_once_they_are_visible()
+        {
+            Configure(Configuration("UDO_FT_BOY_X", RenderMode.Code, new SystemLine[0], Udf("IPT_1", "ET", 10, 300)),
+                      Configuration("BOY_41_Config", RenderMode.Xml, new SystemLine[0], Udf("IPT_1", "ET", 10, 300)));
+
+            var output = Start.Run(Host, "open UDO_FT_BOY_X", "close UDO_FT_BOY_X", "open UDO_FT_BOY_X", "dump UDO_FT_BOY_X",
+                "menu BOY_41_FUNCTIONS", "close BOY_41_Config", "menu BOY_41_FUNCTIONS", "dump BOY_41_Config", "quit");
+
+            foreach (var form in new[] { "UDO_FT_BOY_X", "BOY_41_Config" })
+                Assert.True(output.Substring(output.LastIndexOf("type=" + form + " ")).Contains("[item] IPTL1 it_STATIC \"Field IPT_1\""), output);
+            Clean();
+        }
+
+        [Fact]
         public void On_the_fly_a_super_user_hides_and_moves_an_item_into_the_configuration()
         {
             Configure(Configuration("139", RenderMode.Code, new SystemLine[0], Udf("IPT_1", "ET", 10, 300)));
 
             var output = Start.Run(Host, "open 139", "rightclick 139 4 then menu BOY_IPT_HIDE", "press " + Config + " 1", "close " + Config,
-                "rightclick 139 5 then menu BOY_IPT_MOVE", "press 139 IPTL1", "press " + Config + " 1", "close 139", "open 139", "dump 139", "press 139 5", "quit");
+                "rightclick 139 5 then menu BOY_IPT_MOVE", "press 139 IPTL1", "press " + Config + " 1", "close " + Config, "close 139", "open 139", "dump 139", "press 139 5",
+                "open -139", "answer 2", "rightclick -139 U_Extra then menu BOY_IPT_ATMW", "press 139 IPTL1", "press " + Config + " 1", "close " + Config,
+                "rightclick 139 4 then menu BOY_IPT_EDIT", "dump " + Config, "quit");
 
             Assert.True(output.Contains("[messagebox] Do you wish to place the data above or below a field? -> Below"), output);
             Assert.Equal("1", Count("@BOY_IPT_SYS", "\"U_BOY_UID\" = '4' AND \"U_BOY_HID\" = 'Y'"));
@@ -164,6 +180,8 @@ namespace Tests.ItemPlacementTool
             var reopened = output.Substring(output.LastIndexOf("type=139 "));
             Assert.True(reopened.Contains("[item] 4 it_EDIT \"\" (hidden)"), output);
             Assert.True(reopened.Contains("UID: 5 | Item width: 100 | Item height: 14 | Item left: 10 | Item top: 315"), output);
+            Assert.Equal("1", Count("@BOY_IPT_UDF", "\"U_BOY_FLD\" = 'U_Extra' AND \"U_BOY_TBL\" = 'ORDR' AND \"U_BOY_X\" = 10 AND \"U_BOY_Y\" = 300 - 1 - 14"));
+            Assert.True(output.Substring(output.LastIndexOf("type=" + Config + " ")).Contains("[item] BOY_9 it_EDIT \"IPT-1\""), output);
             Clean();
         }
     }

@@ -56,7 +56,7 @@ namespace ItemPlacementTool.Control
             }
             var xmlItem = XmlItemController.GetAllItems(form).FirstOrDefault(i => i.UniqueId == item.UniqueID);
             info.Field = xmlItem != null && xmlItem.DataBound ? xmlItem.DataAlias : item.UniqueID;
-            info.Table = xmlItem != null && xmlItem.DataBound ? xmlItem.DataTable : string.Empty;
+            info.Table = xmlItem != null && xmlItem.DataBound ? xmlItem.DataTable : SBO.ID.Table.GetFromFormType(form.TypeEx.TrimStart('-')) ?? string.Empty;
             info.Type = GetUdfLineType(item.Type);
             OnTheFlyUdfItem = info;
         }
