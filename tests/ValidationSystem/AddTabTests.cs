@@ -64,8 +64,9 @@ namespace Tests.ValidationSystem
         public void A_tab_is_stored_from_the_right_click_shown_when_the_window_opens_and_removed()
         {
             Setup();
+            var row = SBO.Businesslogic.UdfHelper.GetUdfsFromTable("OCRD").Where(u => u.UdfType != SBO.Businesslogic.UdfType.Memo).ToList().FindIndex(u => u.Alias == "BOY_TABT");
             var output = Run("open 134", "rightclick 134 F1 then menu BOY_40_ADD_NEW_TAB", "dump " + AddTab,
-                             "set " + AddTab + " BOY_40_04 BOY_40_03a 0 Y", "set " + AddTab + " BOY_40_08 Extra", "check " + AddTab + " BOY_40_12", "press " + AddTab + " BOY_40_13", "dump BOY_41_Config",
+                             "set " + AddTab + " BOY_40_04 BOY_40_03a " + row + " Y", "set " + AddTab + " BOY_40_08 Extra", "check " + AddTab + " BOY_40_12", "press " + AddTab + " BOY_40_13", "dump BOY_41_Config",
                              "close 134", "open 134", "set 134 BOY_T210E Hello", "dump 134", "quit");
             Assert.True(output.Contains("BOY_40_03b=\"BOY_TABT\" BOY_40_03c=\"Tab test\""), output);
             Assert.True(output.Contains("[status:success] Tab created successfully"), output);
