@@ -86,6 +86,26 @@ namespace Tests.ItemPlacementTool
         }
 
         [Fact]
+        public void A_configuration_is_exported_to_a_file_and_imported_from_it_as_a_new_one()
+        {
+            Configure(Configuration("139", RenderMode.Code, new[] { System("4", 300, 200) }, Udf("IPT_1", "ET", 10, 300)));
+            var file = global::System.IO.Path.Combine(global::System.IO.Path.GetTempPath(), "ipt-139.xml");
+            global::System.IO.File.Delete(file);
+
+            Dialogs.AnswerFileDialog(file);
+            var output = Start.Run(Host, "menu " + Config, "menu 1281", "set " + Config + " BOY_9 IPT-1", "press " + Config + " 1", "press " + Config + " BOY_15", "quit");
+            Assert.True(output.Contains("Export complete"), output);
+            Dialogs.AnswerFileDialog(file);
+            output = Start.Run(Host, "menu " + Config, "press " + Config + " BOY_14", "press " + Config + " 1", "quit");
+
+            Assert.Equal("1", Count("@BOY_IPT", "\"Code\" = 'IPT-2' AND \"U_BOY_FTEX\" = '139' AND \"U_BOY_WDT\" = 800"));
+            Assert.Equal("1", Count("@BOY_IPT_SYS", "\"Code\" = 'IPT-2' AND \"U_BOY_UID\" = '4' AND \"U_BOY_X\" = '300'"));
+            Assert.Equal("1", Count("@BOY_IPT_UDF", "\"Code\" = 'IPT-2' AND \"U_BOY_UID\" = 'IPT_1' AND \"U_BOY_LBLW\" = 80"));
+            global::System.IO.File.Delete(file);
+            Clean();
+        }
+
+        [Fact]
         public void The_checks_before_save_refuse_a_missing_form_type_and_a_relative_line_without_its_item()
         {
             Clean();
