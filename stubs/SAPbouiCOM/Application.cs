@@ -306,7 +306,9 @@ namespace SAPbouiCOM
                 data.Add(parts[0], parts[1], BoMenuType.mt_STRING, -1);
             }
             root.Add("1024", "&Window", BoMenuType.mt_POPUP, -1);
-            root.Add("3328", "&Tools", BoMenuType.mt_POPUP, -1).SubMenus.Add("3333", "Exchange Rates and Indexes", BoMenuType.mt_STRING, -1);
+            var tools = root.Add("3328", "&Tools", BoMenuType.mt_POPUP, -1).SubMenus;
+            tools.Add("3333", "Exchange Rates and Indexes", BoMenuType.mt_STRING, -1);
+            tools.Add(UserTableWindows.MenuUid, "User-Defined Windows", BoMenuType.mt_POPUP, -1);
             var modules = root.Add("43520", "&Modules", BoMenuType.mt_POPUP, -1).SubMenus;
             modules.Add("43535", "&Business Partners", BoMenuType.mt_POPUP, -1);
             foreach (var section in new[] { "2560:Sales Opportunities", "2048:&Sales - A/R", "2304:&Purchasing - A/P", "43537:Ban&king", "3072:&Inventory", "4352:Productio&n", "43543:&MRP", "3584:Ser&vice" })

@@ -130,7 +130,14 @@ namespace SAPbouiCOM
         public bool Checked { get; set; }
 
         /// <summary>The sub menus of a pop-up; null for a plain entry or a separator.</summary>
-        public Menus SubMenus => Children;
+        public Menus SubMenus
+        {
+            get
+            {
+                if (UID == UserTableWindows.MenuUid) UserTableWindows.Refresh(this);
+                return Children;
+            }
+        }
 
         /// <summary>Runs the menu as if the user chose it.</summary>
         public void Activate() => Application.User.Menu(UID);

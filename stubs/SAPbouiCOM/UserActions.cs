@@ -209,10 +209,11 @@ namespace SAPbouiCOM
         internal void Menu(string uid)
         {
             var form = _app.ActiveForm;
-            var item = _app.Menus.Find(uid) ?? form?.Menu.Find(uid) ?? throw Errors.Com("Menu - Not found (" + uid + ")");
+            var item = _app.Menus.Find(uid) ?? UserTableWindows.Find(_app, uid) ?? form?.Menu.Find(uid) ?? throw Errors.Com("Menu - Not found (" + uid + ")");
             if (!item.Enabled || (form != null && !form.IsMenuEnabled(uid))) throw new InvalidOperationException("menu " + uid + " is disabled");
             if (!_app.RaiseMenu(new MenuEvent { MenuUID = uid, BeforeAction = true })) return;
             if (ClientMenus.Windows.TryGetValue(uid, out var window)) Open(window.Split(':')[0], null);
+            else if (UserTableWindows.FormType(item) is string userTableWindow) Open(userTableWindow, null);
             else if (form != null) ClientMenu(form, uid);
             _app.RaiseMenu(new MenuEvent { MenuUID = uid, BeforeAction = false });
         }
@@ -253,6 +254,7 @@ namespace SAPbouiCOM
             {
                 if (key != null) LoadRecord(form, key);
                 else NewRecord(form, known != null ? BoFormMode.fm_ADD_MODE : BoFormMode.fm_OK_MODE);
+                UserTableWindows.Load(form);
             }
             catch
             {
@@ -599,6 +601,7 @@ namespace SAPbouiCOM
                     return true;
                 case BoFormMode.fm_UPDATE_MODE:
                     if (form.BusinessObject.Type.Length > 0 && !FormData(form, BoEventTypes.et_FORM_DATA_UPDATE)) return false;
+                    if (!UserTableWindows.Write(form)) return false;
                     form.Mode = BoFormMode.fm_OK_MODE;
                     return true;
                 case BoFormMode.fm_FIND_MODE:

@@ -109,7 +109,7 @@ namespace ItemPlacementTool.Control
                                 var tableName = string.Empty;
                                 BoUTBTableType tableType;
                                 var validValues = UdfHelper.GetValidValuesFromUdf(udfLine.Table, bindField, out sourceType, out tableName, out tableType);
-                                if(sourceType == UdfValidValuesSource.UdfTable)
+                                if(sourceType == UdfValidValuesSource.LinkedTable)
                                 {
                                     // Adds a blank choice in front unless the table already has
                                     // one.
@@ -378,7 +378,7 @@ namespace ItemPlacementTool.Control
                                 var tableName = string.Empty;
                                 BoUTBTableType tableType;
                                 var validValues = UdfHelper.GetValidValuesFromUdf(udfLine.Table, tableAlias, out sourceType, out tableName, out tableType);
-                                if (sourceType == UdfValidValuesSource.UdfTable)
+                                if (sourceType == UdfValidValuesSource.LinkedTable)
                                 {
                                     if (validValues.All(x => x.Key != String.Empty))
                                     {
