@@ -593,6 +593,9 @@ namespace Shared
         /// </summary>
         public override void SetupData()
         {
+            // A new start has a new menu tree: the parent cached by a right-click of an earlier
+            // session is not in it.
+            RightClickController.ResetCache();
             AddUsergroupsAndCategoriesMenuitems();
 
             B1MenuItem.TopmenuSections.Tools.AddMenuItem("BOY_SOLVABEX_HCONVERT", LRF.Translation.HanaSqlConversionTool, 3, base.AddonData.GetAddonResourceFolder() + @"\sqlToHana.bmp");
