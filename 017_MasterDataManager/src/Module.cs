@@ -10,7 +10,6 @@ using SBO.DataAccess;
 using SBO.DI.Metadata;
 using SBO.Feedback.Control;
 using SBO.UI;
-using SBO.UI.B1AllPurpose;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
 using MasterDataManager.LRF;
@@ -305,12 +304,12 @@ namespace MasterDataManager
             Notification.StatusbarClear();
         }
 
-        public static void PopulateComboBoxAsInteger(B1Form f, string uid, Dictionary<string, string> dataToFillIn, bool onlyShowDescription)
+        public static void PopulateComboBoxAsInteger(B1Form f, string uid, Dictionary<string, string> dataToFillIn, bool onlyShowDescription = false)
         {
             PopulateComboBox(f, uid, dataToFillIn, IgnoreValueInteger.ToString(), onlyShowDescription);
         }
 
-        public static void PopulateComboBoxAsString(B1Form f, string uid, Dictionary<string, string> dataToFillIn, bool onlyShowDescription) {
+        public static void PopulateComboBoxAsString(B1Form f, string uid, Dictionary<string, string> dataToFillIn, bool onlyShowDescription = false) {
             PopulateComboBox(f, uid, dataToFillIn, IgnoreValueString, onlyShowDescription);
         }
 

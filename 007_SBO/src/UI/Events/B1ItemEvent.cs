@@ -85,6 +85,14 @@ namespace SBO.UI.Events
             return IsItemPressed(itemUid, state) && FormMode == formMode;
         }
 
+        /// <summary>
+        /// A cell or the title (row -1) of the column of a matrix or grid was pressed.
+        /// </summary>
+        public bool IsItemPressed(string itemUid, string columnUid, EventState state = EventState.After)
+        {
+            return IsItemPressed(itemUid, state) && ColUID == columnUid;
+        }
+
         public bool IsComboSelect(string itemUid, EventState state = EventState.After)
         {
             return Is(BoEventTypes.et_COMBO_SELECT, itemUid, state);
@@ -101,6 +109,14 @@ namespace SBO.UI.Events
         public bool IsDoubleClick(string itemUid, EventState state = EventState.After)
         {
             return Is(BoEventTypes.et_DOUBLE_CLICK, itemUid, state);
+        }
+
+        /// <summary>
+        /// A cell or the title (row -1) of the column of a matrix or grid was double-clicked.
+        /// </summary>
+        public bool IsDoubleClick(string itemUid, string columnUid, EventState state = EventState.After)
+        {
+            return IsDoubleClick(itemUid, state) && ColUID == columnUid;
         }
 
         public bool IsClick(string itemUid, EventState state = EventState.After)

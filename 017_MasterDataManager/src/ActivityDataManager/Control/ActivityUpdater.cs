@@ -10,8 +10,7 @@ using MasterDataManager.Shared.Model;
 using SAPbobsCOM;
 using SBO;
 using SBO.DI;
-using SBO.Businesslogic.DiValueConverter;
-using SBO.Businesslogic.UdfHelper;
+using Udf = SBO.Businesslogic.UdfHelper.Udf;
 using Log=SBO.Logging.Log;
 
 namespace MasterDataManager.ActivityDataManager.Control
@@ -161,7 +160,7 @@ namespace MasterDataManager.ActivityDataManager.Control
             // BoActivities value.
             if (_header.Activity != "X")
             {
-                BoActivities activity = _header.Activity.ConvertActivityDatabaseValueToBoActivitiesEnum();
+                BoActivities activity = SBO.Businesslogic.DiValueConverter.Activity.ConvertActivityDatabaseValueToBoActivitiesEnum(_header.Activity);
                 sapObject.Activity = activity;
             }
             if (_header.Personal != (int)ActiveInactive.Undefined)
@@ -196,14 +195,14 @@ namespace MasterDataManager.ActivityDataManager.Control
         {
             // The activity is looked up by its ActivityCode, which is the primary key given to
             // this class.
-            var activityParams = (ActivityParams)activityService.GetDataInterface(ActivitiesServiceDataInterfaces.asdiActivityParams);
+            var activityParams = (ActivityParams)activityService.GetDataInterface(ActivitiesServiceDataInterfaces.asActivityParams);
             activityParams.ActivityCode = primaryKey;
             return activityService.GetActivity(activityParams);
         }
 
         private static ActivitiesService GetService()
         {
-            return (ActivitiesService)Connection.SboCompany.GetCompanyService().GetBusinessService(ServiceTypes.atActivitiesService);
+            return (ActivitiesService)Connection.SboCompany.GetCompanyService().GetBusinessService(ServiceTypes.ActivitiesService);
         }
 
         #endregion

@@ -2,8 +2,6 @@ using MasterDataManager.ActivityDataManager.Model;
 using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.Businesslogic;
-using SBO.Businesslogic.ValidValuesHelper;
-using SBO.Common;
 using SBO.UI;
 using SBO.UI.FormItems;
 using MasterDataManager.Shared.Model;

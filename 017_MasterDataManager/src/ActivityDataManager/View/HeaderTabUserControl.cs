@@ -1,7 +1,7 @@
 namespace MasterDataManager.ActivityDataManager.View
 {
     using SBO.AddonLogic.LRF;
-    using SBO.Businesslogic.ValidValuesHelper;
+    using Common = SBO.Businesslogic.ValidValuesHelper.Common;
     using MasterDataManager.ActivityDataManager.Model;
     using MasterDataManager.Shared.Model;
     using System;

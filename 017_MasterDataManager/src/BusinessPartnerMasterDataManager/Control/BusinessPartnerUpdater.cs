@@ -4,7 +4,7 @@ using MasterDataManager.Shared.Model;
 using SAPbobsCOM;
 using SBO;
 using SBO.DI;
-using SBO.Businesslogic.UdfHelper;
+using Udf = SBO.Businesslogic.UdfHelper.Udf;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

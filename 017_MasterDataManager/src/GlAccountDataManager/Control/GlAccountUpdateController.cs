@@ -63,7 +63,7 @@ namespace MasterDataManager.GlAccountDataManager.Control
                         }
                         else
                         {
-                            result.Add(new ResultEntry(true, LRF.Translation.ExecutedSuccessful, importItem.NumberFormatted, importItem.Name));
+                            result.Add(new ResultEntry(true, LRF.Translation.ExecutedSuccessfully, importItem.NumberFormatted, importItem.Name));
                         }
                     }
                     else

@@ -54,7 +54,7 @@ namespace MasterDataManager.PaymentDataManager.Control
 
                     var success = b1BusinessObject.Update() == 0;
                     var errorDesc = success
-                        ? MasterDataManager.LRF.Translation.ExecutedSuccessful
+                        ? MasterDataManager.LRF.Translation.ExecutedSuccessfully
                         : SBO.DI.GetLastError.ErrorNumberAndDescription;
                     var number = b1BusinessObject.DocNum.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
                     var cardCode = b1BusinessObject.CardCode;

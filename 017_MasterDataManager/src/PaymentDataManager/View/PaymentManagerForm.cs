@@ -12,13 +12,11 @@ using MasterDataManager.PaymentDataManager.Control;
 using MasterDataManager.PaymentDataManager.Model;
 using MasterDataManager.Shared.Control;
 using MasterDataManager.Shared.Model;
-using MasterDataManager.Shared.Model.Converter;
 using MasterDataManager.Shared.View;
 using MasterDataManager.Shared.View.DataTables;
 using SBO.ID;
 using SBO.Businesslogic;
 using MasterDataManager.Shared;
-using SBO.ID.Data;
 using Condition = MasterDataManager.Shared.Model.Condition;
 using SboTranslation = SBO.AddonLogic.LRF.SboTranslation;
 
@@ -961,7 +959,7 @@ namespace MasterDataManager.PaymentDataManager.View
                     editType,
                     size,
                     linkedTable,
-                    true, value
+                    true, value, null
                     );
 
                 // Each checked row triggers a valid-values lookup, then at most one prompt.

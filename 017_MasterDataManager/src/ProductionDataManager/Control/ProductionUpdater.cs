@@ -8,7 +8,7 @@ using MasterDataManager.Shared.Control;
 using MasterDataManager.Shared.Model;
 using SBO;
 using SBO.Businesslogic;
-using SBO.Businesslogic.UdfHelper;
+using Udf = SBO.Businesslogic.UdfHelper.Udf;
 using SBO.DI;
 using SBO.UI;
 

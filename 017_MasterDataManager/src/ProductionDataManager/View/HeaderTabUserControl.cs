@@ -4,7 +4,6 @@ using MasterDataManager.ProductionDataManager.Model;
 using MasterDataManager.Shared.Model;
 using SAPbouiCOM;
 using SBO.AddonLogic.LRF;
-using SBO.Businesslogic.ValidValuesHelper;
 using SBO.UI;
 using SBO.UI.FormItems;
 using DataTable = System.Data.DataTable;

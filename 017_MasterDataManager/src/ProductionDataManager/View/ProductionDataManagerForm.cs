@@ -12,10 +12,9 @@ using SBO;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
 using SBO.Businesslogic;
-using SBO.Businesslogic.UdfHelper;
+using Udf = SBO.Businesslogic.UdfHelper.Udf;
 using SBO.DI;
 using SBO.UI;
-using SBO.UI.B1Type;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
 

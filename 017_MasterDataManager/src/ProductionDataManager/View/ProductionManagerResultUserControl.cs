@@ -7,6 +7,7 @@ using SBO.UI;
 using SBO.UI.FormItems;
 using SAPbouiCOM;
 using SBO.Businesslogic;
+using SBO.UI.Events;
 
 namespace MasterDataManager.ProductionDataManager.View
 {

@@ -9,7 +9,7 @@ using MasterDataManager.Shared.Model;
 using MasterDataManager.ServiceCallDataManager.Model;
 using SAPbobsCOM;
 using SBO;
-using SBO.Businesslogic.UdfHelper;
+using Udf = SBO.Businesslogic.UdfHelper.Udf;
 
 namespace MasterDataManager.ServiceCallDataManager.Control
 {

@@ -6,7 +6,7 @@ using System.Reflection;
 using MasterDataManager.LRF;
 using MasterDataManager.Shared.Model;
 using SBO.AddonLogic.LRF;
-using SBO.Extensions;
+using SBO.UI.FormItems;
 using SBO.UI;
 using SBO.UI.Events;
 using SAPbouiCOM;
@@ -53,14 +53,14 @@ namespace MasterDataManager.Shared.View
 
         public override void Design(B1UserControlPlacement placement)
         {
-            if (placement.Width == null || placement.Height == null)
+            if (placement.Width == 0 || placement.Height == 0)
             {
                 // Sizes are required because the grid and both help texts are laid out using them.
                 throw new ArgumentException("Width and height not provided", "placement");
             }
 
-            var gridWidth = placement.Width.Value;
-            var gridHeight = placement.Height.Value;
+            var gridWidth = placement.Width;
+            var gridHeight = placement.Height;
 
             var textPropertyHelp = Form
                 .StaticTexts

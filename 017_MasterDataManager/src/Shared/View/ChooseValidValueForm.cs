@@ -3,7 +3,6 @@ using System.Linq;
 using MasterDataManager.LRF;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
-using SBO.Extensions;
 using SBO.UI;
 using SAPbouiCOM;
 using SBO.UI.Events;

@@ -1,7 +1,6 @@
 using System;
 using MasterDataManager.LRF;
 using SAPbouiCOM;
-using SBO.Extensions;
 using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
