@@ -1,19 +1,14 @@
-using B1Print.Addon;
 using B1Print.Control;
 using B1Print.LRF;
 using B1Print.Model;
 using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
-using SBO.AddonUtilities.Collections;
-using SBO.AddonUtilities.Extensions;
 using SBO.UI;
 using SBO.UI.Dialogs;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
-using SBO.UI.FormItems.B1DBDatasource;
-using SBO.UI.ListsGrids;
-using SBO.UI.ListsGrids.GridExtender;
+using static SBO.UI.FormItems.B1DBDatasource;
 
 namespace B1Print.View
 {
@@ -363,6 +358,8 @@ namespace B1Print.View
                     "@BOY_85_BASECONFIG",
                     "U_BOY_SHOW_MD_SER",
                     300);
+                form.Buttons.AddOk();
+                form.Buttons.AddCancel();
                 // The browse button is 20 by 15. Its presses are handled in EventItem through
                 // Button.SharedFolder.
                 var sharedFolderButton = form.Buttons.Add(Button.SharedFolder, "...", 20, 15);

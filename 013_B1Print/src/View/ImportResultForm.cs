@@ -2,11 +2,9 @@ using B1Print.Control.ImportExport;
 using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
-using SBO.AddonUtilities.Extensions;
 using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
-using SBO.UI.ListsGrids;
 
 namespace B1Print.View
 {

@@ -185,7 +185,7 @@ namespace B1Print.View
             switch (result)
             {
                 case MessageBoxButton.Button1:
-                    string importFile = OpenFileDialog.ChooseFile(CommonDialogFilterTypes.xml);
+                    string importFile = OpenFileDialog.ChooseFile(CommonDialogFilterTypes.XmlFiles);
                     if (!string.IsNullOrEmpty(importFile))
                     {
                         try
@@ -210,7 +210,7 @@ namespace B1Print.View
 
                     break;
                 case MessageBoxButton.Button2:
-                    ReportDefinitionImportExportForm.OpenForm(ReportDefinitionImportExportForm.FormMode.Import);
+                    ReportDefinitionImportExportForm.OpenForm(ReportDefinitionImportExportForm.Panelevel.Import);
 
                     break;
             }
@@ -238,7 +238,7 @@ namespace B1Print.View
                         string saveFilepath = SaveFileDialog.ChooseFile(new System.Windows.Forms.SaveFileDialog
                         {
                             RestoreDirectory = true,
-                            Filter = CommonDialogFunctions.GetFilter(CommonDialogFilterTypes.xml),
+                            Filter = CommonDialogFunctions.GetFilter(CommonDialogFilterTypes.XmlFiles),
                             FileName = saveConfiguration
                         });
 
@@ -274,7 +274,7 @@ namespace B1Print.View
         {
             // The event filter is refreshed before the export form opens.
             Addon.SetupEventFilter();
-            ReportDefinitionImportExportForm.OpenForm(ReportDefinitionImportExportForm.FormMode.Export);
+            ReportDefinitionImportExportForm.OpenForm(ReportDefinitionImportExportForm.Panelevel.Export);
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace B1Print.View
         private static void SelectCrystalReportFile(B1Form eventForm, ExecutionSource executionSource)
         {
             string sourceFolder = Control.BaseConfigurationController.GetBaseConfiguration().SharedFolder;
-            string filePath = OpenFileDialog.ChooseFile(new System.Windows.Forms.OpenFileDialog { InitialDirectory = sourceFolder, Filter = CommonDialogFunctions.GetFilter(CommonDialogFilterTypes.crystalreports) });
+            string filePath = OpenFileDialog.ChooseFile(new System.Windows.Forms.OpenFileDialog { InitialDirectory = sourceFolder, Filter = CommonDialogFunctions.GetFilter(CommonDialogFilterTypes.CrystalReport) });
 
             if (!string.IsNullOrEmpty(filePath))
             {

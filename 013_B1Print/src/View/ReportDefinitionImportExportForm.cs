@@ -389,8 +389,8 @@ namespace B1Print.View
                 
 
                 var btnBrowse = form.Buttons.Add(Button.Browse, "...", 20);
-                B1Button btnExportConfigurations = form.Buttons.AddOk(Button.Export, SboTranslation.Export).Panelevel(Panelevel.Export);
-                B1Button btnImportConfigurations = form.Buttons.AddOk(Button.Import, SboTranslation.Import).Panelevel(Panelevel.Import);
+                var btnExportConfigurations = form.Buttons.AddOk(Button.Export, SboTranslation.Export).Panelevel(Panelevel.Export);
+                var btnImportConfigurations = form.Buttons.AddOk(Button.Import, SboTranslation.Import).Panelevel(Panelevel.Import);
                 form.Buttons.AddCancel();
                 var btnAll = form.Buttons.Add(Button.All,SboTranslation.All);
                 form.Buttons.AddBottomRight(Button.None,SboTranslation.None);

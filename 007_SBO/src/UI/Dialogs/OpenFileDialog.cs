@@ -12,5 +12,10 @@ namespace SBO.UI.Dialogs
         {
             return CommonDialogFunctions.ChooseFile(new System.Windows.Forms.OpenFileDialog { RestoreDirectory = true, CheckFileExists = true, Filter = CommonDialogFunctions.GetFilter(filterType) });
         }
+
+        public static string ChooseFile(System.Windows.Forms.OpenFileDialog dialog)
+        {
+            return CommonDialogFunctions.ChooseFile(dialog);
+        }
     }
 }

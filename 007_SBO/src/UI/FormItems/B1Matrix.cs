@@ -478,7 +478,10 @@ namespace SBO.UI.FormItems
     {
         Inserted,
         AfterCollectionHasBeenRestored,
-        StartUp
+        StartUp,
+        AfterActionSuccess,
+        Manual,
+        Sort
     }
 
     /// <summary>

@@ -1,0 +1,59 @@
+namespace B1Print.LRF
+{
+    /// <summary>
+    /// Print and delivery's user-visible texts, in English.
+    /// </summary>
+    public static class Translation
+    {
+        public static string AccountBalance = "Account balance";
+        public static string AccountBalanceAgeBy = "Account balance age by";
+        public static string AccountBalancePreviewIsDefault = "Account balance preview is default";
+        public static string AccountBalanceSortingMethod = "Account balance sorting method";
+        public static string ActionType = "Action type";
+        public static string AreYouSureYouWishToRemoveTheSelectedConfiguration = "Are you sure you wish to remove the selected configuration?";
+        public static string AsInReport = "As in report";
+        public static string AssignNewCode = "Assign new code";
+        public static string B1PrintAndDelivery = "Print and delivery";
+        public static string CouldNotSaveDuringCloseSinceDataIsNotValid = "Could not save during close since the data is not valid";
+        public static string CrystalDefinitionWithThisCodeAlreadyExists = "A report definition with this code already exists";
+        public static string CrystalReportDefinition = "Report definition";
+        public static string CrystalReportsRuntimeIsMissing = "The report runtime is missing";
+        public static string DefaultAccountBalanceAction = "Default account balance action";
+        public static string DefaultDunningWizardAction = "Default dunning wizard action";
+        public static string DefaultMassDeliveryAction = "Default mass delivery action";
+        public static string DoNothing = "Do nothing";
+        public static string DocumentDate = "Document date";
+        public static string DocumentNumber = "Document number";
+        public static string DueDate = "Due date";
+        public static string Edit = "Edit";
+        public static string ErrorGettingParameters = "Error getting parameters";
+        public static string ErrorNoFileSelected = "No file selected";
+        public static string MassDelivery = "Mass delivery";
+        public static string NameIsMissing = "Name is missing";
+        public static string NoConfigurationsSelected = "No configurations selected";
+        public static string ParametersUpdatedSucessfully = "Parameters updated successfully";
+        public static string PostingDate = "Posting date";
+        public static string PrintPreview = "Print preview";
+        public static string RefreshParameters = "Refresh parameters";
+        public static string ReportAction = "Report action";
+        public static string ReportFileDoesNotExist = "Report file does not exist";
+        public static string ReportIsMissing = "Report is missing";
+        public static string ReportOptions = "Report options";
+        public static string SaveAsFile = "Save as file";
+        public static string SharedFolder = "Shared folder";
+        public static string ShowAccountBalanceMenuitemUnderBusinessPartners = "Show account balance under Business Partners";
+        public static string ShowMassDeliveryMenuitemUnderBanking = "Show mass delivery under Banking";
+        public static string ShowMassDeliveryMenuitemUnderPurchasing = "Show mass delivery under Purchasing";
+        public static string ShowMassDeliveryMenuitemUnderSales = "Show mass delivery under Sales";
+        public static string ShowMassDeliveryMenuitemUnderSalesOpportunities = "Show mass delivery under Sales Opportunities";
+        public static string ShowMassDeliveryMenuitemUnderService = "Show mass delivery under Service";
+        public static string SubReportParameterWarning = "Parameter of a subreport";
+        public static string TheFollowingDataIsMissing = "The following data is missing";
+        public static string ThisDatabase = "This database";
+        public static string ThisDatabaseCompatibleConnection = "This database (compatible connection)";
+        public static string UnableToRemoveSinceItIsInUse = "Unable to remove since it is in use";
+        public static string UpdatingParametersPleaseWait = "Updating parameters, please wait";
+        public static string UseDeliveryLog = "Use delivery log";
+        public static string UseExchange2013CompatiableOutlookSendMethod = "Use the Exchange 2013 compatible Outlook send method";
+    }
+}

@@ -1,0 +1,128 @@
+using B1Print.LRF;
+using B1Print.View;
+using SAPbobsCOM;
+using SAPbouiCOM;
+using SBO.AddonLogic;
+using SBO.DI.Metadata;
+using SBO.UI;
+
+namespace B1Print
+{
+    /// <summary>
+    /// Print and delivery: report definitions and configurations in the module's own tables, run
+    /// from client forms and delivered. Config creates it licence-gated by product BOY_PRINT. Its
+    /// forms are registered automatically from the View namespace; the module sets up the tables,
+    /// the definition object and the menu entries.
+    /// </summary>
+    public class Module : ModuleAdapter
+    {
+        public Module(AddonData addonData) : base(addonData)
+        {
+        }
+
+        /// <summary>
+        /// Usage counters of the module, reported with the feedback.
+        /// </summary>
+        public static class Feedback
+        {
+            public static int GoldenArrowDrillDown;
+            public static int NumberOfCrystalDefinitionImports;
+            public static int NumberOfCrystalDefinitionExports;
+        }
+
+        /// <summary>
+        /// The module's forms get their item and data events; menu events reach every module.
+        /// </summary>
+        public override AddonEventFilter SetupEventFilter()
+        {
+            foreach (string formType in new[] { ReportDefinitionForm.FormType, ConfigurationForm.FormType, ReportDefinitionImportExportForm.FormType, ImportResultForm.FormType, ReportActionForm.FormType })
+            {
+                EventFilter.Add(BoEventTypes.et_ITEM_PRESSED, formType);
+                EventFilter.Add(BoEventTypes.et_VALIDATE, formType);
+                EventFilter.Add(BoEventTypes.et_FORM_DATA_ADD, formType);
+                EventFilter.Add(BoEventTypes.et_FORM_DATA_UPDATE, formType);
+                EventFilter.Add(BoEventTypes.et_FORM_DATA_DELETE, formType);
+                EventFilter.Add(BoEventTypes.et_FORM_DATA_LOAD, formType);
+            }
+
+            return EventFilter;
+        }
+
+        public override void SetupTables(ref bool metadataChanges)
+        {
+            base.SetupTables(ref metadataChanges);
+
+            UserDefinedTables.Add(Tables.BaseConfiguration, "B1P: Base configuration", BoUTBTableType.bott_NoObject, ref metadataChanges);
+            UserDefinedTables.Add(Tables.ReportDefinition.Uid, "B1P: Report definitions", BoUTBTableType.bott_MasterData, ref metadataChanges);
+            UserDefinedTables.Add(Tables.ReportDefinition.Lines, "B1P: Report parameters", BoUTBTableType.bott_MasterDataLines, ref metadataChanges);
+            UserDefinedTables.Add(Tables.ReportAction.Uid, "B1P: Report actions", BoUTBTableType.bott_MasterData, ref metadataChanges);
+            UserDefinedTables.Add(Tables.ReportConfiguration.Uid, "B1P: Report configurations", BoUTBTableType.bott_MasterData, ref metadataChanges);
+            UserDefinedTables.Add(Tables.ReportConfiguration.Lines, "B1P: Report configuration lines", BoUTBTableType.bott_MasterDataLines, ref metadataChanges);
+        }
+
+        public override void SetupFields(ref bool metadataChanges)
+        {
+            base.SetupFields(ref metadataChanges);
+
+            const string bc = Tables.BaseConfiguration;
+            foreach (string flag in new[] { "BOY_USE_DEL_LOG", "BOY_ABPD", "BOY_SEND_N_API", "BOY_SHOW_AB_BP", "BOY_SHOW_MD_SO", "BOY_SHOW_MD_SAL", "BOY_SHOW_MD_PUR", "BOY_SHOW_MD_BAN", "BOY_SHOW_MD_SER" })
+            {
+                UserDefinedFields.AddAlphaRegular(bc, flag, flag, 1, "N", false, ref metadataChanges);
+            }
+            foreach (string number in new[] { "BOY_DEFABA", "BOY_DEFMD", "BOY_DUNNING", "BOY_DABSM", "BOY_ABABD" })
+            {
+                UserDefinedFields.AddNumeric(bc, number, number, 6, ref metadataChanges);
+            }
+            UserDefinedFields.AddAlphaRegular(bc, "BOY_SHAREDIR", Translation.SharedFolder, 254, ref metadataChanges);
+
+            const string definition = Tables.ReportDefinition.Uid;
+            UserDefinedFields.AddAlphaRegular(definition, "BOY_REMARKS", "Remarks", 254, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(definition, "BOY_FILE", "Report file", 254, ref metadataChanges);
+            UserDefinedFields.AddNumeric(definition, "BOY_SOURCE", "Report options", 6, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(Tables.ReportDefinition.Lines, "BOY_PNAME", "Parameter", 254, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(Tables.ReportDefinition.Lines, "BOY_PVALUE", "Value", 254, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(Tables.ReportDefinition.Lines, "BOY_REMARKS", "Remarks", 254, ref metadataChanges);
+
+            UserDefinedFields.AddNumeric(Tables.ReportAction.Uid, "BOY_TYPE", "Action type", 6, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(Tables.ReportConfiguration.Uid, "BOY_TYPE", "Form type", 50, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(Tables.ReportConfiguration.Lines, "BOY_REPDEF", "Report definition", 50, ref metadataChanges);
+        }
+
+        /// <summary>
+        /// The definitions are a master data object with their parameters as lines, found by code
+        /// and name.
+        /// </summary>
+        public override void SetupUDO(ref bool metadataChanges)
+        {
+            base.SetupUDO(ref metadataChanges);
+
+            var findFields = new UserDefinedObjectsSearchFields { { "Code", "Code" }, { "Name", "Name" } };
+            UserDefinedObjects.AddMasterDataUdo(Tables.ReportDefinition.ObjectUid, "B1P: Report definition", Tables.ReportDefinition.Uid, false, true, false, findFields,
+                new UserDefinedObjectsLines { Tables.ReportDefinition.Lines }, ref metadataChanges);
+            UserDefinedObjects.AddMasterDataUdo(Tables.ReportAction.ObjectUid, "B1P: Report action", Tables.ReportAction.Uid, false, true, false,
+                new UserDefinedObjectsSearchFields { { "Code", "Code" }, { "Name", "Name" } }, ref metadataChanges);
+            UserDefinedObjects.AddMasterDataUdo(Tables.ReportConfiguration.ObjectUid, "B1P: Report configuration", Tables.ReportConfiguration.Uid, false, true, false,
+                new UserDefinedObjectsSearchFields { { "Code", "Code" }, { "Name", "Name" } }, new UserDefinedObjectsLines { Tables.ReportConfiguration.Lines }, ref metadataChanges);
+        }
+
+        /// <summary>
+        /// Licence-gated, the entries sit under the module's own header, which RemoveMenuItems
+        /// takes away as a whole.
+        /// </summary>
+        public override void SetupMenuItems()
+        {
+            base.SetupMenuItems();
+
+            B1MenuItem header = AddonData.AddonMenuItemHeader.AddMenuHeader(MenuItems.B1PrintHeader, Translation.B1PrintAndDelivery);
+            header.AddMenuItem(MenuItems.Configuration, SBO.AddonLogic.LRF.SboTranslation.Configuration);
+            header.AddMenuItem(MenuItems.CrystalReportDefinition, Translation.CrystalReportDefinition);
+        }
+
+        public override void RemoveMenuItems()
+        {
+            base.RemoveMenuItems();
+
+            B1MenuItem.RemoveMenuItem(MenuItems.B1PrintHeader);
+        }
+    }
+}
