@@ -155,7 +155,7 @@ namespace SAPbouiCOM
             var form = FormOf(a[0]);
             var item = form.Items.List.Find(a[1]);
             if (item == null && form.IsSystem && a.Count >= valueAt && int.TryParse(a[3], out _))
-                ((Matrix)(item = form.Items.Add(a[1], BoFormItemTypes.it_MATRIX)).Specific).Columns.Add(a[2], BoFormItemTypes.it_EDIT);
+                ClientColumn(form, (Matrix)(item = form.Items.Add(a[1], BoFormItemTypes.it_MATRIX)).Specific, a[2]);
             var cell = item != null && (item.Type == BoFormItemTypes.it_MATRIX || item.Type == BoFormItemTypes.it_GRID) && a.Count >= valueAt;
             if (cell)
                 act(form, a[1], a[2], int.Parse(a[3]), a.Count > 4 ? string.Join(" ", a.Skip(4)) : null);
@@ -278,6 +278,15 @@ namespace SAPbouiCOM
             form.BusinessObject.Key = string.Empty;
             form.Mode = mode;
             ReloadMatrices(form);
+        }
+
+        /// <summary>A column of a client form's matrix come into being: a document's item column (matrix 38, column 1) is bound to its line table's ItemCode.</summary>
+        private static Column ClientColumn(Form form, Matrix matrix, string uid)
+        {
+            var column = matrix.Columns.Add(uid, BoFormItemTypes.it_EDIT);
+            var known = ClientObjects.ForForm(form.TypeEx);
+            if (known?.Key == "DocEntry" && matrix.Item.UniqueID == "38" && uid == "1") column.DataBind.SetBound(true, known.Table.Substring(1) + "1", "ItemCode");
+            return column;
         }
 
         /// <summary>The matrices bound to the form's DB data sources show its records anew (the matrix load).</summary>
@@ -418,6 +427,9 @@ namespace SAPbouiCOM
         /// <summary>A key pressed in an item (or a matrix cell), by its character code (35 = End).</summary>
         private void Key(Form form, string uid, string column, int row, int charPressed)
         {
+            // A client form's matrix has the row (its empty last line in add mode).
+            if (column != null && form.IsSystem && form.Items.Item(uid).Specific is Matrix matrix)
+                while (matrix.RowCount < row) matrix.AddRow();
             if (!_app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_KEY_DOWN, BeforeAction = true, ItemUID = uid, ColUID = column ?? string.Empty, Row = row, CharPressed = charPressed })) return;
             _app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_KEY_DOWN, ActionSuccess = true, ItemUID = uid, ColUID = column ?? string.Empty, Row = row, CharPressed = charPressed });
         }
@@ -436,7 +448,7 @@ namespace SAPbouiCOM
             string old;
             if (item.Specific is Matrix matrix)
             {
-                var col = matrix.Columns.List.Find(column) ?? (form.IsSystem ? matrix.Columns.Add(column, BoFormItemTypes.it_EDIT) : matrix.Columns.Item(column));
+                var col = matrix.Columns.List.Find(column) ?? (form.IsSystem ? ClientColumn(form, matrix, column) : matrix.Columns.Item(column));
                 if (!col.Editable) throw Errors.Com("Matrix - Column " + column + " is not editable");
                 while (matrix.RowCount < row) matrix.AddRow();
                 matrix.Focused = new CellPosition { rowIndex = row, ColumnIndex = matrix.Columns.List.IndexOf(col) };
