@@ -103,10 +103,26 @@ namespace SAPbouiCOM
             }
         }
 
-        /// <summary>Shows a message box: printed as "[messagebox] text -> button", answered with the button the user chose beforehand (action answer), else the default button.</summary>
+        /// <summary>
+        /// Shows a message box: printed as "[messagebox] text -> button", answered with the button the user chose beforehand (action answer), else the default button.
+        /// While it is shown it is a client form of type "0" (buttons 1-3, DefButton the default one) that gets the user's next actions on form "0" (e.g. keys).
+        /// </summary>
         public int MessageBox(string Text, int DefaultBtn = 1, string Btn1Caption = "Ok", string Btn2Caption = "", string Btn3Caption = "")
         {
             var captions = new[] { string.IsNullOrEmpty(Btn1Caption) ? "Ok" : Btn1Caption, Btn2Caption, Btn3Caption };
+            var box = Forms.Create(null, "0", true);
+            try
+            {
+                for (var b = 1; b <= 3; b++)
+                    if (!string.IsNullOrEmpty(captions[b - 1])) box.Items.Add(b.ToString(System.Globalization.CultureInfo.InvariantCulture), BoFormItemTypes.it_BUTTON).Caption = captions[b - 1];
+                box.DefButton = DefaultBtn.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                User.OnMessageBox();
+                int.TryParse(box.DefButton, out DefaultBtn);
+            }
+            finally
+            {
+                Removed(box);
+            }
             if (NextAnswer > 0) DefaultBtn = NextAnswer;
             NextAnswer = 0;
             var answer = DefaultBtn >= 1 && DefaultBtn <= 3 && !string.IsNullOrEmpty(captions[DefaultBtn - 1]) ? DefaultBtn : 1;

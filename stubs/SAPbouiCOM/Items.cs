@@ -25,14 +25,15 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// An item by UID or index; on a client (system) form an unknown UID comes into being as an
-        /// edit item (bound to the key field when it is the item that shows the form's key), or as a
-        /// button for "1" and "2" (every client form's OK and Cancel).
+        /// edit item (bound to the key field when it is the item that shows the form's key), with
+        /// its own type where the client's form has another (ClientItems), or as a button for "1"
+        /// and "2" (every client form's OK and Cancel).
         /// </summary>
         public Item Item(object Index)
         {
             if (_form.IsSystem && Index is string uid && List.Find(uid) == null)
             {
-                var item = Add(uid, uid == "1" || uid == "2" ? BoFormItemTypes.it_BUTTON : BoFormItemTypes.it_EDIT);
+                var item = Add(uid, uid == "1" || uid == "2" ? BoFormItemTypes.it_BUTTON : ClientItems.TypeOf(_form.TypeEx, uid));
                 var known = ClientObjects.ForForm(_form.TypeEx);
                 if (known?.KeyItem == uid) item.DataBind.SetBound(true, known.Table, known.Key);
                 return item;
@@ -236,6 +237,8 @@ namespace SAPbouiCOM
         public void Select(object Index, BoSearchKey SearchKey = BoSearchKey.psk_ByValue)
         {
             if (SearchKey != BoSearchKey.psk_Index) Index = Convert.ToString(Index, System.Globalization.CultureInfo.InvariantCulture);
+            // A combo of a client form takes the values this stand-in does not know, as the user's select does.
+            if (SearchKey == BoSearchKey.psk_ByValue && Item.Form.IsSystem && ValidValues.Find((string)Index) == null) ValidValues.Add((string)Index, (string)Index);
             SetSelected(ValidValues.Item(Index, SearchKey).Value);
             Item.Form.Application.RaiseItem(Item.Form, new ItemEvent { EventType = BoEventTypes.et_COMBO_SELECT, ActionSuccess = true, ItemUID = Item.UniqueID, ItemChanged = true });
         }

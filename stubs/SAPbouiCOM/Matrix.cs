@@ -190,7 +190,8 @@ namespace SAPbouiCOM
 
         public Column Add(string UniqueID, BoFormItemTypes Type) => List.Add(new Column(_matrix, UniqueID, Type));
 
-        public Column Item(object Index) => List.Get(Index);
+        /// <summary>A column by UID or index; on a client form's matrix an unknown UID comes into being as an edit column (as its items do).</summary>
+        public Column Item(object Index) => Index is string uid && List.Find(uid) == null && _matrix.Item.Form.IsSystem ? Add(uid, BoFormItemTypes.it_EDIT) : List.Get(Index);
 
         public void Remove(object Index) => List.Remove(List.Get(Index));
 

@@ -41,6 +41,29 @@ namespace SAPbouiCOM
         internal static ClientObjects ForObject(string objectType) => All.FirstOrDefault(o => o.ObjectType == objectType);
     }
 
+    /// <summary>
+    /// Items of the client's own forms that are not edit fields, by form type: they come into
+    /// being with their type when touched (documents: the item/service type combo 3 and the lines
+    /// 38 and 39; payment means: the tabs and the checks matrix 28; unpaid foreign currency: the
+    /// type combo 3 and its label).
+    /// </summary>
+    internal static class ClientItems
+    {
+        private static readonly Dictionary<string, string> Known = new Dictionary<string, string>
+        {
+            { "139 149 140 133 142", "3:COMBO_BOX 38:MATRIX 39:MATRIX" },
+            { "146 196", "3:FOLDER 4:FOLDER 5:FOLDER 6:FOLDER 113:FOLDER 28:MATRIX" },
+            { "152", "3:COMBO_BOX 10000041:STATIC" }
+        };
+
+        /// <summary>The type of an item of a client form (an edit field when not known otherwise).</summary>
+        internal static BoFormItemTypes TypeOf(string formType, string uid)
+        {
+            var item = Known.Where(k => k.Key.Split(' ').Contains(formType)).SelectMany(k => k.Value.Split(' ')).FirstOrDefault(i => i.StartsWith(uid + ":", StringComparison.Ordinal));
+            return item == null ? BoFormItemTypes.it_EDIT : (BoFormItemTypes)Enum.Parse(typeof(BoFormItemTypes), "it_" + item.Substring(uid.Length + 1));
+        }
+    }
+
     public class ResourceData
     {
         private readonly Application _application;

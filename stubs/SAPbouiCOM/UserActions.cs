@@ -5,7 +5,8 @@
 //   select <form> <item> <value> | check <form> <item> | press <form> <item> [<column> <row>]
 //   choose <form> <item> [<column> <row>] <value> | rightclick <form> <item> [<column> <row>] [then <action>]
 //   (the action after "then" is done while the context menu is open, e.g. "then menu <menuUid>")
-//   key <form> <item> [<column> <row>] <charCode> (e.g. 35 = End)
+//   key <form> <item> [<column> <row>] <charCode> (e.g. 35 = End) | key <form> <charCode> (on the form, e.g. 39 = right arrow)
+//   (while a message box is shown, the next actions on form "0" are applied to it before it is answered)
 //   close <form> | dump [<form>] | menus | wait <ms> [<formType>] | quit
 // <form> is a form's UID or type (the newest form of that type). Values with blanks go in quotes.
 using System;
@@ -26,6 +27,8 @@ namespace SAPbouiCOM
         private System.Windows.Forms.Timer _timer;
         private bool _busy;
         private bool _shutDown;
+        /// <summary>An action taken while a message box was shown that was not for it; it comes next.</summary>
+        private string _pending;
 
         internal UserActions(Application app) { _app = app; }
 
@@ -73,7 +76,13 @@ namespace SAPbouiCOM
             if (_busy || _shutDown) return;
             foreach (System.Windows.Forms.Form window in System.Windows.Forms.Application.OpenForms)
                 if (window.Modal) return;
-            if (_lines.TryTake(out var line)) Perform(line);
+            if (_pending != null)
+            {
+                var next = _pending;
+                _pending = null;
+                Perform(next);
+            }
+            else if (_lines.TryTake(out var line)) Perform(line);
             else if (_lines.IsAddingCompleted) Perform("quit");
         }
 
@@ -108,6 +117,7 @@ namespace SAPbouiCOM
                 case "select": Need(a, 3); Select(FormOf(a[0]), a[1], a[2]); break;
                 case "check": Need(a, 2); Check(FormOf(a[0]), a[1]); break;
                 case "press": Need(a, 2); Cell(a, 4, (f, i, c, r, v) => Press(f, f.Items.Item(i), c, r, false)); break;
+                case "key" when a.Count == 2: FormKey(FormOf(a[0]), int.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "key": Need(a, 3); Cell(a, 5, (f, i, c, r, v) => Key(f, i, c, r, int.Parse(v))); break;
                 case "choose": Need(a, 3); Cell(a, 5, Choose); break;
                 case "rightclick":
@@ -420,6 +430,27 @@ namespace SAPbouiCOM
         {
             if (!_app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_KEY_DOWN, BeforeAction = true, ItemUID = uid, ColUID = column ?? string.Empty, Row = row, CharPressed = charPressed })) return;
             _app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_KEY_DOWN, ActionSuccess = true, ItemUID = uid, ColUID = column ?? string.Empty, Row = row, CharPressed = charPressed });
+        }
+
+        /// <summary>A key pressed on a form (not in one of its items), by its character code (37/39 = left/right arrow).</summary>
+        private void FormKey(Form form, int charPressed)
+        {
+            if (!_app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_FORM_KEY_DOWN, BeforeAction = true, CharPressed = charPressed })) return;
+            _app.RaiseItem(form, new ItemEvent { EventType = BoEventTypes.et_FORM_KEY_DOWN, ActionSuccess = true, CharPressed = charPressed });
+        }
+
+        /// <summary>
+        /// A message box is shown: the script's next actions on it (form "0") are applied now; the
+        /// first other action is kept for the next turn.
+        /// </summary>
+        internal void OnMessageBox()
+        {
+            while (_pending == null && _lines != null && _lines.TryTake(out var line))
+            {
+                var t = Tokens(line);
+                if (t.Count > 1 && t[1] == "0") Perform(line);
+                else _pending = line;
+            }
         }
 
         private void Type(Form form, string uid, string column, int row, string value)

@@ -8,6 +8,30 @@ using Xunit;
 namespace Tests.Toolbox
 {
     /// <summary>
+    /// The client's part of the payment means window (146/196): once loaded it shows the payment's
+    /// amount due (field 46), before the add-on's handlers of the load.
+    /// </summary>
+    public class AmountDueModule : ModuleAdapter
+    {
+        public AmountDueModule(AddonData addonData) : base(addonData)
+        {
+        }
+
+        public override AddonEventFilter SetupEventFilter()
+        {
+            EventFilter.Add(SAPbouiCOM.BoEventTypes.et_FORM_LOAD, new[] { "146", "196" });
+            return EventFilter;
+        }
+
+        public override void EventItem(SBO.UI.Events.B1ItemEvent pVal, SBO.UI.B1Form eventForm)
+        {
+            base.EventItem(pVal, eventForm);
+            if (pVal.IsFormLoading())
+                eventForm.EditTexts["46"].String = "1250.00";
+        }
+    }
+
+    /// <summary>
     /// The toolbox: its configuration form and its functions on the client's forms, each acting
     /// only while switched on.
     /// </summary>
@@ -18,6 +42,7 @@ namespace Tests.Toolbox
             return Start.Run(addonData =>
             {
                 var modules = new AddonModules();
+                modules.Add(new AmountDueModule(addonData));
                 modules.Add(new global::Toolbox.Module(addonData));
                 return modules;
             }, actions);
@@ -37,6 +62,11 @@ namespace Tests.Toolbox
             DataLayer.ExecuteCommand("INSERT INTO \"@BOY_TOOLBOX_CONFIG\" (\"Code\", \"Name\", \"U_BOY_PWLEN\") VALUES ('Setup', 'Setup', 12)", QueryParsingOptions.NoConversion);
             foreach (var field in switchesOn)
                 DataLayer.ExecuteCommand("UPDATE \"@BOY_TOOLBOX_CONFIG\" SET \"" + field + "\" = 'Y'", QueryParsingOptions.NoConversion);
+        }
+
+        private static void Option(string field, string value)
+        {
+            DataLayer.ExecuteCommand("UPDATE \"@BOY_TOOLBOX_CONFIG\" SET \"" + field + "\" = '" + value + "'", QueryParsingOptions.NoConversion);
         }
 
         private static string Flag(string field)
@@ -141,6 +171,72 @@ namespace Tests.Toolbox
             {
                 Configure();
             }
+        }
+
+        [Fact]
+        public void The_line_search_on_a_document_selects_the_next_matching_line_from_the_button_or_enter()
+        {
+            Configure("U_BOY_LINES");
+            var output = Run("open 139", "select 139 3 I", "set 139 38 1 1 A00001", "set 139 38 1 2 B00002", "set 139 38 1 3 A00003",
+                "set 139 BOY_97_4 a000", "press 139 BOY_97_2", "key 139 BOY_97_4 13", "key 139 BOY_97_4 13", "set 139 BOY_97_4 zz", "press 139 BOY_97_2", "quit");
+            var found = Regex.Matches(output, @"Line found on position: (\d+)").Cast<Match>().Select(m => m.Groups[1].Value);
+            Assert.True(string.Join(",", found) == "1,3,1", output);
+            Assert.True(output.Contains("No line containing 'zz' was found"), output);
+
+            Configure();
+            output = Run("open 139", "dump 139", "quit");
+            Assert.False(output.Contains("BOY_97_4"), output);
+        }
+
+        [Fact]
+        public void The_refresh_button_on_unpaid_foreign_currency_reselects_the_chosen_type()
+        {
+            Configure("U_BOY_OPENUP");
+            var output = Run("open 152", "select 152 3 4", "press 152 BOY_UP_1", "select 152 3 11", "press 152 BOY_UP_1", "dump 152", "quit");
+            Assert.True(output.Contains("[item] BOY_UP_1 it_BUTTON \"Update\""), output);
+            Assert.True(output.Contains("[item] 3 it_COMBO_BOX \"11\""), output);
+            Assert.False(output.Contains("[script]"), output);
+
+            Configure();
+            output = Run("open 152", "dump 152", "quit");
+            Assert.False(output.Contains("BOY_UP_1"), output);
+        }
+
+        [Fact]
+        public void Payments_open_the_configured_means_with_the_amount_and_the_default_account()
+        {
+            Configure("U_BOY_PMIN", "U_BOY_PMINSUM", "U_BOY_PMOUT", "U_BOY_PMOUTSUM");
+            Option("U_BOY_PMINTAB", "4");
+            Option("U_BOY_PMINACT", "1100");
+            Option("U_BOY_PMOUTTAB", "6");
+            Option("U_BOY_PMOUTACT", "1200");
+            var output = Run("open 146", "dump 146", "open 196", "dump 196", "quit");
+            var incoming = output.Substring(0, output.IndexOf("type=196", System.StringComparison.Ordinal));
+            var outgoing = output.Substring(incoming.Length);
+            Assert.True(incoming.Contains("[item] 4 it_FOLDER \"\" (selected)"), output);
+            Assert.True(incoming.Contains("[item] 34 it_EDIT \"1250.00\""), output);
+            Assert.True(incoming.Contains("[item] 26 it_EDIT \"1100\""), output);
+            Assert.True(outgoing.Contains("[item] 6 it_FOLDER \"\" (selected)"), output);
+            Assert.True(outgoing.Contains("[item] 38 it_EDIT \"1250.00\""), output);
+            Assert.True(outgoing.Contains("[item] 32 it_EDIT \"1200\""), output);
+
+            Configure();
+            output = Run("open 146", "dump 146", "quit");
+            Assert.False(output.Contains("(selected)"), output);
+        }
+
+        [Fact]
+        public void The_arrow_keys_move_the_default_button_of_a_message_box_only_when_switched_on()
+        {
+            var actions = new[] { "open 134 C20000", "set 134 185 secret", "press 134 BOY_UP_1", "key 0 39", "dump 134", "quit" };
+            Configure("U_BOY_PWGEN", "U_BOY_PWBTN", "U_BOY_ARROW");
+            var output = Run(actions);
+            Assert.True(output.Contains("[item] 185 it_EDIT \"secret\""), output);
+
+            Configure("U_BOY_PWGEN", "U_BOY_PWBTN");
+            output = Run(actions);
+            Assert.True(Regex.IsMatch(output, "\\[item\\] 185 it_EDIT \"[A-Za-z0-9]{12}\""), output);
+            Configure();
         }
     }
 }
