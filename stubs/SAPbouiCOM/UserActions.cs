@@ -391,7 +391,6 @@ namespace SAPbouiCOM
             return "<?xml version=\"1.0\" encoding=\"UTF-16\"?><ObjectKey><" + field + ">" + XmlText.Escape(key) + "</" + field + "></ObjectKey>";
         }
 
-        /// <summary>Types a value into an item or a cell: the value changes, then validate (before, after) and lost focus.</summary>
         /// <summary>
         /// A cockpit widget: "widget &lt;type&gt; &lt;uid&gt;" places one (created, before and after);
         /// "widget &lt;uid&gt; settings|about" presses a button of its title bar, which reaches its form as
@@ -467,6 +466,7 @@ namespace SAPbouiCOM
             }
         }
 
+        /// <summary>Types a value into an item or a cell: the value changes, then validate (before, after) and lost focus.</summary>
         private void Type(Form form, string uid, string column, int row, string value)
         {
             var item = form.Items.Item(uid);
