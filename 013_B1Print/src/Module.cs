@@ -1,10 +1,14 @@
+using B1Print.Control;
+using B1Print.Control.UI;
 using B1Print.LRF;
+using B1Print.Model;
 using B1Print.View;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.DI.Metadata;
 using SBO.UI;
+using SBO.UI.Events;
 
 namespace B1Print
 {
@@ -45,7 +49,76 @@ namespace B1Print
                 EventFilter.Add(BoEventTypes.et_FORM_DATA_LOAD, formType);
             }
 
+            foreach (ReportConfiguration configuration in ReportConfigurationController.GetConfigurations())
+            {
+                EventFilter.Add(BoEventTypes.et_PRINT, configuration.Type.Code);
+                if (configuration.Type.Code == "85")
+                    EventFilter.Add(BoEventTypes.et_PRINT, "60020");
+            }
+
             return EventFilter;
+        }
+
+        /// <summary>
+        /// Print and print preview of a form with a report configuration run its configured
+        /// actions instead of the client's own printing.
+        /// </summary>
+        public override void EventPrint(B1PrintEvent pVal, B1Form eventForm)
+        {
+            base.EventPrint(pVal, eventForm);
+            if (pVal.BeforeAction && eventForm != null && ReportConfigurationController.HasConfigurations(UiFormTypeController.CorrectFormtypeForUse(eventForm.TypeEx)))
+            {
+                ReportEvent reportEvent = pVal.WithPrintPreview ? ReportEvent.PrintPreviewButton : ReportEvent.PrintButton;
+                var controller = new UiReportExecutionController();
+                controller.Notify += ShowNotificationFromExecution;
+                ExecutionResult result = controller.ReactToEvent(eventForm, reportEvent, true, ExecutionSource.Window);
+                CheckForBlockNotifications(result);
+                pVal.BubbleEvent = !FinalizeExecution(eventForm, result);
+            }
+        }
+
+        /// <summary>
+        /// Shows the errors of a run; true when the run was done (the client's own printing is
+        /// then skipped).
+        /// </summary>
+        public static bool FinalizeExecution(B1Form form, ExecutionResult executionResult)
+        {
+            foreach (ExecutionError error in executionResult.Errors)
+            {
+                Notification.MessageBox(error.Message.Replace("{", "(").Replace("}", ")"));
+            }
+
+            return executionResult.Executed || executionResult.Blocked;
+        }
+
+        /// <summary>
+        /// Tells the user why a run was blocked.
+        /// </summary>
+        public static void CheckForBlockNotifications(ExecutionResult executionResult)
+        {
+            if (executionResult.Blocked)
+            {
+                Notification.StatusbarError(executionResult.BlockedMessage);
+            }
+        }
+
+        /// <summary>
+        /// Shows a notification of a run on the status bar.
+        /// </summary>
+        public static void ShowNotificationFromExecution(NotificationEventArgs e)
+        {
+            switch (e.Type)
+            {
+                case NotificationType.Success:
+                    Notification.StatusbarSuccess(e.Message);
+                    break;
+                case NotificationType.Warning:
+                    Notification.StatusbarWarning(e.Message);
+                    break;
+                default:
+                    Notification.StatusbarClear();
+                    break;
+            }
         }
 
         public override void SetupTables(ref bool metadataChanges)
@@ -58,6 +131,8 @@ namespace B1Print
             UserDefinedTables.Add(Tables.ReportAction.Uid, "B1P: Report actions", BoUTBTableType.bott_MasterData, ref metadataChanges);
             UserDefinedTables.Add(Tables.ReportConfiguration.Uid, "B1P: Report configurations", BoUTBTableType.bott_MasterData, ref metadataChanges);
             UserDefinedTables.Add(Tables.ReportConfiguration.Lines, "B1P: Report configuration lines", BoUTBTableType.bott_MasterDataLines, ref metadataChanges);
+            UserDefinedTables.Add(Tables.SmtpConfiguration, "B1P: SMTP servers", BoUTBTableType.bott_NoObject, ref metadataChanges);
+            UserDefinedTables.Add(Tables.DeliveryLog, "B1P: Delivery log", BoUTBTableType.bott_NoObject, ref metadataChanges);
         }
 
         public override void SetupFields(ref bool metadataChanges)
@@ -65,7 +140,7 @@ namespace B1Print
             base.SetupFields(ref metadataChanges);
 
             const string bc = Tables.BaseConfiguration;
-            foreach (string flag in new[] { "BOY_USE_DEL_LOG", "BOY_ABPD", "BOY_SEND_N_API", "BOY_SHOW_AB_BP", "BOY_SHOW_MD_SO", "BOY_SHOW_MD_SAL", "BOY_SHOW_MD_PUR", "BOY_SHOW_MD_BAN", "BOY_SHOW_MD_SER" })
+            foreach (string flag in new[] { "BOY_USE_DEL_LOG", "BOY_ABPD", "BOY_SEND_N_API", "BOY_SHOW_AB_BP", "BOY_SHOW_MD_SO", "BOY_SHOW_MD_SAL", "BOY_SHOW_MD_PUR", "BOY_SHOW_MD_BAN", "BOY_SHOW_MD_SER", "BOY_DRAFTPRT", "BOY_FORCE" })
             {
                 UserDefinedFields.AddAlphaRegular(bc, flag, flag, 1, "N", false, ref metadataChanges);
             }
@@ -74,6 +149,7 @@ namespace B1Print
                 UserDefinedFields.AddNumeric(bc, number, number, 6, ref metadataChanges);
             }
             UserDefinedFields.AddAlphaRegular(bc, "BOY_SHAREDIR", Translation.SharedFolder, 254, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(bc, "BOY_FORCEMAIL", "Force e-mail to", 254, ref metadataChanges);
 
             const string definition = Tables.ReportDefinition.Uid;
             UserDefinedFields.AddAlphaRegular(definition, "BOY_REMARKS", "Remarks", 254, ref metadataChanges);
@@ -83,9 +159,53 @@ namespace B1Print
             UserDefinedFields.AddAlphaRegular(Tables.ReportDefinition.Lines, "BOY_PVALUE", "Value", 254, ref metadataChanges);
             UserDefinedFields.AddAlphaRegular(Tables.ReportDefinition.Lines, "BOY_REMARKS", "Remarks", 254, ref metadataChanges);
 
-            UserDefinedFields.AddNumeric(Tables.ReportAction.Uid, "BOY_TYPE", "Action type", 6, ref metadataChanges);
+            const string action = Tables.ReportAction.Uid;
+            UserDefinedFields.AddNumeric(action, "BOY_TYPE", "Action type", 6, ref metadataChanges);
+            foreach (string number in new[] { "BOY_VIEWER", "BOY_EXPTYPE", "BOY_BODYFMT", "BOY_GROUPTYPE", "BOY_DELIVERY" })
+            {
+                UserDefinedFields.AddNumeric(action, number, number, 6, ref metadataChanges);
+            }
+            foreach (string flag in new[] { "BOY_MARKPRT", "BOY_PRTDLG", "BOY_OPEN", "BOY_IGNMISS", "BOY_GROUP" })
+            {
+                UserDefinedFields.AddAlphaRegular(action, flag, flag, 1, "N", false, ref metadataChanges);
+            }
+            foreach (string text in new[] { "BOY_PRINTER", "BOY_COPIES", "BOY_FILE", "BOY_SUBJECT", "BOY_ADDATT", "BOY_TO", "BOY_CC", "BOY_BCC", "BOY_SUBACTS", "BOY_USERS" })
+            {
+                UserDefinedFields.AddAlphaRegular(action, text, text, 254, ref metadataChanges);
+            }
+            UserDefinedFields.AddAlphaRegular(action, "BOY_DRAFT", "Outlook draft", 1, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(action, "BOY_SMTP", "SMTP server", 50, ref metadataChanges);
+            UserDefinedFields.AddText(action, "BOY_BODY", "Body", ref metadataChanges);
+            UserDefinedFields.AddText(action, "BOY_SQL", "SQL", ref metadataChanges);
+
             UserDefinedFields.AddAlphaRegular(Tables.ReportConfiguration.Uid, "BOY_TYPE", "Form type", 50, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(Tables.ReportConfiguration.Uid, "BOY_DEFAULT", "Default", 1, "N", false, ref metadataChanges);
             UserDefinedFields.AddAlphaRegular(Tables.ReportConfiguration.Lines, "BOY_REPDEF", "Report definition", 50, ref metadataChanges);
+            foreach (string button in new[] { "BOY_PRINT", "BOY_PREVIEW", "BOY_EMAIL", "BOY_PDF", "BOY_WORD", "BOY_EXCEL", "BOY_SMS", "BOY_FAX" })
+            {
+                UserDefinedFields.AddAlphaRegular(Tables.ReportConfiguration.Lines, button, button, 50, ref metadataChanges);
+            }
+
+            const string smtp = Tables.SmtpConfiguration;
+            foreach (string text in new[] { "BOY_SERVER", "BOY_DOMAIN", "BOY_USER", "BOY_PASSWORD", "BOY_FROM" })
+            {
+                UserDefinedFields.AddAlphaRegular(smtp, text, text, 254, ref metadataChanges);
+            }
+            UserDefinedFields.AddNumeric(smtp, "BOY_PORT", "Port", 6, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(smtp, "BOY_SSL", "SSL", 1, "N", false, ref metadataChanges);
+            UserDefinedFields.AddAlphaRegular(smtp, "BOY_AUTH", "Authentication", 1, "N", false, ref metadataChanges);
+
+            const string log = Tables.DeliveryLog;
+            UserDefinedFields.AddDate(log, "BOY_DATE", "Date", ref metadataChanges);
+            foreach (string number in new[] { "BOY_TIME", "BOY_USER", "BOY_ACTION" })
+            {
+                UserDefinedFields.AddNumeric(log, number, number, 6, ref metadataChanges);
+            }
+            foreach (string text in new[] { "BOY_OBJTYPE", "BOY_ENTRY", "BOY_DOCNUM", "BOY_CARDCODE" })
+            {
+                UserDefinedFields.AddAlphaRegular(log, text, text, 50, ref metadataChanges);
+            }
+            UserDefinedFields.AddAlphaRegular(log, "BOY_NOTES", "Notes", 254, ref metadataChanges);
         }
 
         /// <summary>

@@ -9,6 +9,16 @@ namespace B1Print
         public const string BaseConfiguration = "BOY_85_BASECONFIG";
 
         /// <summary>
+        /// The SMTP servers e-mail actions send through.
+        /// </summary>
+        public const string SmtpConfiguration = "BOY_85_SMTP";
+
+        /// <summary>
+        /// The delivery log: one row per action done.
+        /// </summary>
+        public const string DeliveryLog = "BOY_85_DEL_LOG";
+
+        /// <summary>
         /// The report definitions: a master data object (BOY_85_REPORTDEF) with the parameters as
         /// its lines.
         /// </summary>

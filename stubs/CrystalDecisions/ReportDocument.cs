@@ -111,6 +111,20 @@ namespace CrystalDecisions.CrystalReports.Engine
                 Render(string.Format(CultureInfo.InvariantCulture, "Printer: {0}, copies: {1}", _printOptions.PrinterName, nCopies)));
         }
 
+        /// <summary>
+        /// Closes the report; it keeps nothing open here.
+        /// </summary>
+        public void Close()
+        {
+        }
+
+        /// <summary>
+        /// Frees the report; it holds nothing here.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
         private string Render(string output)
         {
             var text = new StringBuilder();

@@ -1,29 +1,67 @@
 using System.Collections.Generic;
+using B1Print.Model;
 using SBO;
 using SBO.DI;
 
 namespace B1Print.Control
 {
     /// <summary>
-    /// The report configurations (@BOY_85_REP_CONF): which form types have reports. Read once and
-    /// cached; the cache is refreshed when definitions or configurations change.
+    /// The report configurations (@BOY_85_REP_CONF with its lines): per form type, the report
+    /// definitions and the action of each button. Read once and cached; the cache is refreshed
+    /// when definitions or configurations change.
     /// </summary>
     public static class ReportConfigurationController
     {
-        private static Dictionary<string, string> _configurations;
+        private static readonly string[] ButtonFields = { "U_BOY_PRINT", "U_BOY_PREVIEW", "U_BOY_EMAIL", "U_BOY_PDF", "U_BOY_WORD", "U_BOY_EXCEL", "U_BOY_SMS", "U_BOY_FAX" };
 
-        /// <summary>
-        /// The configurations' form types by configuration code.
-        /// </summary>
-        public static Dictionary<string, string> GetConfigurations()
+        private static ReportConfigurationCollection _configurations;
+
+        public static ReportConfigurationCollection GetConfigurations()
         {
             if (_configurations == null)
             {
-                var configurations = new Dictionary<string, string>();
-                var rs = new B1RecordsetCommand("SELECT \"Code\", \"U_BOY_TYPE\" FROM \"@" + Tables.ReportConfiguration.Uid + "\"", QueryParsingOptions.NoConversion).Execute();
+                Dictionary<string, CrystalReportDefinition> definitions = CrystalReportDefinitionController.GetCrystalReportDefinitions();
+                var actions = new Dictionary<string, ReportAction>();
+                var lines = new Dictionary<string, List<ReportConfigurationLine>>();
+                var rs = new B1RecordsetCommand("SELECT * FROM \"@" + Tables.ReportConfiguration.Lines + "\" ORDER BY \"Code\", \"LineId\"", QueryParsingOptions.NoConversion).Execute();
                 while (!rs.EoF)
                 {
-                    configurations.Add(rs.GetValueAsString("Code"), rs.GetValueAsString("U_BOY_TYPE"));
+                    string code = rs.GetValueAsString("Code");
+                    CrystalReportDefinition definition;
+                    definitions.TryGetValue(rs.GetValueAsString("U_BOY_REPDEF"), out definition);
+                    var buttonActions = new ReportAction[ButtonFields.Length];
+                    for (int i = 0; i < ButtonFields.Length; i++)
+                    {
+                        buttonActions[i] = GetAction(rs.GetValueAsString(ButtonFields[i]), actions);
+                    }
+
+                    if (!lines.ContainsKey(code))
+                        lines.Add(code, new List<ReportConfigurationLine>());
+                    lines[code].Add(new ReportConfigurationLine
+                    {
+                        CrystalReportDefinition = definition,
+                        PrintAction = buttonActions[0],
+                        PreviewAction = buttonActions[1],
+                        EmailAction = buttonActions[2],
+                        PdfAction = buttonActions[3],
+                        WordAction = buttonActions[4],
+                        ExcelAction = buttonActions[5],
+                        SmsAction = buttonActions[6],
+                        FaxAction = buttonActions[7]
+                    });
+                    rs.MoveNext();
+                }
+
+                var configurations = new ReportConfigurationCollection();
+                rs = new B1RecordsetCommand("SELECT \"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\" FROM \"@" + Tables.ReportConfiguration.Uid + "\" ORDER BY \"Code\"", QueryParsingOptions.NoConversion).Execute();
+                while (!rs.EoF)
+                {
+                    string code = rs.GetValueAsString("Code");
+                    string formType = rs.GetValueAsString("U_BOY_TYPE");
+                    List<ReportConfigurationLine> configurationLines;
+                    lines.TryGetValue(code, out configurationLines);
+                    configurations.Add(new ReportConfiguration(code, rs.GetValueAsInteger("DocEntry"), rs.GetValueAsString("Name"), new ReportConfigurationType(formType, false, formType),
+                        rs.GetValueAsString("U_BOY_DEFAULT") == "Y", configurationLines));
                     rs.MoveNext();
                 }
 
@@ -31,6 +69,23 @@ namespace B1Print.Control
             }
 
             return _configurations;
+        }
+
+        private static ReportAction GetAction(string code, Dictionary<string, ReportAction> actions)
+        {
+            if (string.IsNullOrEmpty(code))
+                return null;
+            if (!actions.ContainsKey(code))
+                actions.Add(code, ReportActionController.GetReportAction(code));
+            return actions[code];
+        }
+
+        /// <summary>
+        /// Whether a form type has a configuration.
+        /// </summary>
+        public static bool HasConfigurations(string formType)
+        {
+            return GetConfigurations().GetConfigurationsFromFormType(formType).Count > 0;
         }
 
         public static void RefreshCachedConfigurations()

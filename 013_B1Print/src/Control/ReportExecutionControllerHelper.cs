@@ -1,4 +1,5 @@
 using System.IO;
+using B1Print.Model;
 
 namespace B1Print.Control
 {
@@ -7,6 +8,14 @@ namespace B1Print.Control
     /// </summary>
     public static class ReportExecutionControllerHelper
     {
+        /// <summary>
+        /// The action a configuration line runs for a button (null: none).
+        /// </summary>
+        public static ReportAction GetActionToPerform(ReportEvent reportEvent, ReportConfigurationLine configurationLine)
+        {
+            return configurationLine.GetAction(reportEvent);
+        }
+
         /// <summary>
         /// A report path stored relative to the shared folder of the base configuration is made
         /// absolute; an absolute path or an empty one is returned as it is.

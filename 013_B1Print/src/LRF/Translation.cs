@@ -55,5 +55,25 @@ namespace B1Print.LRF
         public static string UpdatingParametersPleaseWait = "Updating parameters, please wait";
         public static string UseDeliveryLog = "Use delivery log";
         public static string UseExchange2013CompatiableOutlookSendMethod = "Use the Exchange 2013 compatible Outlook send method";
+
+        // Report runs
+        public static string CannotExecuteB1PrintAndDeliveryInAddOrUpdateMode = "Print and delivery cannot run while the document is being added or updated";
+        public static string GettingReportToUse = "Getting the report to use...";
+        public static string GenerationComplete = "Generation complete";
+        public static string DisplayingReport = "Displaying report...";
+        public static string PrintingReport = "Printing report...";
+        public static string SavingReport = "Saving report...";
+        public static string CreatingEmail = "Creating e-mail...";
+        public static string PreparingSQL = "Preparing SQL...";
+        public static string CreatingActivity = "Creating activity...";
+        public static string CreatingInternalMessage = "Creating internal message...";
+        public static string Emailing = "Sending e-mails...";
+        public static string DefaultPrinter = "Default printer";
+        public static string PrintedOnPrinterCopies = "Printed on {0}, {1} copies";
+        public static string NumberOfCopiesCouldNotBeDetermined = "The number of copies could not be determined from {0}";
+        public static string CreatedActivityWithNumber = "Created activity number {0}";
+        public static string ToSubjectAttachments = "To: {0}subject: {1}, attachments: {2}";
+        public static string ReportShownIn = "Report shown: {0}";
+        public static string YouCantCreateACreateActivityActionOnAnObjectThatDoesNotHaveABusinessPartnerAttached = "An activity can only be created for a record with a business partner";
     }
 }

@@ -31,6 +31,18 @@ namespace B1Print.Model
         public int AccountBalanceSortingMethod { get; set; }
         [B1Field("U_BOY_ABABD")]
         public int AccountBalanceAgeBy { get; set; }
+        /// <summary>
+        /// Documents may be printed in add or update mode when they are drafts.
+        /// </summary>
+        [B1Field("U_BOY_DRAFTPRT")]
+        public bool AllowDraftPrinting { get; set; }
+        /// <summary>
+        /// Every e-mail goes to ForceEmail instead of its recipients (for tests of a setup).
+        /// </summary>
+        [B1Field("U_BOY_FORCE")]
+        public bool ForceEmailEnabled { get; set; }
+        [B1Field("U_BOY_FORCEMAIL")]
+        public string ForceEmail { get; set; }
         [B1Field("U_BOY_SHAREDIR")]
         public string SharedFolder { get; set; }
         [B1Field("U_BOY_SHOW_AB_BP")]

@@ -13,6 +13,8 @@ namespace SBO.DataAccess.DI
             switch (option)
             {
                 case UserTableAddOption.AddWithGuidAsCodeAndName:
+                // The next id is a generated unique code, as on the HANA path.
+                case UserTableAddOption.UseNextId:
                     // The true argument is passed through as is; what it controls is defined by
                     // B1UserTable.
                     return SBO.DI.B1UserTable.AddRecordWithGuidAsCode(@object, true);

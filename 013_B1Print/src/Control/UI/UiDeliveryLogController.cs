@@ -68,9 +68,9 @@ namespace B1Print.Control.UI
         {
             var formtype = eventForm.TypeEx;
 
-            if (ID.FormType.IsSalesOrPurchaseDocument(formtype))
+            if (SBO.ID.FormType.IsSalesOrPurchaseDocument(formtype))
             {
-                var tableName = ID.Table.GetFromFormType(formtype);
+                var tableName = SBO.ID.Table.GetFromFormType(formtype);
                 
                 // A sales or purchase form without a mapped table stops the log entry instead of
                 // logging without a number.

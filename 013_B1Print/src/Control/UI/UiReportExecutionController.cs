@@ -13,7 +13,6 @@ using CrystalDecisions.Shared;
 using B1Print.Control.Functions;
 using B1Print.LRF;
 using B1Print.Model;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using SBO.Logging;

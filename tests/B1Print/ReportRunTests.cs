@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using SBO;
+using SBO.DataAccess;
+using Xunit;
+
+namespace Tests.B1Print
+{
+    /// <summary>
+    /// A report run from a client form (the partner form's Print) with the action its
+    /// configuration gives the button, behind the licence gate, with its delivery-log row.
+    /// </summary>
+    public class ReportRunTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "b1print-" + Guid.NewGuid().ToString("N"));
+        private readonly string _report;
+
+        public ReportRunTests()
+        {
+            ReportDefinitionTests.Run("quit");
+            Directory.CreateDirectory(_folder);
+            _report = Path.Combine(_folder, "partner.rpt");
+            File.WriteAllLines(_report, new[] { "CardCode;StringParameter" });
+            Sql("INSERT INTO \"@BOY_85_BASECONFIG\" (\"Code\", \"Name\", \"U_BOY_USE_DEL_LOG\") VALUES ('Setup', 'Setup', 'Y')");
+            Sql("INSERT INTO \"@BOY_85_REP_DEF\" (\"Code\", \"Name\", \"U_BOY_FILE\", \"U_BOY_SOURCE\") VALUES ('CR-1', 'Partner', '" + _report + "', 0)");
+            Sql("INSERT INTO \"@BOY_85_REP_DEF_L\" (\"Code\", \"LineId\", \"U_BOY_PNAME\", \"U_BOY_PVALUE\") VALUES ('CR-1', 1, 'CardCode', 'DocKey@')");
+            Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('1', 1, 'Partners', '134', 'Y')");
+        }
+
+        public void Dispose()
+        {
+            Sql("DELETE FROM \"@BOY_85_REP_CONF_L\"; DELETE FROM \"@BOY_85_REP_CONF\"; DELETE FROM \"@BOY_85_REP_ACT\"; DELETE FROM \"@BOY_85_SMTP\"; DELETE FROM \"@BOY_85_DEL_LOG\"; " +
+                "DELETE FROM \"@BOY_85_REP_DEF_L\"; DELETE FROM \"@BOY_85_REP_DEF\"; DELETE FROM \"@BOY_85_BASECONFIG\"");
+            Directory.Delete(_folder, true);
+        }
+
+        private static void Sql(string sql)
+        {
+            DataLayer.ExecuteCommand(sql, QueryParsingOptions.NoConversion);
+        }
+
+        private static string Value(string sql)
+        {
+            return DataLayer.GetValueAsString(sql, QueryParsingOptions.NoConversion);
+        }
+
+        /// <summary>
+        /// Gives the Print button of the partner configuration the action (columns and values of
+        /// @BOY_85_REP_ACT) and prints partner C20000. Paths are stored as the client writes them.
+        /// </summary>
+        private static string Print(string columns, string values)
+        {
+            Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", " + columns + ") VALUES ('A1', 'Action', " + values + ")");
+            Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('1', 1, 'CR-1', 'A1')");
+            global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
+            return ReportDefinitionTests.Run("open 134 C20000", "menu 520", "quit");
+        }
+
+        [Fact]
+        public void Print_prints_the_report_with_its_parameters_and_logs_it()
+        {
+            Environment.SetEnvironmentVariable("CRYSTAL_PRINTER_FOLDER", _folder);
+            var output = Print("\"U_BOY_TYPE\", \"U_BOY_COPIES\"", "2, '2'");
+            var printed = File.ReadAllText(Path.Combine(_folder, "print.txt"));
+            Assert.True(printed.Contains("copies: 2") && printed.Contains("CardCode: C20000"), output + printed);
+            Assert.True(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_CARDCODE\" = 'C20000' AND \"U_BOY_ACTION\" = 2").Contains("2 copies"), output);
+        }
+
+        [Fact]
+        public void Save_exports_the_report_to_the_named_file_and_show_renders_it()
+        {
+            var output = Print("\"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\"", "3, 1, '" + _folder.Replace('/', '\\') + "\\partner_DocKey@'");
+            string file = Path.Combine(_folder, "partner_C20000.pdf");
+            Assert.True(File.Exists(file) && File.ReadAllText(file).Contains("CardCode: C20000"), output);
+            Assert.True(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 3").EndsWith("partner_C20000.pdf"), output);
+
+            Sql("DELETE FROM \"@BOY_85_REP_CONF_L\"; DELETE FROM \"@BOY_85_REP_ACT\"");
+            output = Print("\"U_BOY_TYPE\"", "1");
+            Assert.True(output.Contains("Report shown:"), output);
+        }
+
+        [Fact]
+        public void Email_sends_the_exported_report_through_smtp_and_logs_it()
+        {
+            var listener = new TcpListener(IPAddress.Parse(ReportRunTestsSetting("SMTP_HOST", "127.0.0.1")), 0);
+            listener.Start();
+            var received = new StringBuilder();
+            var sink = new Thread(() => Receive(listener, received));
+            sink.Start();
+            Sql("INSERT INTO \"@BOY_85_SMTP\" (\"Code\", \"Name\", \"U_BOY_SERVER\", \"U_BOY_PORT\", \"U_BOY_FROM\") VALUES ('S1', 'Sink', '" + ReportRunTestsSetting("SMTP_HOST", "127.0.0.1") + "', " +
+                ((IPEndPoint)listener.LocalEndpoint).Port + ", 'print@company.example')");
+
+            var output = Print("\"U_BOY_TYPE\", \"U_BOY_DELIVERY\", \"U_BOY_SMTP\", \"U_BOY_SUBJECT\", \"U_BOY_BODY\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\"",
+                "4, 1, 'S1', 'Statement $[OCRD.CardName]', 'Dear customer', 1, 'statement_DocKey@'");
+            sink.Join(10000);
+            listener.Stop();
+
+            string mail = received.ToString();
+            Assert.True(mail.Contains("RCPT TO:<norm@customer.example>") && mail.Contains("Statement Norm Thompson") && mail.Contains("statement_C20000.pdf"), output + mail);
+            Assert.True(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 4").Contains("norm@customer.example"), output);
+        }
+
+        private static string ReportRunTestsSetting(string name, string fallback)
+        {
+            return Environment.GetEnvironmentVariable(name) ?? fallback;
+        }
+
+        /// <summary>
+        /// A one-message SMTP sink: it answers each command and keeps what it got.
+        /// </summary>
+        private static void Receive(TcpListener listener, StringBuilder received)
+        {
+            try
+            {
+                using (var client = listener.AcceptTcpClient())
+                using (var stream = client.GetStream())
+                using (var reader = new StreamReader(stream, Encoding.ASCII))
+                using (var writer = new StreamWriter(stream, Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
+                {
+                    writer.WriteLine("220 sink");
+                    bool data = false;
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        received.AppendLine(line);
+                        if (data)
+                        {
+                            if (line == ".")
+                            {
+                                data = false;
+                                writer.WriteLine("250 queued");
+                            }
+                            continue;
+                        }
+
+                        string command = line.ToUpperInvariant();
+                        if (command.StartsWith("DATA"))
+                        {
+                            data = true;
+                            writer.WriteLine("354 go on");
+                        }
+                        else if (command.StartsWith("QUIT"))
+                        {
+                            writer.WriteLine("221 bye");
+                            return;
+                        }
+                        else
+                        {
+                            writer.WriteLine("250 ok");
+                        }
+                    }
+                }
+            }
+            catch (SocketException)
+            {
+            }
+        }
+    }
+}
