@@ -161,7 +161,7 @@ namespace B1MailChimp.Api
                 throw new ArgumentException();
 
             // Build the URL
-            var url = $"https://{prefix}.api.mailchimp.com/3.0/";
+            var url = ServiceAddress.BaseUrl("https://", prefix) + "/3.0/";
 
             return url;
         }

@@ -123,7 +123,7 @@ namespace B1MailChimp.Control
                 throw new ArgumentException();
 
             string url = secure ? "https://" : "http://";
-            return string.Format("{0}{1}{2}", url, dataCenter, ".api.mailchimp.com/1.3/");
+            return Api.ServiceAddress.BaseUrl(url, dataCenter) + "/1.3/";
         }
     }
 }

@@ -91,11 +91,11 @@ namespace B1MailChimp.Control
         {
             List<SapContact> entires = new List<SapContact>();
             StringBuilder sqlBuilder = new StringBuilder();
-            var options = QueryParsingOptions.AutoDetect;
+            var options = QueryParsingOptions.Default;
             
             if (Addon.IsHanaConnection)
             {
-                options = QueryParsingOptions.FormatQuery;
+                options = QueryParsingOptions.NoConversion;
                 sqlBuilder.AppendFormat("SELECT ");
                 sqlBuilder.AppendFormat("DISTINCT ");
                 sqlBuilder.AppendFormat("T1.\"CardName\", ");

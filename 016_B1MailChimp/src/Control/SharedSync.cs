@@ -6,7 +6,6 @@ using B1MailChimp.Api;
 using B1MailChimp.Api.Model;
 using B1MailChimp.LRF;
 using SBO.DataAccess;
-using SBO.Functions;
 
 using Elderix.Utilities;
 

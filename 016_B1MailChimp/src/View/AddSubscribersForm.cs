@@ -699,7 +699,7 @@ namespace B1MailChimp.View
                 #region EditText
 
                 var omniWindow = form.EditTexts.Add(EditText.DummyItemToFocus, "Dummy");
-                var advancedWhere = form.EditTexts.AddTextArea(EditText.AdvancedWhereCondition, Translation.SQLWhere, uid: EditText.AdvancedWhereCondition, width: 483, height: 49, enabled: true);
+                var advancedWhere = form.EditTexts.AddTextArea(EditText.AdvancedWhereCondition, Translation.SQLWhere, bindingDataSource: EditText.AdvancedWhereCondition, width: 483, height: 49, enabled: true);
                 advancedWhere.AffectsFormMode = false;
                 omniWindow.Move(-1000, -1000);
                 omniWindow.AffectsFormMode = false;
@@ -740,7 +740,7 @@ namespace B1MailChimp.View
                 // Simple Filter
                 var groupCodesComboBox = form.ComboBoxes.Add(ComboBox.BpGroup, true);
                 groupCodesComboBox.AffectsFormMode = false;
-                var comboEntries = new ValidValues
+                var comboEntries = new SBO.UI.Collections.ValidValues
                 {
                     { FilterAll, Translation.All}, 
                     { FilterLead, Translation.Lead},  

@@ -107,7 +107,7 @@ namespace B1MailChimp.View
                 // item.
                 case "":
                 case ComboButton.Items.Properties:
-                    if (pVal.IsFormModeOK || pVal.IsFormModeView)
+                    if (pVal.IsFormModeOK || pVal.FormMode == SAPbouiCOM.BoFormMode.fm_VIEW_MODE)
                     {
                         ShowProperties(eventForm);
                     }

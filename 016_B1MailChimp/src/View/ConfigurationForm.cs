@@ -6,10 +6,8 @@ using SBO.AddonLogic;
 using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
-using SBO.UI.CustomControl;
 using Shared.Control;
 using Shared.Model;
-using Shared.Utilities;
 
 namespace B1MailChimp.View
 {
@@ -238,7 +236,7 @@ namespace B1MailChimp.View
                 ServerPath,
                 1,
                 0,
-                RecuringTypeEnum.Day,
+                RecuringTypeEnum.Daily,
                 EndTypeEnum.NoEndDate,
                 false,
                 false,
@@ -339,7 +337,7 @@ namespace B1MailChimp.View
             {
                 const int WidthInPixels = 408;
                 eventForm = new B1Form(Translation.MailChimpConfiguration, FormType,
-                    SAPbouiCOM.BoFormBorderStyle.fbs_Fixed, WidthInPixels, heightInPixels: 235, visible: true);
+                    SAPbouiCOM.BoFormBorderStyle.fbs_Fixed, WidthInPixels, height: 235, visible: true);
 
                 eventForm.DBDatasources.Add("@BOY_18_CONFIG");
                 
@@ -360,6 +358,8 @@ namespace B1MailChimp.View
                     300);
                 B1CheckBox secureCheckBox = eventForm.CheckBoxes.Add(CheckBox.SecureConnection, Translation.SecureConnection, "@BOY_18_CONFIG",
                 "U_BOY_18_SECURE", 260);
+                eventForm.Buttons.AddOk();
+                eventForm.Buttons.AddCancel();
                 B1Button synButton = eventForm.Buttons.AddBottomRight(Button.ClearCache, Translation.ClearCache);
 
                 B1Button syncButton = eventForm.Buttons.Add(Button.Sync, Translation.Sync, 188);
@@ -388,13 +388,13 @@ namespace B1MailChimp.View
                 netKeyEditText.PlaceRightTo(netKeyStaticText);
                 secureCheckBox.PlaceBelow(netKeyStaticText);
 
-                synButton.PlaceRightTo("2", leftFromPrev: 5);
+                synButton.PlaceRightTo("2", 5);
 
                 serverSetupStaticText.PlaceBelow(secureCheckBox);
                 serverRectangle.PlaceBelow(serverSetupStaticText);
 
-                serverCheckBox.PlaceBelow(serverSetupStaticText, topFromPrev: 10);
-                serverCheckBox.Move(left: 5);
+                serverCheckBox.PlaceBelow(serverSetupStaticText, 10);
+                serverCheckBox.Move(5, serverCheckBox.Top);
 
                 successEmailStaticText.PlaceBelow(serverCheckBox);
                 // Lays out the two email labels and fields in two columns.
@@ -404,8 +404,8 @@ namespace B1MailChimp.View
                 timeSeperatorStaticText.PlaceRightTo(hourEditText, 2);
                 minEditText.PlaceRightTo(timeSeperatorStaticText, 5);
 
-                syncButton.PlaceBelow(serverRectangle, topFromPrev: 10);
-                mapButton.PlaceRightTo(syncButton, leftFromPrev: 5);
+                syncButton.PlaceBelow(serverRectangle, 10);
+                mapButton.PlaceRightTo(syncButton, 5);
 
                 eventForm.Buttons.AddHelpButtonToPane(0, EditText.ApiKey);
                 eventForm.AddSupportForHebrewLanguage();
