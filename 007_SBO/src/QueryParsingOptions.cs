@@ -11,6 +11,11 @@ namespace SBO
         NoConversion,
         ApplyNoParsing = NoConversion,
         Named,
-        FullOptimization
+        FullOptimization,
+        None = NoConversion,
+        FrameworkStandard = Default,
+        ReplaceParameters = Default,
+        ParseQuery = Default,
+        ConvertIsNullToIFNull = Default
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace SAPbobsCOM
 {
-    public interface IBusinessPartners
+    public partial interface IBusinessPartners
     {
         string CardCode { get; }
     }
@@ -57,7 +57,7 @@ namespace SAPbobsCOM
         public void Add() => Lines.Add();
     }
 
-    public class BusinessPartners : IBusinessPartners
+    public partial class BusinessPartners : IBusinessPartners
     {
         private static readonly Dictionary<BoCardTypes, string> CardTypes = new Dictionary<BoCardTypes, string> { { BoCardTypes.cCustomer, "C" }, { BoCardTypes.cSupplier, "S" }, { BoCardTypes.cLid, "L" } };
         private readonly Company _company;
@@ -122,6 +122,7 @@ namespace SAPbobsCOM
             _row = row;
             Addresses.Lines.Load(_company.Rows("SELECT \"Address\", \"StreetNo\" FROM \"CRD1\" WHERE \"CardCode\" = @p0 AND \"AdresType\" = 'B' ORDER BY \"LineNum\"", cardCode)
                 .Select(r => new BPAddresses.Line { AddressName = Convert.ToString(r["Address"]), StreetNo = Convert.ToString(r["StreetNo"]) }));
+            LoadLines(cardCode);
             return true;
         }
 

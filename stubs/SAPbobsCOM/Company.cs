@@ -115,7 +115,7 @@ namespace SAPbobsCOM
 
         public void StartTransaction()
         {
-            if (InTransaction) throw Error(-5002, "A transaction is already open");
+            if (InTransaction) throw Error(RefusedInTransaction, "A transaction is already open");
             Exec("START TRANSACTION");
             InTransaction = true;
         }
@@ -142,6 +142,11 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oUsers: return new Users(this);
                 case BoObjectTypes.oUserPermissionTree: return new UserPermissionTree(this);
                 case BoObjectTypes.oOrders: return new Documents(this, objectType);
+                case BoObjectTypes.oChartOfAccounts: return new ChartOfAccounts(this);
+                case BoObjectTypes.oIncomingPayments:
+                case BoObjectTypes.oVendorPayments: return new Payments(this, objectType);
+                case BoObjectTypes.oProductionOrders: return new ProductionOrders(this);
+                case BoObjectTypes.oServiceCalls: return new ServiceCalls(this);
                 default: throw new NotSupportedException("DI stand-in: business object " + objectType + " is not available");
             }
         }
@@ -156,11 +161,19 @@ namespace SAPbobsCOM
             _errMsg = string.Empty;
         }
 
-        /// <summary>Records a failed DI call and returns its (non-zero) result code.</summary>
+        /// <summary>
+        /// Records a failed DI call and returns its (non-zero) result code. A failure inside a
+        /// transaction ends it with a rollback, as the DI API does.
+        /// </summary>
         internal int Fail(int code, string message)
         {
             _errCode = code;
             _errMsg = message;
+            if (InTransaction && code != RefusedInTransaction)
+            {
+                InTransaction = false;
+                Exec("ROLLBACK");
+            }
             return code;
         }
 
@@ -182,10 +195,12 @@ namespace SAPbobsCOM
             _newObjectType = type;
         }
 
+        private const int RefusedInTransaction = -5003;
+
         /// <summary>Metadata changes (DDL) are refused inside a transaction, as they would commit it.</summary>
         internal int RefuseInTransaction()
         {
-            return InTransaction ? Fail(-5003, "Metadata cannot be changed while a transaction is open") : 0;
+            return InTransaction ? Fail(RefusedInTransaction, "Metadata cannot be changed while a transaction is open") : 0;
         }
 
         internal MySqlCommand Command(string sql, object[] args)

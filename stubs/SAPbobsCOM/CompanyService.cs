@@ -11,7 +11,7 @@ namespace SAPbobsCOM
         GeneralService GetGeneralService(string udoCode);
     }
 
-    public class CompanyService : ICompanyService
+    public partial class CompanyService : ICompanyService
     {
         private readonly Company _company;
 

@@ -28,8 +28,8 @@ namespace SAPbobsCOM
     /// <summary>Business object types; the numbers are the object type codes the add-on uses.</summary>
     public enum BoObjectTypes
     {
-        oBusinessPartners = 2, oItems = 4, oUsers = 12, oCreditNotes = 14, oOrders = 17, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
-        oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60, oJournalEntries = 30, oProductionOrders = 202,
+        oChartOfAccounts = 1, oBusinessPartners = 2, oItems = 4, oUsers = 12, oCreditNotes = 14, oOrders = 17, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
+        oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60, oJournalEntries = 30, oProductionOrders = 202, oServiceCalls = 191,
         oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238,
         BoRecordset = 300, BoBridge = 301
     }
@@ -39,6 +39,22 @@ namespace SAPbobsCOM
     public enum BoActivities { cn_Call = 0, cn_Meeting = 1, cn_Task = 2, cn_Note = 3, cn_Campaign = 4, cn_Other = 5 }
 
     public enum BoProductionOrderStatusEnum { boposPlanned = 0, boposReleased = 1, boposClosed = 2, boposCancelled = 3 }
+
+    /// <summary>OACT.ActType holds these letters.</summary>
+    public enum BoAccountTypes { at_Revenues = 'I', at_Expenses = 'E', at_Other = 'N' }
+
+    /// <summary>CRD3.AcctType holds these numbers.</summary>
+    public enum BoBpAccountTypes
+    {
+        botaNone = 0, botaDownPaymentTemporaryAccount = 1, botaAssets = 2, botaUnpaidBillsOfExchange = 3, botaBillOfExchangeOnClearanceAccountForVendors = 4,
+        botaBillOfExchangePayables = 5, botaBillOfExchangeReceivables = 6, botaDiscountBillOfExchangeDebts = 7, botaBillOfExchangeOnCollection = 8,
+        botaBillOfExchangePresentation = 9, botaDomesticVatControl = 10, botaDoubtfulDebts = 11, botaForeignVatControl = 12
+    }
+
+    /// <summary>OCLG.Priority holds these numbers.</summary>
+    public enum BoMsgPriorities { pr_Low = 0, pr_Normal = 1, pr_High = 2 }
+
+    public enum BoDurations { du_Minuts = 0, du_Hours = 1, du_Days = 2, du_Weeks = 3, du_Months = 4 }
 
     public enum BoSvcCallPriorities { scp_Low = 0, scp_Medium = 1, scp_High = 2 }
 

@@ -327,3 +327,28 @@ ALTER TABLE "OADM" ADD "DfltCustPT" INT DEFAULT -1, ADD "DfltVendPT" INT DEFAULT
 INSERT INTO "NNM1" ("ObjectCode", "Series", "SeriesName", "InitialNum", "NextNumber", "Locked", "DocSubType", "BeginStr")
   VALUES ('2', 10, 'Cust', 1, 20001, 'N', 'C', 'C'), ('2', 11, 'Supp', 1, 70001, 'N', 'S', 'S');
 INSERT INTO "ONNM" VALUES ('2', 'C', 10), ('2', 'S', 11);
+-- Master data manager (part 017): what the partner, G/L account, payment, activity, production
+-- order and service call updates write (control accounts CRD3, payment methods CRD2, Intrastat).
+ALTER TABLE "OCRD" ADD "ChannlBP" NVARCHAR(15), ADD "DfTcnician" INT, ADD "Indicator" NVARCHAR(2), ADD "DunTerm" NVARCHAR(25), ADD "Priority" INT,
+  ADD "PartDelivr" CHAR(1) DEFAULT 'Y', ADD "BackOrder" CHAR(1) DEFAULT 'Y', ADD "SinglePaym" CHAR(1) DEFAULT 'N', ADD "CollecAuth" CHAR(1) DEFAULT 'N',
+  ADD "PymCode" NVARCHAR(15), ADD "BlockDunn" CHAR(1) DEFAULT 'N', ADD "DpmClear" NVARCHAR(15), ADD "IntrRelvnt" CHAR(1) DEFAULT 'N', ADD "NatOfTrans" INT,
+  ADD "StatProc" INT, ADD "Incoterms" INT, ADD "TransMode" INT, ADD "PortOfEnt" INT, ADD "CustProc" INT, ADD "DomFrnId" INT;
+CREATE TABLE "CRD2" ("CardCode" NVARCHAR(15) NOT NULL, "LineNum" INT NOT NULL, "PymCode" NVARCHAR(15), PRIMARY KEY ("CardCode", "LineNum"));
+CREATE TABLE "CRD3" ("CardCode" NVARCHAR(15) NOT NULL, "LineNum" INT NOT NULL, "AcctType" INT, "AcctCode" NVARCHAR(15), PRIMARY KEY ("CardCode", "LineNum"));
+ALTER TABLE "OACT" ADD "Project" NVARCHAR(20), ADD "PrjRelvnt" CHAR(1) DEFAULT 'N', ADD "DimRelvnt" CHAR(1) DEFAULT 'N', ADD "OcrCode" NVARCHAR(8),
+  ADD "OcrCode2" NVARCHAR(8), ADD "OcrCode3" NVARCHAR(8), ADD "OcrCode4" NVARCHAR(8), ADD "OcrCode5" NVARCHAR(8), ADD "Category" INT;
+ALTER TABLE "ORCT" ADD "CounterRef" NVARCHAR(8), ADD "CancelDate" DATETIME;
+ALTER TABLE "OVPM" ADD "CounterRef" NVARCHAR(8), ADD "CancelDate" DATETIME;
+ALTER TABLE "OCLG" ADD "Location" INT, ADD "Reminder" CHAR(1) DEFAULT 'N', ADD "RemQty" DECIMAL(19,6), ADD "RemType" CHAR(1) DEFAULT 'M',
+  ADD "inactive" CHAR(1) DEFAULT 'N', ADD "personal" CHAR(1) DEFAULT 'N';
+ALTER TABLE "OWOR" ADD "CardCode" NVARCHAR(15), ADD "OcrCode" NVARCHAR(8), ADD "OcrCode2" NVARCHAR(8), ADD "OcrCode3" NVARCHAR(8),
+  ADD "OcrCode4" NVARCHAR(8), ADD "OcrCode5" NVARCHAR(8);
+ALTER TABLE "OSCL" ADD "queue" NVARCHAR(20);
+ALTER TABLE "OCLS" ADD "Type" INT;
+CREATE TABLE "OSCS" ("statusID" INT NOT NULL PRIMARY KEY, "Name" NVARCHAR(30));
+CREATE TABLE "OSCO" ("originID" INT NOT NULL PRIMARY KEY, "Name" NVARCHAR(30));
+CREATE TABLE "OSCT" ("callTypeID" INT NOT NULL PRIMARY KEY, "Name" NVARCHAR(30));
+CREATE TABLE "OSCP" ("prblmTypID" INT NOT NULL PRIMARY KEY, "Name" NVARCHAR(30));
+CREATE TABLE "OQUE" ("queueID" NVARCHAR(20) NOT NULL PRIMARY KEY, "descript" NVARCHAR(50));
+CREATE TABLE "OACG" ("AbsId" INT NOT NULL PRIMARY KEY, "Name" NVARCHAR(100), "Source" NVARCHAR(1));
+INSERT INTO "OSCS" VALUES (-3, 'Open'), (-2, 'Pending'), (-1, 'Closed');

@@ -460,6 +460,7 @@ namespace SAPbouiCOM
 
         public ValidValues ValidValues { get; } = new ValidValues();
         public BoComboDisplayType DisplayType { get; set; } = BoComboDisplayType.cdt_Value;
+        public BoExpandType ExpandType { get; set; } = BoExpandType.et_ValueOnly;
     }
 
     public class CheckBoxColumn : GridColumn

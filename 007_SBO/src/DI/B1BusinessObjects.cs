@@ -50,6 +50,18 @@ namespace SBO.DI
 
         public static class Payments
         {
+            public static class IncomingPayments
+            {
+                /// <summary>The incoming payment with this key, or null when there is none.</summary>
+                public static SAPbobsCOM.Payments GetByKey(int docEntry) => Load((SAPbobsCOM.Payments)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oIncomingPayments), docEntry);
+            }
+
+            public static class VendorPayments
+            {
+                /// <summary>The outgoing payment with this key, or null when there is none.</summary>
+                public static SAPbobsCOM.Payments GetByKey(int docEntry) => Load((SAPbobsCOM.Payments)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oVendorPayments), docEntry);
+            }
+
             /// <summary>
             /// The internal key of the incoming or outgoing payment with this number, 0 when there is none.
             /// </summary>
@@ -67,12 +79,32 @@ namespace SBO.DI
             }
         }
 
+        public static class ChartOfAccounts
+        {
+            /// <summary>The G/L account with this code, or null when there is none.</summary>
+            public static SAPbobsCOM.ChartOfAccounts GetByKey(string code) => Load((SAPbobsCOM.ChartOfAccounts)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oChartOfAccounts), code);
+        }
+
+        public static class ServiceCalls
+        {
+            /// <summary>The service call with this key, or null when there is none.</summary>
+            public static SAPbobsCOM.ServiceCalls GetByKey(int callId) => Load((SAPbobsCOM.ServiceCalls)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oServiceCalls), callId);
+        }
+
         public static class ProductionOrders
         {
+            /// <summary>The production order with this key, or null when there is none.</summary>
+            public static SAPbobsCOM.ProductionOrders GetByKey(int docEntry) => Load((SAPbobsCOM.ProductionOrders)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oProductionOrders), docEntry);
+
             public static int GetDocEntryFromDocNum(int docNumber)
             {
                 return GetKey("DocEntry", "DocNum", BoObjectTypes.oProductionOrders, docNumber.ToString(CultureInfo.InvariantCulture));
             }
+        }
+
+        private static T Load<T>(T businessObject, object key) where T : RowObject
+        {
+            return businessObject.GetByKey(key) ? businessObject : null;
         }
 
         private static int GetKey(string keyField, string numberField, BoObjectTypes objectType, string number)

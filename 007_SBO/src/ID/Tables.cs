@@ -87,6 +87,17 @@ namespace SBO.ID
     public static class FormType
     {
         /// <summary>
+        /// Form types of the inventory screens.
+        /// </summary>
+        public static class Inventory
+        {
+            public static class InventoryTransactions
+            {
+                public const string StockReevaluation = "70001";
+            }
+        }
+
+        /// <summary>
         /// Whether the form type is a sales or purchase document (quotation to credit memo).
         /// </summary>
         public static bool IsSalesOrPurchaseDocument(string formType)

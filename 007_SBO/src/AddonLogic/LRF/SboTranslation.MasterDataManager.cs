@@ -6,6 +6,16 @@ namespace SBO.AddonLogic.LRF
     public static partial class SboTranslation
     {
         public static string Advanced = "Advanced";
+        public static string Cancelled = "Cancelled";
+        public static string Closed = "Closed";
+        public static string Days = "Days";
+        public static string High = "High";
+        public static string Hours = "Hours";
+        public static string Low = "Low";
+        public static string Medium = "Medium";
+        public static string Minutes = "Minutes";
+        public static string Months = "Months";
+        public static string Weeks = "Weeks";
         public static string BpName = "BP name";
         public static string Document = "Document";
         public static string General = "General";

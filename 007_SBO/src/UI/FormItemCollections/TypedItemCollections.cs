@@ -413,10 +413,10 @@ namespace SBO.UI.FormItemCollections
 
         /// <summary>
         /// A row of grouped folders "prefix_key" (key: the pane, value: the caption) at left and
-        /// top, with a frame of width and height below them around the panes.
+        /// top, with a frame of width and height below them around the panes; returns the frame.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public List<B1Folder> AddRangeEx(string prefix, IDictionary<int, string> folders, int width, int height, int left, int top)
+        public B1Rectangle AddRangeEx(string prefix, IDictionary<int, string> folders, int width, int height, int left, int top)
         {
             var added = new List<B1Folder>();
             foreach (var entry in folders)
@@ -431,7 +431,7 @@ namespace SBO.UI.FormItemCollections
             }
             var frame = Form.Rectangles.Add(prefix + "_R", width, height);
             frame.Move(left, top + FolderHeight);
-            return added;
+            return frame;
         }
     }
 

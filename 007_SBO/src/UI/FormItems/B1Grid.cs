@@ -163,6 +163,7 @@ namespace SBO.UI.FormItems
 
         public SAPbouiCOM.ValidValues ValidValues { get { return Inner.ValidValues; } }
         public BoComboDisplayType DisplayType { get { return Inner.DisplayType; } set { Inner.DisplayType = value; } }
+        public BoExpandType ExpandType { get { return Inner.ExpandType; } set { Inner.ExpandType = value; } }
 
         /// <summary>
         /// Replaces the valid values; with displayDescription the cells show descriptions.

@@ -13,6 +13,18 @@ namespace SBO.UI.FormItems
         }
 
         /// <summary>
+        /// Lays items out in a grid inside the rectangle, starting at its top left corner (see
+        /// B1Form.PlaceItems).
+        /// </summary>
+        public void PlaceItems(int columns, bool linkToFirstInRow, params B1Item[] items)
+        {
+            if (items.Length == 0)
+                return;
+            items[0].Move(Left + 5, Top + 5);
+            InnerB1Form.PlaceItems(columns, linkToFirstInRow, items);
+        }
+
+        /// <summary>
         /// Frames the items: the rectangle encloses them with a margin on every side.
         /// </summary>
         public void Surround(int margin, params B1Item[] items)

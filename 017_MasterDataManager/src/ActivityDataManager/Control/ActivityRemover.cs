@@ -56,7 +56,7 @@ namespace MasterDataManager.ActivityDataManager.Control
                 }
                 // Progress runs from 1 to PrimaryKeys.Count, for example 3 of 10 after the third
                 // key.
-                OnNotifyProgress(new SBO.ProgressEventArgs(progress, PrimaryKeys.Count, SBO.ProgressEventArgsType.CreatingObjects, null));
+                OnNotifyProgress(new SBO.ProgressEventArgs(progress, PrimaryKeys.Count, SBO.ProgressEventArgsType.Remove, null));
                 progress++;
             }
 

@@ -76,7 +76,7 @@ namespace MasterDataManager.ActivityDataManager.Control
                     // The primary key text is passed as the record identifier, formatted
                     // invariantly so it never varies with culture.
                     SetterAdvanced.Write(new SettingsAdvanced(_advancedProperties), sapObject, primaryKey.ToString(CultureInfo.InvariantCulture));
-                    SetterUdf.Write(new ManagerSettingsUdf(_udfs), sapObject, sapObject.UserFields, primaryKey.ToString(CultureInfo.InvariantCulture));
+                    SetterUdf.Write(new ManagerSettingsUdf(_udfs), sapObject, sapObject.UserFields.Fields, primaryKey.ToString(CultureInfo.InvariantCulture));
                     
                     // Header, general, advanced and user field changes are all set on the loaded
                     // object first and sent in this single update.
@@ -96,7 +96,7 @@ namespace MasterDataManager.ActivityDataManager.Control
                 }
                 // Progress is reported for failed records too, so the count always reaches
                 // PrimaryKeys.Count.
-                OnNotifyProgress(new ProgressEventArgs(lineCount, PrimaryKeys.Count, ProgressEventArgsType.UpdatingListOfPrimaryKeys, null));
+                OnNotifyProgress(new ProgressEventArgs(lineCount, PrimaryKeys.Count, ProgressEventArgsType.Update, null));
                 lineCount++;
             }
             if (UseTransactions)

@@ -62,6 +62,7 @@ namespace MasterDataManager.ActivityDataManager.View
             _footerUserControl = new FooterUserControl(this, Execute, ResetAllSettings);
 
             B1UserControls.Add(_resultUserControl);
+            B1UserControls.Add(_generalTabUserControl);
             B1UserControls.Add(_udfTabUserControl);
             B1UserControls.Add(_advancedTabUserControl);
             B1UserControls.Add(_headerTabUserControl);
@@ -242,8 +243,8 @@ namespace MasterDataManager.ActivityDataManager.View
             if (LoadedFromXml())
                 return;
 
-            _headerUserControl.Design(new B1UserControlPlacement(leftPos: 5, topPos: 5));
-            _resultUserControl.Design(new B1UserControlPlacement(leftPos: 5, topPos: 40));
+            _headerUserControl.Design(new B1UserControlPlacement(Left: 5, Top: 5));
+            _resultUserControl.Design(new B1UserControlPlacement(Left: 5, Top: 40));
 
             var panelevel = new Dictionary<int, string>{
                 { Panelevel.Header ,MasterDataManager.LRF.Translation.Header},
@@ -256,11 +257,11 @@ namespace MasterDataManager.ActivityDataManager.View
             // finds the Header folder.
             Folders.AddRangeEx(Folder.Prefix, panelevel, 535, 400, 470, 47);
 
-            _udfTabUserControl.Design(new B1UserControlPlacement(topPos: 75, leftPos: 480, panelevel: Panelevel.Udf, height: 360, width: 510));
-            _advancedTabUserControl.Design(new B1UserControlPlacement(topPos: 75, leftPos: 480, panelevel: Panelevel.Advanced, height: 360, width: 510));
-            _headerTabUserControl.Design(new B1UserControlPlacement(topPos: 75, leftPos: 480, panelevel: Panelevel.Header));
-            _generalTabUserControl.Design(new B1UserControlPlacement(topPos: 75, leftPos: 480, panelevel: Panelevel.General));
-            _footerUserControl.Design();
+            _udfTabUserControl.Design(new B1UserControlPlacement(Top: 75, Left: 480, Panelevel: Panelevel.Udf, Height: 360, Width: 510));
+            _advancedTabUserControl.Design(new B1UserControlPlacement(Top: 75, Left: 480, Panelevel: Panelevel.Advanced, Height: 360, Width: 510));
+            _headerTabUserControl.Design(new B1UserControlPlacement(Top: 75, Left: 480, Panelevel: Panelevel.Header));
+            _generalTabUserControl.Design(new B1UserControlPlacement(Top: 75, Left: 480, Panelevel: Panelevel.General));
+            _footerUserControl.Design(null);
 
             // The delete button lives on the Special pane only.
             Buttons.AddToPane(Panelevel.Special, Button.DeleteSelected, MasterDataManager.LRF.Translation.DeleteSelectedActivities, 475).Move(490, 100);

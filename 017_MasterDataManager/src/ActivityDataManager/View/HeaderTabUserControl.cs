@@ -43,7 +43,7 @@ namespace MasterDataManager.ActivityDataManager.View
         /// </summary>
         private void UpdateSubject()
         {
-            var activityType = Form.ComboBoxes[Combobox.Type].Selected.ValueAsString;
+            var activityType = Form.ComboBoxes[Combobox.Type].SelectedValue;
             Module.PopulateComboBoxAsInteger(Form, Combobox.Subject, Common.GetActivitySubjectLinkedToTypeAsValidValues(activityType), true);
         }
 

@@ -4,6 +4,7 @@ using MasterDataManager.Shared.Model;
 using SAPbobsCOM;
 using SBO;
 using SBO.DI;
+using DI = SBO.DI;
 using Udf = SBO.Businesslogic.UdfHelper.Udf;
 using System;
 using System.Collections.Generic;
@@ -106,7 +107,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.Control
                         }
                         else
                         {
-                            resultEntryCollection.Add(new ResultEntry(false, LRF.Translation.BusinessPartnerNotFound, primaryKey));
+                            resultEntryCollection.Add(new ResultEntry(false, LRF.Translation.BusinessPartnerNotFound, primaryKey, null, null));
                             if (UseTransactions) { Transactions.Start(); }
                         }
                     }
@@ -118,7 +119,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.Control
 
                     // Progress is reported once per key, whatever the outcome, so current runs
                     // from 1 to PrimaryKeys.Count.
-                    OnNotifyProgress(new ProgressEventArgs(current, PrimaryKeys.Count, ProgressEventArgsType.SapAction));
+                    OnNotifyProgress(new ProgressEventArgs(current, PrimaryKeys.Count, ProgressEventArgsType.Updating));
                     current++;
                 }
 

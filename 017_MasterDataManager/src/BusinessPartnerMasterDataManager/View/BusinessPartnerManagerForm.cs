@@ -279,7 +279,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
 
             _headerUserControl.Design(new B1UserControlPlacement(5, 5, 0));
             _resultUserControl.Design(new B1UserControlPlacement(5, 40, 0));
-            _footerUserControl.Design();
+            _footerUserControl.Design(null);
 
             var buttonDeleteSelected = Buttons.AddToPane(Panelevel.Special, Button.DeleteSelectedBusinessPartners, Translation.DeleteSelectedBusinessPartners, 525);
 

@@ -4,7 +4,7 @@ using MasterDataManager.FormSettingManager.Model;
 using MasterDataManager.Shared.Control;
 using SBO.DataAccess;
 using SBO.DI;
-using SBO.ID.FormType.Inventory;
+using InventoryTransactions = SBO.ID.FormType.Inventory.InventoryTransactions;
 
 namespace MasterDataManager.FormSettingManager.Control
 {
@@ -145,7 +145,7 @@ namespace MasterDataManager.FormSettingManager.Control
                 ut["U_BOY_FORM"].ValueAsString = formType;
                 // The row code is generated, so the key check above does not control the code the
                 // new row gets.
-                ut.AddWithAutoCode();
+                ut.AddWithAutoCode(false);
             }
         }
     }

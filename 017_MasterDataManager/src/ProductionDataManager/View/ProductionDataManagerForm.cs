@@ -24,7 +24,7 @@ namespace MasterDataManager.ProductionDataManager.View
 	/// Registers the form type with the framework and subscribes it to validate, activate, data,
 	/// choose-from-list close and resize events in addition to item events.
 	/// </summary>
-	[B1Form(FormType, B1EventTypes.Validate, B1EventTypes.FormActivate, B1EventTypes.FormData, B1EventTypes.ChooseFromList, B1EventTypes.FormResize)]
+	[B1Form(FormType, B1EventTypes.ItemPressed, B1EventTypes.Validate, B1EventTypes.FormActivate, B1EventTypes.FormData, B1EventTypes.ChooseFromList, B1EventTypes.FormResize)]
 	public class ProductionDataManagerForm : ModuleFormAdapterEx
 	{
 		private struct Folder

@@ -9,6 +9,7 @@ using MasterDataManager.Shared.Model;
 using MasterDataManager.ServiceCallDataManager.Model;
 using SAPbobsCOM;
 using SBO;
+using DI = SBO.DI;
 using Udf = SBO.Businesslogic.UdfHelper.Udf;
 
 namespace MasterDataManager.ServiceCallDataManager.Control
@@ -85,7 +86,7 @@ namespace MasterDataManager.ServiceCallDataManager.Control
                     if (UseTransactions) DI.Transactions.Start();
                 }
                 // Progress is 1-based, so the last key reports Count of Count, for example 3 of 3.
-                OnNotifyProgress(new ProgressEventArgs(progress, PrimaryKeys.Count));
+                OnNotifyProgress(new ProgressEventArgs(progress, PrimaryKeys.Count, ProgressEventArgsType.Sub));
                 progress++;
             }
 

@@ -245,7 +245,7 @@ namespace MasterDataManager.ServiceCallDataManager.View
             _advancedTabUserControl.Design(new B1UserControlPlacement(480, 75, Panelevel.Advanced, 510, 360));
             _headerTabUserControl.Design(new B1UserControlPlacement(480, 75, Panelevel.Header, 510, 360));
             _generalTabUserControl.Design(new B1UserControlPlacement(480, 75, Panelevel.General, 510, 360));
-            _footerUserControl.Design();
+            _footerUserControl.Design(null);
 
             AddSupportForHebrewLanguage();
             SaveToXML();

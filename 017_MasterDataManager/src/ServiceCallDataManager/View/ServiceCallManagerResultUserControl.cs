@@ -126,12 +126,12 @@ namespace MasterDataManager.ServiceCallDataManager.View
         {
             // Row -1 is the column header, so pressing the Include header toggles select-all
             // instead of a single row.
-            if (pVal.IsItemPressed(GridResult.Uid, DataTable.Result.Columns.Include) && pVal.Row == -1)
+            if (pVal.IsItemPressed(GridResult.UniqueID, DataTable.Result.Columns.Include) && pVal.Row == -1)
             {
                 HandleSelectAll();
                 return;
             }
-            if (pVal.IsColumnLinkedButtonPressed(GridResult.Uid, DataTable.Result.Columns.Number))
+            if (pVal.IsColumnLinkedButtonPressed(GridResult.UniqueID, DataTable.Result.Columns.Number))
             {
                 GoToServiceCall(pVal);
             }
