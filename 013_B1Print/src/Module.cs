@@ -133,6 +133,7 @@ namespace B1Print
             UserDefinedTables.Add(Tables.ReportConfiguration.Lines, "B1P: Report configuration lines", BoUTBTableType.bott_MasterDataLines, ref metadataChanges);
             UserDefinedTables.Add(Tables.SmtpConfiguration, "B1P: SMTP servers", BoUTBTableType.bott_NoObject, ref metadataChanges);
             UserDefinedTables.Add(Tables.DeliveryLog, "B1P: Delivery log", BoUTBTableType.bott_NoObject, ref metadataChanges);
+            UserDefinedTables.Add(Tables.DynamicSyntax, "B1P: Field mappings", BoUTBTableType.bott_NoObject, ref metadataChanges);
         }
 
         public override void SetupFields(ref bool metadataChanges)
@@ -194,6 +195,11 @@ namespace B1Print
             UserDefinedFields.AddNumeric(smtp, "BOY_PORT", "Port", 6, ref metadataChanges);
             UserDefinedFields.AddAlphaRegular(smtp, "BOY_SSL", "SSL", 1, "N", false, ref metadataChanges);
             UserDefinedFields.AddAlphaRegular(smtp, "BOY_AUTH", "Authentication", 1, "N", false, ref metadataChanges);
+
+            foreach (string text in new[] { "BOY_FORMTYPE", "BOY_ITEMUID", "BOY_FIELD", "BOY_TABLE" })
+            {
+                UserDefinedFields.AddAlphaRegular(Tables.DynamicSyntax, text, text, 50, ref metadataChanges);
+            }
 
             const string log = Tables.DeliveryLog;
             UserDefinedFields.AddDate(log, "BOY_DATE", "Date", ref metadataChanges);

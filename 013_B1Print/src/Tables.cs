@@ -19,6 +19,12 @@ namespace B1Print
         public const string DeliveryLog = "BOY_85_DEL_LOG";
 
         /// <summary>
+        /// The field mappings of forms for dynamic syntax: per form type, which item shows which
+        /// field of the form's table.
+        /// </summary>
+        public const string DynamicSyntax = "BOY_85_DYN_SYN";
+
+        /// <summary>
         /// The report definitions: a master data object (BOY_85_REPORTDEF) with the parameters as
         /// its lines.
         /// </summary>

@@ -327,3 +327,12 @@ ALTER TABLE "OADM" ADD "DfltCustPT" INT DEFAULT -1, ADD "DfltVendPT" INT DEFAULT
 INSERT INTO "NNM1" ("ObjectCode", "Series", "SeriesName", "InitialNum", "NextNumber", "Locked", "DocSubType", "BeginStr")
   VALUES ('2', 10, 'Cust', 1, 20001, 'N', 'C', 'C'), ('2', 11, 'Supp', 1, 70001, 'N', 'S', 'S');
 INSERT INTO "ONNM" VALUES ('2', 'C', 10), ('2', 'S', 11);
+-- Print and delivery reads: whether the company keeps texts in several languages (OADM), the
+-- client's translations of a record's field (OMLT header, MLT1 per language) and the company's
+-- folders (OADP).
+ALTER TABLE "OADM" ADD "MultiLang" CHAR(1) DEFAULT 'N';
+CREATE TABLE "OMLT" ("TranEntry" INT NOT NULL PRIMARY KEY, "TableName" NVARCHAR(20), "FieldAlias" NVARCHAR(50), "PK" NVARCHAR(100));
+CREATE TABLE "MLT1" ("TranEntry" INT NOT NULL, "LangCode" INT NOT NULL, "Trans" NVARCHAR(254), PRIMARY KEY ("TranEntry", "LangCode"));
+CREATE TABLE "OADP" ("AttachPath" NVARCHAR(254), "WordPath" NVARCHAR(254), "BitmapPath" NVARCHAR(254), "ExcelPath" NVARCHAR(254),
+  "ExtPath" NVARCHAR(254), "XmlPath" NVARCHAR(254));
+INSERT INTO "OADP" VALUES ('/tmp/b1/attachments', '/tmp/b1/word', '/tmp/b1/bitmaps', '/tmp/b1/excel', '/tmp/b1/extensions', '/tmp/b1/xml');

@@ -20,6 +20,8 @@ namespace SAPbouiCOM
         public string UserName => _application.Session.UserName;
         /// <summary>The client's installation number: env B1_INSTALLATION, else 0000000001.</summary>
         public string InstallationId => Environment.GetEnvironmentVariable("B1_INSTALLATION") ?? "0000000001";
+        /// <summary>The hardware key of the licence server: env B1_SYSTEMID, else the machine's name.</summary>
+        public string SystemId => Environment.GetEnvironmentVariable("B1_SYSTEMID") ?? Environment.MachineName;
 
         /// <summary>A new DI company, already connected as the client's user (single sign-on).</summary>
         public SAPbobsCOM.Company GetDICompany() => CompanyDb.Connect(_application.Session.UserName);

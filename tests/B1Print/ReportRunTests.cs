@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using global::B1Print.Model;
 using SBO;
 using SBO.DataAccess;
 using Xunit;
@@ -103,6 +104,55 @@ namespace Tests.B1Print
             string mail = received.ToString();
             Assert.True(mail.Contains("RCPT TO:<norm@customer.example>") && mail.Contains("Statement Norm Thompson") && mail.Contains("statement_C20000.pdf"), output + mail);
             Assert.True(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 4").Contains("norm@customer.example"), output);
+        }
+
+        /// <summary>
+        /// Runs without a form (mass delivery, scheduler): a single run and a batch of invoices,
+        /// each saved through the invoice configuration with the invoice's fields in the file
+        /// name, and each with its delivery-log row.
+        /// </summary>
+        [Fact]
+        public void Runs_without_a_form_save_each_invoice_single_and_in_a_batch()
+        {
+            Sql("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"NumAtCard\") VALUES (7, 1007, 'C20000', 'PO-7'), (8, 1008, 'C20000', 'PO-8')");
+            try
+            {
+                Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('2', 2, 'Invoices', '133', 'Y')");
+                Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\") VALUES ('A1', 'Action', 3, 1, '" +
+                    _folder.Replace('/', '\\') + "\\inv_DocKey@_$[OINV.NumAtCard]')");
+                Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('2', 1, 'CR-1', 'A1')");
+                global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
+                var run = new global::B1Print.Control.DI.DiReportExecutionController();
+                var notes = new List<string>();
+                run.Notify += e => notes.Add(e.Message);
+
+                var single = run.ReactToNoneBatchRun("BOY_85_CDPRINT", ReportEvent.PrintButton, Invoice(7, 1007), null, ExecutionSource.External);
+                string file = Path.Combine(_folder, "inv_7_PO-7.pdf");
+                Assert.True(single.Executed && single.Errors.Count == 0 && File.Exists(file) && File.ReadAllText(file).Contains("CardCode: 7"),
+                    string.Join("\n", notes) + string.Join("\n", single.Errors.ConvertAll(e => e.ToString())) + string.Join("\n", Directory.GetFiles(_folder)));
+
+                run.BatchBegin(2);
+                var post = new PostExecutionResult();
+                foreach (var invoice in new[] { Invoice(7, 1007), Invoice(8, 1008) })
+                {
+                    var result = run.ReactToEventBatchRun("BOY_85_CDPRINT", ReportEvent.PrintButton, invoice, post, Guid.NewGuid().ToString(), ExecutionSource.External);
+                    Assert.True(result.Executed && result.Errors.Count == 0, string.Join("\n", notes));
+                    run.BatchIncrementCounter(1);
+                }
+                run.BatchEnd();
+                Assert.True(File.Exists(Path.Combine(_folder, "inv_8_PO-8.pdf")) && notes.Exists(n => n.StartsWith("2/2: ")), string.Join("\n", notes));
+                Assert.Equal("2", Value("SELECT COUNT(*) FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_OBJTYPE\" = '13' AND \"U_BOY_DOCNUM\" = '1007' AND \"U_BOY_ACTION\" = 3"));
+                Assert.Equal("inv_8_PO-8.pdf", Path.GetFileName(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ENTRY\" = '8'")));
+            }
+            finally
+            {
+                Sql("DELETE FROM \"OINV\"");
+            }
+        }
+
+        private static ExternalFormPrintingData Invoice(int docEntry, int docNum)
+        {
+            return new ExternalFormPrintingData(ExternalPrintSource.DocumentPrinting, "OINV", "C20000", null, new DocumentData(docEntry, docNum));
         }
 
         private static string ReportRunTestsSetting(string name, string fallback)

@@ -10,7 +10,7 @@ namespace SBO.Businesslogic
         /// The keywords $[USER], $[USERNAME], $[DATABASENAME], $[COMPANYNAME] and $[SERVERDATE]
         /// (yyyyMMdd) in a text, replaced by the values of the running session.
         /// </summary>
-        public static class SpecialKeywords
+        public static partial class SpecialKeywords
         {
             public static string ReplaceUser(string input)
             {

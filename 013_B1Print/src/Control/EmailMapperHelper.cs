@@ -47,6 +47,14 @@ namespace B1Print.Control
         }
 
         /// <summary>
+        /// The address of a partner's contact person by its number as a run without a form finds it.
+        /// </summary>
+        public static string GetEmailFromSelectedContactPerson(string bpCode, int? contactCode)
+        {
+            return GetEmailFromSelectedContactPerson(bpCode, System.Convert.ToString(contactCode, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
         /// The business partner's own address, or null without a partner.
         /// </summary>
         public static string GetEmailFromEmailType(BusinessPartnerModel businessPartnerModel, ReportActionEmailRecipient recipient)

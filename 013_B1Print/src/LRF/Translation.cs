@@ -75,5 +75,8 @@ namespace B1Print.LRF
         public static string ToSubjectAttachments = "To: {0}subject: {1}, attachments: {2}";
         public static string ReportShownIn = "Report shown: {0}";
         public static string YouCantCreateACreateActivityActionOnAnObjectThatDoesNotHaveABusinessPartnerAttached = "An activity can only be created for a record with a business partner";
+        public static string InternalPrint = "Internal print";
+        public static string CreateActivity = "Creating activity...";
+        public static string UserCanceledPrinterSelectionAbortingPrinting = "The printer selection was cancelled: nothing is printed";
     }
 }

@@ -2,7 +2,7 @@ namespace B1Print.Model
 {
     /// <summary>
     /// The data of a run without a form: where it comes from, the table, the business partner and
-    /// its language.
+    /// its language, and the record of its source (document, custom row or dunning run).
     /// </summary>
     public class ExternalFormPrintingData
     {
@@ -14,9 +14,30 @@ namespace B1Print.Model
             LangCode = langCode;
         }
 
+        public ExternalFormPrintingData(ExternalPrintSource externalPrintSource, string table, string bpCardCode, int? langCode, DocumentData documentData)
+            : this(externalPrintSource, table, bpCardCode, langCode)
+        {
+            DocumentData = documentData;
+        }
+
+        public ExternalFormPrintingData(ExternalPrintSource externalPrintSource, string table, string bpCardCode, int? langCode, CustomPrintingData customPrintingData)
+            : this(externalPrintSource, table, bpCardCode, langCode)
+        {
+            CustomPrintingData = customPrintingData;
+        }
+
+        public ExternalFormPrintingData(ExternalPrintSource externalPrintSource, string table, string bpCardCode, int? langCode, DunningWizardData dunningWizardData)
+            : this(externalPrintSource, table, bpCardCode, langCode)
+        {
+            DunningWizardData = dunningWizardData;
+        }
+
         public ExternalPrintSource ExternalPrintSource { get; private set; }
         public string Table { get; private set; }
         public string BpCardCode { get; private set; }
         public int? LangCode { get; private set; }
+        public DocumentData DocumentData { get; private set; }
+        public CustomPrintingData CustomPrintingData { get; private set; }
+        public DunningWizardData DunningWizardData { get; private set; }
     }
 }

@@ -20,6 +20,18 @@ namespace SBO.DataAccess.DI
                     return SBO.DI.B1UserTable.AddRecordWithGuidAsCode(@object, true);
                 case UserTableAddOption.ManualCodeAndName:
                     return SBO.DI.B1UserTable.AddRecord(@object);
+                case UserTableAddOption.SilentWhenOutDated:
+                    // A row the table cannot take (its definition lags behind the model) is
+                    // written to the log and dropped instead of failing the caller.
+                    try
+                    {
+                        return SBO.DI.B1UserTable.AddRecordWithGuidAsCode(@object, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        SBO.Logging.Log.WriteDefaultLogEntry("User table row not added: " + ex.Message, SBO.Logging.LogEntryType.Warning);
+                        return null;
+                    }
                 default:
                     // Any option added to the enum later lands here until a case is written for
                     // it.
