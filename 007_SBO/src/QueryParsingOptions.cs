@@ -11,6 +11,8 @@ namespace SBO
         NoConversion,
         ApplyNoParsing = NoConversion,
         Named,
-        FullOptimization
+        FullOptimization,
+        /// <summary>A user's query whose variables its caller has filled in; converted like Default.</summary>
+        Replace_variables
     }
 }

@@ -49,6 +49,12 @@ namespace B1Print
                 EventFilter.Add(BoEventTypes.et_FORM_DATA_LOAD, formType);
             }
 
+            foreach (string formType in new[] { "BOY_85_CDPPF", MassDeliveryCustomPreviewForm.FormType })
+            {
+                EventFilter.Add(BoEventTypes.et_ITEM_PRESSED, formType);
+                EventFilter.Add(BoEventTypes.et_FORM_CLOSE, formType);
+            }
+
             foreach (ReportConfiguration configuration in ReportConfigurationController.GetConfigurations())
             {
                 EventFilter.Add(BoEventTypes.et_PRINT, configuration.Type.Code);

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using global::B1Print.Model;
 using SBO;
+using SBO.AddonLogic;
 using SBO.DataAccess;
 using Xunit;
 
@@ -148,6 +149,30 @@ namespace Tests.B1Print
             {
                 Sql("DELETE FROM \"OINV\"");
             }
+        }
+
+        /// <summary>
+        /// The custom mass delivery preview: rows from its SQL, select none/all, and OK runs the
+        /// worker over the ticked rows (the Print action of the partner configuration per partner,
+        /// without a form).
+        /// </summary>
+        [Fact]
+        public void The_custom_preview_lists_the_rows_of_its_sql_and_ok_runs_the_ticked_ones()
+        {
+            Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\") VALUES ('A1', 'Action', 3, 1, '" +
+                _folder.Replace('/', '\\') + "\\md_DocKey@')");
+            Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('1', 1, 'CR-1', 'A1')");
+            global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
+            const string F = "BOY_85_CCDPPF";
+            var output = Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new global::B1Print.Module(addonData));
+                modules.Add(new MassDeliveryModule(addonData));
+                return modules;
+            }, "menu BOY_TEST_MD", "press " + F + " BOY_14", "dump " + F, "press " + F + " BOY_13", "press " + F + " BOY_7", "wait 3000", "dump " + F, "quit");
+            Assert.True(output.Contains("C20000") && output.Contains("C30000"), output);
+            Assert.True(File.Exists(Path.Combine(_folder, "md_C20000.pdf")) && File.Exists(Path.Combine(_folder, "md_C30000.pdf")), output);
         }
 
         private static ExternalFormPrintingData Invoice(int docEntry, int docNum)

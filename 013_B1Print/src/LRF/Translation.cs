@@ -76,6 +76,8 @@ namespace B1Print.LRF
         public static string ReportShownIn = "Report shown: {0}";
         public static string YouCantCreateACreateActivityActionOnAnObjectThatDoesNotHaveABusinessPartnerAttached = "An activity can only be created for a record with a business partner";
         public static string InternalPrint = "Internal print";
+        public static string MassDeliveryPreview = "Mass delivery preview";
+        public static string YouCannotCloseThisWindowWhileExecutingBatchRun = "The window cannot be closed while the mass delivery runs";
         public static string CreateActivity = "Creating activity...";
         public static string UserCanceledPrinterSelectionAbortingPrinting = "The printer selection was cancelled: nothing is printed";
     }

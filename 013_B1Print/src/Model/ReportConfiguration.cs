@@ -20,6 +20,13 @@ namespace B1Print.Model
 
         public string Code { get; private set; }
         public int DocEntry { get; private set; }
+
+        /// <summary>
+        /// The configuration as an entry of the collection by its key (the DocEntry), as the mass
+        /// delivery previews look it up.
+        /// </summary>
+        public int Key { get { return DocEntry; } }
+        public ReportConfiguration Value { get { return this; } }
         public string Name { get; private set; }
         public ReportConfigurationType Type { get; private set; }
         public bool IsDefault { get; private set; }
