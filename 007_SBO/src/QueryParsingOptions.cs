@@ -16,6 +16,8 @@ namespace SBO
         FrameworkStandard = Default,
         ReplaceParameters = Default,
         ParseQuery = Default,
-        ConvertIsNullToIFNull = Default
+        ConvertIsNullToIFNull = Default,
+        /// <summary>A user's query whose variables its caller has filled in; converted like Default.</summary>
+        Replace_variables = Default
     }
 }
