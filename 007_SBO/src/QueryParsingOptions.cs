@@ -16,6 +16,8 @@ namespace SBO
         FrameworkStandard = Default,
         ReplaceParameters = Default,
         ParseQuery = Default,
-        ConvertIsNullToIFNull = Default
+        ConvertIsNullToIFNull = Default,
+        Parse = Default,
+        NoParameters = Default
     }
 }

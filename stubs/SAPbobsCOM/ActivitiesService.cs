@@ -6,13 +6,14 @@ using System.Runtime.InteropServices;
 
 namespace SAPbobsCOM
 {
-    public enum ServiceTypes { ActivitiesService = 1 }
+    public enum ServiceTypes { ActivitiesService = 1, FormPreferencesService = 2 }
 
     public enum ActivitiesServiceDataInterfaces { asActivity = 0, asActivityParams = 1 }
 
     public partial class CompanyService
     {
-        public object GetBusinessService(ServiceTypes serviceType) => new ActivitiesService(_company);
+        public object GetBusinessService(ServiceTypes serviceType) =>
+            serviceType == ServiceTypes.FormPreferencesService ? (object)new FormPreferencesService(_company) : new ActivitiesService(_company);
     }
 
     public class ActivityParams

@@ -141,7 +141,20 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oItems: return new Items(this);
                 case BoObjectTypes.oUsers: return new Users(this);
                 case BoObjectTypes.oUserPermissionTree: return new UserPermissionTree(this);
-                case BoObjectTypes.oOrders: return new Documents(this, objectType);
+                case BoObjectTypes.oQuotations:
+                case BoObjectTypes.oOrders:
+                case BoObjectTypes.oDeliveryNotes:
+                case BoObjectTypes.oReturns:
+                case BoObjectTypes.oInvoices:
+                case BoObjectTypes.oCreditNotes:
+                case BoObjectTypes.oPurchaseQuotations:
+                case BoObjectTypes.oPurchaseOrders:
+                case BoObjectTypes.oPurchaseDeliveryNotes:
+                case BoObjectTypes.oPurchaseReturns:
+                case BoObjectTypes.oPurchaseInvoices:
+                case BoObjectTypes.oPurchaseCreditNotes: return new Documents(this, objectType);
+                case BoObjectTypes.oEmployeesInfo: return new EmployeesInfo(this);
+                case BoObjectTypes.oTeams: return new Teams(this);
                 case BoObjectTypes.oChartOfAccounts: return new ChartOfAccounts(this);
                 case BoObjectTypes.oIncomingPayments:
                 case BoObjectTypes.oVendorPayments: return new Payments(this, objectType);

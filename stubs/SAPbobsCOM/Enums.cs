@@ -29,7 +29,8 @@ namespace SAPbobsCOM
     public enum BoObjectTypes
     {
         oChartOfAccounts = 1, oBusinessPartners = 2, oItems = 4, oUsers = 12, oCreditNotes = 14, oOrders = 17, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
-        oIncomingPayments = 24, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60, oJournalEntries = 30, oProductionOrders = 202, oServiceCalls = 191,
+        oIncomingPayments = 24, oInvoices = 13, oReturns = 16, oPurchaseInvoices = 18, oPurchaseReturns = 21, oPurchaseOrders = 22, oQuotations = 23,
+        oPurchaseQuotations = 540000006, oEmployeesInfo = 171, oTeams = 10000009, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60, oJournalEntries = 30, oProductionOrders = 202, oServiceCalls = 191,
         oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238,
         BoRecordset = 300, BoBridge = 301
     }
@@ -37,10 +38,6 @@ namespace SAPbobsCOM
     public enum BoCardTypes { cCustomer = 0, cSupplier = 1, cLid = 2 }
 
     public enum BoActivities { cn_Call = 0, cn_Meeting = 1, cn_Task = 2, cn_Note = 3, cn_Campaign = 4, cn_Other = 5 }
-
-    public enum BoMsgPriorities { pr_Low = 0, pr_Normal = 1, pr_High = 2 }
-
-    public enum BoDurations { du_Minuts = 0, du_Hours = 1, du_Days = 2 }
 
     public enum BoProductionOrderStatusEnum { boposPlanned = 0, boposReleased = 1, boposClosed = 2, boposCancelled = 3 }
 
@@ -95,4 +92,19 @@ namespace SAPbobsCOM
     public enum BoProcurementMethod { bom_Buy = 0, bom_Make = 1 }
 
     public enum GeneralServiceDataInterfaces { gsGeneralData = 0, gsGeneralDataParams = 1, gsIvokeParams = 2 }
+
+    /// <summary>OITM.ItemType holds I, L, T or F.</summary>
+    public enum ItemTypeEnum { itItems = 0, itLabor = 1, itTravel = 2, itFixedAssets = 3 }
+
+    /// <summary>The document's summary type (OXXX.SummryType): N, I (by items) or D (by documents).</summary>
+    public enum BoDocSummaryTypes { dNoSummary = 0, dItems = 1, dDocuments = 2 }
+
+    /// <summary>OHEM.salaryUnit / empCostUnt hold H, D, W, B, M, S or Y.</summary>
+    public enum BoSalaryCostUnits { cu_Hour = 0, cu_Day = 1, cu_Week = 2, cu_Biweekly = 3, cu_Month = 4, cu_Semimonthly = 5, cu_Year = 6 }
+
+    /// <summary>OHEM.martStatus holds S, M, D or W.</summary>
+    public enum BoMeritalStatuses { mt_Single = 0, mt_Married = 1, mt_Divorced = 2, mt_Widowed = 3 }
+
+    /// <summary>HTM1.role holds L (leader) or M (member).</summary>
+    public enum BoRoleInTeam { rit_Member = 0, rit_Leader = 1 }
 }

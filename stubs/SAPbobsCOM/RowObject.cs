@@ -87,5 +87,10 @@ namespace SAPbobsCOM
         internal BoYesNoEnum YesNo(string column) => Company.YN(Value(column));
 
         internal void SetYesNo(string column, BoYesNoEnum value) => Set(column, Company.YN(value));
+
+        /// <summary>An enum kept as one letter per value (its index in the letters).</summary>
+        internal int Letter(string column, string letters) => Math.Max(0, letters.IndexOf((Text(column) + letters[0])[0]));
+
+        internal void SetLetter(string column, string letters, int value) => Set(column, letters[value].ToString());
     }
 }

@@ -42,12 +42,16 @@ BEGIN
     '"CardCode" NVARCHAR(50), "CardName" NVARCHAR(100), "NumAtCard" NVARCHAR(100), "CntctCode" INT, "SlpCode" INT DEFAULT -1, "OwnerCode" INT, ',
     '"DocCur" NVARCHAR(3), "DocRate" DECIMAL(19,6) DEFAULT 1, "DocTotal" DECIMAL(19,6) DEFAULT 0, "VatSum" DECIMAL(19,6) DEFAULT 0, "PaidToDate" DECIMAL(19,6) DEFAULT 0, ',
     '"Comments" NVARCHAR(254), "JrnlMemo" NVARCHAR(50), "Project" NVARCHAR(20), "Series" INT, "GroupNum" INT, "TransId" INT, "Address" NVARCHAR(254), ',
+    '"PeyMethod" NVARCHAR(15), "CancelDate" DATETIME, "ReqDate" DATETIME, "Indicator" NVARCHAR(2), "LicTradNum" NVARCHAR(32), "SummryType" CHAR(1) DEFAULT ''N'', ',
+    '"Pick" CHAR(1) DEFAULT ''N'', "Confirmed" CHAR(1) DEFAULT ''Y'', "PartSupply" CHAR(1) DEFAULT ''Y'', "PickRmrk" NVARCHAR(254), "BPChCode" NVARCHAR(15), ',
+    '"BPChCntc" INT, "TrnspCode" INT, "TrackNo" NVARCHAR(100), "DiscPrcnt" DECIMAL(19,6) DEFAULT 0, ',
     '"UserSign" INT, "CreateDate" DATETIME, "UpdateDate" DATETIME)');
   PREPARE st FROM @s; EXECUTE st; DEALLOCATE PREPARE st;
   SET @s = CONCAT('CREATE TABLE "', l, '" ("DocEntry" INT NOT NULL, "LineNum" INT NOT NULL, "VisOrder" INT, "ItemCode" NVARCHAR(50), "Dscription" NVARCHAR(100), ',
     '"Quantity" DECIMAL(19,6) DEFAULT 0, "Price" DECIMAL(19,6) DEFAULT 0, "Currency" NVARCHAR(3), "LineTotal" DECIMAL(19,6) DEFAULT 0, "DiscPrcnt" DECIMAL(19,6) DEFAULT 0, ',
     '"WhsCode" NVARCHAR(8), "AcctCode" NVARCHAR(15), "VatGroup" NVARCHAR(8), "OcrCode" NVARCHAR(8), "Project" NVARCHAR(20), "LineStatus" CHAR(1) DEFAULT ''O'', ',
     '"BaseType" INT DEFAULT -1, "BaseEntry" INT, "BaseLine" INT, "TargetType" INT DEFAULT -1, "TrgetEntry" INT, "FreeTxt" NVARCHAR(100), ',
+    '"OpenQty" DECIMAL(19,6), "GrossBase" INT DEFAULT 0, ',
     'PRIMARY KEY ("DocEntry", "LineNum"))');
   PREPARE st FROM @s; EXECUTE st; DEALLOCATE PREPARE st;
 END //
@@ -121,6 +125,17 @@ CREATE TABLE "OITM" ("ItemCode" NVARCHAR(50) NOT NULL PRIMARY KEY, "ItemName" NV
   "ManSerNum" CHAR(1) DEFAULT 'N', "UserText" LONGTEXT, "frozenFor" CHAR(1) DEFAULT 'N', "frozenFrom" DATETIME, "frozenTo" DATETIME, "validFor" CHAR(1) DEFAULT 'N',
   "validFrom" DATETIME, "validTo" DATETIME, "UserSign" INT, "CreateDate" DATETIME, "UpdateDate" DATETIME);
 CALL ADD_QRY_GROUPS('OITM');
+-- Item master data the item manager sets (general, inventory, planning, purchase, sales, Intrastat).
+ALTER TABLE "OITM" ADD COLUMN "AssetItem" CHAR(1) DEFAULT 'N', ADD COLUMN "Phantom" CHAR(1) DEFAULT 'N', ADD COLUMN "IssueMthd" CHAR(1) DEFAULT 'B',
+  ADD COLUMN "ShipType" INT, ADD COLUMN "ByWh" CHAR(1) DEFAULT 'N', ADD COLUMN "ReorderQty" DECIMAL(19,6) DEFAULT 0, ADD COLUMN "MaxLevel" DECIMAL(19,6) DEFAULT 0,
+  ADD COLUMN "MinLevel" DECIMAL(19,6) DEFAULT 0, ADD COLUMN "OrdrMulti" DECIMAL(19,6) DEFAULT 0, ADD COLUMN "MinOrdrQty" DECIMAL(19,6) DEFAULT 0,
+  ADD COLUMN "LeadTime" INT, ADD COLUMN "OrdrIntrvl" NVARCHAR(20), ADD COLUMN "CstGrpCode" INT DEFAULT -1, ADD COLUMN "PurPackMsr" NVARCHAR(100),
+  ADD COLUMN "PurFactor1" DECIMAL(19,6) DEFAULT 1, ADD COLUMN "PurFactor2" DECIMAL(19,6) DEFAULT 1, ADD COLUMN "PurFactor3" DECIMAL(19,6) DEFAULT 1,
+  ADD COLUMN "PurFactor4" DECIMAL(19,6) DEFAULT 1, ADD COLUMN "SalPackMsr" NVARCHAR(100), ADD COLUMN "SalFactor1" DECIMAL(19,6) DEFAULT 1,
+  ADD COLUMN "SalFactor2" DECIMAL(19,6) DEFAULT 1, ADD COLUMN "SalFactor3" DECIMAL(19,6) DEFAULT 1, ADD COLUMN "SalFactor4" DECIMAL(19,6) DEFAULT 1,
+  ADD COLUMN "IntrRelvnt" CHAR(1) DEFAULT 'N', ADD COLUMN "ISCommCode" INT, ADD COLUMN "SuppUnit" INT, ADD COLUMN "SuppFactor" DECIMAL(19,6) DEFAULT 1,
+  ADD COLUMN "UseWeight" CHAR(1) DEFAULT 'N', ADD COLUMN "ImpRegCtr" NVARCHAR(3), ADD COLUMN "ImpRegSt" INT, ADD COLUMN "ImpNatTrn" INT, ADD COLUMN "ImpStatPr" INT,
+  ADD COLUMN "ExpRegCtr" NVARCHAR(3), ADD COLUMN "ExpRegSt" INT, ADD COLUMN "ExpNatTrn" INT, ADD COLUMN "ExpStatPr" INT, ADD COLUMN "CountryOrg" NVARCHAR(3);
 CREATE TABLE "ITM1" ("ItemCode" NVARCHAR(50) NOT NULL, "PriceList" INT NOT NULL, "Price" DECIMAL(19,6) DEFAULT 0, "Currency" NVARCHAR(3), PRIMARY KEY ("ItemCode", "PriceList"));
 CREATE TABLE "OITW" ("ItemCode" NVARCHAR(50) NOT NULL, "WhsCode" NVARCHAR(8) NOT NULL, "OnHand" DECIMAL(19,6) DEFAULT 0, "IsCommited" DECIMAL(19,6) DEFAULT 0,
   "OnOrder" DECIMAL(19,6) DEFAULT 0, PRIMARY KEY ("ItemCode", "WhsCode"));
@@ -135,6 +150,15 @@ CREATE TABLE "OHEM" ("empID" INT NOT NULL PRIMARY KEY, "firstName" NVARCHAR(50),
   "Active" CHAR(1) DEFAULT 'Y', "startDate" DATETIME, "termDate" DATETIME, "sex" CHAR(1), "UserSign" INT, "CreateDate" DATETIME, "UpdateDate" DATETIME);
 CREATE TABLE "OHTY" ("typeID" INT NOT NULL PRIMARY KEY, "name" NVARCHAR(20), "descriptio" NVARCHAR(50));
 CREATE TABLE "OHTM" ("teamID" INT NOT NULL PRIMARY KEY, "name" NVARCHAR(20), "descriptio" NVARCHAR(50));
+-- Employee data the employee manager sets; employee roles (HEM6) and team members (HTM1).
+ALTER TABLE "OHEM" ADD COLUMN "manager" INT, ADD COLUMN "status" INT, ADD COLUMN "termReason" INT, ADD COLUMN "martStatus" CHAR(1) DEFAULT 'S',
+  ADD COLUMN "brthCountr" NVARCHAR(3), ADD COLUMN "citizenshp" NVARCHAR(3), ADD COLUMN "salary" DECIMAL(19,6) DEFAULT 0, ADD COLUMN "salaryCurr" NVARCHAR(3),
+  ADD COLUMN "salaryUnit" CHAR(1) DEFAULT 'M', ADD COLUMN "empCost" DECIMAL(19,6) DEFAULT 0, ADD COLUMN "empCostCur" NVARCHAR(3), ADD COLUMN "empCostUnt" CHAR(1) DEFAULT 'M';
+-- Column layouts of forms per user (form preferences service).
+CREATE TABLE "CPRF" ("FormID" NVARCHAR(20) NOT NULL, "ItemID" NVARCHAR(20) NOT NULL, "ColID" NVARCHAR(20) NOT NULL, "UserSign" INT NOT NULL,
+  "VisInForm" CHAR(1) DEFAULT 'Y', "Width" INT DEFAULT 0, PRIMARY KEY ("FormID", "ItemID", "ColID", "UserSign"));
+CREATE TABLE "HEM6" ("empID" INT NOT NULL, "line" INT NOT NULL, "roleID" INT NOT NULL, PRIMARY KEY ("empID", "line"));
+CREATE TABLE "HTM1" ("teamID" INT NOT NULL, "line" INT NOT NULL, "empID" INT NOT NULL, "role" CHAR(1) DEFAULT 'M', PRIMARY KEY ("teamID", "line"));
 CREATE TABLE "OHPS" ("posID" INT NOT NULL PRIMARY KEY, "name" NVARCHAR(20), "descriptio" NVARCHAR(50));
 CREATE TABLE "OHST" ("statusID" INT NOT NULL PRIMARY KEY, "name" NVARCHAR(20), "descriptio" NVARCHAR(50));
 CREATE TABLE "OHED" ("edType" INT NOT NULL PRIMARY KEY, "name" NVARCHAR(20));

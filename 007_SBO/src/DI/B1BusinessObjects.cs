@@ -30,6 +30,9 @@ namespace SBO.DI
         public static class Items
         {
             public static SAPbobsCOM.Items TemplateObject => (SAPbobsCOM.Items)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oItems);
+
+            /// <summary>The item with this code, or null when there is none.</summary>
+            public static SAPbobsCOM.Items GetByKey(string itemCode) => Load(TemplateObject, itemCode);
         }
 
         public static class Users
@@ -39,6 +42,110 @@ namespace SBO.DI
 
         public static class Documents
         {
+            public static class Sales
+            {
+                public static class Quotations
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oQuotations);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class Orders
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oOrders);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class DeliveryNotes
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oDeliveryNotes);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class Returns
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oReturns);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class Invoices
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oInvoices);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class CreditNotes
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oCreditNotes);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+            }
+
+            public static class Purchase
+            {
+                public static class Quotations
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oPurchaseQuotations);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class Orders
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oPurchaseOrders);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class DeliveryNotes
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oPurchaseDeliveryNotes);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class Returns
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oPurchaseReturns);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class Invoices
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oPurchaseInvoices);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+
+                public static class CreditNotes
+                {
+                    public static SAPbobsCOM.Documents TemplateObject => (SAPbobsCOM.Documents)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oPurchaseCreditNotes);
+
+                    /// <summary>The document with this key, or null when there is none.</summary>
+                    public static SAPbobsCOM.Documents GetByKey(int docEntry) => Load(TemplateObject, docEntry);
+                }
+            }
+
+            private static SAPbobsCOM.Documents Load(SAPbobsCOM.Documents document, int docEntry) => document.GetByKey(docEntry) ? document : null;
+
             /// <summary>
             /// The internal key of the document of the type with this number, 0 when there is none.
             /// </summary>
@@ -100,6 +207,18 @@ namespace SBO.DI
             {
                 return GetKey("DocEntry", "DocNum", BoObjectTypes.oProductionOrders, docNumber.ToString(CultureInfo.InvariantCulture));
             }
+        }
+
+        public static class EmployeesInfo
+        {
+            /// <summary>The employee with this id, or null when there is none.</summary>
+            public static SAPbobsCOM.EmployeesInfo GetByKey(int employeeId) => Load((SAPbobsCOM.EmployeesInfo)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oEmployeesInfo), employeeId);
+        }
+
+        public static class Teams
+        {
+            /// <summary>The team with this id, or null when there is none.</summary>
+            public static SAPbobsCOM.Teams GetByKey(int teamId) => Load((SAPbobsCOM.Teams)Connection.SboCompany.GetBusinessObject(BoObjectTypes.oTeams), teamId);
         }
 
         private static T Load<T>(T businessObject, object key) where T : RowObject

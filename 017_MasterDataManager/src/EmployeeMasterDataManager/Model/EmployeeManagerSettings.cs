@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MasterDataManager.Shared.Model;
-using SBO.Businesslogic.UdfHelper;
+using Udf = SBO.Businesslogic.UdfHelper.Udf;
 
 namespace MasterDataManager.EmployeeMasterDataManager.Model
 {

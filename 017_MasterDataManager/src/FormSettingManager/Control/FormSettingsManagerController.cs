@@ -100,7 +100,7 @@ namespace MasterDataManager.FormSettingManager.Control
                 // The copy starts only after the user confirms, since it can take several minutes.
                 if (Notification.Prompt(LRF.Translation.AreYouSureYouWishToContinueThisCanTakeSeveralMinutes))
                 {
-                    FormPreferencesService service = (FormPreferencesService)Connection.SboCompany.GetCompanyService().GetBusinessService(ServiceTypes.FormPreferencesService);
+                    FormPreferencesService service = (FormPreferencesService)SBO.DI.Connection.SboCompany.GetCompanyService().GetBusinessService(ServiceTypes.FormPreferencesService);
 
                     var sourceFormPrefs = GetSourceCols(service, sourceOption, sourcePath, sourceUser, dataFormTypes);
 

@@ -5,7 +5,6 @@ using SBO.Functions;
 using MasterDataManager.ItemMasterDataManager.Model;
 using SAPbobsCOM;
 using MasterDataManager.Shared.Model;
-using SBO.Application;
 using MasterDataManager.Shared.Control;
 
 namespace MasterDataManager.ItemMasterDataManager.Control
