@@ -44,8 +44,16 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
         }
         #endregion
 
+        private readonly string _propertyTable = "OCQG";
+
         public PropertiesTabUserControl(B1Form form) : base(form)
         {
+        }
+
+        /// <summary>Properties of another object, e.g. OITG for items.</summary>
+        public PropertiesTabUserControl(B1Form form, string propertyTable) : base(form)
+        {
+            _propertyTable = propertyTable;
         }
 
         public override void EventItem(B1ItemEvent pVal)
@@ -109,7 +117,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
 
         public void Fill()
         {
-            var properties = PropertyController.GetProperties("OCQG");
+            var properties = PropertyController.GetProperties(_propertyTable);
 
             var dt = Form.DataTables[DataTable.Properties.Uid];
             dt.Rows.Add(properties.Count);
