@@ -17,6 +17,8 @@ namespace SBO
         ReplaceParameters = Default,
         ParseQuery = Default,
         ConvertIsNullToIFNull = Default,
+        Parse = Default,
+        NoParameters = Default,
         /// <summary>A user's query whose variables its caller has filled in; converted like Default.</summary>
         Replace_variables = Default
     }
