@@ -117,5 +117,73 @@ namespace Tests.B1MailChimp
             SharedSync.DoSyncEx(s => { });
             Assert.Equal("N", Value("SELECT \"U_BOY_18_UNSUB\" FROM OCPR WHERE \"CntctCode\" = 1"));
         }
+        [Fact]
+        public void ClearCacheRereadsTheListsAndTheScheduleIsSavedAndRemoved()
+        {
+            Configure();
+            _service.State.AddList("News");
+            Assert.Single(ListController.Lists());
+            _service.State.AddList("Offers");
+            var output = Run("menu BOY_18_CONFIG", "press " + Conf + " BOY_04",
+                "check " + Conf + " BOY_14", "set " + Conf + " BOY_10 errors@company.example", "set " + Conf + " BOY_07 3", "press " + Conf + " 1", "quit");
+            Assert.True(output.Contains("Cache cleared") && ListController.Lists().Count == 2, output);
+            var id = Value("SELECT \"U_BOY_18_CONFID\" FROM \"@BOY_18_CONFIG\" WHERE \"Code\" = 'Setup'");
+            var schedule = Value("SELECT \"U_BOY_DATA\" FROM \"@BOY_SCHEDULES\" WHERE \"Code\" = '" + id + "'");
+            Assert.True(id.Length > 0 && schedule.Contains("errors@company.example") && schedule.Contains("T03:00:00"), output + schedule);
+            output = Run("menu BOY_18_CONFIG", "check " + Conf + " BOY_14", "press " + Conf + " 1", "quit");
+            Assert.True(Value("SELECT COUNT(*) FROM \"@BOY_SCHEDULES\"") == "0", output);
+            Assert.Equal("", Value("SELECT \"U_BOY_18_CONFID\" FROM \"@BOY_18_CONFIG\" WHERE \"Code\" = 'Setup'"));
+        }
+
+        [Fact]
+        public void MergeTagMapperSavesTheMappedTagsOfTheList()
+        {
+            Configure();
+            var list = _service.State.AddList("News");
+            list.MergeVars["FNAME"] = "First Name";
+            const string Form = "BOY_18_MERGETAGS";
+            var output = Run("menu BOY_18_CONFIG", "press " + Conf + " BOY_06", "select " + Form + " BOY_01 News",
+                "set " + Form + " BOY_02 Table 1 2", "set " + Form + " BOY_02 Field 1 FirstName", "press " + Form + " 1", "quit");
+            Assert.True(Value("SELECT COUNT(*) FROM \"@BOY_18_MERGETAGS\"") == "1", output);
+            Assert.Equal("FNAME|2|FirstName", Value("SELECT CONCAT(\"U_BOY_18_MERGETAG\", '|', \"U_BOY_18_TABLE\", '|', \"U_BOY_18_FIELD\") FROM \"@BOY_18_MERGETAGS\" WHERE \"U_BOY_18_LIST\" = '" + list.Id + "'"));
+        }
+
+        [Fact]
+        public void AddSubscribersSubscribesTheTickedContactsWithTheirGroupsAndTags()
+        {
+            Configure();
+            var list = _service.State.AddList("News");
+            list.MergeVars["FNAME"] = "First Name";
+            list.Groupings.Add(new Grouping { Id = 7, Name = "Interests", Groups = { "Tech", "Food" } });
+            _service.State.AddMember(list, "norm@customer.example", "subscribed");
+            Sql("INSERT INTO \"@BOY_18_MERGETAGS\" (\"Code\", \"Name\", \"U_BOY_18_LIST\", \"U_BOY_18_FIELD\", \"U_BOY_18_TABLE\", \"U_BOY_18_MERGETAG\") VALUES ('1', '1', '" + list.Id + "', 'FirstName', '2', 'FNAME')");
+            const string Form = "BOY_18_ADDSUB";
+            var output = Run("menu BOY_18_SUBR", "select " + Form + " BOY_06 News", "select " + Form + " BOY_11 Interests",
+                "set " + Form + " BOY_17 BOY_13b 0 Y", "set " + Form + " BOY_02 BOY_01a 0 Y", "press " + Form + " 1", "dump " + Form, "quit");
+            var bob = list.Members.FirstOrDefault(m => m.Email == "bob@acme.example");
+            Assert.True(bob != null && bob.Status == "subscribed" && bob.Merges["FNAME"] == "Bob", output);
+            Assert.True(bob.Groups.ContainsKey(7) && bob.Groups[7].SequenceEqual(new[] { "Tech" }), output);
+            Assert.DoesNotContain(list.Members, m => m.Email == "mary@maxiteq.example");
+        }
+
+        [Fact]
+        public void ReportsFlagBouncedAndUnsubscribedContactsAndStatisticsShowTheActivity()
+        {
+            Configure();
+            var list = _service.State.AddList("News");
+            _service.State.AddMember(list, "mary@maxiteq.example", "cleaned");
+            var norm = _service.State.AddMember(list, "norm@customer.example", "subscribed");
+            var campaign = _service.State.Send(list, "Spring news");
+            campaign.Activities.Add(new Activity { Email = norm.Email, Action = "open", Time = DateTime.Now });
+            norm.Status = "unsubscribed";
+            norm.Reason = "NORMAL";
+            norm.ReasonText = "too many mails";
+            campaign.Activities.Add(new Activity { Email = norm.Email, Action = "unsub", Time = DateTime.Now });
+            var output = Run("menu BOY_18_BOUNCR", "dump BOY_18_REPORT", "menu BOY_18_UNSUBR", "dump BOY_18_REPORT",
+                "menu BOY_18_STATS", "select BOY_18_MCSF BOY_CB1 \"Spring news\"", "press BOY_18_MCSF BOY_B2", "dump BOY_18_MCSF", "quit");
+            Assert.True(Value("SELECT \"U_BOY_18_BOUNCE\" FROM OCPR WHERE \"CntctCode\" = 2") == "Y", output);
+            Assert.Equal("Y", Value("SELECT \"U_BOY_18_UNSUB\" FROM OCPR WHERE \"CntctCode\" = 1"));
+            Assert.True(output.Contains("Mary Maxi") && output.Contains("too many mails") && output.Contains("open"), output);
+        }
     }
 }

@@ -709,13 +709,14 @@ namespace B1MailChimp.View
                 #region Buttons
 
                 var okButton = form.Buttons.Add(Button.Filter, Translation.Filter);
+                form.Buttons.AddOk();
 
                 #endregion Buttons
 
                 #region OptionBtn
 
-                var simple = form.OptionBtns.Add(uid: RadioButton.Simple, caption: Translation.Simple, group: RadioButton.Advanced, bindingDataSource: string.Empty);
-                var advanced = form.OptionBtns.Add(uid: RadioButton.Advanced, caption: Translation.Advanced, group: RadioButton.Advanced, bindingDataSource: RadioButton.Simple);
+                var simple = form.OptionBtns.Add(uid: RadioButton.Simple, caption: Translation.Simple, group: null, bindingDataSource: UserDataSource.FilterDifficulty);
+                var advanced = form.OptionBtns.Add(uid: RadioButton.Advanced, caption: Translation.Advanced, group: RadioButton.Simple, bindingDataSource: UserDataSource.FilterDifficulty);
                 advanced.Width = 250;
 
                 simple.AffectsFormMode = false;
