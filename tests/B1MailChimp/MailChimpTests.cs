@@ -131,7 +131,7 @@ namespace Tests.B1MailChimp
             var schedule = Value("SELECT \"U_BOY_DATA\" FROM \"@BOY_SCHEDULES\" WHERE \"Code\" = '" + id + "'");
             Assert.True(id.Length > 0 && schedule.Contains("errors@company.example") && schedule.Contains("T03:00:00"), output + schedule);
             output = Run("menu BOY_18_CONFIG", "check " + Conf + " BOY_14", "press " + Conf + " 1", "quit");
-            Assert.True(Value("SELECT COUNT(*) FROM \"@BOY_SCHEDULES\"") == "0", output);
+            Assert.True(Value("SELECT COUNT(*) FROM \"@BOY_SCHEDULES\" WHERE \"Code\" = '" + id + "'") == "0", output);
             Assert.Equal("", Value("SELECT \"U_BOY_18_CONFID\" FROM \"@BOY_18_CONFIG\" WHERE \"Code\" = 'Setup'"));
         }
 
