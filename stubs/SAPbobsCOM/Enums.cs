@@ -38,10 +38,6 @@ namespace SAPbobsCOM
 
     public enum BoActivities { cn_Call = 0, cn_Meeting = 1, cn_Task = 2, cn_Note = 3, cn_Campaign = 4, cn_Other = 5 }
 
-    public enum BoMsgPriorities { pr_Low = 0, pr_Normal = 1, pr_High = 2 }
-
-    public enum BoDurations { du_Minuts = 0, du_Hours = 1, du_Days = 2 }
-
     public enum BoProductionOrderStatusEnum { boposPlanned = 0, boposReleased = 1, boposClosed = 2, boposCancelled = 3 }
 
     /// <summary>OACT.ActType holds these letters.</summary>

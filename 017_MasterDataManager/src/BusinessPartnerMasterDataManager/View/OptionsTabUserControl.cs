@@ -18,6 +18,8 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
         private readonly List<Tuple<B1Item, B1Item>> _valueEdits = new List<Tuple<B1Item, B1Item>>();
         private readonly List<Action> _fills = new List<Action>();
         private readonly List<Action> _resets = new List<Action>();
+        private int _count;
+        private bool _design;
 
         protected OptionsTabUserControl(B1Form form, string prefix)
             : base(form)
@@ -26,13 +28,16 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
         }
 
         /// <summary>
-        /// Adds the tab's options with AddCombo, AddYesNo and AddValue.
+        /// Adds the tab's options with AddCombo, AddYesNo and AddValue: their items only in
+        /// Design, their data sources also for a form loaded from the XML cache (at Fill).
         /// </summary>
         protected abstract void AddOptions(int paneLevel);
 
         public override void Design(B1UserControlPlacement placement)
         {
+            _design = true;
             AddOptions(placement.Panelevel);
+            _design = false;
             PlaceFirstItem(_layout[0], placement);
             Form.PlaceItems(2, true, 15, 5, _layout.ToArray());
             foreach (var valueEdit in _valueEdits)
@@ -43,6 +48,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
 
         public void Fill()
         {
+            if (_count == 0) AddOptions(0);
             _fills.ForEach(x => x());
         }
 
@@ -57,8 +63,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
         protected string AddCombo(int paneLevel, string caption, Func<Dictionary<string, string>> validValues, bool integerKeys)
         {
             var uid = AddLabel(paneLevel, caption);
-            Form.UserDatasources.Add(uid + "U", BoDataType.dt_SHORT_TEXT, 30);
-            _layout.Add(Form.ComboBoxes.AddToPane(paneLevel, uid + "C", true, uid + "U", 300));
+            if (_design) AddComboItem(paneLevel, uid);
             _fills.Add(() =>
             {
                 if (integerKeys) { Module.PopulateComboBoxAsInteger(Form, uid + "C", validValues(), true); }
@@ -74,8 +79,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
         protected string AddYesNo(int paneLevel, string caption)
         {
             var uid = AddLabel(paneLevel, caption);
-            Form.UserDatasources.Add(uid + "U", BoDataType.dt_SHORT_TEXT, 30);
-            _layout.Add(Form.ComboBoxes.AddToPane(paneLevel, uid + "C", true, uid + "U", 300));
+            if (_design) AddComboItem(paneLevel, uid);
             _fills.Add(() => Module.PopulateComboBoxSpecialIgnoreYesNo(Form, uid + "C"));
             _resets.Add(() => Form.UserDatasources[uid + "U"].ValueAsInteger = Module.IgnoreValueInteger);
             return uid + "U";
@@ -88,16 +92,17 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
         protected string AddValue(int paneLevel, string caption)
         {
             var uid = AddLabel(paneLevel, caption);
-            Form.UserDatasources.Add(uid + "U", BoDataType.dt_SHORT_TEXT, 254);
-            Form.UserDatasources.Add(uid + "K", BoDataType.dt_SHORT_TEXT, 1);
-            var checkBox = Form.CheckBoxes.AddToPane(paneLevel, uid + "K", string.Empty, uid + "K", 20);
-            _layout.Add(checkBox);
-            _valueEdits.Add(Tuple.Create((B1Item)checkBox, (B1Item)Form.EditTexts.AddToPane(paneLevel, uid + "E", string.Empty, uid + "U", 270)));
             _resets.Add(() =>
             {
                 Form.UserDatasources[uid + "U"].ValueAsString = string.Empty;
                 Form.UserDatasources[uid + "K"].ValueAsString = "N";
             });
+            if (!_design) return uid + "U";
+            Form.UserDatasources.Add(uid + "U", BoDataType.dt_SHORT_TEXT, 254);
+            Form.UserDatasources.Add(uid + "K", BoDataType.dt_SHORT_TEXT, 1);
+            var checkBox = Form.CheckBoxes.AddToPane(paneLevel, uid + "K", string.Empty, uid + "K", 20);
+            _layout.Add(checkBox);
+            _valueEdits.Add(Tuple.Create((B1Item)checkBox, (B1Item)Form.EditTexts.AddToPane(paneLevel, uid + "E", string.Empty, uid + "U", 270)));
             return uid + "U";
         }
 
@@ -132,9 +137,15 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
 
         private string AddLabel(int paneLevel, string caption)
         {
-            var uid = _prefix + (_layout.Count / 2 + 1).ToString(CultureInfo.InvariantCulture);
-            _layout.Add(Form.StaticTexts.AddToPane(paneLevel, uid + "S", caption, 220));
+            var uid = _prefix + (++_count).ToString(CultureInfo.InvariantCulture);
+            if (_design) _layout.Add(Form.StaticTexts.AddToPane(paneLevel, uid + "S", caption, 220));
             return uid;
+        }
+
+        private void AddComboItem(int paneLevel, string uid)
+        {
+            Form.UserDatasources.Add(uid + "U", BoDataType.dt_SHORT_TEXT, 30);
+            _layout.Add(Form.ComboBoxes.AddToPane(paneLevel, uid + "C", true, uid + "U", 300));
         }
     }
 }

@@ -14,9 +14,14 @@ namespace MasterDataManager.Shared.View
     {
         public const string FormType = "BOY_81_UR";
 
-        private struct DataTable
+        /// <summary>
+        /// A matrix on user data sources, as the managers open the form from their background
+        /// task and data tables may only be used on the UI thread. Each column's data source has
+        /// the column's uid.
+        /// </summary>
+        private struct Matrix
         {
-            public const string Uid = "BOY_UR_DT1";
+            public const string Uid = "BOY_UR_M1";
 
             public struct Columns
             {
@@ -32,34 +37,28 @@ namespace MasterDataManager.Shared.View
             var form = new B1Form(string.Format(Translation.ResultXSuccessfulYFailed, results.Count - results.CountError, results.CountError), FormType, BoFormBorderStyle.fbs_Sizable, 700, 400);
             using (form.Freeze())
             {
-                var dataTable = form.DataTables.Add(DataTable.Uid);
-                dataTable.Columns.Add(DataTable.Columns.Success, BoFieldsType.ft_AlphaNumeric, 1);
-                dataTable.Columns.Add(DataTable.Columns.Key, BoFieldsType.ft_AlphaNumeric, 50);
-                dataTable.Columns.Add(DataTable.Columns.Name, BoFieldsType.ft_AlphaNumeric, 254);
-                dataTable.Columns.Add(DataTable.Columns.Note, BoFieldsType.ft_Text, 254);
-
-                dataTable.Rows.Add(results.Count);
-                for (var i = 0; i < results.Count; i++)
-                {
-                    dataTable.SetValue(DataTable.Columns.Success, i, results[i].Success ? "Y" : "N");
-                    dataTable.SetValue(DataTable.Columns.Key, i, results[i].Ref1 ?? string.Empty);
-                    dataTable.SetValue(DataTable.Columns.Name, i, results[i].Ref2 ?? string.Empty);
-                    dataTable.SetValue(DataTable.Columns.Note, i, results[i].Note ?? string.Empty);
-                }
-
-                var grid = form.Grids.Add("BOY_UR_G1", dataTable, 680, 340, BoMatrixSelect.ms_None);
-                grid.Move(5, 5);
-                grid.CheckBoxColumns[DataTable.Columns.Success].TitleObject.Caption = Translation.Success;
-                grid.CheckBoxColumns[DataTable.Columns.Success].Editable = false;
-                var key = grid.EditTextColumns[DataTable.Columns.Key];
-                key.TitleObject.Caption = Translation.Key;
+                form.UserDatasources.Add(Matrix.Columns.Success, BoDataType.dt_SHORT_TEXT, 1);
+                form.UserDatasources.Add(Matrix.Columns.Key, BoDataType.dt_SHORT_TEXT, 50);
+                form.UserDatasources.Add(Matrix.Columns.Name, BoDataType.dt_SHORT_TEXT, 254);
+                form.UserDatasources.Add(Matrix.Columns.Note, BoDataType.dt_LONG_TEXT);
+                var matrix = form.Matrixes.Add(Matrix.Uid, 680, 340, BoMatrixSelect.ms_None);
+                matrix.Move(5, 5);
+                matrix.Columns.AddCheckBox(Matrix.Columns.Success, Translation.Success, 50, false, true, null, Matrix.Columns.Success);
+                var key = matrix.Columns.Add(Matrix.Columns.Key, BoFormItemTypes.it_LINKED_BUTTON, Translation.Key, 100, false);
+                key.DataBind.SetBound(true, string.Empty, Matrix.Columns.Key);
                 key.LinkedObjectType = objectType;
-                key.Editable = false;
-                grid.EditTextColumns[DataTable.Columns.Name].TitleObject.Caption = SboTranslation.Name;
-                grid.EditTextColumns[DataTable.Columns.Name].Editable = false;
-                grid.EditTextColumns[DataTable.Columns.Note].TitleObject.Caption = Translation.Note;
-                grid.EditTextColumns[DataTable.Columns.Note].Editable = false;
-                grid.AutoResizeColumns();
+                matrix.Columns.AddEditText(Matrix.Columns.Name, SboTranslation.Name, 200, false, true, null, Matrix.Columns.Name);
+                matrix.Columns.AddEditText(Matrix.Columns.Note, Translation.Note, 300, false, true, null, Matrix.Columns.Note);
+
+                foreach (var result in results)
+                {
+                    form.UserDatasources[Matrix.Columns.Success].ValueAsString = result.Success ? "Y" : "N";
+                    form.UserDatasources[Matrix.Columns.Key].ValueAsString = result.Ref1 ?? string.Empty;
+                    form.UserDatasources[Matrix.Columns.Name].ValueAsString = result.Ref2 ?? string.Empty;
+                    form.UserDatasources[Matrix.Columns.Note].ValueAsString = result.Note ?? string.Empty;
+                    matrix.AddRow();
+                }
+                matrix.AutoResizeColumns();
 
                 form.Buttons.AddOk("1", SboTranslation.Ok);
             }
