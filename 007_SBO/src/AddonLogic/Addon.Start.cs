@@ -36,6 +36,7 @@ namespace SBO.AddonLogic
             AddonData = addonData;
             AddonStartTime = DateTime.Now;
             _modules = modules;
+            ModuleFormAdapterExFormController.Clear();
 
             UI.Connection.Connect();
             UI.ControlManager.RegisterUiThread();

@@ -9,8 +9,13 @@ namespace SBO.DI {
             get { return Connection.SboCompany.InTransaction; }
         }
 
+        /// <summary>
+        /// Starts one unless one is open (the managers start it again after each failed record).
+        /// </summary>
         public static void Start() {
-            Connection.SboCompany.StartTransaction();
+            if (!InTransAction) {
+                Connection.SboCompany.StartTransaction();
+            }
         }
 
         /// <summary>

@@ -16,6 +16,14 @@ namespace SBO.AddonLogic
     {
         private static readonly List<ModuleFormAdapterExWrapper> _openForms = new List<ModuleFormAdapterExWrapper>();
 
+        /// <summary>
+        /// Forgets the forms of an earlier start: a new connection to the client has none open.
+        /// </summary>
+        internal static void Clear()
+        {
+            _openForms.Clear();
+        }
+
         internal static void AddNewForm(ModuleFormAdapterEx form)
         {
             _openForms.Add(new ModuleFormAdapterExWrapper(form.TypeEx, form.UniqueID, form, form.GetType().FullName));

@@ -47,7 +47,7 @@ namespace MasterDataManager.Shared.Control
                     {
 	                    value = targetType.InvokeMember(
                             advancedProperty.Value.Remove(0,"PROPERTY:".Length).Trim(), //get property used for value
-                            BindingFlags.GetProperty | BindingFlags.IgnoreCase
+                            BindingFlags.GetProperty | BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase
                             ,
                             null, target, null,CultureInfo.InvariantCulture);
                     }

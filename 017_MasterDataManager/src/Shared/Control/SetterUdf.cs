@@ -46,7 +46,7 @@ namespace MasterDataManager.Shared.Control
                         string propertyName = value.Remove(0, PropertyKeyword.Length); //"Name"
 
                         toSet = type.InvokeMember(propertyName,
-                                                   System.Reflection.BindingFlags.GetProperty |
+                                                   System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
                                                    System.Reflection.BindingFlags.IgnoreCase,
                                                    null, obj, null, CultureInfo.InvariantCulture);
 
