@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using B1Print.Model;
-using SBO.Enviroment;
 using SBO.Logging;
 
 namespace B1Print.Control.DI
@@ -11,118 +8,24 @@ namespace B1Print.Control.DI
     /// Sends the e-mails a run without a form created, gathering grouped ones per recipient and
     /// sending them after the single ones; each sent e-mail gets a delivery-log row.
     /// </summary>
-    public class DiCreatedEmailController
+    public class DiCreatedEmailController : CreatedEmailController
     {
-        private GroupedEmailCollection _groupedEmailCollection;
+        private string _eventFormType;
+        private EventParameters _eventParameters;
 
-        public event NotificationDelegate Notify;
+        public DiCreatedEmailController() : base("Di", ExtendedLogCategory.B1Print) {}
 
-        public delegate void NotificationDelegate(NotificationEventArgs e);
-        
         public List<KeyValuePair<string, ExecutionError>> SendEmails(IEnumerable<CreatedEmail> createdEmails, string eventFormType, 
             ExecutionSource executionSource, EventParameters eventParameters)
         {
-            Log.WriteExtendedDefaultLogEntry("B1P&D: DiSendEmails - Begin", ExtendedLogCategory.B1Print);
-
-            var executionErrors = new List<KeyValuePair<string, ExecutionError>>();
-            // Reset on every call so groups from an earlier run are not sent again.
-            _groupedEmailCollection = new GroupedEmailCollection();
-
-            if (createdEmails.Count() > 0)
-            {
-                CreateNotification(LRF.Translation.Emailing, NotificationType.Warning);
-
-                foreach (var createdEmail in createdEmails)
-                {
-                    try
-                    {
-                        var reportActionEmail = createdEmail.ReportAction.ReportActionEmail;
-
-                        // Grouping needs at least one recipient; otherwise the e-mail goes out on
-                        // its own.
-                        if (reportActionEmail.GroupEmails && createdEmail.Emails.Count() > 0)
-                        {
-                            _groupedEmailCollection.Add(
-                                createdEmail.Emails, 
-                                createdEmail.Subject,
-                                createdEmail.Body, 
-                                createdEmail.Attachments,
-                                createdEmail.AdditionalAttachments, 
-                                reportActionEmail, 
-                                createdEmail.ExternalFormPrintingData,
-                                createdEmail.RunGuid,
-                                executionSource,
-                                createdEmail.SmtpFromEmail
-                                );
-                        }
-                        else
-                        {
-                            var sentEmail = CreatedEmailControllerHelper.SendEmail(createdEmail, executionSource);
-
-                            // The log entry is written only after a successful send, so failed
-                            // e-mails leave no entry.
-                            if (BaseConfigurationController.GetBaseConfiguration().UseDeliveryLog)
-                            {
-                                var executionInformation = new PerformActionResult(string.Format(LRF.Translation.ToSubjectAttachments, sentEmail, createdEmail.Subject, createdEmail.Attachments.Count));
-                                DiDeliveryLogController.AddDeliveryLogEntry(eventFormType, ReportActionType.EmailReport, executionInformation.Notes, createdEmail.ExternalFormPrintingData, eventParameters);
-                            }
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        // One failing e-mail is recorded and does not stop the rest.
-                        CreatedEmailControllerHelper.AddExecutionError(ex, executionErrors, createdEmail);
-                    }
-                }
-
-                // Runs after the loop so each group holds every e-mail added for it in this run.
-                SendGroupedEmails(eventFormType, executionErrors, executionSource, eventParameters);
-
-                // Clears the "Emailing" notice shown at the start.
-                CreateNotification(string.Empty, NotificationType.Clear);
-            }
-
-            Log.WriteExtendedDefaultLogEntry("B1P&D: DiSendEmails - End", ExtendedLogCategory.B1Print);
-            
-            return executionErrors;
+            _eventFormType = eventFormType;
+            _eventParameters = eventParameters;
+            return SendEmails(createdEmails, executionSource);
         }
 
-        private void SendGroupedEmails(string eventFormType, List<KeyValuePair<string, ExecutionError>> executionErrors, ExecutionSource executionSource, EventParameters eventParameters)
+        protected override void AddDeliveryLogEntry(string notes, ExternalFormPrintingData externalFormPrintingData)
         {
-            Log.WriteExtendedDefaultLogEntry("B1P&D: DiSendGroupedEmails - Begin", ExtendedLogCategory.B1Print);
-
-            foreach (var groupedEmail in _groupedEmailCollection)
-            {
-                try
-                {
-                    var sentEmail = CreatedEmailControllerHelper.SendGroupedEmail(groupedEmail, executionSource);
-
-                    if(_groupedEmailCollection.Count() > 0 && BaseConfigurationController.GetBaseConfiguration().UseDeliveryLog)
-                    {
-                        var executionInformation = new PerformActionResult(string.Format(LRF.Translation.ToSubjectAttachments, sentEmail, groupedEmail.Subject, groupedEmail.Attachments.Count));
-                        DiDeliveryLogController.AddDeliveryLogEntry(eventFormType, ReportActionType.EmailReport, executionInformation.Notes, groupedEmail.ExternalFormPrintingData.FirstOrDefault(), eventParameters);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    // Errors are keyed by run GUID and name the recipient address.
-                    executionErrors.Add(new KeyValuePair<string, ExecutionError>(groupedEmail.RunGuid,
-                        new ExecutionError(string.Format("Error sending grouped email: [{0}] ({1})", groupedEmail.Email.Address, ex.Message), ex)));
-                }
-            }
-
-            // Runs even when some groups failed, since their errors are caught above.
-            CreatedEmailControllerHelper.CleanupAfterGroupEmail(_groupedEmailCollection);
-
-            Log.WriteExtendedDefaultLogEntry("B1P&D: DiSendGroupedEmails - End", ExtendedLogCategory.B1Print);
-        }
-
-        private void CreateNotification(string message, NotificationType type)
-        {
-            if (Notify != null)
-            {
-                Notify(new NotificationEventArgs(message, type));
-            }
+            DiDeliveryLogController.AddDeliveryLogEntry(_eventFormType, ReportActionType.EmailReport, notes, externalFormPrintingData, _eventParameters);
         }
     }
 }
