@@ -87,9 +87,9 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
 
         /// <summary>
         /// A value with its change box; returns the value's data source, whose change flag
-        /// Changed reads.
+        /// Changed reads. A date value takes dt_DATE and is read by Date.
         /// </summary>
-        protected string AddValue(int paneLevel, string caption)
+        protected string AddValue(int paneLevel, string caption, BoDataType dataType = BoDataType.dt_SHORT_TEXT)
         {
             var uid = AddLabel(paneLevel, caption);
             _resets.Add(() =>
@@ -98,7 +98,7 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
                 Form.UserDatasources[uid + "K"].ValueAsString = "N";
             });
             if (!_design) return uid + "U";
-            Form.UserDatasources.Add(uid + "U", BoDataType.dt_SHORT_TEXT, 254);
+            Form.UserDatasources.Add(uid + "U", dataType, dataType == BoDataType.dt_SHORT_TEXT ? 254 : 0);
             Form.UserDatasources.Add(uid + "K", BoDataType.dt_SHORT_TEXT, 1);
             var checkBox = Form.CheckBoxes.AddToPane(paneLevel, uid + "K", string.Empty, uid + "K", 20);
             _layout.Add(checkBox);
@@ -120,6 +120,11 @@ namespace MasterDataManager.BusinessPartnerMasterDataManager.View
         {
             double value;
             return double.TryParse(Text(dataSource), NumberStyles.Any, CultureInfo.InvariantCulture, out value) ? value : 0;
+        }
+
+        protected DateTime Date(string dataSource)
+        {
+            return Form.UserDatasources[dataSource].ValueAsDateTime;
         }
 
         protected bool Changed(string dataSource)

@@ -37,7 +37,7 @@ namespace MasterDataManager.Shared.View
             public const string ConditionSql = "BOY_H_U3";
         }
 
-        private readonly string _objectType;
+        private string _objectType;
         private readonly Action _find;
 
         protected HeaderUserControl(B1Form form, string objectType, Action find)
@@ -64,6 +64,16 @@ namespace MasterDataManager.Shared.View
             Form.EditTexts.Add(Item.EditTextConditionSql, string.Empty, Userdatasource.ConditionSql, 455);
             Form.Buttons.Add(Item.ButtonDeleteCondition, Translation.DeleteCondition, 100);
             Form.Buttons.Add(Item.ButtonFind, Translation.Find, 100);
+        }
+
+        /// <summary>
+        /// The object type whose conditions are listed and saved (the document manager changes it
+        /// with its document type, then calls Fill).
+        /// </summary>
+        public string ObjectType
+        {
+            get { return _objectType; }
+            set { _objectType = value; }
         }
 
         /// <summary>

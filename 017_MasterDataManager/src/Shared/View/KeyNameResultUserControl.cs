@@ -19,8 +19,8 @@ namespace MasterDataManager.Shared.View
         private const string Key = "BOY_U1_DT1B";
         private const string Name = "BOY_U1_DT1C";
 
-        private readonly string _selectFrom;
-        private readonly string _linkedObjectType;
+        private string _selectFrom;
+        private string _linkedObjectType;
         private readonly string _keyCaption;
         private readonly string _nameCaption;
 
@@ -32,6 +32,19 @@ namespace MasterDataManager.Shared.View
             _linkedObjectType = linkedObjectType;
             _keyCaption = keyCaption;
             _nameCaption = nameCaption;
+        }
+
+        /// <summary>
+        /// Points the grid at another table and object type (the document manager's document
+        /// type) and empties it.
+        /// </summary>
+        public void SetSource(string selectFrom, string linkedObjectType)
+        {
+            _selectFrom = selectFrom;
+            _linkedObjectType = linkedObjectType;
+            Form.DataTables[DataTableUid].Rows.Clear();
+            StaticTextStatus.Caption = string.Format(Translation.XResults, 0);
+            Format();
         }
 
         public override void Design(B1UserControlPlacement placement)

@@ -1,3 +1,4 @@
+using MasterDataManager.DocumentDataManager.View;
 using MasterDataManager.ItemMasterDataManager.View;
 using SBO.AddonLogic;
 using SBO.UI;
@@ -28,6 +29,9 @@ namespace MasterDataManager.Shared.View
             {
                 case "BOY_81_ITMMDM":
                     new ItemManagerForm();
+                    break;
+                case "BOY_81_DOCMDM":
+                    new DocumentManagerForm();
                     break;
             }
         }

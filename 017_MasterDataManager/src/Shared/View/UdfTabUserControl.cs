@@ -18,7 +18,7 @@ namespace MasterDataManager.Shared.View
     {
         private const string GridUid = "BOY_U4_G1";
 
-        private readonly string _objectType;
+        private string _objectType;
         private readonly UdfDataTable _udfDataTable = new UdfDataTable("BOY_U4_DT1");
 
         public UdfTabUserControl(B1Form form, string objectType)
@@ -32,6 +32,16 @@ namespace MasterDataManager.Shared.View
             var dataTable = _udfDataTable.Create(Form);
             var grid = Form.Grids.AddToPane(placement.Panelevel, GridUid, dataTable, placement.Width == 0 ? 525 : placement.Width, placement.Height == 0 ? 300 : placement.Height);
             PlaceFirstItem(grid, placement);
+        }
+
+        /// <summary>
+        /// The object type whose table's user fields Fill lists (the document manager changes it
+        /// with its document type).
+        /// </summary>
+        public string ObjectType
+        {
+            get { return _objectType; }
+            set { _objectType = value; }
         }
 
         public void Fill()
