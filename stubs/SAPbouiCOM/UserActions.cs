@@ -3,6 +3,7 @@
 // the client's events before and after:
 //   menu <menuUid> | open <formType> [key] | set <form> <item> [<column> <row>] <value>
 //   select <form> <item> <value> | check <form> <item> | press <form> <item> [<column> <row>]
+//   doubleclick <form> <item> [<column> <row>]
 //   choose <form> <item> [<column> <row>] <value> | rightclick <form> <item> [<column> <row>] [then <action>]
 //   (the action after "then" is done while the context menu is open, e.g. "then menu <menuUid>")
 //   key <form> <item> [<column> <row>] <charCode> (e.g. 35 = End) | key <form> <charCode> (on the form, e.g. 39 = right arrow)
@@ -117,6 +118,7 @@ namespace SAPbouiCOM
                 case "select": Need(a, 3); Select(FormOf(a[0]), a[1], a[2]); break;
                 case "check": Need(a, 2); Check(FormOf(a[0]), a[1]); break;
                 case "press": Need(a, 2); Cell(a, 4, (f, i, c, r, v) => Press(f, f.Items.Item(i), c, r, false)); break;
+                case "doubleclick": Need(a, 2); Cell(a, 4, (f, i, c, r, v) => Press(f, f.Items.Item(i), c, r, true)); break;
                 case "key" when a.Count == 2: FormKey(FormOf(a[0]), int.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "key": Need(a, 3); Cell(a, 5, (f, i, c, r, v) => Key(f, i, c, r, int.Parse(v))); break;
                 case "choose": Need(a, 3); Cell(a, 5, Choose); break;

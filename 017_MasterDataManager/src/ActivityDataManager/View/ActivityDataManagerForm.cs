@@ -57,8 +57,6 @@ namespace MasterDataManager.ActivityDataManager.View
             _advancedTabUserControl = new AdvancedTabUserControl(this);
             _headerTabUserControl = new HeaderTabUserControl(this);
             _generalTabUserControl = new GeneralTabUserControl(this);
-            // The general tab is never added to B1UserControls, unlike the other tabs, and is
-            // designed and filled directly.
             _footerUserControl = new FooterUserControl(this, Execute, ResetAllSettings);
 
             B1UserControls.Add(_resultUserControl);
