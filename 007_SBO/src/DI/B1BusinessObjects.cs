@@ -226,6 +226,10 @@ namespace SBO.DI
             return businessObject.GetByKey(key) ? businessObject : null;
         }
 
+        // An employee loads its roles and a team its members in their own GetByKey.
+        private static SAPbobsCOM.EmployeesInfo Load(SAPbobsCOM.EmployeesInfo employee, int key) => employee.GetByKey(key) ? employee : null;
+        private static SAPbobsCOM.Teams Load(SAPbobsCOM.Teams team, int key) => team.GetByKey(key) ? team : null;
+
         private static int GetKey(string keyField, string numberField, BoObjectTypes objectType, string number)
         {
             var table = SBO.ID.Table.GetFromObjectType(((int)objectType).ToString(CultureInfo.InvariantCulture));

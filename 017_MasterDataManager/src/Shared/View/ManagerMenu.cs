@@ -1,3 +1,5 @@
+using MasterDataManager.EmployeeMasterDataManager.View;
+using MasterDataManager.FormSettingManager.View;
 using MasterDataManager.ItemMasterDataManager.View;
 using SBO.AddonLogic;
 using SBO.UI;
@@ -28,6 +30,12 @@ namespace MasterDataManager.Shared.View
             {
                 case "BOY_81_ITMMDM":
                     new ItemManagerForm();
+                    break;
+                case "BOY_81_EMDMI":
+                    new EmployeeManagerForm();
+                    break;
+                case "BOY_81_FSM":
+                    new FormSettingsManagerForm();
                     break;
             }
         }
