@@ -48,13 +48,14 @@ namespace MasterDataManager.FormSettingManager.View
                 AddEnviromentInformationToTitle();
                 var sources = new Dictionary<string, string> { { ((int)FormSettingSource.Folder).ToString(CultureInfo.InvariantCulture), SboTranslation.Folder }, { ((int)FormSettingSource.User).ToString(CultureInfo.InvariantCulture), SboTranslation.User } };
                 var targets = new Dictionary<string, string> { { ((int)FormSettingTarget.Folder).ToString(CultureInfo.InvariantCulture), SboTranslation.Folder }, { ((int)FormSettingTarget.Users).ToString(CultureInfo.InvariantCulture), Translation.Users } };
+                var users = UserController.GetUsers(true, true);
                 ComboBoxes["BOY_CB1"].SetValidValues(sources);
-                ComboBoxes["BOY_CB2"].SetValidValues(UserController.GetUsers(true, true).ToDictionary(x => x.Username, x => x.Name));
+                ComboBoxes["BOY_CB2"].SetValidValues(users.ToDictionary(x => x.Username, x => x.Name));
                 ComboBoxes["BOY_CB3"].SetValidValues(targets);
                 UserDatasources[Source].ValueAsInteger = (int)FormSettingSource.User;
                 UserDatasources[Target].ValueAsInteger = (int)FormSettingTarget.Users;
-                Fill(Users, UserController.GetUsers(true, true).Select(x => new[] { x.Id.ToString(CultureInfo.InvariantCulture), x.Username + " - " + x.Name }).ToList(), SboTranslation.User);
-                Fill(FormTypes, FormTypeController.GetFormTypes().Select(x => new[] { x.FormType, x.Name }).ToList(), SboTranslation.Formtype);
+                Fill("BOY_G1", Users, users.Select(x => new[] { x.Id.ToString(CultureInfo.InvariantCulture), x.Username + " - " + x.Name }).ToList(), SboTranslation.User);
+                Fill("BOY_G2", FormTypes, FormTypeController.GetFormTypes().Select(x => new[] { x.FormType, x.FormType + " - " + x.Name }).ToList(), SboTranslation.Formtype);
             }
         }
 
@@ -84,7 +85,7 @@ namespace MasterDataManager.FormSettingManager.View
         }
 
         /// <summary>Fills a grid with unticked rows of key and name; only the name is shown.</summary>
-        private void Fill(string dataTableUid, List<string[]> rows, string caption)
+        private void Fill(string gridUid, string dataTableUid, List<string[]> rows, string caption)
         {
             var dataTable = DataTables[dataTableUid];
             dataTable.Rows.Clear();
@@ -96,7 +97,7 @@ namespace MasterDataManager.FormSettingManager.View
                 dataTable.SetValue(dataTableUid + Name, i, rows[i][1]);
             }
 
-            var grid = Grids[dataTableUid.Replace("DT", "G")];
+            var grid = Grids[gridUid];
             grid.CheckBoxColumns[dataTableUid + Include].TitleObject.Caption = string.Empty;
             grid.Columns[dataTableUid + Key].Visible = false;
             var name = grid.EditTextColumns[dataTableUid + Name];
