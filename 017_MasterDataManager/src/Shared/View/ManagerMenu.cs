@@ -1,4 +1,6 @@
 using MasterDataManager.DocumentDataManager.View;
+using MasterDataManager.EmployeeMasterDataManager.View;
+using MasterDataManager.FormSettingManager.View;
 using MasterDataManager.ItemMasterDataManager.View;
 using SBO.AddonLogic;
 using SBO.UI;
@@ -32,6 +34,12 @@ namespace MasterDataManager.Shared.View
                     break;
                 case "BOY_81_DOCMDM":
                     new DocumentManagerForm();
+                    break;
+                case "BOY_81_EMDMI":
+                    new EmployeeManagerForm();
+                    break;
+                case "BOY_81_FSM":
+                    new FormSettingsManagerForm();
                     break;
             }
         }
