@@ -26,8 +26,9 @@ namespace SAPbouiCOM
         /// <summary>
         /// An item by UID or index; on a client (system) form an unknown UID comes into being as an
         /// edit item (bound to the key field when it is the item that shows the form's key), with
-        /// its own type where the client's form has another (ClientItems), or as a button for "1"
-        /// and "2" (every client form's OK and Cancel).
+        /// its own type where the client's form has another (ClientItems; a matrix of the record's
+        /// lines with its columns and lines: ClientLines), or as a button for "1" and "2" (every
+        /// client form's OK and Cancel).
         /// </summary>
         public Item Item(object Index)
         {
@@ -36,6 +37,7 @@ namespace SAPbouiCOM
                 var item = Add(uid, uid == "1" || uid == "2" ? BoFormItemTypes.it_BUTTON : ClientItems.TypeOf(_form.TypeEx, uid));
                 var known = ClientObjects.ForForm(_form.TypeEx);
                 if (known?.KeyItem == uid) item.DataBind.SetBound(true, known.Table, known.Key);
+                ClientLines.Bind(_form, item);
                 return item;
             }
             return List.Get(Index);

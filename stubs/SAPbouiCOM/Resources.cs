@@ -45,7 +45,7 @@ namespace SAPbouiCOM
     /// Items of the client's own forms that are not edit fields, by form type: they come into
     /// being with their type when touched (documents: the item/service type combo 3 and the lines
     /// 38 and 39; payment means: the tabs and the checks matrix 28; unpaid foreign currency: the
-    /// type combo 3 and its label).
+    /// type combo 3 and its label; partner: the contact persons matrix 107).
     /// </summary>
     internal static class ClientItems
     {
@@ -53,7 +53,8 @@ namespace SAPbouiCOM
         {
             { "139 149 140 133 142", "3:COMBO_BOX 38:MATRIX 39:MATRIX" },
             { "146 196", "3:FOLDER 4:FOLDER 5:FOLDER 6:FOLDER 113:FOLDER 28:MATRIX" },
-            { "152", "3:COMBO_BOX 10000041:STATIC" }
+            { "152", "3:COMBO_BOX 10000041:STATIC" },
+            { "134", "107:MATRIX" }
         };
 
         /// <summary>The type of an item of a client form (an edit field when not known otherwise).</summary>
@@ -61,6 +62,78 @@ namespace SAPbouiCOM
         {
             var item = Known.Where(k => k.Key.Split(' ').Contains(formType)).SelectMany(k => k.Value.Split(' ')).FirstOrDefault(i => i.StartsWith(uid + ":", StringComparison.Ordinal));
             return item == null ? BoFormItemTypes.it_EDIT : (BoFormItemTypes)Enum.Parse(typeof(BoFormItemTypes), "it_" + item.Substring(uid.Length + 1));
+        }
+    }
+
+    /// <summary>
+    /// Matrices of client forms that show the lines of the form's record, by "form type, matrix":
+    /// the line table, its field holding the record's key, its own key, and columns (uid:field).
+    /// Every user field of the line table is a column too (its name as uid), a combo box when the
+    /// field has valid values. The client saves the lines with its record (update mode).
+    /// </summary>
+    internal static class ClientLines
+    {
+        private static readonly Dictionary<string, string> Known = new Dictionary<string, string>
+        {
+            { "134 107", "OCPR CardCode CntctCode 1:CntctCode 8:E_MailL" }
+        };
+
+        internal static bool Has(Form form, string uid) => Known.ContainsKey(form.TypeEx + " " + uid);
+
+        /// <summary>The lines matrices the form has, with their specs.</summary>
+        private static IEnumerable<(Matrix Matrix, string[] Spec)> Of(Form form)
+        {
+            return Known.Where(k => k.Key.Split(' ')[0] == form.TypeEx && form.Items.List.Find(k.Key.Split(' ')[1]) != null)
+                .Select(k => ((Matrix)form.Items.List.Find(k.Key.Split(' ')[1]).Specific, k.Value.Split(' ')));
+        }
+
+        /// <summary>A lines matrix came into being: its bound columns, and the lines of the form's record.</summary>
+        internal static void Bind(Form form, Item item)
+        {
+            if (!Known.TryGetValue(form.TypeEx + " " + item.UniqueID, out var known)) return;
+            var spec = known.Split(' ');
+            var matrix = (Matrix)item.Specific;
+            foreach (var column in spec.Skip(3).Select(c => c.Split(':')))
+                matrix.Columns.Add(column[0], BoFormItemTypes.it_EDIT).DataBind.SetBound(true, spec[0], column[1]);
+            foreach (Field field in form.DataSources.DBDataSources.Item(spec[0]).Fields)
+            {
+                if (!field.Name.StartsWith("U_", StringComparison.Ordinal)) continue;
+                var values = CompanyDb.Query(form.Application, "SELECT V.\"FldValue\", V.\"Descr\" FROM \"UFD1\" V JOIN \"CUFD\" F ON F.\"TableID\" = V.\"TableID\" AND F.\"FieldID\" = V.\"FieldID\""
+                    + " WHERE F.\"TableID\" = '" + spec[0] + "' AND F.\"AliasID\" = '" + field.Name.Substring(2).Replace("'", "''") + "' ORDER BY V.\"IndexID\"");
+                var column = matrix.Columns.Add(field.Name, values.Rows.Count > 0 ? BoFormItemTypes.it_COMBO_BOX : BoFormItemTypes.it_EDIT);
+                column.DataBind.SetBound(true, spec[0], field.Name);
+                foreach (var row in values.Rows) column.ValidValues.Add(Values.Text(row[0]), Values.Text(row[1]));
+            }
+            Query(form, form.BusinessObject.Key);
+            matrix.LoadFromDataSource();
+        }
+
+        /// <summary>The lines of the record with the key are read into the line tables' data sources.</summary>
+        internal static void Query(Form form, string key)
+        {
+            foreach (var lines in Of(form))
+            {
+                var conditions = new Conditions();
+                var c = conditions.Add();
+                c.Alias = lines.Spec[1];
+                c.CondVal = key;
+                form.DataSources.DBDataSources.Item(lines.Spec[0]).Query(conditions);
+            }
+        }
+
+        /// <summary>The rows of the lines matrices are written to their table, each by its own key.</summary>
+        internal static void Write(Form form)
+        {
+            foreach (var lines in Of(form))
+            {
+                lines.Matrix.FlushToDataSource();
+                var ds = form.DataSources.DBDataSources.Item(lines.Spec[0]);
+                var fields = lines.Matrix.Columns.List.Where(c => c.DataBind.DataBound && c.DataBind.TableName == lines.Spec[0] && c.DataBind.Alias != lines.Spec[2]).Select(c => c.DataBind.Alias).ToList();
+                string Sql(string field, int record) => ds.GetValue(field, record).Trim().Length == 0 ? "NULL" : "'" + ds.GetValue(field, record).Trim().Replace("'", "''") + "'";
+                for (var r = 0; r < ds.Size; r++)
+                    CompanyDb.Query(form.Application, "UPDATE \"" + lines.Spec[0] + "\" SET " + string.Join(", ", fields.Select(f => "\"" + f + "\" = " + Sql(f, r)))
+                        + " WHERE \"" + lines.Spec[2] + "\" = " + Sql(lines.Spec[2], r));
+            }
         }
     }
 

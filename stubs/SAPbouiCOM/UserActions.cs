@@ -163,7 +163,7 @@ namespace SAPbouiCOM
         private void Cell(List<string> a, int valueAt, Action<Form, string, string, int, string> act)
         {
             var form = FormOf(a[0]);
-            var item = form.Items.List.Find(a[1]);
+            var item = form.Items.List.Find(a[1]) ?? (form.IsSystem && ClientLines.Has(form, a[1]) ? form.Items.Item(a[1]) : null);
             if (item == null && form.IsSystem && a.Count >= valueAt && int.TryParse(a[3], out _))
                 ClientColumn(form, (Matrix)(item = form.Items.Add(a[1], BoFormItemTypes.it_MATRIX)).Specific, a[2]);
             var cell = item != null && (item.Type == BoFormItemTypes.it_MATRIX || item.Type == BoFormItemTypes.it_GRID) && a.Count >= valueAt;
@@ -343,6 +343,7 @@ namespace SAPbouiCOM
             main.Query(conditions);
             if (main.Size == 0) throw new InvalidOperationException("no record " + key + " in " + main.TableName);
             UdoForms.LoadLines(form, c.Alias, key);
+            ClientLines.Query(form, key);
             form.BusinessObject.Key = key;
             form.Mode = BoFormMode.fm_OK_MODE;
             ReloadMatrices(form);
@@ -381,6 +382,7 @@ namespace SAPbouiCOM
             var key = form.BusinessObject.Key.Length > 0 || main == null || main.Size == 0 ? form.BusinessObject.Key : main.GetValue(field, main.Offset);
             if (!_app.RaiseFormData(form, new BusinessObjectInfo { EventType = type, BeforeAction = true, ObjectKey = KeyXml(field, key) })) return false;
             if ((type == BoEventTypes.et_FORM_DATA_ADD || type == BoEventTypes.et_FORM_DATA_UPDATE) && !UdoForms.Write(form, type == BoEventTypes.et_FORM_DATA_ADD)) return false;
+            if (type == BoEventTypes.et_FORM_DATA_UPDATE) ClientLines.Write(form);
             if (type == BoEventTypes.et_FORM_DATA_DELETE) UdoForms.Remove(form, field, key);
             _app.RaiseFormData(form, new BusinessObjectInfo { EventType = type, ActionSuccess = true, ObjectKey = KeyXml(field, key) });
             return true;

@@ -116,6 +116,9 @@ namespace Tests.B1MailChimp
             Sql("UPDATE OCPR SET \"U_BOY_18_Exclude\" = 'Y' WHERE \"CntctCode\" = 1");
             SharedSync.DoSyncEx(s => { });
             Assert.Equal("N", Value("SELECT \"U_BOY_18_UNSUB\" FROM OCPR WHERE \"CntctCode\" = 1"));
+            // Nor can it be unsubscribed in the partner form's contacts.
+            var output = Run("open 134 C20000", "set 134 107 U_BOY_18_UNSUB 1 Y", "dump 134", "quit");
+            Assert.True(output.Contains("8=\"norm@customer.example\" U_BOY_18_BOUNCE=\"N\" U_BOY_18_UNSUB=\"N\"") && output.Contains("excluded"), output);
         }
         [Fact]
         public void ClearCacheRereadsTheListsAndTheScheduleIsSavedAndRemoved()
@@ -184,6 +187,35 @@ namespace Tests.B1MailChimp
             Assert.True(Value("SELECT \"U_BOY_18_BOUNCE\" FROM OCPR WHERE \"CntctCode\" = 2") == "Y", output);
             Assert.Equal("Y", Value("SELECT \"U_BOY_18_UNSUB\" FROM OCPR WHERE \"CntctCode\" = 1"));
             Assert.True(output.Contains("Mary Maxi") && output.Contains("too many mails") && output.Contains("open"), output);
+        }
+
+        [Fact]
+        public void PartnerFormSynchronisesTheContactAndOpensItsPropertiesAndStatistics()
+        {
+            Configure();
+            var news = _service.State.AddList("News");
+            news.MergeVars["FNAME"] = "First Name";
+            var norm = _service.State.AddMember(news, "norm@customer.example", "subscribed");
+            _service.State.AddMember(_service.State.AddList("Offers"), norm.Email, "cleaned");
+            Sql("INSERT INTO \"@BOY_18_MERGETAGS\" (\"Code\", \"Name\", \"U_BOY_18_LIST\", \"U_BOY_18_FIELD\", \"U_BOY_18_TABLE\", \"U_BOY_18_MERGETAG\") VALUES ('1', '1', '" + news.Id + "', 'FirstName', '2', 'FNAME')");
+            var output = Run("open 134 C20000", "select 134 BOY_04_6 BOY_04_8", "press 134 BOY_04_6", "dump 134",
+                "select 134 BOY_04_6 BOY_04_7", "press 134 BOY_04_6", "dump BOY_18_PROF", "select 134 BOY_04_6 BOY_04_9", "press 134 BOY_04_6", "dump BOY_18_MCSF", "quit");
+            Assert.True(norm.Merges.TryGetValue("FNAME", out var name) && name == "Norm", output);
+            Assert.Contains("U_BOY_18_BOUNCE=\"Y\" U_BOY_18_UNSUB=\"N\"", output);
+            Assert.True(output.Contains("type=BOY_18_PROF") && output.Contains("List=\"Offers\" Status=\"cleaned\""), output);
+            Assert.Contains("C20000", output.Substring(output.IndexOf("type=BOY_18_MCSF", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void UnsubscribingInTheContactsMatrixUnsubscribesEveryListAndResubscribingIsRefused()
+        {
+            Configure();
+            var news = _service.State.AddMember(_service.State.AddList("News"), "norm@customer.example", "subscribed");
+            var offers = _service.State.AddMember(_service.State.AddList("Offers"), news.Email, "subscribed");
+            var output = Run("open 134 C20000", "set 134 107 U_BOY_18_UNSUB 1 Y", "press 134 1", "set 134 107 U_BOY_18_UNSUB 1 N", "dump 134", "quit");
+            Assert.True(news.Status == "unsubscribed" && offers.Status == "unsubscribed", output);
+            Assert.Equal("Y", Value("SELECT \"U_BOY_18_UNSUB\" FROM OCPR WHERE \"CntctCode\" = 1"));
+            Assert.True(output.Contains("mode=fm_OK_MODE") && output.Contains("8=\"norm@customer.example\" U_BOY_18_BOUNCE=\"N\" U_BOY_18_UNSUB=\"Y\""), output);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace B1MailChimp.View
                 {
                     DesignForm(eventForm);
                 }
-                else if (pVal.IsComboSelect(Matrix.SelectedContact, columnUid: "U_BOY_18_UNSUB") && pVal.ItemChanged)
+                else if (pVal.IsComboSelect(Matrix.SelectedContact, "U_BOY_18_UNSUB", EventState.Before) && pVal.ItemChanged)
                 {
                     if (_promptForUnsubChange)
                     {
