@@ -12,7 +12,7 @@ namespace SBO
         ApplyNoParsing = NoConversion,
         Named,
         FullOptimization,
-        None = NoConversion,
+        None = Default,
         FrameworkStandard = Default,
         ReplaceParameters = Default,
         ParseQuery = Default,
