@@ -58,11 +58,11 @@ namespace SAPbouiCOM
             Data[Row(rowIndex)][column] = Columns.Item(column).Coerce(Value);
         }
 
-        /// <summary>Runs the SQL on the company database; the result's columns and rows replace the table's.</summary>
+        /// <summary>Runs the SQL on the company database; the result's columns and rows replace the table's (a failed query leaves none).</summary>
         public void ExecuteQuery(string Query)
         {
-            var result = CompanyDb.Query(_application, Query);
             Clear();
+            var result = CompanyDb.Query(_application, Query);
             for (var i = 0; i < result.Names.Count; i++)
                 Columns.Add(result.Names[i], result.Types[i], result.Types[i] == BoFieldsType.ft_AlphaNumeric ? 254 : 0);
             foreach (var row in result.Rows)
