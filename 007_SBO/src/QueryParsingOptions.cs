@@ -20,6 +20,8 @@ namespace SBO
         Parse = Default,
         NoParameters = Default,
         /// <summary>A user's query whose variables its caller has filled in; converted like Default.</summary>
-        Replace_variables = Default
+        Replace_variables = Default,
+        /// <summary>A user's query run as given (written for the database it runs on).</summary>
+        Disable = NoConversion
     }
 }

@@ -49,11 +49,25 @@ namespace B1Print
                 EventFilter.Add(BoEventTypes.et_FORM_DATA_LOAD, formType);
             }
 
-            foreach (string formType in new[] { "BOY_85_CDPPF", MassDeliveryCustomPreviewForm.FormType })
+            foreach (string formType in new[] { MassDeliveryPreviewForm.FormType, MassDeliveryCustomPreviewForm.FormType })
             {
                 EventFilter.Add(BoEventTypes.et_ITEM_PRESSED, formType);
                 EventFilter.Add(BoEventTypes.et_FORM_CLOSE, formType);
+                EventFilter.Add(BoEventTypes.et_MATRIX_LINK_PRESSED, formType);
             }
+
+            // The pickers' grids take no column selection by a click on their header.
+            foreach (string formType in new[] { AdditionalAttachmentsForm.FormType, BpPropertiesForm.FormType })
+            {
+                EventFilter.Add(BoEventTypes.et_ITEM_PRESSED, formType);
+                EventFilter.Add(BoEventTypes.et_CLICK, formType);
+                EventFilter.Add(BoEventTypes.et_DOUBLE_CLICK, formType);
+            }
+
+            // The viewer form's window follows its size and activation and closes with it.
+            EventFilter.Add(BoEventTypes.et_FORM_RESIZE, CrystalViewerInternal.FormType);
+            EventFilter.Add(BoEventTypes.et_FORM_ACTIVATE, CrystalViewerInternal.FormType);
+            EventFilter.Add(BoEventTypes.et_FORM_CLOSE, CrystalViewerInternal.FormType);
 
             foreach (ReportConfiguration configuration in ReportConfigurationController.GetConfigurations())
             {
@@ -80,6 +94,32 @@ namespace B1Print
                 ExecutionResult result = controller.ReactToEvent(eventForm, reportEvent, true, ExecutionSource.Window);
                 CheckForBlockNotifications(result);
                 pVal.BubbleEvent = !FinalizeExecution(eventForm, result);
+            }
+        }
+
+        /// <summary>
+        /// The client's help (menu 275) opens the module's help page of the form; mapping a form
+        /// for dynamic syntax maps the active form's items to the fields of its table (a client
+        /// form's object table, else the form's first data source).
+        /// </summary>
+        public override void EventMenu(B1MenuEvent pVal, B1Form eventForm)
+        {
+            base.EventMenu(pVal, eventForm);
+            if (pVal.BeforeAction && pVal.MenuUID == "275" && eventForm != null)
+            {
+                try
+                {
+                    HelpController.ActivateContextSensitiveHelp(AddonData, pVal, eventForm);
+                }
+                catch (HelpNotFoundException ex)
+                {
+                    Notification.MessageBox(ex.Message);
+                }
+            }
+            else if (!pVal.BeforeAction && pVal.MenuUID == MenuItems.MapFormForDynamicSyntax && eventForm != null)
+            {
+                string table = eventForm.IsSystem ? SBO.ID.Table.GetFromFormType(eventForm.TypeEx) : eventForm.DBDatasources[0].TableName;
+                UiInformationFromFieldMapperController.MapForm(eventForm, table);
             }
         }
 
@@ -147,7 +187,7 @@ namespace B1Print
             base.SetupFields(ref metadataChanges);
 
             const string bc = Tables.BaseConfiguration;
-            foreach (string flag in new[] { "BOY_USE_DEL_LOG", "BOY_ABPD", "BOY_SEND_N_API", "BOY_SHOW_AB_BP", "BOY_SHOW_MD_SO", "BOY_SHOW_MD_SAL", "BOY_SHOW_MD_PUR", "BOY_SHOW_MD_BAN", "BOY_SHOW_MD_SER", "BOY_DRAFTPRT", "BOY_FORCE" })
+            foreach (string flag in new[] { "BOY_USE_DEL_LOG", "BOY_ABPD", "BOY_SEND_N_API", "BOY_SHOW_AB_BP", "BOY_SHOW_MD_SO", "BOY_SHOW_MD_SAL", "BOY_SHOW_MD_PUR", "BOY_SHOW_MD_BAN", "BOY_SHOW_MD_SER", "BOY_DRAFTPRT", "BOY_FORCE", "BOY_BANKIN" })
             {
                 UserDefinedFields.AddAlphaRegular(bc, flag, flag, 1, "N", false, ref metadataChanges);
             }
@@ -248,6 +288,8 @@ namespace B1Print
             B1MenuItem header = AddonData.AddonMenuItemHeader.AddMenuHeader(MenuItems.B1PrintHeader, Translation.B1PrintAndDelivery);
             header.AddMenuItem(MenuItems.Configuration, SBO.AddonLogic.LRF.SboTranslation.Configuration);
             header.AddMenuItem(MenuItems.CrystalReportDefinition, Translation.CrystalReportDefinition);
+            header.AddMenuItem(MenuItems.ReportAction, Translation.ReportAction);
+            header.AddMenuItem(MenuItems.MapFormForDynamicSyntax, Translation.MapFormForDynamicSyntax);
         }
 
         public override void RemoveMenuItems()

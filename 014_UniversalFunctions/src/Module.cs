@@ -78,6 +78,12 @@ namespace UniversalFunctions
         public static int MacroWizardQuickInsertUsageCount { get; set; }
 
         /// <summary>
+        /// The key of the report link (golden arrow) last clicked in a report viewer, for the
+        /// function the link runs.
+        /// </summary>
+        public static string CrystalGoldenArrowKey { get; set; }
+
+        /// <summary>
         /// A function type as stored in U_BOY_FUNC (and shown as pane): 8 digits, e.g. 00000003.
         /// </summary>
         public static string GetPaneLevelAsString(int paneLevel)

@@ -125,6 +125,8 @@ CREATE TABLE "OITM" ("ItemCode" NVARCHAR(50) NOT NULL PRIMARY KEY, "ItemName" NV
   "ManSerNum" CHAR(1) DEFAULT 'N', "UserText" LONGTEXT, "frozenFor" CHAR(1) DEFAULT 'N', "frozenFrom" DATETIME, "frozenTo" DATETIME, "validFor" CHAR(1) DEFAULT 'N',
   "validFrom" DATETIME, "validTo" DATETIME, "UserSign" INT, "CreateDate" DATETIME, "UpdateDate" DATETIME);
 CALL ADD_QRY_GROUPS('OITM');
+-- Bills of materials: the item they make and their type (P production, A assembly, S sales, T template).
+CREATE TABLE "OITT" ("Code" NVARCHAR(50) NOT NULL PRIMARY KEY, "TreeType" CHAR(1) DEFAULT 'P');
 -- Item master data the item manager sets (general, inventory, planning, purchase, sales, Intrastat).
 ALTER TABLE "OITM" ADD COLUMN "AssetItem" CHAR(1) DEFAULT 'N', ADD COLUMN "Phantom" CHAR(1) DEFAULT 'N', ADD COLUMN "IssueMthd" CHAR(1) DEFAULT 'B',
   ADD COLUMN "ShipType" INT, ADD COLUMN "ByWh" CHAR(1) DEFAULT 'N', ADD COLUMN "ReorderQty" DECIMAL(19,6) DEFAULT 0, ADD COLUMN "MaxLevel" DECIMAL(19,6) DEFAULT 0,

@@ -23,6 +23,18 @@ namespace B1Print.Control
         }
 
         /// <summary>
+        /// The language of a document (its table and DocEntry), or null when it has none.
+        /// </summary>
+        public static int? GetLanguageFromDocument(string table, int docEntry)
+        {
+            var cmd = new B1RecordsetCommand("SELECT \"LangCode\" FROM \"" + table + "\" WHERE \"DocEntry\" = @DocEntry", QueryParsingOptions.NoConversion);
+            cmd.AddParameter("@DocEntry", docEntry);
+            var rs = cmd.Execute();
+            int value = rs.EoF ? 0 : rs.GetValueAsInteger("LangCode");
+            return value > 0 ? value : (int?)null;
+        }
+
+        /// <summary>
         /// The translation of a field of a record into a language, or null when there is none.
         /// </summary>
         public static string GetTranslation(string fieldAlias, string code, int lang)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using B1Print.Model;
 using SBO;
 using SBO.DI;
@@ -86,6 +87,14 @@ namespace B1Print.Control
         public static bool HasConfigurations(string formType)
         {
             return GetConfigurations().GetConfigurationsFromFormType(formType).Count > 0;
+        }
+
+        /// <summary>
+        /// Whether a configuration of a form type has a line that reacts to the button.
+        /// </summary>
+        public static bool HasConfigurations(string formType, ReportEvent reportEvent)
+        {
+            return GetConfigurations().GetConfigurationsFromFormType(formType).Any(x => x.Lines.Any(line => line.ShouldReactOnEvent(reportEvent)));
         }
 
         public static void RefreshCachedConfigurations()

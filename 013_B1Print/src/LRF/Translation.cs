@@ -73,12 +73,46 @@ namespace B1Print.LRF
         public static string NumberOfCopiesCouldNotBeDetermined = "The number of copies could not be determined from {0}";
         public static string CreatedActivityWithNumber = "Created activity number {0}";
         public static string ToSubjectAttachments = "To: {0}subject: {1}, attachments: {2}";
-        public static string ReportShownIn = "Report shown: {0}";
         public static string YouCantCreateACreateActivityActionOnAnObjectThatDoesNotHaveABusinessPartnerAttached = "An activity can only be created for a record with a business partner";
         public static string InternalPrint = "Internal print";
         public static string MassDeliveryPreview = "Mass delivery preview";
         public static string YouCannotCloseThisWindowWhileExecutingBatchRun = "The window cannot be closed while the mass delivery runs";
         public static string CreateActivity = "Creating activity...";
         public static string UserCanceledPrinterSelectionAbortingPrinting = "The printer selection was cancelled: nothing is printed";
+
+        // Viewer, mass delivery preview, pickers and help
+        public static string EmailCompleted = "E-mail completed";
+        public static string ErrorDuringEmailPleaseCheckErrorWindow = "The e-mail failed: see the error window";
+        public static string OriginalWindowWasClosedSoUnableToEmail = "The window the report was run from is closed, so it cannot be e-mailed";
+        public static string DocumentNo = "Document no.";
+        public static string TotalLC = "Total (LC)";
+        public static string OpportunityName = "Opportunity name";
+        public static string StartDate = "Start date";
+        public static string Subject = "Subject";
+        public static string Symptom = "Symptom";
+        public static string Solution = "Solution";
+        public static string Remarks = "Remarks";
+        public static string BoMType = "BoM type";
+        public static string Production = "Production";
+        public static string Assembly = "Assembly";
+        public static string Sales = "Sales";
+        public static string Template = "Template";
+        public static string Picker = "Picker";
+        public static string Released = "Released";
+        public static string Picked = "Picked";
+        public static string PartiallyPicked = "Partially picked";
+        public static string PartiallyDelivered = "Partially delivered";
+        public static string Closed = "Closed";
+        public static string AdditionalAttachments = "Additional attachments";
+        public static string PathToFile = "Path to file";
+        public static string DoubleClickACellToSelectAFile = "Double-click a cell to select a file";
+        public static string IgnoreMissingAttachments = "Ignore missing attachments";
+        public static string IgnoreProperties = "Ignore properties";
+        public static string ClearSelection = "Clear selection";
+        public static string Link = "Link";
+        public static string StartingMapping = "Mapping the form's fields...";
+        public static string MappingDone = "{0} fields mapped";
+        public static string MapFormForDynamicSyntax = "Map form for dynamic syntax";
+        public static string HelpNotFound = "The help file was not found";
     }
 }

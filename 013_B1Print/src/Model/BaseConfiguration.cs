@@ -43,6 +43,11 @@ namespace B1Print.Model
         public bool ForceEmailEnabled { get; set; }
         [B1Field("U_BOY_FORCEMAIL")]
         public string ForceEmail { get; set; }
+        /// <summary>
+        /// Account balances carry the partner's bank information from the bank integration.
+        /// </summary>
+        [B1Field("U_BOY_BANKIN")]
+        public bool UseBankInIntegration { get; set; }
         [B1Field("U_BOY_SHAREDIR")]
         public string SharedFolder { get; set; }
         [B1Field("U_BOY_SHOW_AB_BP")]

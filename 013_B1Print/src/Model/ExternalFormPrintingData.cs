@@ -2,7 +2,8 @@ namespace B1Print.Model
 {
     /// <summary>
     /// The data of a run without a form: where it comes from, the table, the business partner and
-    /// its language, and the record of its source (document, custom row or dunning run).
+    /// its language, and the record of its source (document, custom row, dunning run or account
+    /// balance).
     /// </summary>
     public class ExternalFormPrintingData
     {
@@ -32,6 +33,12 @@ namespace B1Print.Model
             DunningWizardData = dunningWizardData;
         }
 
+        public ExternalFormPrintingData(ExternalPrintSource externalPrintSource, string table, string bpCardCode, int? langCode, AccountBalanceData accountBalanceData)
+            : this(externalPrintSource, table, bpCardCode, langCode)
+        {
+            AccountBalanceData = accountBalanceData;
+        }
+
         public ExternalPrintSource ExternalPrintSource { get; private set; }
         public string Table { get; private set; }
         public string BpCardCode { get; private set; }
@@ -39,5 +46,6 @@ namespace B1Print.Model
         public DocumentData DocumentData { get; private set; }
         public CustomPrintingData CustomPrintingData { get; private set; }
         public DunningWizardData DunningWizardData { get; private set; }
+        public AccountBalanceData AccountBalanceData { get; private set; }
     }
 }

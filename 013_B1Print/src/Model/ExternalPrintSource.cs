@@ -1,7 +1,9 @@
 namespace B1Print.Model
 {
     /// <summary>
-    /// Where the data of a run without a form comes from. InternalTablePrinting is the name the mass delivery uses for InternalPrinting.
+    /// Where the data of a run without a form comes from. InternalTablePrinting is the name the
+    /// mass delivery preview gives its bill-of-materials rows (OITT): runs read them as document
+    /// printing, keyed by the item code (InternalPrinting has no record).
     /// </summary>
     public enum ExternalPrintSource
     {
@@ -10,6 +12,6 @@ namespace B1Print.Model
         DunningWizard,
         CustomPrinting,
         InternalPrinting,
-        InternalTablePrinting = InternalPrinting
+        InternalTablePrinting = DocumentPrinting
     }
 }

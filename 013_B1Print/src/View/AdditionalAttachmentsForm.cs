@@ -5,10 +5,7 @@ using SBO.UI;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
 using SBO.UI.Dialogs;
-using SBO.UI.Messages;
 using SBO.AddonLogic.LRF;
-using SBO.Service;
-using SBO.AddonLogic.Extensions.FormExtensions;
 
 namespace B1Print.View
 {

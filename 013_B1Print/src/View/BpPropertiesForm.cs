@@ -2,13 +2,8 @@ using System.Data;
 using System.Windows.Forms;
 using SAPbouiCOM;
 using SBO.AddonLogic;
-using SBO.AddonLogic.Extensions;
-using SBO.AddonLogic.Extensions.FormExtensions;
-using SBO.Functions.Data;
-using SBO.Functions.Strings;
 using SBO.UI.Events;
 using SBO.UI.FormItems;
-using SBO.UI.Messages;
 using Elderix.Utilities;
 using SBO.UI.Dialogs;
 using SBO.AddonLogic.LRF;
@@ -146,10 +141,10 @@ namespace B1Print.View
                 formProperties.Buttons.AddCancel();
                 formProperties.Buttons.AddOk(Buttons.Ok, SboTranslation.Ok);
 
-                var optionBtnAnd = formProperties.OptionBtns.Add(OptionButtons.And, SboTranslation.And, UserDatasources.And, string.Empty);
-                // Both option buttons share the And datasource; the last argument groups Or with
+                var optionBtnAnd = formProperties.OptionBtns.Add(OptionButtons.And, SboTranslation.And, bindingDataSource: UserDatasources.And);
+                // Both option buttons share the And datasource; the group argument groups Or with
                 // And so only one can be selected.
-                var optionBtnOr = formProperties.OptionBtns.Add(OptionButtons.Or, SboTranslation.Or, UserDatasources.And, OptionButtons.And);
+                var optionBtnOr = formProperties.OptionBtns.Add(OptionButtons.Or, SboTranslation.Or, group: OptionButtons.And, bindingDataSource: UserDatasources.And);
 
                 var staticTextLink = formProperties.StaticTexts.Add(StaticTexts.Link, LRF.Translation.Link, 20);
 

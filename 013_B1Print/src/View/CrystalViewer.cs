@@ -77,7 +77,7 @@ namespace B1Print.View
                     else if (UniversalFunctions.Control.ConfigurationController.GetConfiguration(table) != null)
                     {
                         UniversalFunctions.Module.CrystalGoldenArrowKey = match.Groups["key"].Value;
-                        UniversalFunctions.Module.ActivateUniversalFunction(SBO.AddonLogic.Addon.AddonData, B1Form.ActiveForm, table);
+                        UniversalFunctions.Module.ActivateUniversalFunction(SBO.AddonLogic.Addon.AddonData, null, B1Form.ActiveForm, table);
                     }
                     else
                     {
@@ -200,7 +200,7 @@ namespace B1Print.View
             ClientSize = new Size(911, 478);
             Controls.Add(buttonEmail);
             Controls.Add(crystalReportViewerComponent);
-            Icon = (Icon)resources.GetObject("$this.Icon");
+            Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");
             Name = "CrystalViewer";
             Text = "B1Print and Delivery";
             FormClosed += CrystalViewerFormClosed;

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using B1Print.LRF;
 using B1Print.Model;
-using B1Print.Properties;
 using CrystalDecisions.CrystalReports.Engine;
 using SBO.AddonLogic;
 using SBO.AddonLogic.Model;

@@ -13,7 +13,8 @@ namespace B1Print.View
 {
     /// <summary>
     /// The report action form (BOY_85_REPORT_ACTION) in its plainest form: code, name and type of
-    /// an action on the report-action object. Opened from a choose-from-list's "New" button, it
+    /// an action on the report-action object, and an e-mail's additional attachments, edited in
+    /// <see cref="AdditionalAttachmentsForm"/>. Opened from a choose-from-list's "New" button, it
     /// writes the code it added back into the caller's item.
     /// </summary>
     public class ReportActionForm : ModuleFormAdapter
@@ -31,6 +32,9 @@ namespace B1Print.View
             public const string Code = "BOY_1";
             public const string Name = "BOY_2";
             public const string Type = "BOY_3";
+            public const string AdditionalAttachments = "BOY_4";
+            public const string IgnoreMissingAttachments = "BOY_5";
+            public const string ChooseAdditionalAttachments = "BOY_6";
             public const string TargetForm = "BOY_90";
             public const string TargetItem = "BOY_91";
             public const string TargetColumn = "BOY_92";
@@ -65,6 +69,11 @@ namespace B1Print.View
                     eventForm.Close();
                 }
             }
+            else if (pVal.FormTypeEx == FormType && pVal.IsItemPressed(Item.ChooseAdditionalAttachments))
+            {
+                AdditionalAttachmentsForm.OpenForm(eventForm.UniqueID, eventForm.EditTexts[Item.AdditionalAttachments].ValueAsString,
+                    eventForm.CheckBoxes[Item.IgnoreMissingAttachments].Checked);
+            }
             else if (pVal.FormTypeEx == FormType && pVal.IsValidate(Item.Code))
             {
                 eventForm.UserDatasources[Item.Code].ValueAsString = eventForm.EditTexts[Item.Code].ValueAsString;
@@ -85,9 +94,18 @@ namespace B1Print.View
             form.UserDatasources[Item.TargetRow].ValueAsInteger = targetRow;
         }
 
+        /// <summary>
+        /// Takes the additional attachments ("a;b;") and whether missing ones are ignored.
+        /// </summary>
+        public static void UpdateAdditionalAttachments(B1Form form, string additionalAttachments, bool ignoreMissingAdditionalAttachments)
+        {
+            form.EditTexts[Item.AdditionalAttachments].ValueAsString = additionalAttachments;
+            form.CheckBoxes[Item.IgnoreMissingAttachments].Checked = ignoreMissingAdditionalAttachments;
+        }
+
         private static B1Form DesignForm()
         {
-            var form = new B1Form(LRF.Translation.ReportAction, FormType, BoFormBorderStyle.fbs_Fixed, 400, 150, Tables.ReportAction.ObjectUid, true);
+            var form = new B1Form(LRF.Translation.ReportAction, FormType, BoFormBorderStyle.fbs_Fixed, 400, 200, Tables.ReportAction.ObjectUid, true);
             foreach (string uid in new[] { Item.TargetForm, Item.TargetItem, Item.TargetColumn, Item.Code })
                 form.UserDatasources.Add(uid, BoDataType.dt_SHORT_TEXT, 100);
             form.UserDatasources.Add(Item.TargetRow, BoDataType.dt_LONG_NUMBER, -1);
@@ -95,9 +113,15 @@ namespace B1Print.View
             B1EditText code = form.EditTexts.Add(Item.Code, SboTranslation.Code, Table, "Code", 150);
             B1EditText name = form.EditTexts.Add(Item.Name, SboTranslation.Name, Table, "Name", 150);
             B1ComboBox type = form.ComboBoxes.Add(Item.Type, true, Table, "U_BOY_TYPE", 150);
+            B1EditText additionalAttachments = form.EditTexts.Add(Item.AdditionalAttachments, LRF.Translation.AdditionalAttachments, Table, "U_BOY_ADDATT", 150);
+            B1CheckBox ignoreMissing = form.CheckBoxes.Add(Item.IgnoreMissingAttachments, LRF.Translation.IgnoreMissingAttachments, Table, "U_BOY_IGNMISS", 150);
+            B1Button chooseAdditionalAttachments = form.Buttons.Add(Item.ChooseAdditionalAttachments, "...", 20, 15);
             code.Move(100, 5);
             name.PlaceBelow(code);
             type.PlaceBelow(name);
+            additionalAttachments.PlaceBelow(type);
+            ignoreMissing.PlaceBelow(additionalAttachments);
+            chooseAdditionalAttachments.PlaceRightTo(additionalAttachments);
             var types = new Dictionary<string, string>();
             foreach (ReportActionType actionType in Enum.GetValues(typeof(ReportActionType)))
                 types.Add(((int)actionType).ToString(CultureInfo.InvariantCulture), actionType.ToString());

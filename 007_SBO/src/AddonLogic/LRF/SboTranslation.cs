@@ -8,6 +8,7 @@ namespace SBO.AddonLogic.LRF
         public static string AddComplete = "Added";
         public static string Address = "Address";
         public static string All = "All";
+        public static string And = "And";
         public static string AttemptToFixTheSqlCasing = "Attempt to fix the SQL casing";
         public static string Cancel = "Cancel";
         public static string ChooseFolder = "Choose a folder";
@@ -62,6 +63,7 @@ namespace SBO.AddonLogic.LRF
         public static string None = "None";
         public static string NothingToCopyPleaseTryAgain = "Nothing to copy, please try again";
         public static string Ok = "OK";
+        public static string Or = "Or";
         public static string PleaseProvide = "Please provide: ";
         public static string ProductIdentifier = "Product";
         public static string ProvideTheInformationBelowToRegisterForFree = "Provide the information below to register for free.";

@@ -83,6 +83,7 @@ namespace SBO.UI.FormItems
         public string UniqueID { get { return InnerColumn.UniqueID; } }
         public BoGridColumnType Type { get { return InnerColumn.Type; } }
         public ColumnTitle TitleObject { get { return InnerColumn.TitleObject; } }
+        public string Title { get { return TitleObject.Caption; } set { TitleObject.Caption = value; } }
         public bool Editable { get { return InnerColumn.Editable; } set { InnerColumn.Editable = value; } }
         public bool Visible { get { return InnerColumn.Visible; } set { InnerColumn.Visible = value; } }
         public int Width { get { return InnerColumn.Width; } set { InnerColumn.Width = value; } }

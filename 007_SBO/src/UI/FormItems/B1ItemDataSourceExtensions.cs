@@ -74,7 +74,7 @@ namespace SBO.UI.FormItems
         /// <summary>
         /// Clicks a cell of the column (row 0-based) as a user would, so editing starts there.
         /// </summary>
-        public static void Click(this B1GridColumn column, int row, bool doubleClick)
+        public static void Click(this B1GridColumn column, int row, bool doubleClick = false)
         {
             column.InnerColumn.Click(row, doubleClick);
         }

@@ -40,7 +40,7 @@ namespace B1Print.Control.DI
                 case ExternalPrintSource.CustomPrinting:
                     return externalFormPrintingData.CustomPrintingData.DocKey;
                 case ExternalPrintSource.InternalPrinting:
-                    return externalFormPrintingData.DocumentData == null ? string.Empty : externalFormPrintingData.DocumentData.ItemCode;
+                    return string.Empty;
                 default:
                     return externalFormPrintingData.BpCardCode;
             }

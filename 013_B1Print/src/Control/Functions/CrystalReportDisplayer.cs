@@ -1,21 +1,27 @@
-using System;
-using System.IO;
 using B1Print.Model;
+using B1Print.View;
 using CrystalDecisions.CrystalReports.Engine;
-using SBO.UI;
 
 namespace B1Print.Control.Functions
 {
     /// <summary>
-    /// Shows a report to the user. The viewer forms are not in the build yet: the report is
-    /// rendered to a file in the temporary folder and the user is told where.
+    /// Shows a report to the user: in the viewer form inside the client, or in a viewer window of
+    /// its own, as the show action says. The viewer keeps the report and closes it.
     /// </summary>
     public static class CrystalReportDisplayer
     {
         public static void Show(ReportAction action, ReportDocument reportDocument, string eventFormUid, ReportConfiguration reportConfiguration)
         {
-            string file = CrystalReportFileExporter.Export(reportDocument, ReportExportType.Pdf, Path.Combine(Path.GetTempPath(), "B1PRINT_" + Guid.NewGuid().ToString("N"), reportConfiguration.Code));
-            Notification.StatusbarSuccess(LRF.Translation.ReportShownIn, file);
+            if (action.ReportActionShow != null && action.ReportActionShow.ReportViewerType == ReportViewerType.External)
+            {
+                var viewer = new CrystalViewer(eventFormUid, reportConfiguration);
+                viewer.crystalReportViewerComponent.ReportSource = reportDocument;
+                viewer.Show();
+            }
+            else
+            {
+                CrystalViewerInternal.OpenForm(reportDocument, eventFormUid, reportConfiguration);
+            }
         }
     }
 }
