@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -74,16 +75,53 @@ namespace Tests.B1Print
         }
 
         [Fact]
-        public void Save_exports_the_report_to_the_named_file_and_show_renders_it()
+        public void Save_exports_the_report_to_the_named_file()
         {
             var output = Print("\"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\"", "3, 1, '" + _folder.Replace('/', '\\') + "\\partner_DocKey@'");
             string file = Path.Combine(_folder, "partner_C20000.pdf");
             Assert.True(File.Exists(file) && File.ReadAllText(file).Contains("CardCode: C20000"), output);
             Assert.True(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 3").EndsWith("partner_C20000.pdf"), output);
+        }
 
-            Sql("DELETE FROM \"@BOY_85_REP_CONF_L\"; DELETE FROM \"@BOY_85_REP_ACT\"");
-            output = Print("\"U_BOY_TYPE\"", "1");
-            Assert.True(output.Contains("Report shown:"), output);
+        /// <summary>
+        /// Show opens the report in the viewer form; a click on a report link of a table opens the
+        /// record's client form, a link of a table the add-on does not know only tells so.
+        /// </summary>
+        [Fact]
+        public void Show_opens_the_viewer_whose_report_links_open_the_record()
+        {
+            new Thread(() =>
+            {
+                for (var i = 0; i < 100; i++)
+                {
+                    Thread.Sleep(100);
+                    var viewer = System.Windows.Forms.Application.OpenForms.OfType<global::Shared.View.CrystalViewer>().FirstOrDefault();
+                    if (viewer == null)
+                        continue;
+                    var report = viewer.Controls.OfType<CrystalDecisions.Windows.Forms.CrystalReportViewer>().Single();
+                    viewer.Invoke(new Action(() =>
+                    {
+                        report.ClickObject("http://$b1$/link?table=OITM&key=A00001");
+                        report.ClickObject("http://$b1$/link?table=OXYZ&key=1");
+                    }));
+                    return;
+                }
+            }) { IsBackground = true }.Start();
+            Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", \"U_BOY_TYPE\") VALUES ('A1', 'Action', 1)");
+            Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PREVIEW\") VALUES ('1', 1, 'CR-1', 'A1')");
+            global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
+
+            // Links of tables without an object type are looked up among the universal functions.
+            var output = Start.Run(addonData =>
+            {
+                var modules = new AddonModules();
+                modules.Add(new global::B1Print.Module(addonData));
+                modules.Add(new global::UniversalFunctions.Module(addonData));
+                return modules;
+            }, "open 134 C20000", "menu 519", "dump BOY_85_CVCFORM", "wait 300", "wait 300", "wait 300", "wait 300", "dump 150", "quit");
+            Assert.True(output.Contains("BOY_85_CVCFORM"), output);
+            Assert.True(output.Contains("Item Master Data") && output.Contains("A00001"), output);
+            Assert.True(output.Contains("Not supported crystal table link 'OXYZ'"), output);
         }
 
         [Fact]
@@ -120,7 +158,7 @@ namespace Tests.B1Print
             {
                 Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('2', 2, 'Invoices', '133', 'Y')");
                 Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\") VALUES ('A1', 'Action', 3, 1, '" +
-                    _folder.Replace('/', '\\') + "\\inv_DocKey@_$[OINV.NumAtCard]')");
+                    _folder.Replace('/', '\\') + "\\inv_DocKey@_$[OINV.NumAtCard]_DateFormat(2024-03-05|yyyyMMdd)')");
                 Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('2', 1, 'CR-1', 'A1')");
                 global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
                 var run = new global::B1Print.Control.DI.DiReportExecutionController();
@@ -128,7 +166,7 @@ namespace Tests.B1Print
                 run.Notify += e => notes.Add(e.Message);
 
                 var single = run.ReactToNoneBatchRun("BOY_85_CDPRINT", ReportEvent.PrintButton, Invoice(7, 1007), null, ExecutionSource.External);
-                string file = Path.Combine(_folder, "inv_7_PO-7.pdf");
+                string file = Path.Combine(_folder, "inv_7_PO-7_20240305.pdf");
                 Assert.True(single.Executed && single.Errors.Count == 0 && File.Exists(file) && File.ReadAllText(file).Contains("CardCode: 7"),
                     string.Join("\n", notes) + string.Join("\n", single.Errors.ConvertAll(e => e.ToString())) + string.Join("\n", Directory.GetFiles(_folder)));
 
@@ -141,9 +179,9 @@ namespace Tests.B1Print
                     run.BatchIncrementCounter(1);
                 }
                 run.BatchEnd();
-                Assert.True(File.Exists(Path.Combine(_folder, "inv_8_PO-8.pdf")) && notes.Exists(n => n.StartsWith("2/2: ")), string.Join("\n", notes));
+                Assert.True(File.Exists(Path.Combine(_folder, "inv_8_PO-8_20240305.pdf")) && notes.Exists(n => n.StartsWith("2/2: ")), string.Join("\n", notes));
                 Assert.Equal("2", Value("SELECT COUNT(*) FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_OBJTYPE\" = '13' AND \"U_BOY_DOCNUM\" = '1007' AND \"U_BOY_ACTION\" = 3"));
-                Assert.Equal("inv_8_PO-8.pdf", Path.GetFileName(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ENTRY\" = '8'")));
+                Assert.Equal("inv_8_PO-8_20240305.pdf", Path.GetFileName(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ENTRY\" = '8'")));
             }
             finally
             {
@@ -164,15 +202,49 @@ namespace Tests.B1Print
             Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('1', 1, 'CR-1', 'A1')");
             global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
             const string F = "BOY_85_CCDPPF";
-            var output = Start.Run(addonData =>
+            var output = RunWithCallers("menu BOY_TEST_MD", "press " + F + " BOY_14", "dump " + F, "press " + F + " BOY_13", "press " + F + " BOY_7", "wait 3000", "dump " + F, "quit");
+            Assert.True(output.Contains("C20000") && output.Contains("C30000"), output);
+            Assert.True(File.Exists(Path.Combine(_folder, "md_C20000.pdf")) && File.Exists(Path.Combine(_folder, "md_C30000.pdf")), output);
+        }
+
+        /// <summary>
+        /// The preview of a standard mass delivery (bills of materials): the rows of its SQL with
+        /// the columns of their type, select none/all, and OK runs the worker over the ticked rows
+        /// (the Print action of the BoM configuration, keyed by the BoM's item code).
+        /// </summary>
+        [Fact]
+        public void The_preview_lists_the_boms_of_its_sql_and_ok_runs_them_by_item_code()
+        {
+            Sql("INSERT INTO \"OITT\" (\"Code\", \"TreeType\") VALUES ('A00001', 'P'), ('A00002', 'S')");
+            try
+            {
+                Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('3', 3, 'BoMs', '672', 'Y')");
+                Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\") VALUES ('A1', 'Action', 3, 1, '" +
+                    _folder.Replace('/', '\\') + "\\bom_DocKey@_$[OITT.TreeType]')");
+                Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('3', 1, 'CR-1', 'A1')");
+                global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
+                const string F = "BOY_85_CDPPF";
+                var output = RunWithCallers("menu BOY_TEST_MDS", "dump " + F, "press " + F + " BOY_13", "press " + F + " BOY_14", "press " + F + " BOY_7", "wait 2000",
+                    "press " + F + " BOY_13", "press " + F + " BOY_7", "wait 3000", "quit");
+                Assert.True(output.Contains("IBM Infoprint 1312") && output.Contains("IBM Infoprint 1222"), output);
+                Assert.True(File.Exists(Path.Combine(_folder, "bom_A00001_P.pdf")) && File.Exists(Path.Combine(_folder, "bom_A00002_S.pdf")), output);
+                Assert.Equal(2, Directory.GetFiles(_folder, "bom_*").Length);
+            }
+            finally
+            {
+                Sql("DELETE FROM \"OITT\"");
+            }
+        }
+
+        private static string RunWithCallers(params string[] actions)
+        {
+            return Start.Run(addonData =>
             {
                 var modules = new AddonModules();
                 modules.Add(new global::B1Print.Module(addonData));
-                modules.Add(new MassDeliveryModule(addonData));
+                modules.Add(new CallerModule(addonData));
                 return modules;
-            }, "menu BOY_TEST_MD", "press " + F + " BOY_14", "dump " + F, "press " + F + " BOY_13", "press " + F + " BOY_7", "wait 3000", "dump " + F, "quit");
-            Assert.True(output.Contains("C20000") && output.Contains("C30000"), output);
-            Assert.True(File.Exists(Path.Combine(_folder, "md_C20000.pdf")) && File.Exists(Path.Combine(_folder, "md_C30000.pdf")), output);
+            }, actions);
         }
 
         private static ExternalFormPrintingData Invoice(int docEntry, int docNum)
