@@ -208,15 +208,19 @@ namespace B1Print
 
             const string action = Tables.ReportAction.Uid;
             UserDefinedFields.AddNumeric(action, "BOY_TYPE", "Action type", 6, ref metadataChanges);
-            foreach (string number in new[] { "BOY_VIEWER", "BOY_EXPTYPE", "BOY_BODYFMT", "BOY_GROUPTYPE", "BOY_DELIVERY" })
+            foreach (string number in new[] { "BOY_VIEWER", "BOY_EXPTYPE", "BOY_BODYFMT", "BOY_GROUPTYPE", "BOY_DELIVERY", "BOY_ACTIVITY", "BOY_ACTTYPE", "BOY_ASSIGNED", "BOY_CPTYPE",
+                "BOY_REMQTY", "BOY_REMTYPE", "BOY_USERTYPE" })
             {
                 UserDefinedFields.AddNumeric(action, number, number, 6, ref metadataChanges);
             }
-            foreach (string flag in new[] { "BOY_MARKPRT", "BOY_PRTDLG", "BOY_OPEN", "BOY_IGNMISS", "BOY_GROUP" })
+            UserDefinedFields.AddNumeric(action, "BOY_PRIORITY", "Message priority", 6, "1", false, ref metadataChanges);
+            foreach (string flag in new[] { "BOY_MARKPRT", "BOY_PRTDLG", "BOY_OPEN", "BOY_IGNMISS", "BOY_GROUP", "BOY_ATTACH", "BOY_LINK", "BOY_CLOSED", "BOY_INACTIVE", "BOY_PERSONAL",
+                "BOY_REMINDER" })
             {
                 UserDefinedFields.AddAlphaRegular(action, flag, flag, 1, "N", false, ref metadataChanges);
             }
-            foreach (string text in new[] { "BOY_PRINTER", "BOY_COPIES", "BOY_FILE", "BOY_SUBJECT", "BOY_ADDATT", "BOY_TO", "BOY_CC", "BOY_BCC", "BOY_SUBACTS", "BOY_USERS" })
+            foreach (string text in new[] { "BOY_PRINTER", "BOY_COPIES", "BOY_FILE", "BOY_SUBJECT", "BOY_ADDATT", "BOY_TO", "BOY_CC", "BOY_BCC", "BOY_SUBACTS", "BOY_USERS",
+                "BOY_REMARKS", "BOY_LINKTITLE", "BOY_LINKDESC" })
             {
                 UserDefinedFields.AddAlphaRegular(action, text, text, 254, ref metadataChanges);
             }

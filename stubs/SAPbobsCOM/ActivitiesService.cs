@@ -1,6 +1,6 @@
 // Stand-in for the client's DI API (SAPbobsCOM): the activities service of CompanyService
-// (GetBusinessService): an activity (OCLG) read, updated and deleted by its code. Failures throw,
-// as the service calls of the DI API do.
+// (GetBusinessService): an activity (OCLG) added, read, updated and deleted by its code. Failures
+// throw, as the service calls of the DI API do.
 using System;
 using System.Runtime.InteropServices;
 
@@ -23,7 +23,13 @@ namespace SAPbobsCOM
 
     public interface IActivity
     {
-        string CardCode { get; }
+        string CardCode { get; set; }
+        int ContactPersonCode { get; set; }
+        string Details { get; set; }
+        string Notes { get; set; }
+        string DocType { get; set; }
+        string DocEntry { get; set; }
+        int AttachmentEntry { get; set; }
         BoActivities Activity { get; set; }
         BoYesNoEnum Personalflag { get; set; }
         int ActivityType { get; set; }
@@ -59,7 +65,13 @@ namespace SAPbobsCOM
 
         internal ActivityClass(Company company) : base(company, "OCLG", "ClgCode") { }
 
-        public string CardCode => Text("CardCode");
+        public string CardCode { get => Text("CardCode"); set => Set("CardCode", value); }
+        public int ContactPersonCode { get => Number("CntctCode"); set => Set("CntctCode", value); }
+        public string Details { get => Text("Details"); set => Set("Details", value); }
+        public string Notes { get => Text("Notes"); set => Set("Notes", value); }
+        public string DocType { get => Text("DocType"); set => Set("DocType", value); }
+        public string DocEntry { get => Text("DocEntry"); set => Set("DocEntry", value); }
+        public int AttachmentEntry { get => Number("AtcEntry"); set => Set("AtcEntry", value); }
         public BoActivities Activity { get => (BoActivities)Math.Max(0, Actions.IndexOf(Text("Action"), StringComparison.Ordinal)); set => Set("Action", Actions[(int)value].ToString()); }
         public BoYesNoEnum Personalflag { get => YesNo("personal"); set => SetYesNo("personal", value); }
         public int ActivityType { get => Number("CntctType"); set => Set("CntctType", value); }
@@ -78,10 +90,10 @@ namespace SAPbobsCOM
         public BoYesNoEnum Inactiveflag { get => YesNo("inactive"); set => SetYesNo("inactive", value); }
         public BoYesNoEnum Closed { get => YesNo("Closed"); set => SetYesNo("Closed", value); }
 
-        /// <summary>An error text for an unknown user or employee, or an end before the start.</summary>
+        /// <summary>An error text for an unknown partner, user or employee, or an end before the start.</summary>
         internal string Check()
         {
-            return Missing("AttendUser", "OUSR", "USERID", "User") ?? Missing("AttendEmpl", "OHEM", "empID", "Employee")
+            return Missing("CardCode", "OCRD", "CardCode", "Business partner") ?? Missing("AttendUser", "OUSR", "USERID", "User") ?? Missing("AttendEmpl", "OHEM", "empID", "Employee")
                 ?? (Value("endDate") != null && Value("CntctDate") != null && EndDuedate < StartDate ? "The end date is before the start date" : null);
         }
     }
@@ -98,6 +110,19 @@ namespace SAPbobsCOM
         public object GetDataInterface(ActivitiesServiceDataInterfaces type)
         {
             return type == ActivitiesServiceDataInterfaces.asActivityParams ? (object)new ActivityParams() : new ActivityClass(_company);
+        }
+
+        /// <summary>Adds the activity (starting today unless set) and gives its code.</summary>
+        public ActivityParams AddActivity(Activity activity)
+        {
+            var row = (ActivityClass)activity;
+            if (row.Value("CntctDate") == null) row.StartDate = DateTime.Today;
+            row.Set("ClgCode", _company.NextNumber("OCLG", "ClgCode"));
+            row.Set("UserSign", _company.UserSignature);
+            row.Set("CreateDate", DateTime.Today);
+            if (row.Insert(row.Check()) != 0) throw new COMException(_company.GetLastErrorDescription(), _company.GetLastErrorCode());
+            _company.SetNewObject(row.Key.ToString(), "33");
+            return new ActivityParams { ActivityCode = Convert.ToInt32(row.Key) };
         }
 
         public Activity GetActivity(ActivityParams activityParams)

@@ -160,6 +160,8 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oVendorPayments: return new Payments(this, objectType);
                 case BoObjectTypes.oProductionOrders: return new ProductionOrders(this);
                 case BoObjectTypes.oServiceCalls: return new ServiceCalls(this);
+                case BoObjectTypes.oMessages: return new Messages(this);
+                case BoObjectTypes.oAttachments2: return new Attachments2(this);
                 default: throw new NotSupportedException("DI stand-in: business object " + objectType + " is not available");
             }
         }

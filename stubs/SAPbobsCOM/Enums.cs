@@ -31,7 +31,7 @@ namespace SAPbobsCOM
         oChartOfAccounts = 1, oBusinessPartners = 2, oItems = 4, oUsers = 12, oCreditNotes = 14, oOrders = 17, oDeliveryNotes = 15, oPurchaseCreditNotes = 19, oPurchaseDeliveryNotes = 20,
         oIncomingPayments = 24, oInvoices = 13, oReturns = 16, oPurchaseInvoices = 18, oPurchaseReturns = 21, oPurchaseOrders = 22, oQuotations = 23,
         oPurchaseQuotations = 540000006, oEmployeesInfo = 171, oTeams = 10000009, oVendorPayments = 46, oInventoryGenEntry = 59, oInventoryGenExit = 60, oJournalEntries = 30, oProductionOrders = 202, oServiceCalls = 191,
-        oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238,
+        oUserKeys = 151, oUserFields = 152, oUserTables = 153, oUserObjectsMD = 206, oUserPermissionTree = 238, oMessages = 81, oAttachments2 = 221,
         BoRecordset = 300, BoBridge = 301
     }
 

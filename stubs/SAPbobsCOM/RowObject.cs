@@ -1,6 +1,7 @@
 // Stand-in for the client's DI API (SAPbobsCOM): the common part of the business objects that
 // are read by one key and saved with Update (G/L accounts, payments, production orders, service
-// calls, activities): one row of their table, its user fields, the changed columns written back.
+// calls, activities): one row of their table, its user fields, the changed columns written back
+// (or a new row inserted with the set columns).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,6 +52,25 @@ namespace SAPbobsCOM
                 var cols = _changed.ToList();
                 Company.Exec("UPDATE " + Company.Q(_table) + " SET " + string.Join(", ", cols.Select((c, i) => Company.Q(c) + " = @p" + i))
                     + " WHERE " + Company.Q(_keyColumn) + " = @p" + cols.Count, cols.Select(c => _row[c]).Concat(new[] { Key }).ToArray());
+                _changed.Clear();
+                return 0;
+            }
+            catch (Exception e)
+            {
+                return Company.Fail(e);
+            }
+        }
+
+        /// <summary>Inserts a new row of the set columns, after the object's own check (an error text, or null).</summary>
+        internal int Insert(string error = null)
+        {
+            Company.ClearError();
+            if (error != null) return Company.Fail(-5002, error);
+            try
+            {
+                var cols = _row.Keys.ToList();
+                Company.Exec("INSERT INTO " + Company.Q(_table) + " (" + string.Join(", ", cols.Select(Company.Q)) + ") VALUES (" + string.Join(", ", cols.Select((c, i) => "@p" + i)) + ")",
+                    cols.Select(c => _row[c]).ToArray());
                 _changed.Clear();
                 return 0;
             }

@@ -387,3 +387,15 @@ CREATE TABLE "MLT1" ("TranEntry" INT NOT NULL, "LangCode" INT NOT NULL, "Trans" 
 CREATE TABLE "OADP" ("AttachPath" NVARCHAR(254), "WordPath" NVARCHAR(254), "BitmapPath" NVARCHAR(254), "ExcelPath" NVARCHAR(254),
   "ExtPath" NVARCHAR(254), "XmlPath" NVARCHAR(254));
 INSERT INTO "OADP" VALUES ('/tmp/b1/attachments', '/tmp/b1/word', '/tmp/b1/bitmaps', '/tmp/b1/excel', '/tmp/b1/extensions', '/tmp/b1/xml');
+-- Print and delivery writes: report attachments (OATC header, ATC1 its files), the attachment of an
+-- activity (OCLG.AtcEntry) and internal messages (OALR message, ALR2 its linked data column,
+-- OAIB one inbox row per recipient user).
+CREATE TABLE "OATC" ("AbsEntry" INT NOT NULL PRIMARY KEY);
+CREATE TABLE "ATC1" ("AbsEntry" INT NOT NULL, "Line" INT NOT NULL, "srcPath" NVARCHAR(254), "trgtPath" NVARCHAR(254), "FileName" NVARCHAR(254),
+  "FileExt" NVARCHAR(8), "Date" DATETIME, "UsrID" INT, "Copied" CHAR(1) DEFAULT 'Y', PRIMARY KEY ("AbsEntry", "Line"));
+ALTER TABLE "OCLG" ADD "AtcEntry" INT;
+CREATE TABLE "OALR" ("Code" INT NOT NULL PRIMARY KEY, "Type" CHAR(1) DEFAULT 'M', "Priority" CHAR(1) DEFAULT '1', "Subject" NVARCHAR(254), "UserText" LONGTEXT,
+  "AtcEntry" INT, "UserSign" INT, "CreateDate" DATETIME);
+CREATE TABLE "ALR2" ("Code" INT NOT NULL, "Location" INT NOT NULL, "ColName" NVARCHAR(254), "Value" NVARCHAR(254), "ObjType" NVARCHAR(20), "KeyStr" NVARCHAR(254),
+  PRIMARY KEY ("Code", "Location"));
+CREATE TABLE "OAIB" ("AlertCode" INT NOT NULL, "UserSign" INT NOT NULL, "Opened" CHAR(1) DEFAULT 'N', "RecDate" DATETIME, PRIMARY KEY ("AlertCode", "UserSign"));

@@ -146,6 +146,40 @@ namespace Tests.B1Print
         }
 
         /// <summary>
+        /// A multiple action: an activity for the partner (its default contact person, assigned to
+        /// the manager) with the report attached, and an internal message to the manager linking
+        /// the partner; each with its delivery-log row.
+        /// </summary>
+        [Fact]
+        public void Activity_and_internal_message_are_added_with_the_report_attached()
+        {
+            Sql("UPDATE \"OCRD\" SET \"CntctPrsn\" = 'Norm Thompson' WHERE \"CardCode\" = 'C20000'");
+            string attached = Path.Combine(Value("SELECT \"AttachPath\" FROM \"OADP\""), "act_C20000.pdf");
+            try
+            {
+                Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_SUBJECT\", \"U_BOY_REMARKS\", \"U_BOY_CPTYPE\", \"U_BOY_ASSIGNED\", \"U_BOY_ATTACH\", " +
+                    "\"U_BOY_EXPTYPE\", \"U_BOY_FILE\") VALUES ('A2', 2, 'Activity', 8, '1', 'Printed DocKey@', 1, 1, 'Y', 1, 'act_DocKey@')");
+                Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_USERS\", \"U_BOY_SUBJECT\", \"U_BOY_BODY\", \"U_BOY_LINK\", \"U_BOY_LINKTITLE\", " +
+                    "\"U_BOY_LINKDESC\") VALUES ('A3', 3, 'Message', 9, 'manager', 'Printed DocKey@', 'See the report', 'Y', 'Partner', 'DocKey@')");
+                var output = Print("\"U_BOY_TYPE\", \"U_BOY_SUBACTS\"", "6, 'A2;A3'");
+
+                Assert.Equal("Printed C20000|1|1|act_C20000.pdf", Value("SELECT T0.\"Details\" || '|' || T0.\"CntctCode\" || '|' || T0.\"AttendUser\" || '|' || T1.\"FileName\" || '.' || T1.\"FileExt\" " +
+                    "FROM \"OCLG\" T0 INNER JOIN \"ATC1\" T1 ON T1.\"AbsEntry\" = T0.\"AtcEntry\" WHERE T0.\"CardCode\" = 'C20000'"));
+                Assert.Contains("CardCode: C20000", File.ReadAllText(attached));
+                Assert.Equal("Printed C20000|See the report|Partner|2|C20000", Value("SELECT T0.\"Subject\" || '|' || T0.\"UserText\" || '|' || T2.\"ColName\" || '|' || T2.\"ObjType\" || '|' || T2.\"KeyStr\" " +
+                    "FROM \"OALR\" T0 INNER JOIN \"OAIB\" T1 ON T1.\"AlertCode\" = T0.\"Code\" AND T1.\"UserSign\" = 1 INNER JOIN \"ALR2\" T2 ON T2.\"Code\" = T0.\"Code\""));
+                Assert.True(Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 8").StartsWith("Created activity number") &&
+                    Value("SELECT \"U_BOY_NOTES\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 9") == "To: manager: subject: Printed C20000", output);
+            }
+            finally
+            {
+                Sql("UPDATE \"OCRD\" SET \"CntctPrsn\" = NULL WHERE \"CardCode\" = 'C20000'; DELETE FROM \"OCLG\"; DELETE FROM \"ATC1\"; DELETE FROM \"OATC\"; " +
+                    "DELETE FROM \"OALR\"; DELETE FROM \"ALR2\"; DELETE FROM \"OAIB\"");
+                File.Delete(attached);
+            }
+        }
+
+        /// <summary>
         /// Runs without a form (mass delivery, scheduler): a single run and a batch of invoices,
         /// each saved through the invoice configuration with the invoice's fields in the file
         /// name, and each with its delivery-log row.

@@ -12,7 +12,9 @@ namespace B1Print.Control
     /// <summary>
     /// Reads the report actions (@BOY_85_REP_ACT). The settings of each type are columns of the
     /// action's row; sub-actions of a multiple or conditional action are codes in U_BOY_SUBACTS
-    /// ("A;B", or "KEY=A;KEY=B" for a conditional action).
+    /// ("A;B", or "KEY=A;KEY=B" for a conditional action). An activity or internal message takes its
+    /// subject and text from the e-mail's subject and body columns, the report it attaches from the
+    /// export type and file name columns.
     /// </summary>
     public static class ReportActionController
     {
@@ -75,9 +77,18 @@ namespace B1Print.Control
                     }
                     action.ReportActionConditionalAction = new ReportActionConditionalAction(rs.GetValueAsString("U_BOY_SQL"), possibleActions);
                     break;
+                case ReportActionType.CreateActivity:
+                    action.ReportActionCreateActivity = new ReportActionCreateActivity((BoActivities)rs.GetValueAsInteger("U_BOY_ACTIVITY"), rs.GetValueAsInteger("U_BOY_ACTTYPE"),
+                        rs.GetValueAsInteger("U_BOY_ASSIGNED"), rs.GetValueAsBoolean("U_BOY_ATTACH"), rs.GetValueAsString("U_BOY_FILE"), (ReportExportType)rs.GetValueAsInteger("U_BOY_EXPTYPE"),
+                        rs.GetValueAsBoolean("U_BOY_CLOSED"), (CreateActivityContactPersonType)rs.GetValueAsInteger("U_BOY_CPTYPE"), rs.GetValueAsString("U_BOY_BODY"),
+                        rs.GetValueAsBoolean("U_BOY_INACTIVE"), rs.GetValueAsBoolean("U_BOY_LINK"), rs.GetValueAsBoolean("U_BOY_PERSONAL"), rs.GetValueAsString("U_BOY_REMARKS"),
+                        rs.GetValueAsBoolean("U_BOY_REMINDER"), rs.GetValueAsDouble("U_BOY_REMQTY"), (BoDurations)rs.GetValueAsInteger("U_BOY_REMTYPE"), rs.GetValueAsString("U_BOY_SUBJECT"),
+                        (CreateActivityUserType)rs.GetValueAsInteger("U_BOY_USERTYPE"));
+                    break;
                 case ReportActionType.InternalMessage:
                     action.ReportActionInternalMessage = new ReportActionInternalMessage(rs.GetValueAsString("U_BOY_USERS"), rs.GetValueAsString("U_BOY_SUBJECT"), rs.GetValueAsString("U_BOY_BODY"),
-                        BoMsgPriorities.pr_Normal, false, string.Empty, string.Empty, false, string.Empty, ReportExportType.NoType);
+                        (BoMsgPriorities)rs.GetValueAsInteger("U_BOY_PRIORITY"), rs.GetValueAsBoolean("U_BOY_LINK"), rs.GetValueAsString("U_BOY_LINKTITLE"), rs.GetValueAsString("U_BOY_LINKDESC"),
+                        rs.GetValueAsBoolean("U_BOY_ATTACH"), rs.GetValueAsString("U_BOY_FILE"), (ReportExportType)rs.GetValueAsInteger("U_BOY_EXPTYPE"));
                     break;
             }
 
