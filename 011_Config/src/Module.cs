@@ -20,14 +20,16 @@ using SBO.Enviroment;
 using SBO.Feedback.Control;
 using SBO.Feedback.Model;
 using SBO.Logging;
-using SBO.Logging.Controller;
 using SBO.UI;
 using SBO.UI.Events;
-using SBO.UI.FormItems.B1DBDatasource;
+using static SBO.UI.FormItems.B1DBDatasource;
+using UniversalFunctions.Functions.CrystalReport.View;
 using SBOLicense;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using AddonEventFilter = SBO.AddonLogic.AddonEventFilter;
+using Connection = SBO.UI.Connection;
+using Metadata = SBO.DI.Metadata;
 using AddonFilterEntry = SBO.AddonLogic.AddonFilterEntry;
 
 namespace Config

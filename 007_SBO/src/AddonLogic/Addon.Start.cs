@@ -98,6 +98,10 @@ namespace SBO.AddonLogic
             UserDefinedFields.AddText("BOY_SBO_QUERYCACHE", "BOY_TSQL", "T-SQL", ref changes);
             UserDefinedFields.AddText("BOY_SBO_QUERYCACHE", "BOY_HANA", "HANA SQL", ref changes);
             UserDefinedFields.AddNumeric("BOY_SBO_QUERYCACHE", "BOY_VERSION", "Version", ref changes);
+            UserDefinedTables.Add("BOY_SBO_EULA", "Accepted EULA versions", BoUTBTableType.bott_NoObject, ref changes);
+            UserDefinedFields.AddAlphaRegular("BOY_SBO_EULA", "BOY_ID", "Product", 50, ref changes);
+            UserDefinedFields.AddNumeric("BOY_SBO_EULA", "BOY_USR", "User", ref changes);
+            UserDefinedFields.AddAlphaRegular("BOY_SBO_EULA", "BOY_VER", "Version", 25, ref changes);
             if (changes)
                 RequiresRestart = true;
         }

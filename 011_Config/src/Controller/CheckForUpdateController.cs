@@ -1,10 +1,7 @@
 using System;
-using Elderix.Utilities.Control;
-using Elderix.Utilities.Model;
 using Config.LRF;
 using Config.View;
 using SBO.AddonLogic;
-using SBO.AddonLogic.Xml.Control;
 using SBO.Businesslogic;
 using SBO.UI;
 

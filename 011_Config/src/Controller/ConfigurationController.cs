@@ -77,11 +77,11 @@ namespace Config.Controller
             if (Module.SubModules.GetByUid("BOY_FB").Activated || Module.SubModules.GetByUid("BOY_BVAL").Activated || Module.SubModules.GetByUid("BOY_IPT").Activated || Module.SubModules.GetByUid("BOY_AAEM").Activated || Module.SubModules.GetByUid("BOY_B1SE").Activated)
             {
                 // The Uid keeps its trailing space; the lookup must use the exact same string.
-                Module.SubModules.GetByUid("X_BOY_UNI ").Activated = true;
+                Module.SubModules.GetByUid(Module.SpecialModuleUniversalFunctions).Activated = true;
             }
             else
             {
-                Module.SubModules.GetByUid("X_BOY_UNI ").Activated = false;
+                Module.SubModules.GetByUid(Module.SpecialModuleUniversalFunctions).Activated = false;
             }
         }
         

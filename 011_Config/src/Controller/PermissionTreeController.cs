@@ -138,7 +138,7 @@ namespace Config.Controller
                 IDataLayerReader dataLayerReader = DataLayer.GetConfiguredReadOnlyInstance().GetRecords("SELECT INTERNAL_K FROM OUSR WHERE USER_CODE != 'manager' AND GROUPS != '99'");
                 try
                 {
-                    B1PermissionTree.SetPermissionsForUsers(dataLayerReader.Rows.Select(row => row.GetValueAsInteger("INTERNAL_K")).ToList(), _permissionIdList);
+                    B1PermissionTree.SetPermissionsForUsers(dataLayerReader.Rows.Select(row => row.GetValueAsInteger("INTERNAL_K")).ToList(), _permissionIdList, BoPermission.boper_Full);
                 }
                 finally
                 {

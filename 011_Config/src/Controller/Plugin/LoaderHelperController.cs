@@ -86,7 +86,7 @@ namespace Config.Controller.Plugin
         {
             // This is the per-user plugin root. Each direct subfolder is named after a plugin
             // identifier.
-            var pluginPath = string.Format(@"{0}{1}", AddonData.GetUserFolder(), @"\Plugins\");
+            var pluginPath = string.Format(@"{0}{1}", SBO.AddonLogic.Addon.AddonData.GetUserFolder(), @"\Plugins\");
 
             if (System.IO.Directory.Exists(pluginPath))
             {

@@ -93,7 +93,7 @@ namespace Config.Controller.Plugin
                             }
                             else
                             {
-                                Notification.MessageBox(string.Format(Translation.CouldNotStartAsItIsNotCompatiableWitThisVersionOfVersionRequiredVersion, plugin.Name, plugin.ParentMinVersion, ConfigurationController.GetConfiguration().Version, AddonData.AddonHumanName));
+                                Notification.MessageBox(string.Format(Translation.CouldNotStartAsItIsNotCompatiableWitThisVersionOfVersionRequiredVersion, plugin.Name, plugin.ParentMinVersion, ConfigurationController.GetConfiguration().Version, SBO.AddonLogic.Addon.AddonData.AddonHumanName));
                             }
                         }
                     }

@@ -69,7 +69,7 @@ namespace Config.Controller.Plugin
                     }
 
                     VelreVikDatabaseController.AddOrUpdatePlugin(newPlugin, data);
-                    Notification.StatusbarSuccess(existingPlugin ? string.Format(Translation.PluginUpgradedSuccessfullyPleaseRestartForTheChangesToTakeAffect, AddonData.AddonHumanName) : Translation.PluginAddedToDatabase);
+                    Notification.StatusbarSuccess(existingPlugin ? string.Format(Translation.PluginUpgradedSuccessfullyPleaseRestartForTheChangesToTakeAffect, SBO.AddonLogic.Addon.AddonData.AddonHumanName) : Translation.PluginAddedToDatabase);
 
                     // The temp folder is removed on the success path here, and on every false
                     // return below except the same-version return above.
@@ -125,7 +125,7 @@ namespace Config.Controller.Plugin
                     }
                     else
                     {
-                        Notification.MessageBox(Translation.ThisPluginRequiresWithAMinimumVersionOfCurrentVersionIsNotSupportedPleaseUpgradeAndTryAgain, AddonData.AddonHumanName, specifiedParentMinVersion, tempCurrentVersion, Environment.NewLine);
+                        Notification.MessageBox(Translation.ThisPluginRequiresWithAMinimumVersionOfCurrentVersionIsNotSupportedPleaseUpgradeAndTryAgain, SBO.AddonLogic.Addon.AddonData.AddonHumanName, specifiedParentMinVersion, tempCurrentVersion, Environment.NewLine);
                     }
                 }
             }

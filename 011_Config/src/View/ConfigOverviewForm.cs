@@ -1,0 +1,53 @@
+using Config.LRF;
+using SAPbouiCOM;
+using SBO.AddonLogic;
+using SBO.AddonLogic.LRF;
+using SBO.DataAccess;
+using SBO.UI;
+
+namespace Config.View
+{
+    /// <summary>
+    /// The overview of one configuration category (BOY_SOLVABEX_CONFIGOVER): the item placement
+    /// and validation configurations that carry the category's code.
+    /// </summary>
+    public class ConfigOverviewForm : ModuleFormAdapter
+    {
+        public const string FormType = "BOY_SOLVABEX_CONFIGOVER";
+        private const string Table = "BOY_DT1";
+
+        public ConfigOverviewForm(AddonData addonData)
+            : base(addonData)
+        {
+        }
+
+        public static void OpenForm(string categoryCode, B1Form parentForm)
+        {
+            var form = new B1Form(Translation.CategoryOverview + ": " + categoryCode, FormType, BoFormBorderStyle.fbs_Sizable, 500, 350);
+            var table = form.DataTables.Add(Table);
+            table.Columns.Add("Module", BoFieldsType.ft_AlphaNumeric, 50);
+            table.Columns.Add("Code", BoFieldsType.ft_AlphaNumeric, 50);
+            table.Columns.Add("Name", BoFieldsType.ft_AlphaNumeric, 100);
+
+            var command = new DataLayerCommand("SELECT 'Item Placement Tool' AS \"Module\", \"Code\", \"Name\" FROM \"@BOY_IPT\" WHERE \"U_BOY_CATEGORY\" = @Category " +
+                                               "UNION ALL SELECT 'B1 Validation System', \"Code\", \"Name\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_CATE\" = @Category");
+            command.AddParameter("@Category", categoryCode);
+            var row = 0;
+            using (var reader = DataLayer.GetRecords(command))
+            {
+                foreach (var record in reader.Rows)
+                {
+                    table.Rows.Add();
+                    table.SetValue("Module", row, record.GetValueAsString("Module"));
+                    table.SetValue("Code", row, record.GetValueAsString("Code"));
+                    table.SetValue("Name", row, record.GetValueAsString("Name"));
+                    row++;
+                }
+            }
+
+            form.Grids.Add("BOY_G1", table, 480, 290, BoMatrixSelect.ms_NotSupported).Move(5, 5);
+            form.Buttons.AddOk("2", SboTranslation.Ok);
+            form.UnFreeze();
+        }
+    }
+}
