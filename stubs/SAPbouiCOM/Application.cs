@@ -300,7 +300,7 @@ namespace SAPbouiCOM
         }
     }
 
-    /// <summary>The client's own menus: the top menus and the data menu the add-on's code uses.</summary>
+    /// <summary>The client's own menus: the top menus, the data menu and the help entry the add-on's code uses.</summary>
     internal static class ClientMenus
     {
         internal static void Seed(Menus root)
@@ -331,7 +331,7 @@ namespace SAPbouiCOM
                 modules.Add(section.Split(':')[0], section.Split(':')[1], BoMenuType.mt_POPUP, -1);
             var windows = modules.Add("43540", "&Windows", BoMenuType.mt_POPUP, -1).SubMenus;
             foreach (var entry in Windows) windows.Add(entry.Key, entry.Value.Split(':')[1], BoMenuType.mt_STRING, -1);
-            root.Add("1536", "&Help", BoMenuType.mt_POPUP, -1);
+            root.Add("1536", "&Help", BoMenuType.mt_POPUP, -1).SubMenus.Add("275", "&Documentation", BoMenuType.mt_STRING, -1);
         }
 
         /// <summary>The client's menu entries that open one of its windows: menu UID → "form type:title".</summary>

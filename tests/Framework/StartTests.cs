@@ -58,7 +58,7 @@ namespace Tests.Framework
             Assert.Contains("No valid license", output);
             foreach (var table in new[] { "BOY_SBO_LICASSN", "BOY_SBO_LICDATA", "BOY_SBO_LICCONF", "BOY_SBO_DBINFO", "BOY_SBO_FEEDBACK", "BOY_SBO_PARTNER", "BOY_SBO_QUERYCACHE" })
                 Assert.Equal(1, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM OUTB WHERE TableName = '" + table + "'", SBO.QueryParsingOptions.NoConversion));
-            Assert.Null(Addon.License);
+            Assert.Equal(SBOLicense.SboLicenseStatus.NotValid, Addon.License.Status);
         }
 
         [Fact]

@@ -37,6 +37,8 @@ namespace SBO.AddonLogic
             AddonStartTime = DateTime.Now;
             _modules = modules;
             ModuleFormAdapterExFormController.Clear();
+            // A restart asked for by an earlier start in this process is not pending for this one.
+            RequiresRestart = false;
 
             UI.Connection.Connect();
             UI.ControlManager.RegisterUiThread();
@@ -128,7 +130,7 @@ namespace SBO.AddonLogic
         }
 
         /// <summary>
-        /// One module's setup, in the order the configuration hub also uses for its submodules.
+        /// One module's setup: forms, language, metadata, menus, data, permissions.
         /// </summary>
         private static void SetupModule(IModule module)
         {
@@ -150,7 +152,8 @@ namespace SBO.AddonLogic
             {
                 UI.Connection.SboApplication.MetadataAutoRefresh = true;
             }
-            module.SetupData();
+            // Menus come before the data: the configuration hub's own menus (and the submenu its
+            // submodules' menus go under) must stand before it readies the submodules in SetupData.
             FreezeMainMenu();
             try
             {
@@ -160,6 +163,7 @@ namespace SBO.AddonLogic
             {
                 UnfreezeMainMenuAndUpdate();
             }
+            module.SetupData();
             module.SetupUserPermissionTree();
             module.SetupLastValueItems();
             module.SetupHelpButtons();
@@ -232,7 +236,8 @@ namespace SBO.AddonLogic
             catch (Exception e)
             {
                 Log.WriteDefaultLogEntry("License check: no valid license for " + productIdentifier + ": " + e.Message, LogEntryType.Warning);
-                License = null;
+                // A refused licence: not valid and without components, so every check on it fails.
+                License = new License();
                 status = Status.NotValid;
             }
 

@@ -335,6 +335,7 @@ namespace SBO.AddonLogic
                 case SboLicenseStatus.Timeout:
                     return Status.Timeout;
                 case SboLicenseStatus.InvalidData:
+                case SboLicenseStatus.Error_License_Data:
                     return Status.InvalidData;
                 default:
                     throw new ArgumentOutOfRangeException("status");

@@ -3,6 +3,7 @@ using SAPbouiCOM;
 using SBO.AddonLogic;
 using SBO.AddonLogic.LRF;
 using SBO.DataAccess;
+using SBO.DI.Metadata;
 using SBO.UI;
 
 namespace Config.View
@@ -29,19 +30,26 @@ namespace Config.View
             table.Columns.Add("Code", BoFieldsType.ft_AlphaNumeric, 50);
             table.Columns.Add("Name", BoFieldsType.ft_AlphaNumeric, 100);
 
-            var command = new DataLayerCommand("SELECT 'Item Placement Tool' AS \"Module\", \"Code\", \"Name\" FROM \"@BOY_IPT\" WHERE \"U_BOY_CATEGORY\" = @Category " +
-                                               "UNION ALL SELECT 'B1 Validation System', \"Code\", \"Name\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_CATE\" = @Category");
-            command.AddParameter("@Category", categoryCode);
+            // The tables of modules never switched on do not exist.
             var row = 0;
-            using (var reader = DataLayer.GetRecords(command))
+            foreach (var source in new[] { new[] { "Item Placement Tool", "BOY_IPT", "U_BOY_CATEGORY" }, new[] { "B1 Validation System", "BOY_40_CONFIG", "U_BOY_CATE" } })
             {
-                foreach (var record in reader.Rows)
+                if (!UserDefinedTables.ExistTable(source[1]))
                 {
-                    table.Rows.Add();
-                    table.SetValue("Module", row, record.GetValueAsString("Module"));
-                    table.SetValue("Code", row, record.GetValueAsString("Code"));
-                    table.SetValue("Name", row, record.GetValueAsString("Name"));
-                    row++;
+                    continue;
+                }
+                var command = new DataLayerCommand("SELECT \"Code\", \"Name\" FROM \"@" + source[1] + "\" WHERE \"" + source[2] + "\" = @Category");
+                command.AddParameter("@Category", categoryCode);
+                using (var reader = DataLayer.GetRecords(command))
+                {
+                    foreach (var record in reader.Rows)
+                    {
+                        table.Rows.Add();
+                        table.SetValue("Module", row, source[0]);
+                        table.SetValue("Code", row, record.GetValueAsString("Code"));
+                        table.SetValue("Name", row, record.GetValueAsString("Name"));
+                        row++;
+                    }
                 }
             }
 

@@ -12,38 +12,41 @@ namespace Config.View
     /// The licence agreement prompt (BOY_SOLVABEX_EULA) of one agreement version: Accept stores
     /// the current user's acceptance, so the prompt is not shown again for that version.
     /// </summary>
-    public class EulaVersionForm : ModuleFormAdapter
+    [B1FormAttribute(FormType, B1EventTypes.ItemPressed)]
+    public class EulaVersionForm : ModuleFormAdapterEx
     {
         public const string FormType = "BOY_SOLVABEX_EULA";
         private const string Accept = "BOY_B1";
-        private const string Version = "BOY_E1";
+        private readonly Version _version;
 
-        public EulaVersionForm(AddonData addonData)
-            : base(addonData)
+        private EulaVersionForm(Version version)
+            : base(Translation.EndUserLicenseAgreement, BoFormBorderStyle.fbs_Fixed, 420, 200)
         {
-        }
-
-        public override void EventItem(B1ItemEvent pVal, B1Form eventForm)
-        {
-            base.EventItem(pVal, eventForm);
-            if (pVal.FormTypeEx == FormType && pVal.IsItemPressed(Accept))
+            _version = version;
+            if (!LoadedFromXml())
             {
-                EulaVersionController.AcceptEula(new Version(eventForm.Items[Version].ItemValue));
-                eventForm.Close();
+                StaticTexts.Add("BOY_S1", string.Format(Translation.PleaseReadAndAcceptTheLicenseAgreement, Addon.AddonData.AddonHumanName), 380).Move(5, 5);
+                StaticTexts.Add("BOY_S2", string.Empty, 380).PlaceBelow("BOY_S1");
+                Buttons.AddBottomRight(Accept, Translation.Accept);
+                Buttons.AddCancel();
             }
+            StaticTexts["BOY_S2"].Caption = Translation.Version + " " + version;
+            UnFreeze();
         }
 
         public static void OpenForm(Version version)
         {
-            var form = new B1Form(Translation.EndUserLicenseAgreement, FormType, BoFormBorderStyle.fbs_Fixed, 420, 200);
-            form.StaticTexts.Add("BOY_S1", string.Format(Translation.PleaseReadAndAcceptTheLicenseAgreement, Addon.AddonData.AddonHumanName), 380).Move(5, 5);
-            var versionText = form.EditTexts.Add(Version, Translation.Version, 100);
-            versionText.PlaceBelow("BOY_S1");
-            versionText.ItemValue = version.ToString();
-            versionText.Enabled = false;
-            form.Buttons.AddBottomRight(Accept, Translation.Accept);
-            form.Buttons.AddCancel();
-            form.UnFreeze();
+            new EulaVersionForm(version);
+        }
+
+        public override void EventItem(B1ItemEvent pVal)
+        {
+            base.EventItem(pVal);
+            if (pVal.IsItemPressed(Accept))
+            {
+                EulaVersionController.AcceptEula(_version);
+                Close();
+            }
         }
     }
 }

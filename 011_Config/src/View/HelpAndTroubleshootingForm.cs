@@ -111,14 +111,7 @@ namespace Config.View
                     }
                     break;
                 case Button.CheckForUpdate:
-                    if (Addon.License == null)
-                    {
-                        Notification.StatusbarWarning(string.Format(SboTranslation.NoValidLicense, AddonData.AddonHumanName));
-                    }
-                    else
-                    {
-                        CheckForUpdateController.CheckForUpdates(AddonData);
-                    }
+                    CheckForUpdateController.CheckForUpdates(AddonData);
                     break;
                 case Button.ResetXml:
                     ResetXmlController.ResetXml();

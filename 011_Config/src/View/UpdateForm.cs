@@ -12,36 +12,32 @@ namespace Config.View
     /// the running and the new version; "Skip this version" stops the notice for this user and
     /// version.
     /// </summary>
-    public class UpdateForm : ModuleFormAdapter
+    [B1FormAttribute(FormType, B1EventTypes.ItemPressed)]
+    public class UpdateForm : ModuleFormAdapterEx
     {
         public const string FormType = "BOY_SOLVABEX_UPDATE";
         private const string Skip = "BOY_B1";
 
-        public UpdateForm(AddonData addonData)
-            : base(addonData)
-        {
-        }
-
-        /// <summary>
-        /// Opens the notice for the licence's highest released version.
-        /// </summary>
         public UpdateForm()
-            : base(Addon.AddonData)
+            : base(Translation.UpdateAvailable, BoFormBorderStyle.fbs_Fixed, 360, 150)
         {
-            var form = new B1Form(Translation.UpdateAvailable, FormType, BoFormBorderStyle.fbs_Fixed, 360, 150);
-            form.StaticTexts.Add("BOY_S1", string.Format(Translation.ANewVersionIsAvailable, AddonData.AddonHumanName, Addon.License.HighestVersionNotInBeta, AddonData.AssemblyVersion), 340).Move(5, 5);
-            form.Buttons.AddBottomRight(Skip, Translation.SkipThisVersion, 120);
-            form.Buttons.AddCancel();
-            form.UnFreeze();
+            if (!LoadedFromXml())
+            {
+                StaticTexts.Add("BOY_S1", string.Empty, 340).Move(5, 5);
+                Buttons.AddBottomRight(Skip, Translation.SkipThisVersion, 120);
+                Buttons.AddCancel();
+            }
+            StaticTexts["BOY_S1"].Caption = string.Format(Translation.ANewVersionIsAvailable, Addon.AddonData.AddonHumanName, Addon.License.HighestVersionNotInBeta, Addon.AddonData.AssemblyVersion);
+            UnFreeze();
         }
 
-        public override void EventItem(B1ItemEvent pVal, B1Form eventForm)
+        public override void EventItem(B1ItemEvent pVal)
         {
-            base.EventItem(pVal, eventForm);
-            if (pVal.FormTypeEx == FormType && pVal.IsItemPressed(Skip))
+            base.EventItem(pVal);
+            if (pVal.IsItemPressed(Skip))
             {
                 AutomaticUpdateController.AddExcludedVersion();
-                eventForm.Close();
+                Close();
             }
         }
     }
