@@ -13,6 +13,7 @@ namespace Config.Controller
     using ValidationSystem.Model;
 
     using Configuration = FunctionButtons.Model.Configuration;
+    using UdfField = MasterDataManager.MetaDataManager.Model.UdfField;
 
 
     /// <summary>

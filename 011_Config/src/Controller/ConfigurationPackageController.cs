@@ -24,6 +24,8 @@ using UniversalFunctions.Control;
 using UniversalFunctions.Model;
 using ValidationSystem.Control;
 using ValidationSystem.Model;
+using ImportResult = MasterDataManager.MetaDataManager.Model.ImportResult;
+using UdfField = MasterDataManager.MetaDataManager.Model.UdfField;
 
 namespace Config.Controller
 {
@@ -583,7 +585,7 @@ namespace Config.Controller
                     configurationPackage.MetadataUdos,
                     configurationPackage.MetadataKeys);
                 var rollBack = false;
-                if (metaDataManagerImportResults.Any(x => x.ImportResult == ImportResult.Failed))
+                if (metaDataManagerImportResults.Any(x => x.ImportResult == ImportResult.Error))
                 {
                     MetadataManagerImportResultForm.ShowResult(metaDataManagerImportResults);
 

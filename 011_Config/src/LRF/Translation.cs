@@ -162,5 +162,9 @@ namespace Config.LRF
         public static string Register = "Register";
         public static string Remove = "Remove";
         public static string AddRow = "Add row";
+        public static string ConfigurationPackage = "Configuration package (zip)";
+        public static string ClearUserSettings = "Clear user settings";
+        public static string AssignNewUniversalFunctionCodes = "Assign new universal function codes";
+        public static string Import = "Import";
     }
 }

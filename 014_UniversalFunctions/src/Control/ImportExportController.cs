@@ -95,6 +95,10 @@ namespace UniversalFunctions.Control
             configuration.Code = Value(header, "Code");
             configuration.Name = Value(header, "Name");
             configuration.Function = Value(header, "U_BOY_FUNC");
+            // The report format and the macro name other functions by code: a configuration
+            // package maps those codes on these before the function is added.
+            configuration.SqlReport.Format = Value(header, "U_BOY_FOREX");
+            configuration.Macro = new ConfigurationMacro { Macro = Value(header, "U_BOY_MCRO") };
             return configuration;
         }
 
@@ -154,6 +158,10 @@ namespace UniversalFunctions.Control
             foreach (KeyValuePair<string, string> field in configuration.Tables[HeaderTable].First())
                 udo[field.Key].ValueAsString = field.Value;
             udo["Code"].ValueAsString = configuration.Code;
+            if (configuration.SqlReport != null && configuration.SqlReport.Format != null)
+                udo["U_BOY_FOREX"].ValueAsString = configuration.SqlReport.Format;
+            if (configuration.Macro != null && configuration.Macro.Macro != null)
+                udo["U_BOY_MCRO"].ValueAsString = configuration.Macro.Macro;
 
             foreach (KeyValuePair<string, List<Dictionary<string, string>>> table in configuration.Tables.Where(t => t.Key != HeaderTable))
             {
