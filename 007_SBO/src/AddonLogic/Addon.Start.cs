@@ -37,6 +37,8 @@ namespace SBO.AddonLogic
             AddonStartTime = DateTime.Now;
             _modules = modules;
             ModuleFormAdapterExFormController.Clear();
+            // A restart asked for by an earlier start in this process is not pending for this one.
+            RequiresRestart = false;
 
             UI.Connection.Connect();
             UI.ControlManager.RegisterUiThread();
@@ -98,6 +100,10 @@ namespace SBO.AddonLogic
             UserDefinedFields.AddText("BOY_SBO_QUERYCACHE", "BOY_TSQL", "T-SQL", ref changes);
             UserDefinedFields.AddText("BOY_SBO_QUERYCACHE", "BOY_HANA", "HANA SQL", ref changes);
             UserDefinedFields.AddNumeric("BOY_SBO_QUERYCACHE", "BOY_VERSION", "Version", ref changes);
+            UserDefinedTables.Add("BOY_SBO_EULA", "Accepted EULA versions", BoUTBTableType.bott_NoObject, ref changes);
+            UserDefinedFields.AddAlphaRegular("BOY_SBO_EULA", "BOY_ID", "Product", 50, ref changes);
+            UserDefinedFields.AddNumeric("BOY_SBO_EULA", "BOY_USR", "User", ref changes);
+            UserDefinedFields.AddAlphaRegular("BOY_SBO_EULA", "BOY_VER", "Version", 25, ref changes);
             if (changes)
                 RequiresRestart = true;
         }
@@ -124,7 +130,7 @@ namespace SBO.AddonLogic
         }
 
         /// <summary>
-        /// One module's setup, in the order the configuration hub also uses for its submodules.
+        /// One module's setup: forms, language, metadata, menus, data, permissions.
         /// </summary>
         private static void SetupModule(IModule module)
         {
@@ -146,7 +152,8 @@ namespace SBO.AddonLogic
             {
                 UI.Connection.SboApplication.MetadataAutoRefresh = true;
             }
-            module.SetupData();
+            // Menus come before the data: the configuration hub's own menus (and the submenu its
+            // submodules' menus go under) must stand before it readies the submodules in SetupData.
             FreezeMainMenu();
             try
             {
@@ -156,6 +163,7 @@ namespace SBO.AddonLogic
             {
                 UnfreezeMainMenuAndUpdate();
             }
+            module.SetupData();
             module.SetupUserPermissionTree();
             module.SetupLastValueItems();
             module.SetupHelpButtons();
@@ -228,7 +236,8 @@ namespace SBO.AddonLogic
             catch (Exception e)
             {
                 Log.WriteDefaultLogEntry("License check: no valid license for " + productIdentifier + ": " + e.Message, LogEntryType.Warning);
-                License = null;
+                // A refused licence: not valid and without components, so every check on it fails.
+                License = new License();
                 status = Status.NotValid;
             }
 
