@@ -32,13 +32,14 @@ namespace Config.View
 
             // The tables of modules never switched on do not exist.
             var row = 0;
-            foreach (var source in new[] { new[] { "Item Placement Tool", "BOY_IPT", "U_BOY_CATEGORY" }, new[] { "B1 Validation System", "BOY_40_CONFIG", "U_BOY_CATE" } })
+            // Module, table, category field, key and name (the validation configurations are documents).
+            foreach (var source in new[] { new[] { "Item Placement Tool", "BOY_IPT", "U_BOY_CATEGORY", "Code", "Name" }, new[] { "B1 Validation System", "BOY_40_CONFIG", "U_BOY_CATE", "DocEntry", "U_BOY_NAME" } })
             {
                 if (!UserDefinedTables.ExistTable(source[1]))
                 {
                     continue;
                 }
-                var command = new DataLayerCommand("SELECT \"Code\", \"Name\" FROM \"@" + source[1] + "\" WHERE \"" + source[2] + "\" = @Category");
+                var command = new DataLayerCommand("SELECT \"" + source[3] + "\" AS \"Code\", \"" + source[4] + "\" AS \"Name\" FROM \"@" + source[1] + "\" WHERE \"" + source[2] + "\" = @Category");
                 command.AddParameter("@Category", categoryCode);
                 using (var reader = DataLayer.GetRecords(command))
                 {
