@@ -12,7 +12,7 @@ namespace MasterDataManager.Shared.View
     /// The result grid of the item, document and employee managers: an include box, the key
     /// (linked to its object) and a name, filled by SELECT 'Y', key, name FROM table + condition.
     /// </summary>
-    internal class KeyNameResultUserControl : ManagerResultUserControl
+    public class KeyNameResultUserControl : ManagerResultUserControl
     {
         private const string DataTableUid = "BOY_U1_DT1";
         private const string Include = "BOY_U1_DT1A";
