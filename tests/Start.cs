@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using SBO;
 using SBO.AddonLogic;
+using SBO.DataAccess;
 
 namespace Tests
 {
@@ -26,6 +29,36 @@ namespace Tests
             }) { IsBackground = true, Name = "add-on main thread" };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
+        }
+
+        private static bool _programMade;
+
+        /// <summary>
+        /// Starts the program as MainClass joins it (Config and Shared) with only the named modules
+        /// switched on in the main configuration (their flags, e.g. "BOY_QC"), all off again after.
+        /// </summary>
+        public static string Program(string[] modulesOn, params string[] actions)
+        {
+            Func<AddonData, AddonModules> program = addonData =>
+            {
+                // The configuration read by an earlier start in this process is read again.
+                typeof(global::Config.Controller.ConfigurationController).GetField("_cachedConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+                return new AddonModules { new global::Config.Module(addonData), new global::Shared.Module(addonData) };
+            };
+            if (!_programMade)
+                Run(program, "quit");
+            _programMade = true;
+            Func<Func<string, string>, string> flags = flag => "UPDATE \"@BOY_SOLVABEX_CONFIG\" SET " + string.Join(", ",
+                global::Config.Module.SubModules.Where(x => !x.SpecialModule && !x.IsPlugin).Select(x => "\"U_" + x.Uid + "\" = '" + flag(x.Uid) + "'"));
+            DataLayer.ExecuteCommand(flags(uid => modulesOn.Contains(uid) ? "Y" : "N"), QueryParsingOptions.NoConversion);
+            try
+            {
+                return Run(program, actions);
+            }
+            finally
+            {
+                DataLayer.ExecuteCommand(flags(uid => "N"), QueryParsingOptions.NoConversion);
+            }
         }
 
         public static string Run(Func<AddonData, AddonModules> modules, params string[] actions)

@@ -129,12 +129,7 @@ namespace Tests.AccountBalance
 
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::AccountBalance.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_ACCT" }, actions);
         }
 
         private static string[] Dialog(string from, string to, params string[] options)

@@ -16,12 +16,7 @@ namespace Tests.DefaultData
     {
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::DefaultData.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_DEF" }, actions);
         }
 
         /// <summary>

@@ -18,13 +18,7 @@ namespace Tests.ExchangeRates
 
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new global::ExchangeRates.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_VEK" }, actions);
         }
 
         private static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");

@@ -15,14 +15,7 @@ namespace Tests.FunctionButtons
 
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new global::FunctionButtons.Module(addonData));
-                modules.Add(new global::UniversalFunctions.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_FB" }, actions);
         }
 
         /// <summary>

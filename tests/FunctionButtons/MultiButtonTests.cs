@@ -17,14 +17,7 @@ namespace Tests.FunctionButtons
 
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new global::UniversalFunctions.Module(addonData));
-                modules.Add(new global::FunctionButtons.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_FB" }, actions);
         }
 
         private static void Execute(string sql, params object[] values)

@@ -19,14 +19,7 @@ namespace Tests.ItemPlacementTool
 
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new global::UniversalFunctions.Module(addonData));
-                modules.Add(new global::ItemPlacementTool.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_IPT" }, actions);
         }
 
         private static void Execute(string sql, params string[] values)

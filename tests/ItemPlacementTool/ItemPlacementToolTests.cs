@@ -12,13 +12,12 @@ namespace Tests.ItemPlacementTool
     {
         private const string Config = "BOY_IPT_CONFIG";
 
-        private static AddonModules Host(AddonData addonData)
+        private static string Run(params string[] actions)
+
         {
-            var modules = new AddonModules();
-            modules.Add(new global::Shared.Module(addonData));
-            modules.Add(new global::UniversalFunctions.Module(addonData));
-            modules.Add(new global::ItemPlacementTool.Module(addonData));
-            return modules;
+
+            return Start.Program(new[] { "BOY_IPT" }, actions);
+
         }
 
         /// <summary>
@@ -35,7 +34,7 @@ namespace Tests.ItemPlacementTool
         /// </summary>
         private static void Clean()
         {
-            Start.Run(Host, "quit");
+            Run("quit");
             foreach (var table in new[] { "@BOY_IPT_SYS", "@BOY_IPT_UDF", "@BOY_IPT" })
                 DataLayer.ExecuteCommand("DELETE FROM \"" + table + "\"");
             ConfigurationController.Refresh();
@@ -67,7 +66,7 @@ namespace Tests.ItemPlacementTool
         public void A_configuration_is_added_found_updated_duplicated_and_removed_on_its_form()
         {
             Clean();
-            var output = Start.Run(Host, "menu " + Config, "set " + Config + " BOY_55 139", "set " + Config + " BOY_10 Order",
+            var output = Run("menu " + Config, "set " + Config + " BOY_55 139", "set " + Config + " BOY_10 Order",
                 "press " + Config + " BOY_5", "set " + Config + " BOY_11 BOY_11b 1 4", "set " + Config + " BOY_11 BOY_11d 1 300", "set " + Config + " BOY_11 BOY_11e 1 200",
                 "press " + Config + " BOY_7", "set " + Config + " BOY_12 BOY_12c 1 Extra", "set " + Config + " BOY_12 BOY_12r 1 U_Unknown",
                 "answer 2", "press " + Config + " 1",
@@ -93,10 +92,10 @@ namespace Tests.ItemPlacementTool
             global::System.IO.File.Delete(file);
 
             Dialogs.AnswerFileDialog(file);
-            var output = Start.Run(Host, "menu " + Config, "menu 1281", "set " + Config + " BOY_9 IPT-1", "press " + Config + " 1", "press " + Config + " BOY_15", "quit");
+            var output = Run("menu " + Config, "menu 1281", "set " + Config + " BOY_9 IPT-1", "press " + Config + " 1", "press " + Config + " BOY_15", "quit");
             Assert.True(output.Contains("Export complete"), output);
             Dialogs.AnswerFileDialog(file);
-            output = Start.Run(Host, "menu " + Config, "press " + Config + " BOY_14", "press " + Config + " 1", "quit");
+            output = Run("menu " + Config, "press " + Config + " BOY_14", "press " + Config + " 1", "quit");
 
             Assert.Equal("1", Count("@BOY_IPT", "\"Code\" = 'IPT-2' AND \"U_BOY_FTEX\" = '139' AND \"U_BOY_WDT\" = 800"));
             Assert.Equal("1", Count("@BOY_IPT_SYS", "\"Code\" = 'IPT-2' AND \"U_BOY_UID\" = '4' AND \"U_BOY_X\" = '300'"));
@@ -109,7 +108,7 @@ namespace Tests.ItemPlacementTool
         public void The_checks_before_save_refuse_a_missing_form_type_and_a_relative_line_without_its_item()
         {
             Clean();
-            var output = Start.Run(Host, "menu " + Config, "press " + Config + " 1",
+            var output = Run("menu " + Config, "press " + Config + " 1",
                 "set " + Config + " BOY_55 139", "press " + Config + " BOY_5", "set " + Config + " BOY_11 BOY_11b 1 4", "set " + Config + " BOY_11 BOY_11r 1 3",
                 "press " + Config + " 1", "quit");
 
@@ -149,7 +148,7 @@ namespace Tests.ItemPlacementTool
             clerk.Users = "clerk";
             Configure(code, Configuration("149", RenderMode.Xml, new[] { move, hide }, new[] { Udf("IPT_1", "ET", 10, 300), combo, below }.Concat(others).ToArray()), clerk);
 
-            var output = Start.Run(Host, "open 139", "set 139 IPT_1 Hello", "select 139 IPT_2 B", "select 139 IPT_7 C20000", "dump 139", "press 139 4", "press 139 IPT_3",
+            var output = Run("open 139", "set 139 IPT_1 Hello", "select 139 IPT_2 B", "select 139 IPT_7 C20000", "dump 139", "press 139 4", "press 139 IPT_3",
                 "open 149", "select 149 IPT_2 B", "select 149 IPT_7 C20000", "dump 149", "press 149 IPT_3", "open 133", "dump 133", "quit");
 
             Assert.True(output.Contains("[status:warning] runs IPT"), output);
@@ -176,7 +175,7 @@ namespace Tests.ItemPlacementTool
             Configure(Configuration("UDO_FT_BOY_X", RenderMode.Code, new SystemLine[0], Udf("IPT_1", "ET", 10, 300)),
                       Configuration("BOY_41_Config", RenderMode.Xml, new SystemLine[0], Udf("IPT_1", "ET", 10, 300)));
 
-            var output = Start.Run(Host, "open UDO_FT_BOY_X", "close UDO_FT_BOY_X", "open UDO_FT_BOY_X", "dump UDO_FT_BOY_X",
+            var output = Run("open UDO_FT_BOY_X", "close UDO_FT_BOY_X", "open UDO_FT_BOY_X", "dump UDO_FT_BOY_X",
                 "menu BOY_41_FUNCTIONS", "close BOY_41_Config", "menu BOY_41_FUNCTIONS", "dump BOY_41_Config", "quit");
 
             foreach (var form in new[] { "UDO_FT_BOY_X", "BOY_41_Config" })
@@ -189,7 +188,7 @@ namespace Tests.ItemPlacementTool
         {
             Configure(Configuration("139", RenderMode.Code, new SystemLine[0], Udf("IPT_1", "ET", 10, 300)));
 
-            var output = Start.Run(Host, "open 139", "rightclick 139 4 then menu BOY_IPT_HIDE", "press " + Config + " 1", "close " + Config,
+            var output = Run("open 139", "rightclick 139 4 then menu BOY_IPT_HIDE", "press " + Config + " 1", "close " + Config,
                 "rightclick 139 5 then menu BOY_IPT_MOVE", "press 139 IPTL1", "press " + Config + " 1", "close " + Config, "close 139", "open 139", "dump 139", "press 139 5",
                 "open -139", "answer 2", "rightclick -139 U_Extra then menu BOY_IPT_ATMW", "press 139 IPTL1", "press " + Config + " 1", "close " + Config,
                 "rightclick 139 4 then menu BOY_IPT_EDIT", "dump " + Config, "quit");

@@ -13,12 +13,7 @@ namespace Tests.LetterMerge
         [Fact]
         public void The_module_sets_up_its_tables_and_fields_as_Tables_names_them()
         {
-            Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::LetterMerge.Module(addonData));
-                return modules;
-            }, "quit");
+            Start.Program(new[] { "BOY_LETT" }, "quit");
 
             UserDefinedFields.ClearCache();
             Assert.True(UserDefinedFields.ExistField(Tables.ConfigurationFile.Uid, Tables.ConfigurationFile.Fields.Path));

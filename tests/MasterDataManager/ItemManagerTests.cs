@@ -13,14 +13,7 @@ namespace Tests.MasterDataManager
 
         internal static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new SBO.AddonLogic.AddonModules();
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new global::UniversalFunctions.Module(addonData));
-                modules.Add(new global::MasterDataManager.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_MDM" }, actions);
         }
 
         private static void Exec(string sql)

@@ -35,18 +35,9 @@ namespace Tests.MasterDataManager
                 "('MDM1', 'First', 'C', 100, 'Oslo', 'USD'), ('MDM2', 'Second', 'C', 101, 'Bergen', 'USD'), ('MDM3', 'Third', 'C', 100, 'Aarhus', 'USD')");
         }
 
-        internal static AddonModules Host(AddonData addonData)
-        {
-            var modules = new AddonModules();
-            modules.Add(new global::Shared.Module(addonData));
-            modules.Add(new global::UniversalFunctions.Module(addonData));
-            modules.Add(new global::MasterDataManager.Module(addonData));
-            return modules;
-        }
-
         internal static string Run(params string[] actions)
         {
-            return Start.Run(Host, actions);
+            return Start.Program(new[] { "BOY_MDM" }, actions);
         }
 
         internal static void Sql(string sql)

@@ -26,13 +26,7 @@ namespace Tests.QuickCreate
 
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new global::QuickCreate.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_QC" }, actions);
         }
 
         [Fact]

@@ -27,13 +27,7 @@ namespace Tests.Search
         [Fact]
         public void Configurations_import_from_a_folder_and_update_by_code()
         {
-            Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new MandatoryFields.Module(addonData));
-                modules.Add(new B1Search.Module(addonData));
-                return modules;
-            }, "quit");
+            Start.Program(new[] { "BOY_MAN", "BOY_B1SE" }, "quit");
 
             var mandatory = MandatoryFields.Control.ImportExportController.GetConfigurationsFromFolder(
                 Folder(new MandatoryFieldConfiguration { Code = "T1", Name = "Phone", FormType = "134", ItemUid = "43", Users = "manager" }));

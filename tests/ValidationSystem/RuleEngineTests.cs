@@ -16,13 +16,9 @@ namespace Tests.ValidationSystem
 {
     public class RuleEngineTests
     {
-        private static AddonModules Host(AddonData addonData)
+        private static string Run(params string[] actions)
         {
-            var modules = new AddonModules();
-            modules.Add(new global::Shared.Module(addonData));
-            modules.Add(new global::UniversalFunctions.Module(addonData));
-            modules.Add(new global::ValidationSystem.Module(addonData));
-            return modules;
+            return Start.Program(new[] { "BOY_BVAL" }, actions);
         }
 
         /// <summary>
@@ -91,7 +87,7 @@ namespace Tests.ValidationSystem
         [Fact]
         public void Conditions_pick_the_function_by_comparer_sql_or_none()
         {
-            Start.Run(Host, "quit");
+            Run("quit");
             Functions("NONE", "EQ_YES", "EQ_NO", "NE_YES", "GT_YES", "GT_NO", "GE_YES", "LT_YES", "LT_NO", "LE_YES", "CO_YES", "NC_YES", "SW_YES", "NS_NO", "EW_YES", "NW_YES",
                       "SQL_OK", "SQL_NO", "AFTER", "OTHER_ITEM", "OFF", "MENU", "ALL_FORMS");
             Import(Rule("NONE"),
@@ -104,7 +100,7 @@ namespace Tests.ValidationSystem
                    Rule("AFTER", "U_BOY_BEA", "2"), Rule("OTHER_ITEM", "U_BOY_ITM", "2"), Rule("OFF", "U_BOY_AKT", "N"),
                    Rule("MENU", "U_BOY_EVT", "32", "U_BOY_ITM", "", "U_BOY_MENU", "1282"), Rule("ALL_FORMS", "U_BOY_FORM", "-1"));
 
-            var output = Start.Run(Host, "open 139", "set 139 4 C20000", "set 139 5 150", "set 139 6 20260115", "press 139 1", "menu 1282", "quit");
+            var output = Run("open 139", "set 139 4 C20000", "set 139 5 150", "set 139 6 20260115", "press 139 1", "menu 1282", "quit");
 
             foreach (var yes in new[] { "NONE", "MENU", "ALL_FORMS", "EQ_YES", "NE_YES", "GT_YES", "GE_YES", "LT_YES", "LE_YES", "CO_YES", "NC_YES", "SW_YES", "EW_YES", "NW_YES", "AFTER" })
                 Assert.True(output.Contains("runs " + yes + "\n"), yes + ": " + output);
@@ -117,11 +113,11 @@ namespace Tests.ValidationSystem
         [Fact]
         public void A_start_up_rule_runs_its_function_once_the_add_on_has_started()
         {
-            Start.Run(Host, "quit");
+            Run("quit");
             Functions("STARTUP", "OTHER");
             Import(Rule("STARTUP", "U_BOY_FORM", "169", "U_BOY_EVT", "999", "U_BOY_ITM", ""), Rule("OTHER"));
 
-            var output = Start.Run(Host, "quit");
+            var output = Run("quit");
 
             Assert.True(output.Contains("runs STARTUP\n"), output);
             Assert.False(output.Contains("runs OTHER"), output);
@@ -131,12 +127,12 @@ namespace Tests.ValidationSystem
         [Fact]
         public void A_blocking_rule_stops_the_event_and_the_rules_that_need_it_unblocked()
         {
-            Start.Run(Host, "quit");
+            Run("quit");
             Functions("BLOCK", "NEEDS_OPEN", "WHEN_BLOCKED", "AFTER");
             Import(Rule("BLOCK"), Rule("NEEDS_OPEN", "U_BOY_SORT", "200", "U_BOY_BBE", "1"), Rule("WHEN_BLOCKED", "U_BOY_SORT", "300", "U_BOY_BBE", "2"),
                    Rule("AFTER", "U_BOY_BEA", "2"));
 
-            var output = Start.Run(Host, "open 139", "press 139 1", "quit");
+            var output = Run("open 139", "press 139 1", "quit");
 
             Assert.True(output.Contains("runs BLOCK\n"), output);
             Assert.True(output.Contains("runs WHEN_BLOCKED\n"), output);

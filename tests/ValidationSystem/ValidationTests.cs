@@ -16,14 +16,7 @@ namespace Tests.ValidationSystem
 
         private static string Run(params string[] actions)
         {
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new global::UniversalFunctions.Module(addonData));
-                modules.Add(new global::ValidationSystem.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Program(new[] { "BOY_BVAL" }, actions);
         }
 
         /// <summary>
