@@ -43,6 +43,10 @@ namespace Tests
             {
                 // The configuration read by an earlier start in this process is read again.
                 typeof(global::Config.Controller.ConfigurationController).GetField("_cachedConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+                // The hubs of earlier starts leave the static events they joined, as one process
+                // of the client starts only one: else they, and the connections they reach, stay.
+                typeof(Addon).GetField("LicenseCheckCompleted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+                typeof(global::Shared.View.ConfigCategoriesForm).GetField("OverviewFormOpenEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
                 return new AddonModules { new global::Config.Module(addonData), new global::Shared.Module(addonData) };
             };
             if (!_programMade)
