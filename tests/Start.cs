@@ -34,21 +34,27 @@ namespace Tests
         private static bool _programMade;
 
         /// <summary>
+        /// The modules as MainClass joins them (Config and Shared), after what earlier starts in
+        /// this process left behind is forgotten.
+        /// </summary>
+        public static AddonModules Hub(AddonData addonData)
+        {
+            // The configuration read by an earlier start in this process is read again.
+            typeof(global::Config.Controller.ConfigurationController).GetField("_cachedConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            // The hubs of earlier starts leave the static events they joined, as one process
+            // of the client starts only one: else they, and the connections they reach, stay.
+            typeof(Addon).GetField("LicenseCheckCompleted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            typeof(global::Shared.View.ConfigCategoriesForm).GetField("OverviewFormOpenEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            return new AddonModules { new global::Config.Module(addonData), new global::Shared.Module(addonData) };
+        }
+
+        /// <summary>
         /// Starts the program as MainClass joins it (Config and Shared) with only the named modules
         /// switched on in the main configuration (their flags, e.g. "BOY_QC"), all off again after.
         /// </summary>
         public static string Program(string[] modulesOn, params string[] actions)
         {
-            Func<AddonData, AddonModules> program = addonData =>
-            {
-                // The configuration read by an earlier start in this process is read again.
-                typeof(global::Config.Controller.ConfigurationController).GetField("_cachedConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-                // The hubs of earlier starts leave the static events they joined, as one process
-                // of the client starts only one: else they, and the connections they reach, stay.
-                typeof(Addon).GetField("LicenseCheckCompleted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-                typeof(global::Shared.View.ConfigCategoriesForm).GetField("OverviewFormOpenEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-                return new AddonModules { new global::Config.Module(addonData), new global::Shared.Module(addonData) };
-            };
+            Func<AddonData, AddonModules> program = Hub;
             if (!_programMade)
                 Run(program, "quit");
             _programMade = true;

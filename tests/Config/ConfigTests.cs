@@ -48,15 +48,11 @@ namespace Tests.Config
 
         private static string Run(params string[] actions)
         {
-            // The configuration read by an earlier start in this process is read again.
-            typeof(global::Config.Controller.ConfigurationController).GetField("_cachedConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             return Start.Run(addonData =>
             {
-                var modules = new AddonModules();
-                var config = _config = new global::Config.Module(addonData);
-                modules.Add(config);
-                modules.Add(new global::Shared.Module(addonData));
-                modules.Add(new ValidLicenseModule(addonData, config));
+                var modules = Start.Hub(addonData);
+                _config = (global::Config.Module)modules[0];
+                modules.Add(new ValidLicenseModule(addonData, _config));
                 return modules;
             }, actions);
         }

@@ -18,14 +18,7 @@ namespace Tests.Config
     {
         private static string Run(params string[] actions)
         {
-            typeof(global::Config.Controller.ConfigurationController).GetField("_cachedConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            return Start.Run(addonData =>
-            {
-                var modules = new AddonModules();
-                modules.Add(new global::Config.Module(addonData));
-                modules.Add(new global::Shared.Module(addonData));
-                return modules;
-            }, actions);
+            return Start.Run(Start.Hub, actions);
         }
 
         private static void Sql(string sql)
