@@ -87,7 +87,7 @@ namespace Tests
                 {
                     try
                     {
-                        var addonData = new AddonData("TORLAVIK", "B1 Usability Package", true, true);
+                        var addonData = new AddonData("TORLAVIK", "Test Add-on", true, true);
                         Addon.Start(addonData, modules(addonData));
                     }
                     catch (Exception e)

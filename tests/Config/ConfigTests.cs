@@ -132,7 +132,7 @@ namespace Tests.Config
                 Assert.Equal("1.0.0.0", Value("SELECT \"U_BOY_VER\" FROM \"@BOY_SBO_EULA\" WHERE \"U_BOY_USR\" = 1"));
                 Assert.Contains("[script] dump BOY_SOLVABEX_EULA", output);
                 // The refused licence names no newer version: no update notice.
-                Assert.Contains("You are running the latest version of B1 Usability Package", output);
+                Assert.Contains("You are running the latest version of Test Add-on", output);
                 Assert.DoesNotContain("type=BOY_SOLVABEX_UPDATE", output);
             }
             finally
@@ -157,6 +157,7 @@ namespace Tests.Config
             Assert.Contains("[messagebox] The help file was not found", output);
             // The permission tree: the configuration's node with its form, granted to users but
             // the manager and the integration group (99).
+            Assert.Equal("Test Add-on", Value("SELECT \"Name\" FROM \"OUPT\" WHERE \"AbsId\" = 'BOY_SOLVABEX'"));
             Assert.Equal("BOY_SOLVABEX_CONFIG", Value("SELECT \"FormId\" FROM \"UPT1\" WHERE \"PermId\" = 'BOY_SOLVABEX_MC'"));
             Assert.Equal("2", Value("SELECT GROUP_CONCAT(\"UserLink\") FROM \"USR3\" WHERE \"PermId\" = 'BOY_SOLVABEX_MC'"));
             var feedback = _config.ReportFeedback();

@@ -100,7 +100,7 @@ namespace Tests.Framework
                 modules.Add(new FailingModule(addonData, "Something nobody expected"));
                 return modules;
             }, "menu BOY_TEST_FAIL", "quit");
-            Assert.Contains("B1 Usability Package", shown);
+            Assert.Contains("Test Add-on", shown);
         }
     }
 }

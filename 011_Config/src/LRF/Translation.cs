@@ -17,7 +17,7 @@ namespace Config.LRF
         public static string B1ProductivityConfig = "B1 Productivity Config";
         public static string B1Search = "B1 Search";
         public static string B1UsabilityConfig = "B1 Usability Config";
-        public static string B1UsabilityPackage = "B1 Usability Package";
+        public static string B1UsabilityPackage => SBO.AddonLogic.Addon.AddonData.AddonHumanName;
         public static string BankIn = "Bank In";
         public static string BankOut = "Bank Out";
         public static string BatchConfiguration = "Batch Configuration";
