@@ -142,8 +142,6 @@ namespace AutoFtp
             var removed = _current;
             _current = null;
             _jobList.Items.Remove(removed);
-            // The list shows the new name once the name box is left.
-            _name.Leave += (s, e) => StoreJob();
             if (_jobList.Items.Count > 0)
                 _jobList.SelectedIndex = 0;
             else

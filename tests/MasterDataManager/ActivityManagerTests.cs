@@ -34,6 +34,7 @@ namespace Tests.MasterDataManager
                 "dump BOY_81_UR",
                 "quit");
             Assert.True(output.Contains("Result 2 successful 0 failed"), output);
+            Assert.Contains("update 2 activities", output);
             Assert.Equal("2", Value("SELECT COUNT(*) FROM \"OCLG\" WHERE \"ClgCode\" IN (9001, 9002) AND \"AttendUser\" = 2 AND \"Priority\" = '2'"));
 
             output = Run(

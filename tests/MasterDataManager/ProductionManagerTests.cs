@@ -34,6 +34,7 @@ namespace Tests.MasterDataManager
                 "dump BOY_81_UR",
                 "quit");
             Assert.True(output.Contains("Result 2 successful 0 failed"), output);
+            Assert.Contains("update 2 selected production orders", output);
             Assert.Equal("2", Value("SELECT COUNT(*) FROM \"OWOR\" WHERE \"DocEntry\" IN (9001, 9002) AND \"PlannedQty\" = 12"));
 
             output = Run(

@@ -56,8 +56,8 @@ namespace Config.LRF
         public static string ImportCanceled = "Import Canceled";
         public static string ImportCompletePleaseCheckTheIndividualConfigurations = "Import complete please check the individual configurations";
         public static string ImportCompletePleaseRestartAddOnAndCheckTheIndividualConfigurations = "Import complete please restart add on and check the individual configurations";
-        public static string ImportingB1SearchCustomizations = "Importing b 1 search customizations";
-        public static string ImportingB1ValidationSystemConfigurations = "Importing b 1 validation system configurations";
+        public static string ImportingB1SearchCustomizations = "Importing search customizations";
+        public static string ImportingB1ValidationSystemConfigurations = "Importing validation system configurations";
         public static string ImportingFunctionButtons = "Importing Function Buttons";
         public static string ImportingItemPlacementTool = "Importing item placement tool";
         public static string ImportingMandatoryFields = "Importing Mandatory Fields";
@@ -100,7 +100,7 @@ namespace Config.LRF
         public static string ToUseThePluginSystemSOLVABEXNeedsAccessToTheSQLDatabaseTheUserShouldHaveReadWriteAndCreateDatabasePermissionsSupplyCredentialsNow = "To use the plugin system SOLVABEX needs access to the SQL database; the user should have read, write and create-database permissions. Supply the credentials now?";
         public static string Toolbox = "Toolbox";
         public static string Troubleshooting = "Troubleshooting";
-        public static string UnexpectedError = "Unexpected Error";
+        public static string UnexpectedError = "Unexpected Error: ";
         public static string UniversalFunctions = "Universal Functions";
         public static string UpdatingConfigurationPleaseWait = "Updating configuration please wait";
         public static string UseAccountBalance = "Use Account Balance";

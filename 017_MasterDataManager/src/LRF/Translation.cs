@@ -38,8 +38,8 @@ namespace MasterDataManager.LRF
         public static string AreYouSureYouWishToUpdateTheSelectedBusinessPartners = "Are you sure you wish to update the selected business partners ({0})";
         public static string AreYouSureYouWishToUpdateTheSelectedGlAccount = "Are you sure you wish to update the selected G/L account";
         public static string AreYouSureYouWishToUpdateTheSelectedGlAccounts = "Are you sure you wish to update the selected G/L accounts ({0})";
-        public static string AreYouSureYouWishToUpdateXActivities = "Are you sure you wish to update x activities";
-        public static string AreYouSureYouWishToUpdateXSelectedActivities = "Are you sure you wish to update x selected activities";
+        public static string AreYouSureYouWishToUpdateXActivities = "Are you sure you wish to update {0} activities";
+        public static string AreYouSureYouWishToUpdateXSelectedActivities = "Are you sure you wish to update {0} selected production orders";
         public static string AreYouSureYouWishToUpdateXSelectedServiceSalls = "Are you sure you wish to update {0} selected service calls";
         public static string AssetsAccount = "Assets account";
         public static string Assignee = "Assignee";
