@@ -97,7 +97,7 @@ namespace Tests.UniversalFunctions
         {
             Clean();
             var output = Run("menu BOY_41_FUNCTIONS", "menu 1282", "set " + Form + " BOY_6 Partners", "select " + Form + " BOY_8 00000003",
-                "press " + Form + " 1", "set " + Form + " BOY_17 SELECT CardCode, CardName FROM OCRD", "press " + Form + " 1",
+                "press " + Form + " 1", "set " + Form + " BOY_17 SELECT CardCode, CardName FROM OCRD WHERE CardName <> 'a\\b'", "press " + Form + " 1",
                 "menu 1281", "set " + Form + " BOY_5 UF1", "press " + Form + " 1", "set " + Form + " BOY_6 All partners", "press " + Form + " 1",
                 "dump " + Form, "quit");
             Assert.True(output.Contains("[status:error] No SQL defined"), output);
@@ -105,7 +105,7 @@ namespace Tests.UniversalFunctions
             Assert.Equal("All partners", Host.Value("SELECT \"Name\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
             Assert.Equal("00000003", Host.Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
             Assert.Equal("UF1", Host.Value("SELECT \"U_BOY_FT_SUFFIX\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
-            Assert.Equal("SELECT CardCode, CardName FROM OCRD", Host.Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
+            Assert.Equal("SELECT CardCode, CardName FROM OCRD WHERE CardName <> 'a\\b'", Host.Value("SELECT \"U_BOY_SQL\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"));
         }
 
         /// <summary>
@@ -135,6 +135,24 @@ namespace Tests.UniversalFunctions
             if (message != null)
                 Assert.True(output.Contains("[status:error] " + message), output);
             Assert.True(type == Host.Value("SELECT \"U_BOY_FUNC\" FROM \"@BOY_41_FUNCTIONS\" WHERE \"Code\" = 'UF1'"), output);
+        }
+
+        [Fact]
+        public void Update_parameters_reads_the_crystal_reports_parameters_into_the_lines_that_are_saved()
+        {
+            Clean();
+            var report = Path.Combine(Path.GetTempPath(), "uf-" + Path.GetRandomFileName() + ".rpt");
+            File.WriteAllText(report, "CardCode;StringParameter");
+            try
+            {
+                var output = Run("menu BOY_41_FUNCTIONS", "menu 1282", "set " + Form + " BOY_6 Report", "select " + Form + " BOY_8 00000007", "set " + Form + " BOY_59 " + report,
+                    "check " + Form + " BOY_68", "press " + Form + " BOY_67", "press " + Form + " 1", "quit");
+                Assert.True("CardCode" == Host.Value("SELECT \"U_BOY_PAR\" FROM \"@BOY_41_FUNC_L03\" WHERE \"Code\" = 'UF1'"), output);
+            }
+            finally
+            {
+                File.Delete(report);
+            }
         }
 
         [Fact]

@@ -141,7 +141,6 @@ namespace SBO.UI.FormItems
             if (string.IsNullOrEmpty(header.DataBind.TableName))
                 return;
             var dataSource = InnerB1Form.DBDatasources[header.DataBind.TableName];
-            FlushToDataSource();
             for (var record = 0; record < dataSource.Size; record++)
                 dataSource.SetValue(header.DataBind.Alias, record, record + 1);
             LoadFromDataSource();
