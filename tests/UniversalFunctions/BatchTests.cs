@@ -42,7 +42,7 @@ namespace Tests.UniversalFunctions
         public void A_batch_of_a_file_exporter_needs_its_sql_and_cannot_be_removed_while_a_schedule_uses_it()
         {
             Clean();
-            var output = Run("menu BOY_41_UFBATCH", "set " + Form + " BOY_E2 Nightly", "choose " + Form + " BOY_E6 UF1", "press " + Form + " 1",
+            var output = Run("menu BOY_41_UFBATCH", "set " + Form + " BOY_E2 Nightly", "choose " + Form + " BOY_E6 none", "choose " + Form + " BOY_E6 UF1", "press " + Form + " 1",
                 "set " + Form + " BOY_E4 SELECT CardCode FROM OCRD", "press " + Form + " 1", "quit");
             Assert.True(output.Contains("[status:error] Missing: "), output);
             var code = Host.Value("SELECT \"Code\" FROM \"@BOY_41_UFBATCHES\" WHERE \"Name\" = 'Nightly'");

@@ -139,7 +139,7 @@ namespace SBO.UI.Events
 
         public bool IsChooseFromList(string itemUid, EventState state = EventState.After)
         {
-            return Is(BoEventTypes.et_CHOOSE_FROM_LIST, itemUid, state);
+            return Is(BoEventTypes.et_CHOOSE_FROM_LIST, itemUid, state) && (BeforeAction || SelectedObjects != null);
         }
 
         public bool IsChooseFromList(string itemUid, string chooseFromListUid, EventState state = EventState.After)
