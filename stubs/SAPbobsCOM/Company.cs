@@ -65,7 +65,8 @@ namespace SAPbobsCOM
                 {
                     AllowUserVariables = true,
                     TreatTinyAsBoolean = false,
-                    ConvertZeroDateTime = true
+                    ConvertZeroDateTime = true,
+                    NoBackslashEscapes = true
                 };
                 if (!string.IsNullOrEmpty(CompanyDB)) b.Database = CompanyDB;
                 var db = new MySqlConnection(b.ConnectionString);
