@@ -43,17 +43,19 @@ namespace SAPbouiCOM
                 main.SetValue("U_" + Values.Text(row[0]), 0, Values.Text(row[1]));
         }
 
-        /// <summary>Loads the lines of the record with the key into the child data sources.</summary>
-        internal static void LoadLines(Form form, string keyField, string key)
+        /// <summary>Loads the lines of the loaded record into the child data sources, by its DocEntry (a document) or Code.</summary>
+        internal static void LoadLines(Form form)
         {
             var tables = Tables(form.Application, form.BusinessObject.Type);
             if (tables == null) return;
+            var header = form.DataSources.DBDataSources.Item(tables[0]);
+            var keyField = header.Fields.Cast<Field>().Any(f => f.Name == "DocEntry") ? "DocEntry" : "Code";
             foreach (var table in tables.Skip(1))
             {
                 var conditions = new Conditions();
                 var c = conditions.Add();
                 c.Alias = keyField;
-                c.CondVal = key;
+                c.CondVal = header.GetValue(keyField, 0).Trim();
                 form.DataSources.DBDataSources.Item(table).Query(conditions);
             }
         }

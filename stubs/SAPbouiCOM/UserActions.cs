@@ -344,7 +344,7 @@ namespace SAPbouiCOM
             c.CondVal = key;
             main.Query(conditions);
             if (main.Size == 0) throw new InvalidOperationException("no record " + key + " in " + main.TableName);
-            UdoForms.LoadLines(form, c.Alias, key);
+            UdoForms.LoadLines(form);
             ClientLines.Query(form, key);
             form.BusinessObject.Key = key;
             form.Mode = BoFormMode.fm_OK_MODE;

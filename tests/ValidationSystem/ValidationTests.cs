@@ -52,8 +52,9 @@ namespace Tests.ValidationSystem
             Assert.True(output.Contains("[status:error] Order blocked"), output);
 
             var number = Host.Value("SELECT \"DocEntry\" FROM \"@BOY_40_CONFIG\" WHERE \"U_BOY_NAME\" = 'Block orders'");
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_40_CONFIGLINES\" (\"DocEntry\", \"LineId\", \"U_BOY_RES\", \"U_BOY_UF\") VALUES (" + number + ", 1, 'Approved', 'UF_BLOCK')", QueryParsingOptions.NoConversion);
             output = Run("menu " + Form, "menu 1281", "set " + Form + " BOY_14 " + number, "press " + Form + " 1", "dump " + Form, "quit");
-            Assert.True(output.Contains("BOY_16 it_EDIT \"139\"") && output.Contains("mode=fm_OK_MODE"), output);
+            Assert.True(output.Contains("BOY_16 it_EDIT \"139\"") && output.Contains("Approved") && output.Contains("mode=fm_OK_MODE"), output);
         }
 
         [Fact]
