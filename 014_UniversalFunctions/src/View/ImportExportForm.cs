@@ -210,6 +210,7 @@ namespace UniversalFunctions.View
             remarks.Visible = panelevel == Panelevel.Import;
             grid.Columns[Columns.AssignNewCode].Visible = panelevel == Panelevel.Import;
             grid.AutoResizeColumns();
+            eventForm.Update();
             Browse(eventForm);
         }
 

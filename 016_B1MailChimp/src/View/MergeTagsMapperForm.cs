@@ -83,6 +83,7 @@ namespace B1MailChimp.View
             {
                 lists.AddValidValue(list.Id, list.Name);
             }
+            form.Update();
         }
 
         /// <summary>

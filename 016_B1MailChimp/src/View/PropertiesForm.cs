@@ -81,6 +81,7 @@ namespace B1MailChimp.View
             form.EditTexts[Item.Email].Value = email;
             form.EditTexts[Item.CardCode].Value = cardCode;
             Load(form);
+            form.Update();
 
             Notification.StatusbarWarning(Translation.Ready);
         }
