@@ -128,16 +128,17 @@ namespace SAPbobsCOM
 
         /// <summary>
         /// Adds the partner with its filled addresses and contact persons. The code comes from the
-        /// numbering series (NNM1) when none is given; a name is required.
+        /// numbering series (NNM1) when none is given; a code that is the series' next number uses it
+        /// up; a name is required.
         /// </summary>
         public int Add()
         {
             _company.ClearError();
             if (string.IsNullOrWhiteSpace(CardName)) return _company.Fail(-10, "Enter a business partner name");
-            if (string.IsNullOrEmpty(CardCode) && Series > 0)
+            if (Series > 0)
             {
                 var series = _company.Rows("SELECT \"BeginStr\", \"NextNumber\" FROM \"NNM1\" WHERE \"Series\" = @p0 AND \"ObjectCode\" = '2'", Series).FirstOrDefault();
-                if (series != null)
+                if (series != null && (string.IsNullOrEmpty(CardCode) || CardCode == Convert.ToString(series["BeginStr"]) + Convert.ToString(series["NextNumber"])))
                 {
                     CardCode = Convert.ToString(series["BeginStr"]) + Convert.ToString(series["NextNumber"]);
                     _company.Exec("UPDATE \"NNM1\" SET \"NextNumber\" = \"NextNumber\" + 1 WHERE \"Series\" = @p0", Series);
