@@ -49,7 +49,7 @@ namespace SAPbouiCOM
             var tables = Tables(form.Application, form.BusinessObject.Type);
             if (tables == null) return;
             var header = form.DataSources.DBDataSources.Item(tables[0]);
-            var keyField = header.Fields.Cast<Field>().Any(f => f.Name == "DocEntry") ? "DocEntry" : "Code";
+            var keyField = header.Fields.Cast<Field>().Any(f => f.Name == "Code") ? "Code" : "DocEntry";
             foreach (var table in tables.Skip(1))
             {
                 var conditions = new Conditions();
