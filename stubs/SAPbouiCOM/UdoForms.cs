@@ -68,6 +68,9 @@ namespace SAPbouiCOM
             var service = form.Application.Session.GetCompanyService().GetGeneralService(form.BusinessObject.Type);
             var data = (SAPbobsCOM.GeneralData)service.GetDataInterface(SAPbobsCOM.GeneralServiceDataInterfaces.gsGeneralData);
             var header = form.DataSources.DBDataSources.Item(tables[0]);
+            // What was typed in a matrix bound to a child table goes into its data source first.
+            foreach (var matrix in form.Items.List.Select(i => i.Specific).OfType<Matrix>().Where(m => m.Columns.List.Any(c => c.DataBind.DataBound && tables.Skip(1).Contains(c.DataBind.TableName, StringComparer.OrdinalIgnoreCase))))
+                matrix.FlushToDataSource();
             foreach (Field field in header.Fields)
                 if (field.Name == "Code" || field.Name == "Name" || field.Name.StartsWith("U_", StringComparison.Ordinal) || (!add && field.Name == "DocEntry"))
                     data.SetProperty(field.Name, Value(header.GetValue(field.Name, header.Offset)));
