@@ -286,7 +286,7 @@ namespace SAPbouiCOM
             column.Matrix.GetCell(column, row);
         }
 
-        /// <summary>The typed object of the cell (edit, combo box, check box or linked button).</summary>
+        /// <summary>The typed object of the cell (combo box, check box, else its edit text, a linked-button column's too).</summary>
         public object Specific
         {
             get
@@ -297,7 +297,6 @@ namespace SAPbouiCOM
                 {
                     case BoFormItemTypes.it_COMBO_BOX: return new ComboBox(item, slot);
                     case BoFormItemTypes.it_CHECK_BOX: return new CheckBox(item, slot) { ValOn = _column.ValOn, ValOff = _column.ValOff };
-                    case BoFormItemTypes.it_LINKED_BUTTON: return _column.ExtendedObject;
                     default: return new EditText(item, slot);
                 }
             }
