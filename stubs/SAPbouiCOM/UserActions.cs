@@ -569,12 +569,14 @@ namespace SAPbouiCOM
         /// </summary>
         internal void Press(Form form, Item item, string column, int row, bool doubleClick)
         {
-            Usable(item);
+            // A disabled grid can be selected (a click selects the row), not edited.
+            if (!(item.Specific is Grid) || !item.Visible) Usable(item);
             var uid = item.UniqueID;
             var col = column ?? string.Empty;
             ItemEvent E(BoEventTypes type, bool before) => new ItemEvent { EventType = type, BeforeAction = before, ActionSuccess = !before, ItemUID = uid, ColUID = col, Row = row };
             if (!_app.RaiseItem(form, E(BoEventTypes.et_CLICK, true))) return;
             form.ActiveItem = uid;
+            if (item.Specific is Grid selectable && !item.Enabled && row >= 0) { selectable.Rows.SelectedRows.Clear(); selectable.Rows.SelectedRows.Add(row); }
             if (item.Specific is Matrix clicked && column != null) clicked.Focused = new CellPosition { rowIndex = row, ColumnIndex = clicked.Columns.List.IndexOf(clicked.Columns.Item(column)) };
             _app.RaiseItem(form, E(BoEventTypes.et_CLICK, false));
             if (doubleClick)
@@ -606,7 +608,7 @@ namespace SAPbouiCOM
                     m.SetCell(c, row, m.GetCell(c, row) == c.ValOn ? c.ValOff : c.ValOn);
                     Changed(form, item, true);
                     break;
-                case Grid g when column != null && g.Columns.Item(column) is CheckBoxColumn:
+                case Grid g when column != null && g.Columns.Item(column) is CheckBoxColumn && item.Enabled:
                     g.DataTable.SetValue(column, row, Values.Text(g.DataTable.GetValue(column, row)) == "Y" ? "N" : "Y");
                     break;
                 case GroupedItem grouped:
