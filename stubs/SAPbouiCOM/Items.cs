@@ -25,7 +25,7 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// An item by UID or index; on a client (system) form an unknown UID comes into being as an
-        /// edit item (bound to the key field when it is the item that shows the form's key), with
+        /// edit item (bound to the key field when it is the item that shows the form's key, or to its field in ClientItems), with
         /// its own type where the client's form has another (ClientItems; a matrix of the record's
         /// lines with its columns and lines: ClientLines), or as a button for "1" and "2" (every
         /// client form's OK and Cancel).
@@ -37,6 +37,7 @@ namespace SAPbouiCOM
                 var item = Add(uid, uid == "1" || uid == "2" ? BoFormItemTypes.it_BUTTON : ClientItems.TypeOf(_form.TypeEx, uid));
                 var known = ClientObjects.ForForm(_form.TypeEx);
                 if (known?.KeyItem == uid) item.DataBind.SetBound(true, known.Table, known.Key);
+                else if (ClientItems.FieldOf(_form.TypeEx, uid) is string field) item.DataBind.SetBound(true, known.Table, field);
                 ClientLines.Bind(_form, item);
                 return item;
             }

@@ -45,7 +45,8 @@ namespace SAPbouiCOM
     /// Items of the client's own forms that are not edit fields, by form type: they come into
     /// being with their type when touched (documents: the item/service type combo 3 and the lines
     /// 38 and 39; payment means: the tabs and the checks matrix 28; unpaid foreign currency: the
-    /// type combo 3 and its label; partner: the contact persons matrix 107).
+    /// type combo 3 and its label; partner: the contact persons matrix 107, the name 7 and the type
+    /// combo 40, bound to the form's table as "uid:TYPE:field").
     /// </summary>
     internal static class ClientItems
     {
@@ -54,15 +55,21 @@ namespace SAPbouiCOM
             { "139 149 140 133 142", "3:COMBO_BOX 38:MATRIX 39:MATRIX" },
             { "146 196", "3:FOLDER 4:FOLDER 5:FOLDER 6:FOLDER 113:FOLDER 28:MATRIX" },
             { "152", "3:COMBO_BOX 10000041:STATIC" },
-            { "134", "107:MATRIX" }
+            { "134", "107:MATRIX 7:EDIT:CardName 40:COMBO_BOX:CardType" }
         };
 
         /// <summary>The type of an item of a client form (an edit field when not known otherwise).</summary>
         internal static BoFormItemTypes TypeOf(string formType, string uid)
         {
-            var item = Known.Where(k => k.Key.Split(' ').Contains(formType)).SelectMany(k => k.Value.Split(' ')).FirstOrDefault(i => i.StartsWith(uid + ":", StringComparison.Ordinal));
-            return item == null ? BoFormItemTypes.it_EDIT : (BoFormItemTypes)Enum.Parse(typeof(BoFormItemTypes), "it_" + item.Substring(uid.Length + 1));
+            var item = Find(formType, uid);
+            return item == null ? BoFormItemTypes.it_EDIT : (BoFormItemTypes)Enum.Parse(typeof(BoFormItemTypes), "it_" + item[1]);
         }
+
+        /// <summary>The field of the form's table an item of a client form is bound to, or null.</summary>
+        internal static string FieldOf(string formType, string uid) => Find(formType, uid)?.ElementAtOrDefault(2);
+
+        private static string[] Find(string formType, string uid) =>
+            Known.Where(k => k.Key.Split(' ').Contains(formType)).SelectMany(k => k.Value.Split(' ')).Select(i => i.Split(':')).FirstOrDefault(i => i[0] == uid);
     }
 
     /// <summary>

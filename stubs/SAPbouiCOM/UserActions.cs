@@ -542,7 +542,7 @@ namespace SAPbouiCOM
         /// <summary>Picks a combo box value (by value, else by description): combo select before, the change, after.</summary>
         private void Select(Form form, string uid, string value)
         {
-            var item = form.Items.List.Find(uid) ?? (form.IsSystem ? form.Items.Add(uid, BoFormItemTypes.it_COMBO_BOX) : form.Items.Item(uid));
+            var item = form.Items.List.Find(uid) ?? (form.IsSystem && ClientItems.FieldOf(form.TypeEx, uid) == null ? form.Items.Add(uid, BoFormItemTypes.it_COMBO_BOX) : form.Items.Item(uid));
             Usable(item);
             var combo = item.Specific as ComboBox ?? throw new InvalidOperationException(uid + " is not a combo box");
             var valid = combo.ValidValues.Find(value) ?? combo.ValidValues.Cast<ValidValue>().FirstOrDefault(v => v.Description == value);
