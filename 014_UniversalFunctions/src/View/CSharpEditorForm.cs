@@ -62,10 +62,10 @@ namespace UniversalFunctions.View
             cancelButton.Click += (sender, e) => Close();
 
             var bottomPanel = new Panel { Dock = DockStyle.Bottom, Height = 40 };
-            bottomPanel.Controls.AddRange(new System.Windows.Forms.Control[] { referencesLabel, _referencesTextBox, okButton, cancelButton });
 
             Controls.Add(_codeEditor);
             Controls.Add(bottomPanel);
+            bottomPanel.Controls.AddRange(new System.Windows.Forms.Control[] { referencesLabel, _referencesTextBox, okButton, cancelButton });
             CancelButton = cancelButton;
         }
 
