@@ -26,7 +26,7 @@ namespace Tests.FunctionButtons
             Host.Connect();
             if (DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'BOY_BUTTONS_EX'", QueryParsingOptions.NoConversion) == 0)
                 Run("quit");
-            foreach (var table in new[] { "@BOY_BUTTONS_EX", "@BOY_BUTTONS_EXL" })
+            foreach (var table in new[] { "@BOY_BUTTONS_EX", "@BOY_BUTTONS_EXL", "@BOY_99_MBC", "@BOY_99_MBCL" })
                 DataLayer.ExecuteCommand("DELETE FROM \"" + table + "\"", QueryParsingOptions.NoConversion);
         }
 
@@ -80,13 +80,16 @@ namespace Tests.FunctionButtons
         }
 
         [Fact]
-        public void The_new_button_of_the_choose_from_list_opens_a_new_universal_function_for_the_cell()
+        public void The_new_button_of_the_choose_from_list_opens_a_new_universal_function_or_multi_button_for_the_cell()
         {
             Clean();
             var output = Run("open 139", "rightclick 139 4 then menu BOY_BUTTONS_ADD", "choose " + Setup + " BOY_M1 BOY_C4 1 NONE",
-                "open 9999", "dump 9999", "press 9999 BOY_99_1", "dump BOY_41_Config", "quit");
+                "open 9999", "dump 9999", "press 9999 BOY_99_1", "dump BOY_41_Config", "close BOY_41_Config",
+                "choose " + Setup + " BOY_M1 BOY_C5 1 NONE", "open 9999", "press 9999 BOY_99_1", "set BOY_99_MBC BOY_4 Fresh", "press BOY_99_MBC 1", "dump " + Setup, "quit");
             Assert.True(output.Contains("[item] BOY_99_1 it_BUTTON \"New\""), output);
             Assert.True(output.Contains("type=BOY_41_Config"), output);
+            // The new multi-button's code goes into the cell.
+            Assert.True(output.Contains("BOY_C5=\"" + Host.Value("SELECT \"Code\" FROM \"@BOY_99_MBC\" WHERE \"Name\" = 'Fresh'") + "\""), output);
         }
     }
 }

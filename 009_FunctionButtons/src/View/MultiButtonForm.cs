@@ -56,6 +56,8 @@ namespace FunctionButtons.View
             public const string TargetItem = "BOY_91";
             public const string TargetColumn = "BOY_92";
             public const string TargetRow = "BOY_93";
+            // The code given at the press of OK in add mode, before the form is cleared.
+            public const string NewCode = "BOY_94";
         }
 
         public MultiButtonForm(AddonData addonData) : base(addonData)
@@ -77,6 +79,7 @@ namespace FunctionButtons.View
                 if (pVal.IsFormModeAdd)
                 {
                     SetNewCode(eventForm, false);
+                    eventForm.UserDatasources[Userdatasource.NewCode].ValueAsString = eventForm.DBDatasources[Table].GetValueAsString("Code");
                 }
                 string error = Validate(eventForm);
                 if (error != null)
@@ -222,7 +225,7 @@ namespace FunctionButtons.View
         /// </summary>
         private static void SendNewCodeToTarget(B1Form eventForm)
         {
-            string code = eventForm.DBDatasources[Table].GetValueAsString("Code");
+            string code = eventForm.UserDatasources[Userdatasource.NewCode].ValueAsString;
             string column = eventForm.UserDatasources[Userdatasource.TargetColumn].ValueAsString;
             string item = eventForm.UserDatasources[Userdatasource.TargetItem].ValueAsString;
             int row = eventForm.UserDatasources[Userdatasource.TargetRow].ValueAsInteger;
@@ -377,6 +380,7 @@ namespace FunctionButtons.View
             form.UserDatasources.Add(Userdatasource.TargetItem, BoDataType.dt_SHORT_TEXT, 20);
             form.UserDatasources.Add(Userdatasource.TargetColumn, BoDataType.dt_SHORT_TEXT, 20);
             form.UserDatasources.Add(Userdatasource.TargetRow, BoDataType.dt_LONG_NUMBER, -1);
+            form.UserDatasources.Add(Userdatasource.NewCode, BoDataType.dt_SHORT_TEXT, 50);
 
             B1StaticText codeText = form.StaticTexts.Add("BOY_1", SboTranslation.Code, 100);
             B1StaticText nameText = form.StaticTexts.Add("BOY_3", SboTranslation.Name, 100);
