@@ -36,13 +36,16 @@ namespace Tests.MasterDataManager
         [Fact]
         public void Orders_found_by_a_condition_are_updated_and_get_a_gross_profit_base()
         {
+            var changes = false;
+            SBO.DI.Metadata.UserDefinedFields.AddAlphaRegular("ORDR", "BOY_MDM1", "Copied partner", 100, ref changes);
             var output = Run("menu " + Form, "set " + Form + " BOY_H_E2 WHERE \"DocEntry\" IN (9171, 9172)", "press " + Form + " BOY_H_B3",
                              "select " + Form + " BOY_DH4C 1", "check " + Form + " BOY_DH6K", "set " + Form + " BOY_DH6E Mass update",
                              "check " + Form + " BOY_DH1K", "set " + Form + " BOY_DH1E 20270131",
+                             "set " + Form + " BOY_U4_G1 BOY_U4_DT1J " + UdfRow("BOY_MDM1", "ORDR") + " PROPERTY:CardCode",
                              "press " + Form + " BOY_F_B1", "dump BOY_81_UR", "close BOY_81_UR",
                              "select " + Form + " BOY_D_CB2 2", "press " + Form + " BOY_134", "close BOY_81_UR", "quit");
             Assert.True(output.Contains("Result 2 successful 0 failed"), output);
-            Assert.Equal("2", Value("SELECT COUNT(*) FROM \"ORDR\" WHERE \"DocEntry\" IN (9171, 9172) AND \"SlpCode\" = 1 AND \"Comments\" = 'Mass update' AND \"DocDueDate\" = '2027-01-31'"));
+            Assert.Equal("2", Value("SELECT COUNT(*) FROM \"ORDR\" WHERE \"DocEntry\" IN (9171, 9172) AND \"SlpCode\" = 1 AND \"Comments\" = 'Mass update' AND \"DocDueDate\" = '2027-01-31' AND \"U_BOY_MDM1\" = \"CardCode\""));
             Assert.Equal("2", Value("SELECT COUNT(*) FROM \"RDR1\" WHERE \"DocEntry\" IN (9171, 9172) AND \"GrossBase\" = 2"));
         }
 

@@ -26,6 +26,8 @@ namespace Tests.MasterDataManager
         {
             Clean();
             Sql("INSERT INTO \"OHEM\" (\"empID\", \"firstName\", \"lastName\", \"sex\") VALUES (9701, 'Ann', 'Lee', 'F'), (9702, 'Bo', 'Lund', 'F')");
+            var changes = false;
+            SBO.DI.Metadata.UserDefinedFields.AddAlphaRegular("OHEM", "BOY_MDM1", "Copied name", 100, ref changes);
             Sql("INSERT INTO \"OHTY\" VALUES (9701, 'Tester', NULL)");
             Sql("INSERT INTO \"OHTM\" VALUES (9701, 'Crew', NULL)");
             var role = Value("SELECT COUNT(*) FROM \"OHTY\" WHERE \"typeID\" < 9701");
@@ -33,11 +35,12 @@ namespace Tests.MasterDataManager
 
             var output = Run("menu BOY_81_EMDMI", "set " + Form + " BOY_H_E2 WHERE \"empID\" IN (9701, 9702)", "press " + Form + " BOY_H_B3",
                              "check " + Form + " BOY_EH2K", "set " + Form + " BOY_EH2E Tester", "select " + Form + " BOY_EP1C 1",
+                             "set " + Form + " BOY_U4_G1 BOY_U4_DT1J " + UdfRow("BOY_MDM1", "OHEM") + " PROPERTY:LastName",
                              "set " + Form + " BOY_EM_G1 BOY_EM_DT1B " + role + " 2",
                              "set " + Form + " BOY_EM_G2 BOY_EM_DT2B " + team + " 2", "set " + Form + " BOY_EM_G2 BOY_EM_DT2C " + team + " 2",
                              "press " + Form + " BOY_F_B1", "dump BOY_81_UR", "close BOY_81_UR", "close " + Form, "quit");
             Assert.True(output.Contains("title=\"Result 2 successful 0 failed\""), output);
-            Assert.True("2" == Value("SELECT COUNT(*) FROM \"OHEM\" WHERE \"empID\" IN (9701, 9702) AND \"jobTitle\" = 'Tester' AND \"sex\" = 'M'"), output);
+            Assert.True("2" == Value("SELECT COUNT(*) FROM \"OHEM\" WHERE \"empID\" IN (9701, 9702) AND \"jobTitle\" = 'Tester' AND \"sex\" = 'M' AND \"U_BOY_MDM1\" = \"lastName\""), output);
             Assert.True("2" == Value("SELECT COUNT(*) FROM \"HEM6\" WHERE \"empID\" IN (9701, 9702) AND \"roleID\" = 9701"), output);
             Assert.True("2" == Value("SELECT COUNT(*) FROM \"HTM1\" WHERE \"teamID\" = 9701 AND \"role\" = 'L'"), output);
 

@@ -56,9 +56,9 @@ namespace Tests.MasterDataManager
             return Array.IndexOf(typeof(T).GetMethods().Where(x => x.Name.StartsWith("set_")).OrderBy(x => x.Name).Select(x => x.Name).ToArray(), "set_" + property).ToString();
         }
 
-        private static string UdfRow(string alias)
+        internal static string UdfRow(string alias, string table = "OCRD")
         {
-            return Value("SELECT COUNT(*) FROM \"CUFD\" WHERE \"TableID\" = 'OCRD' AND \"FieldID\" < (SELECT \"FieldID\" FROM \"CUFD\" WHERE \"TableID\" = 'OCRD' AND \"AliasID\" = '" + alias + "')");
+            return Value("SELECT COUNT(*) FROM \"CUFD\" WHERE \"TableID\" = '" + table + "' AND \"FieldID\" < (SELECT \"FieldID\" FROM \"CUFD\" WHERE \"TableID\" = '" + table + "' AND \"AliasID\" = '" + alias + "')");
         }
 
         /// <summary>

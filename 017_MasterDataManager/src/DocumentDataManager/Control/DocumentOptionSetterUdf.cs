@@ -42,7 +42,7 @@ namespace MasterDataManager.DocumentDataManager.Control
                     {
                         // The 9 characters removed are "PROPERTY:". The lookup ignores case and
                         // reads the property from the document by reflection.
-                        obj = documents.InvokeMember(udf.Value.Remove(0, 9), BindingFlags.GetProperty | BindingFlags.IgnoreCase, null, doc, null, CultureInfo.InvariantCulture);
+                        obj = documents.InvokeMember(udf.Value.Remove(0, 9), BindingFlags.GetProperty | BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase, null, doc, null, CultureInfo.InvariantCulture);
 
                         switch (udf.UdfType)
                         {

@@ -46,6 +46,7 @@ namespace MasterDataManager.EmployeeMasterDataManager.Control
                             t.InvokeMember(
                                 udf.Value.Remove(0, "PROPERTY:".Length),
                                 BindingFlags.GetProperty
+                                | BindingFlags.Instance | BindingFlags.Public
                                 | BindingFlags.IgnoreCase,
                                 null,
                                 emp,

@@ -44,7 +44,7 @@ namespace MasterDataManager.ItemMasterDataManager.Control
                     {
                         // Reads the named public property of Items by reflection, ignoring case,
                         // e.g. "PROPERTY:itemname" reads ItemName.
-                        value = type.InvokeMember(udf.Value.Remove(0, "PROPERTY:".Length), BindingFlags.GetProperty | BindingFlags.IgnoreCase, null, itm, null, CultureInfo.InvariantCulture);
+                        value = type.InvokeMember(udf.Value.Remove(0, "PROPERTY:".Length), BindingFlags.GetProperty | BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase, null, itm, null, CultureInfo.InvariantCulture);
                         switch (udf.UdfType)
                         {
                             case SBO.Businesslogic.UdfType.ShortNumeric:
