@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using SBO.AddonLogic.Control;
@@ -39,7 +38,7 @@ namespace UniversalFunctions.Functions.CrystalReport.Control
                 report.SetDatabaseLogon(database.DatabaseUsername, database.DatabasePassword, database.Server, database.Database);
             }
 
-            Dictionary<string, string> values = SetParameters(report, settings.Parameters, form, row);
+            SetParameters(report, settings.Parameters, form, row);
 
             if (settings.Save)
             {
@@ -58,18 +57,17 @@ namespace UniversalFunctions.Functions.CrystalReport.Control
 
             if (settings.Show)
             {
-                Show(report, settings, values);
+                Show(report, settings, form);
             }
         }
 
         /// <summary>
         /// Gives each parameter of the main report that has a line its value, with the keywords
         /// filled and converted to the parameter's kind; subreport parameters are left to the
-        /// report. Returns the values as text by parameter.
+        /// report.
         /// </summary>
-        private static Dictionary<string, string> SetParameters(ReportDocument report, List<ConfigurationCrystalReportParameter> lines, B1Form form, int row)
+        private static void SetParameters(ReportDocument report, List<ConfigurationCrystalReportParameter> lines, B1Form form, int row)
         {
-            var values = new Dictionary<string, string>();
             for (int p = 0; p < report.ParameterFields.Count; p++)
             {
                 ParameterField parameter = report.ParameterFields[p];
@@ -81,10 +79,7 @@ namespace UniversalFunctions.Functions.CrystalReport.Control
 
                 string value = FunctionKeywords.ReplaceInValue(line.Value, form, row);
                 report.SetParameterValue(parameter.Name, GetParameterValue(parameter.ParameterValueType, value));
-                values[parameter.Name] = value;
             }
-
-            return values;
         }
 
         private static object GetParameterValue(ParameterValueKind kind, string value)
@@ -121,11 +116,10 @@ namespace UniversalFunctions.Functions.CrystalReport.Control
         }
 
         /// <summary>
-        /// Shows the report: as a PDF file opened with its program, or else in the report viewer.
-        /// The report viewer window (part 013's CrystalViewer) is not in the build, so a message
-        /// shows the report with its parameter values instead.
+        /// Shows the report: as a PDF file opened with its program, or else in part 013's report
+        /// viewer form.
         /// </summary>
-        private static void Show(ReportDocument report, ConfigurationCrystalReport settings, Dictionary<string, string> values)
+        private static void Show(ReportDocument report, ConfigurationCrystalReport settings, B1Form form)
         {
             if (settings.Viewer == "PDF")
             {
@@ -135,13 +129,7 @@ namespace UniversalFunctions.Functions.CrystalReport.Control
                 return;
             }
 
-            var text = new StringBuilder(settings.File);
-            foreach (KeyValuePair<string, string> value in values)
-            {
-                text.AppendLine();
-                text.Append(value.Key + ": " + value.Value);
-            }
-            Notification.MessageBox(text.ToString());
+            B1Print.View.CrystalViewerInternal.OpenForm(report, form.UniqueID, null);
         }
     }
 }
