@@ -67,7 +67,7 @@ namespace ExchangeRates.Control
                         {
                             SetCurrencyRatesController.Errors++;
                             Notification.StatusbarWarning(string.Format(Translation.RateMissing, provider, foreign == null ? currency.Value : localExCode, rateDay));
-                            break;
+                            continue;
                         }
 
                         var rate = ApplyRules(foreign.Value / local.Value, config);
