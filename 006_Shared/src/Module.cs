@@ -80,7 +80,6 @@ namespace Shared
             UserDefinedTables.Add("BOY_SOLVABEX_USERGROUPL", "SOLVABEX: UserGroup Line", SAPbobsCOM.BoUTBTableType.bott_MasterDataLines, ref metadataChanges);
             
             UserDefinedTables.Add("BOY_SOLVABEX_DOTNETCODE", "SOLVABEX: DotNet code", SAPbobsCOM.BoUTBTableType.bott_MasterData, ref metadataChanges);
-            UserDefinedTables.Add(Control.RecurringScheduleController.TableName, "SOLVABEX: Schedules", SAPbobsCOM.BoUTBTableType.bott_NoObject, ref metadataChanges);
             
             // The ten line tables L01 to L10 must match the categoryLines list in SetupUDO one for
             // one.
@@ -254,7 +253,6 @@ namespace Shared
             base.SetupFields(ref metadataChanges);
             UserDefinedFields.AddAlphaRegular("BOY_SOLVABEX_USERGROUPL", "BOY_USER", "UserCode", 8, ref metadataChanges);
             UserDefinedFields.AddText("BOY_SOLVABEX_DOTNETCODE", "BOY_DOTDYCO", "Code", ref metadataChanges);
-            UserDefinedFields.AddText(Control.RecurringScheduleController.TableName, "BOY_DATA", "Schedule", ref metadataChanges);
             // The default value stored in this one-character field is the integer value of
             // DotNetProgrammingLanauge.CSharp, written as a string. This holds only while that
             // enum value has a single digit.

@@ -131,10 +131,10 @@ namespace Tests.B1MailChimp
                 "check " + Conf + " BOY_14", "set " + Conf + " BOY_10 errors@company.example", "set " + Conf + " BOY_07 3", "press " + Conf + " 1", "quit");
             Assert.True(output.Contains("Cache cleared") && ListController.Lists().Count == 2, output);
             var id = Value("SELECT \"U_BOY_18_CONFID\" FROM \"@BOY_18_CONFIG\" WHERE \"Code\" = 'Setup'");
-            var schedule = Value("SELECT \"U_BOY_DATA\" FROM \"@BOY_SCHEDULES\" WHERE \"Code\" = '" + id + "'");
+            var schedule = Value("SELECT CONCAT_WS('|', \"U_BOY_E_EMAIL\", \"U_BOY_START\") FROM \"@BOY_SBO_SCHEDULE\" WHERE \"U_BOY_CONF_ID\" = '" + id + "'");
             Assert.True(id.Length > 0 && schedule.Contains("errors@company.example") && schedule.Contains("T03:00:00"), output + schedule);
             output = Run("menu BOY_18_CONFIG", "check " + Conf + " BOY_14", "press " + Conf + " 1", "quit");
-            Assert.True(Value("SELECT COUNT(*) FROM \"@BOY_SCHEDULES\" WHERE \"Code\" = '" + id + "'") == "0", output);
+            Assert.True(Value("SELECT COUNT(*) FROM \"@BOY_SBO_SCHEDULE\" WHERE \"U_BOY_CONF_ID\" = '" + id + "'") == "0", output);
             Assert.Equal("", Value("SELECT \"U_BOY_18_CONFID\" FROM \"@BOY_18_CONFIG\" WHERE \"Code\" = 'Setup'"));
         }
 

@@ -86,8 +86,8 @@ namespace Tests.UniversalFunctions
                 "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE 1", "quit");
             var confId = Host.Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
             Assert.True(!string.IsNullOrEmpty(confId), output);
-            var command = new DataLayerCommand("SELECT MAX(\"U_BOY_DATA\") FROM \"@BOY_SCHEDULES\" WHERE \"U_BOY_DATA\" LIKE @ConfId");
-            command.AddParameter("@ConfId", "%" + confId + "%");
+            var command = new DataLayerCommand("SELECT CONCAT_WS('|', \"U_BOY_S_EMAIL\", \"U_BOY_E_EMAIL\") FROM \"@BOY_SBO_SCHEDULE\" WHERE \"U_BOY_CONF_ID\" = @ConfId");
+            command.AddParameter("@ConfId", confId);
             Assert.Contains("ops@example.com", DataLayer.GetValueAsString(command, QueryParsingOptions.NoConversion));
 
             // The preview of a saved schedule shows the rows of its batch's SQL.
