@@ -28,6 +28,7 @@ namespace ExchangeRates
         {
             ModuleForms.Add(new View.ConfigurationForm(addonData));
             ModuleForms.Add(new View.CredentialsDialog(addonData));
+            ModuleForms.Add(new View.ConverterForm(addonData));
         }
 
         #endregion Constructors

@@ -82,9 +82,23 @@ namespace Tests.ExchangeRates
 
             Assert.True("9|2|5|alice" == DataLayer.GetValueAsString("SELECT CONCAT_WS('|', \"U_BOY_SRC\", \"U_BOY_RND\", ROUND(\"U_BOY_PFEE\"), \"U_BOY_USER\") FROM \"@BOY_EXCHANGE_CONFIG\"", QueryParsingOptions.NoConversion), output);
             var id = DataLayer.GetValueAsString("SELECT \"U_BOY_CONFID\" FROM \"@BOY_EXCHANGE_CONFIG\"", QueryParsingOptions.NoConversion);
-            var schedule = new global::Shared.Control.RecurringScheduleController().Get(id);
-            Assert.True(schedule != null, output);
-            Assert.Equal("errors@company.example|6:30", schedule.ErrorEmail + "|" + schedule.StartDate.ToString("H:mm"));
+            var schedule = DataLayer.GetValueAsString("SELECT CONCAT_WS('|', \"U_BOY_E_EMAIL\", SUBSTRING(\"U_BOY_START\", 12, 5), \"U_BOY_COMPONENT\") FROM \"@BOY_SBO_SCHEDULE\" WHERE \"U_BOY_CONF_ID\" = '" + id + "'", QueryParsingOptions.NoConversion);
+            Assert.True("errors@company.example|06:30|Exchange rates" == schedule, output);
+            output = Run("menu BOY_EXCHANGE_CONFIG", "dump BOY_EXCHANGE_CONFIG", "quit");
+            Assert.True(output.Contains("BOY_31 it_EDIT \"errors@company.example\"") && output.Contains("BOY_21 it_EDIT \"30\""), output);
+        }
+
+        [Fact]
+        public void The_converter_converts_with_the_latest_rates_from_the_menu_and_on_the_cockpit()
+        {
+            // USD is local; GBP's latest rate 1.5, EUR 1.25: 100 EUR = 83.33 GBP, 30 GBP = 45 USD.
+            Prepare(", \"U_BOY_DNSRWULI\" = 'Y'");
+            DataLayer.ExecuteCommand("INSERT INTO \"ORTT\" (\"RateDate\", \"Currency\", \"Rate\") VALUES ('" + Day(-1) + "', 'GBP', 1), ('" + Today + "', 'GBP', 1.5), ('" + Today + "', 'EUR', 1.25)", QueryParsingOptions.NoConversion);
+            const string Widget = "BOY_EXCHANGE_CONVWIDGET";
+            var output = Run("menu BOY_EXCHANGE_CONVERT", "set BOY_EXCHANGE_CONV BOY_E1 100", "select BOY_EXCHANGE_CONV BOY_C1 EUR", "select BOY_EXCHANGE_CONV BOY_C2 GBP", "dump BOY_EXCHANGE_CONV",
+                "widget BOY_EXCHANGE_CONV w1", "select " + Widget + " BOY_C1 GBP", "select " + Widget + " BOY_C2 USD", "set " + Widget + " BOY_E1 30", "dump " + Widget,
+                "set " + Widget + " BOY_E1 \"\"", "dump " + Widget, "quit");
+            Assert.True(output.Contains("BOY_E2 it_EDIT \"83.33\"") && output.Contains("BOY_E2 it_EDIT \"45.0\"") && output.Contains("BOY_E2 it_EDIT \"\""), output);
         }
 
         [Fact]
@@ -114,16 +128,16 @@ namespace Tests.ExchangeRates
         [Fact]
         public void Missing_days_are_filled_future_days_set_and_deviations_reported()
         {
-            // Three days back: day -2 keeps its rate; -3 and -1 take the week-old GBP 1.0 / 0.8.
-            Prepare(", \"U_BOY_FM\" = 3, \"U_BOY_SIF\" = 2, \"U_BOY_DWP\" = 10");
+            // Eight days back: day -8 has no rate and is skipped; -2 keeps its rate; -3 and -1 take the week-old GBP 1.0 / 0.8.
+            Prepare(", \"U_BOY_FM\" = 8, \"U_BOY_SIF\" = 2, \"U_BOY_DWP\" = 10");
             DataLayer.ExecuteCommand("INSERT INTO \"ORTT\" (\"RateDate\", \"Currency\", \"Rate\") VALUES ('" + Day(-2) + "', 'GBP', 1.3)", QueryParsingOptions.NoConversion);
             var deviations = SetCurrencyRatesController.Deviations;
             var output = Run("quit");
 
-            Assert.Equal("1.250000|1.300000|1.250000|1.500000|1.500000|1.500000|",
-                Rate("GBP", -3) + "|" + Rate("GBP", -2) + "|" + Rate("GBP", -1) + "|" + Rate("GBP", 0) + "|" + Rate("GBP", 1) + "|" + Rate("GBP", 2) + "|" + Rate("GBP", 3));
+            Assert.Equal("|1.250000|1.300000|1.250000|1.500000|1.500000|1.500000|",
+                Rate("GBP", -8) + "|" + Rate("GBP", -3) + "|" + Rate("GBP", -2) + "|" + Rate("GBP", -1) + "|" + Rate("GBP", 0) + "|" + Rate("GBP", 1) + "|" + Rate("GBP", 2) + "|" + Rate("GBP", 3));
             // GBP -2: 1.3 -> 1.25 is within 10 %; today 1.25 -> 1.5 (20 %) is reported.
-            Assert.True(output.Contains("Exchange rate of GBP"), output);
+            Assert.True(output.Contains("Exchange rate of GBP") && output.Contains("has no rate"), output);
             Assert.Equal(deviations + 1, SetCurrencyRatesController.Deviations);
         }
     }

@@ -8,7 +8,9 @@ namespace ExchangeRates.LRF
         public static string AdditionalFeeDirect = "Additional fee (direct)";
         public static string AdditionalFeePercentage = "Additional fee (%)";
         public static string AlwaysUpdateExchangeRates = "Always update exchange rates";
+        public static string Amount = "Amount";
         public static string ConfigurationId = "Configuration id";
+        public static string ConvertedAmount = "Converted amount";
         public static string Credentials = "Credentials";
         public static string CurrencyConverter = "Currency converter";
         public static string Daily = "Daily";
@@ -21,6 +23,7 @@ namespace ExchangeRates.LRF
         public static string ErrorEmail = "Error e-mail";
         public static string FillInIndicatedDaysBackIfMissing = "Fill in indicated days back if missing";
         public static string FillMissingDays = "Fill missing days";
+        public static string FromCurrency = "From currency";
         public static string Interval = "Interval";
         public static string IntervalOfCheck = "Interval of check";
         public static string InvalidServerDayInTheMonth = "Invalid server day in the month (1-31)";
@@ -41,6 +44,7 @@ namespace ExchangeRates.LRF
         public static string SetRatesNow = "Set rates now";
         public static string Source = "Source";
         public static string SuccessEmail = "Success e-mail";
+        public static string ToCurrency = "To currency";
         public static string UserName = "User name";
         public static string WarnIfDeviationFromLastRateIsAbove = "Warn if deviation from last rate is above %";
     }
