@@ -48,6 +48,7 @@ namespace B1Print
                 EventFilter.Add(BoEventTypes.et_FORM_DATA_DELETE, formType);
                 EventFilter.Add(BoEventTypes.et_FORM_DATA_LOAD, formType);
             }
+            EventFilter.Add(BoEventTypes.et_MATRIX_LINK_PRESSED, ImportResultForm.FormType);
 
             foreach (string formType in new[] { MassDeliveryPreviewForm.FormType, MassDeliveryCustomPreviewForm.FormType })
             {

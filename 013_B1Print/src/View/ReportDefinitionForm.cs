@@ -549,6 +549,7 @@ namespace B1Print.View
                 // Find the correct code and update the form
                 if (!string.IsNullOrEmpty(code))
                 {
+                    eventForm.SwitchToFind();
                     eventForm.EditTexts[EditText.Code].ValueAsString = code;
                     eventForm.Buttons["1"].Click();
                 }
