@@ -284,7 +284,7 @@ namespace B1Print
 
         /// <summary>
         /// Licence-gated, the entries sit under the module's own header, which RemoveMenuItems
-        /// takes away as a whole.
+        /// takes away as a whole; the base configuration's entries follow its stored flags.
         /// </summary>
         public override void SetupMenuItems()
         {
@@ -295,6 +295,9 @@ namespace B1Print
             header.AddMenuItem(MenuItems.CrystalReportDefinition, Translation.CrystalReportDefinition);
             header.AddMenuItem(MenuItems.ReportAction, Translation.ReportAction);
             header.AddMenuItem(MenuItems.MapFormForDynamicSyntax, Translation.MapFormForDynamicSyntax);
+            BaseConfiguration configuration = SBO.DataAccess.DataLayer.ObjectGenerator<BaseConfiguration>.GetRecordByKey("\"Code\"", BaseConfigurationController.SetupCode);
+            if (configuration != null)
+                ConfigurationForm.UpdateMenuItems(configuration);
         }
 
         public override void RemoveMenuItems()

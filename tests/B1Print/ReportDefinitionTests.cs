@@ -80,6 +80,10 @@ namespace Tests.B1Print
             Assert.True("Y" == Value("SELECT \"U_BOY_USE_DEL_LOG\" FROM \"@BOY_85_BASECONFIG\" WHERE \"Code\" = 'Setup'"), output);
             Assert.True(output.Contains("BOY_85_ACCTBAL") && output.Contains("BOY_85_NO_CDP1") && !output.Contains("BOY_85_NO_CDP2"), output);
 
+            // A restart adds them from the stored configuration.
+            output = Run("menus", "quit");
+            Assert.True(output.Contains("BOY_85_ACCTBAL") && output.Contains("BOY_85_NO_CDP1") && !output.Contains("BOY_85_NO_CDP2"), output);
+
             output = Run("menu " + C, "check " + C + " BOY_CK3", "press " + C + " 1", "menus", "quit");
             Assert.True("N" == Value("SELECT \"U_BOY_SHOW_AB_BP\" FROM \"@BOY_85_BASECONFIG\" WHERE \"Code\" = 'Setup'"), output);
             Assert.True(!output.Contains("BOY_85_ACCTBAL") && output.Contains("BOY_85_NO_CDP1"), output);

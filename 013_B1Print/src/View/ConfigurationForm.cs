@@ -77,6 +77,14 @@ namespace B1Print.View
             // The record is taken from the form's current data source values.
             var bc = ObjectGenerator<BaseConfiguration>.GetCurrentRecord(eventForm);
             BaseConfigurationController.UpdateBaseConfiguration(bc);
+            UpdateMenuItems(bc);
+        }
+
+        /// <summary>
+        /// Adds or removes the menu entries of the base configuration's menu flags.
+        /// </summary>
+        public static void UpdateMenuItems(BaseConfiguration bc)
+        {
             //Update menu so that its respective items are shown/hidden
             if (bc.ShowAccountBalanceUnderBusinessPartners)
             {
