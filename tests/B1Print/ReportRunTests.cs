@@ -77,6 +77,7 @@ namespace Tests.B1Print
         [Fact]
         public void Save_exports_the_report_to_the_named_file()
         {
+            Sql(RelativeReport);
             var output = Print("\"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\"", "3, 1, '" + _folder.Replace('/', '\\') + "\\partner_DocKey@'");
             string file = Path.Combine(_folder, "partner_C20000.pdf");
             Assert.True(File.Exists(file) && File.ReadAllText(file).Contains("CardCode: C20000"), output);
@@ -187,7 +188,7 @@ namespace Tests.B1Print
         [Fact]
         public void Runs_without_a_form_save_each_invoice_single_and_in_a_batch()
         {
-            Sql("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"NumAtCard\") VALUES (7, 1007, 'C20000', 'PO-7'), (8, 1008, 'C20000', 'PO-8')");
+            Sql(RelativeReport + "; INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"NumAtCard\") VALUES (7, 1007, 'C20000', 'PO-7'), (8, 1008, 'C20000', 'PO-8')");
             try
             {
                 Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('2', 2, 'Invoices', '133', 'Y')");
@@ -280,6 +281,11 @@ namespace Tests.B1Print
                 return modules;
             }, actions);
         }
+
+        /// <summary>
+        /// The definition's report stored relative to the shared folder.
+        /// </summary>
+        private string RelativeReport => "UPDATE \"@BOY_85_REP_DEF\" SET \"U_BOY_FILE\" = 'partner.rpt'; UPDATE \"@BOY_85_BASECONFIG\" SET \"U_BOY_SHAREDIR\" = '" + _folder + "'";
 
         private static ExternalFormPrintingData Invoice(int docEntry, int docNum)
         {

@@ -73,7 +73,7 @@ namespace B1Print.Control
 
             var databaseSource = Addon.IsHanaConnection ? Elderix.Crystal.Model.DatabaseSource.Hana : Elderix.Crystal.Model.DatabaseSource.Sql;
             var reportDocument = Elderix.Crystal.Control.CrystalReportController.GetReportDocument(
-                configurationLine.CrystalReportDefinition.CrystalReportFilePath, server, database,
+                ReplaceSharedFolder(configurationLine.CrystalReportDefinition.CrystalReportFilePath), server, database,
                 databaseInformation.DatabaseUsername, databaseInformation.DatabasePassword, useIntegratedSecurity,
                 htmlSupport, changeTypeName, parameters, databaseSource);
             return new Report(reportDocument, true);

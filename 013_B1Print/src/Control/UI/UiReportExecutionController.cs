@@ -363,7 +363,7 @@ namespace B1Print.Control.UI
 
             ReportDocument reportDocument = null;
 
-            string crystalReportFilePath = configurationLine.CrystalReportDefinition.CrystalReportFilePath;
+            string crystalReportFilePath = ReportExecutionControllerHelper.ReplaceSharedFolder(configurationLine.CrystalReportDefinition.CrystalReportFilePath);
             try
             {
                 string username = databaseInformation.DatabaseUsername;
