@@ -8,9 +8,10 @@ namespace Tests.B1Print
 {
     /// <summary>
     /// Stands in for the screens of the first commit's callers that are missing, from menu entries:
-    /// the mass delivery opening its custom preview (BOY_TEST_MD: the customers of the company)
-    /// and its preview of bills of materials (BOY_TEST_MDS, object type 66), and the account
-    /// balance form that takes the partner properties filter (BOY_TEST_AB).
+    /// the mass delivery opening its custom preview (BOY_TEST_MD: the customers of the company),
+    /// its preview of bills of materials (BOY_TEST_MDS, object type 66) and of the partners' account
+    /// balances (BOY_TEST_MDA, object type 2), and the account balance form that takes the partner
+    /// properties filter (BOY_TEST_AB).
     /// </summary>
     public class CallerModule : ModuleAdapter
     {
@@ -29,6 +30,7 @@ namespace Tests.B1Print
             base.SetupMenuItems();
             AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_MD", "Mass delivery");
             AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_MDS", "Mass delivery of bills of materials");
+            AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_MDA", "Mass delivery of account balances");
             AddonData.AddonMenuItemHeader.AddMenuItem("BOY_TEST_AB", "Account balance");
         }
 
@@ -47,6 +49,9 @@ namespace Tests.B1Print
                     new ExecuteMassDeliveryParams(false, null),
                     "SELECT T0.\"Code\" AS \"BoMItemCode\", T1.\"ItemName\" AS \"BoMItemName\", T0.\"TreeType\" AS \"BoMType\", 0 AS \"DocEntry\", 0 AS \"DocNum\" " +
                     "FROM \"OITT\" T0 INNER JOIN \"OITM\" T1 ON T1.\"ItemCode\" = T0.\"Code\" ORDER BY T0.\"Code\"");
+            else if (pVal.MenuUID == "BOY_TEST_MDA")
+                MassDeliveryPreviewForm.OpenForm(ReportEvent.PrintButton, new MassDelivery("MD3", "2", null, null, null, null, null, null),
+                    new ExecuteMassDeliveryParams(false, null), "SELECT \"CardCode\", \"CardName\", 0 AS \"DocEntry\", 0 AS \"DocNum\" FROM \"OCRD\" WHERE \"CardCode\" = 'C20000'");
             else if (pVal.MenuUID == "BOY_TEST_AB")
             {
                 var form = new B1Form("Account balance", AccountBalanceForm.FormType, BoFormBorderStyle.fbs_Fixed, 300, 150, true);

@@ -271,6 +271,23 @@ namespace Tests.B1Print
             }
         }
 
+        /// <summary>
+        /// The preview of the partners' account balances runs the ticked partner through the
+        /// account balance's configuration, with its delivery-log row.
+        /// </summary>
+        [Fact]
+        public void The_preview_of_account_balances_runs_them_by_the_account_balance_configuration()
+        {
+            Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('4', 4, 'Balances', 'BOY_85_ACCTBAL', 'Y')");
+            Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\") VALUES ('A1', 'Action', 3, 1, '" +
+                _folder.Replace('/', '\\') + "\\ab_DocKey@')");
+            Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('4', 1, 'CR-1', 'A1')");
+            global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
+            var output = RunWithCallers("menu BOY_TEST_MDA", "press BOY_85_CDPPF BOY_13", "press BOY_85_CDPPF BOY_7", "wait 3000", "quit");
+            Assert.True(File.Exists(Path.Combine(_folder, "ab_C20000.pdf")), output);
+            Assert.True(Value("SELECT \"U_BOY_ENTRY\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 3") == "C20000", output);
+        }
+
         private static string RunWithCallers(params string[] actions)
         {
             return Start.Run(addonData =>

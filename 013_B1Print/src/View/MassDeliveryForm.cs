@@ -74,9 +74,12 @@ namespace B1Print.View
                 {
                     foreach (ExternalFormPrintingData data in _data)
                     {
-                        // Custom rows take the configurations of their own form type.
+                        // Custom rows take the configurations of their own form type, account
+                        // balance rows those of the account balance.
                         if (data.ExternalPrintSource == ExternalPrintSource.CustomPrinting)
                             formType = data.CustomPrintingData.FormType;
+                        else if (data.ExternalPrintSource == ExternalPrintSource.AccountBalancePrinting)
+                            formType = AccountBalanceForm.FormType;
                         errors.AddRange(controller.ReactToEventBatchRun(formType, _reportEvent, data, _reportConfiguration,
                             postExecutionResult, Guid.NewGuid().ToString(), ExecutionSource.External).Errors);
                         controller.BatchIncrementCounter(1);
