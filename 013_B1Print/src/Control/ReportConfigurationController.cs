@@ -61,7 +61,7 @@ namespace B1Print.Control
                     string formType = rs.GetValueAsString("U_BOY_TYPE");
                     List<ReportConfigurationLine> configurationLines;
                     lines.TryGetValue(code, out configurationLines);
-                    configurations.Add(new ReportConfiguration(code, rs.GetValueAsInteger("DocEntry"), rs.GetValueAsString("Name"), new ReportConfigurationType(formType, false, formType),
+                    configurations.Add(new ReportConfiguration(code, rs.GetValueAsInteger("DocEntry"), rs.GetValueAsString("Name"), new ReportConfigurationType(formType, IsCustom(formType), formType),
                         rs.GetValueAsString("U_BOY_DEFAULT") == "Y", configurationLines));
                     rs.MoveNext();
                 }
@@ -70,6 +70,16 @@ namespace B1Print.Control
             }
 
             return _configurations;
+        }
+
+        /// <summary>
+        /// A configuration of a form type that is neither the client's (numeric) nor the account
+        /// balance's is one of custom printing.
+        /// </summary>
+        private static bool IsCustom(string formType)
+        {
+            return !long.TryParse(formType, out _) && !ExternalFormPrintingController.IsFormTypeAccountBalancePrinting(formType) &&
+                !ExternalFormPrintingController.IsFormTypeAccountBalancePreviewPrinting(formType);
         }
 
         private static ReportAction GetAction(string code, Dictionary<string, ReportAction> actions)
