@@ -81,6 +81,16 @@ namespace B1Print.View
         }
 
         /// <summary>
+        /// An added or updated action is used by the cached configurations from then on.
+        /// </summary>
+        public override void EventFormData(B1FormDataEvent pVal, B1Form eventForm)
+        {
+            base.EventFormData(pVal, eventForm);
+            if (pVal.FormTypeEx == FormType && (pVal.IsDataAdd() || pVal.IsDataUpdate()) && pVal.ActionSuccess)
+                Control.ReportConfigurationController.RefreshCachedConfigurations();
+        }
+
+        /// <summary>
         /// Opens the form in add mode for a caller that wants the new code written back into its
         /// item (an edit with no column, else a matrix cell).
         /// </summary>
@@ -101,6 +111,7 @@ namespace B1Print.View
         {
             form.EditTexts[Item.AdditionalAttachments].ValueAsString = additionalAttachments;
             form.CheckBoxes[Item.IgnoreMissingAttachments].Checked = ignoreMissingAdditionalAttachments;
+            form.SwitchToUpdate();
         }
 
         private static B1Form DesignForm()
