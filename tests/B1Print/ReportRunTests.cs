@@ -77,6 +77,7 @@ namespace Tests.B1Print
         [Fact]
         public void Save_exports_the_report_to_the_named_file()
         {
+            Sql(RelativeReport);
             var output = Print("\"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\"", "3, 1, '" + _folder.Replace('/', '\\') + "\\partner_DocKey@'");
             string file = Path.Combine(_folder, "partner_C20000.pdf");
             Assert.True(File.Exists(file) && File.ReadAllText(file).Contains("CardCode: C20000"), output);
@@ -187,7 +188,7 @@ namespace Tests.B1Print
         [Fact]
         public void Runs_without_a_form_save_each_invoice_single_and_in_a_batch()
         {
-            Sql("INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"NumAtCard\") VALUES (7, 1007, 'C20000', 'PO-7'), (8, 1008, 'C20000', 'PO-8')");
+            Sql(RelativeReport + "; INSERT INTO \"OINV\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"NumAtCard\") VALUES (7, 1007, 'C20000', 'PO-7'), (8, 1008, 'C20000', 'PO-8')");
             try
             {
                 Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('2', 2, 'Invoices', '133', 'Y')");
@@ -270,6 +271,23 @@ namespace Tests.B1Print
             }
         }
 
+        /// <summary>
+        /// The preview of the partners' account balances runs the ticked partner through the
+        /// account balance's configuration, with its delivery-log row.
+        /// </summary>
+        [Fact]
+        public void The_preview_of_account_balances_runs_them_by_the_account_balance_configuration()
+        {
+            Sql("INSERT INTO \"@BOY_85_REP_CONF\" (\"Code\", \"DocEntry\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_DEFAULT\") VALUES ('4', 4, 'Balances', 'BOY_85_ACCTBAL', 'Y')");
+            Sql("INSERT INTO \"@BOY_85_REP_ACT\" (\"Code\", \"Name\", \"U_BOY_TYPE\", \"U_BOY_EXPTYPE\", \"U_BOY_FILE\") VALUES ('A1', 'Action', 3, 1, '" +
+                _folder.Replace('/', '\\') + "\\ab_DocKey@')");
+            Sql("INSERT INTO \"@BOY_85_REP_CONF_L\" (\"Code\", \"LineId\", \"U_BOY_REPDEF\", \"U_BOY_PRINT\") VALUES ('4', 1, 'CR-1', 'A1')");
+            global::B1Print.Control.ReportConfigurationController.RefreshCachedConfigurations();
+            var output = RunWithCallers("menu BOY_TEST_MDA", "press BOY_85_CDPPF BOY_13", "press BOY_85_CDPPF BOY_7", "wait 3000", "quit");
+            Assert.True(File.Exists(Path.Combine(_folder, "ab_C20000.pdf")), output);
+            Assert.True(Value("SELECT \"U_BOY_ENTRY\" FROM \"@BOY_85_DEL_LOG\" WHERE \"U_BOY_ACTION\" = 3") == "C20000", output);
+        }
+
         private static string RunWithCallers(params string[] actions)
         {
             return Start.Run(addonData =>
@@ -280,6 +298,11 @@ namespace Tests.B1Print
                 return modules;
             }, actions);
         }
+
+        /// <summary>
+        /// The definition's report stored relative to the shared folder.
+        /// </summary>
+        private string RelativeReport => "UPDATE \"@BOY_85_REP_DEF\" SET \"U_BOY_FILE\" = 'partner.rpt'; UPDATE \"@BOY_85_BASECONFIG\" SET \"U_BOY_SHAREDIR\" = '" + _folder + "'";
 
         private static ExternalFormPrintingData Invoice(int docEntry, int docNum)
         {
