@@ -134,6 +134,7 @@ namespace Config.LRF
         public static string OtherOptions = "Other options";
         public static string RefreshInterval = "Refresh interval (seconds)";
         public static string AutomaticUpdateUsers = "Update notice users";
+        public static string AdditionalSuperUsers = "Additional super users";
         public static string PluginAdministration = "Plugin administration";
         public static string ChooseTheModulesToUse = "Choose the modules to use";
         public static string Finish = "Finish";

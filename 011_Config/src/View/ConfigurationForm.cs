@@ -32,6 +32,7 @@ namespace Config.View
         {
             public const string RefreshInterval = "BOY_19";
             public const string UpdateUsers = "BOY_E2";
+            public const string SuperUsers = "BOY_E3";
             public const string PluginAdministration = "BOY_B2";
         }
 
@@ -138,7 +139,8 @@ namespace Config.View
                 var refresh = form.EditTexts.AddToPane(Panes.OtherOptions, Item.RefreshInterval, Translation.RefreshInterval, Table, "U_BOY_REF", 80);
                 refresh.Move(200, 35);
                 form.EditTexts.AddToPane(Panes.OtherOptions, Item.UpdateUsers, Translation.AutomaticUpdateUsers, Table, "U_BOY_AUU", 180).PlaceBelow(refresh);
-                form.Buttons.AddToPane(Panes.OtherOptions, Item.PluginAdministration, Translation.PluginAdministration, 150).PlaceBelow(Item.UpdateUsers);
+                form.EditTexts.AddToPane(Panes.OtherOptions, Item.SuperUsers, Translation.AdditionalSuperUsers, Table, "U_BOY_SUPERUSER", 180).PlaceBelow(Item.UpdateUsers);
+                form.Buttons.AddToPane(Panes.OtherOptions, Item.PluginAdministration, Translation.PluginAdministration, 150).PlaceBelow(Item.SuperUsers);
                 form.Buttons.AddOk("1", SboTranslation.Ok);
                 form.Buttons.AddCancel();
             }
