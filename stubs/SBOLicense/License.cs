@@ -46,7 +46,8 @@ namespace SBOLicense
         public SboLicenseStatus Status { get; set; } = SboLicenseStatus.NotValid;
         public int NumberOfUsers { get; set; }
         public Dictionary<string, LicenseComponent> Components { get; } = new Dictionary<string, LicenseComponent>();
-        public Version HighestVersionNotInBeta { get; set; } = new Version(0, 0);
+        /// <summary>Null on a licence that could not be read.</summary>
+        public Version HighestVersionNotInBeta { get; set; }
         public LicenseAdditionalData AdditionalData { get; } = new LicenseAdditionalData();
     }
 
