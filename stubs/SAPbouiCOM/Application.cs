@@ -52,7 +52,7 @@ namespace SAPbouiCOM
             User = new UserActions(this);
             AppId = Environment.TickCount & 0xFFFF;
             ClientMenus.Seed(Menus);
-            Forms.Create(null, "169", true); // the main menu, open as long as the client runs
+            Forms.Create(null, "169", true).Visible = true; // the main menu, open as long as the client runs: the active form when no other is
             User.StartScript();
         }
 
