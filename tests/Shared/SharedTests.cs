@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using SBO;
 using SBO.AddonLogic;
 using SBO.Businesslogic;
@@ -210,14 +211,18 @@ namespace Tests.Shared
                 group.Lines.Add(new global::Shared.Model.UserGroupLine("manager"));
                 group.Lines.Add(new global::Shared.Model.UserGroupLine("nobody"));
                 global::Shared.Control.UserGroupController.Save(group);
+                // A user whose code has capitals is found.
+                group = new global::Shared.Model.UserGroup("EXP2", "Exported");
+                group.Lines.Add(new global::Shared.Model.UserGroupLine("B1i"));
+                global::Shared.Control.UserGroupController.Save(group);
                 Dialogs.AnswerFolderDialog(folder);
                 var output = Run("menu BOY_SOLVABEX_SHARED", "press BOY_SOLVABEX_USERGROUP BOY_B2", "press BOY_SOLVABEX_UGIE BOY_12");
                 Assert.True(Directory.GetFiles(folder, "*.xml").Any(f => File.ReadAllText(f).Contains("Exported")), output);
 
                 Dialogs.AnswerFolderDialog(folder);
                 output = Run("menu BOY_SOLVABEX_SHARED", "press BOY_SOLVABEX_USERGROUP BOY_B3", "dump BOY_SOLVABEX_UGIE", "press BOY_SOLVABEX_UGIE BOY_15", "press BOY_SOLVABEX_UGIE BOY_11");
-                Assert.Contains("One or more users are missing", output);
-                Assert.Equal(2, Count("SELECT COUNT(*) FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'"));
+                Assert.Single(Regex.Matches(output, "One or more users are missing"));
+                Assert.Equal(4, Count("SELECT COUNT(*) FROM \"@BOY_SOLVABEX_USERGROUP\" WHERE \"Name\" = 'Exported'"));
                 Assert.True(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.MeOnly));
                 Assert.False(global::Shared.Control.UserController.IsRelevantForUser("manager", "EXP1", global::Shared.Model.UserSetting.Exclude));
                 Assert.True(global::Shared.Control.UserController.IsRelevantForUser("other", "", global::Shared.Model.UserSetting.Include));

@@ -284,7 +284,7 @@ namespace Shared.View
                         configurations.Rows.Clear();
 
                         // The list of users is lowercase, so the user codes in the file are
-                        // matched against it exactly as they are written.
+                        // matched against it in lower case too.
                         List<string> existingUsers = UserController.GetAllUsersLowerCase();
 
                         foreach (
@@ -305,7 +305,7 @@ namespace Shared.View
 
                             foreach (UserGroupLine configurationLine in configuration.Lines)
                             {
-                                if (!existingUsers.Contains(configurationLine.UserCode))
+                                if (!existingUsers.Contains(configurationLine.UserCode.ToLowerInvariant()))
                                 {
                                     missingUsers = true;
                                 }

@@ -33,7 +33,7 @@ namespace Config.View
             // The tables of modules never switched on do not exist.
             var row = 0;
             // Module, table, category field, key and name (the validation configurations are documents).
-            foreach (var source in new[] { new[] { "Item Placement Tool", "BOY_IPT", "U_BOY_CATEGORY", "Code", "Name" }, new[] { "B1 Validation System", "BOY_40_CONFIG", "U_BOY_CATE", "DocEntry", "U_BOY_NAME" } })
+            foreach (var source in new[] { new[] { "Item Placement Tool", "BOY_IPT", "U_BOY_CATEGORY", "Code", "U_BOY_DESC" }, new[] { "B1 Validation System", "BOY_40_CONFIG", "U_BOY_CATE", "DocEntry", "U_BOY_NAME" } })
             {
                 if (!UserDefinedTables.ExistTable(source[1]))
                 {
