@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using SBO;
@@ -103,18 +104,38 @@ namespace Tests.Config
         public void The_main_configuration_switches_a_module_on_and_off_with_its_menus()
         {
             Configure();
-            var on = Run("menu BOY_SOLVABEX_CONFIG", "check BOY_SOLVABEX_CONFIG BOY_16", "press BOY_SOLVABEX_CONFIG 1", "menus", "quit");
-            Assert.Equal("Y", Value("SELECT \"U_BOY_QC\" FROM \"@BOY_SOLVABEX_CONFIG\""));
+            var on = Run("menu BOY_SOLVABEX_CONFIG", "check BOY_SOLVABEX_CONFIG BOY_16", "set BOY_SOLVABEX_CONFIG BOY_E3 clerk", "press BOY_SOLVABEX_CONFIG 1", "menus", "quit");
+            Assert.Equal("Y|clerk", Value("SELECT \"U_BOY_QC\" || '|' || \"U_BOY_SUPERUSER\" FROM \"@BOY_SOLVABEX_CONFIG\""));
             Assert.Contains("BOY_23_QCCONF", on);
+            // The update asks for feedback participation; the consent collects the month's feedback.
+            Assert.Contains("[messagebox] Do you want to take part in the usage feedback?", on);
+            Assert.Equal("Y" + DateTime.Today.ToString("yyyyMM"), Value("SELECT \"U_BOY_USE_FEEDBACK\" || \"Name\" FROM \"@BOY_SBO_FEEDBACK\""));
+            Assert.Contains(SBO.Feedback.Control.Controller.FeedbackModules, m => m.ModuleName == "Config");
 
             var off = Run("menus", "menu BOY_SOLVABEX_PCONFIG", "check BOY_SOLVABEX_CONFIG BOY_16", "press BOY_SOLVABEX_CONFIG 1", "menus", "quit");
             var last = off.LastIndexOf("[menu] 512 File");
             Assert.Contains("BOY_23_QCCONF", off.Substring(0, last));
             Assert.DoesNotContain("BOY_23_QCCONF", off.Substring(last));
             Assert.Equal("N", Value("SELECT \"U_BOY_QC\" FROM \"@BOY_SOLVABEX_CONFIG\""));
+            Sql("DELETE FROM \"@BOY_SBO_FEEDBACK\"");
+            Sql("UPDATE \"@BOY_SOLVABEX_CONFIG\" SET \"U_BOY_SUPERUSER\" = NULL");
+        }
+
+        [Fact]
+        public void The_memory_is_optimized_every_refresh_interval_and_never_at_0()
+        {
+            Configure(", \"U_BOY_REF\" = 0");
+            var collections = GC.CollectionCount(GC.MaxGeneration);
+            Run("wait 3000", "quit");
+            var never = GC.CollectionCount(GC.MaxGeneration) - collections;
+            Sql("UPDATE \"@BOY_SOLVABEX_CONFIG\" SET \"U_BOY_REF\" = 1");
+            collections = GC.CollectionCount(GC.MaxGeneration);
+            Run("wait 3000", "quit");
+            Assert.True(GC.CollectionCount(GC.MaxGeneration) - collections >= never + 2);
+            Configure(", \"U_BOY_REF\" = 10");
         }
         [Fact]
-        public void A_valid_licence_opens_the_wizard_then_the_EULA_and_the_update_check_finds_no_newer_version()
+        public void A_valid_licence_opens_the_wizard_then_the_EULA_and_the_update_check_without_a_version_opens_the_licence_site()
         {
             Configure(", \"U_BOY_WHBR\" = 'N'");
             // A second start on a new company still updates the shared module's objects, which
@@ -131,8 +152,8 @@ namespace Tests.Config
                     "menu BOY_SOLVABEX_HELP_AND_TROUB", "press BOY_SOLVABEX_HANDT BOY_B10", "quit");
                 Assert.Equal("1.0.0.0", Value("SELECT \"U_BOY_VER\" FROM \"@BOY_SBO_EULA\" WHERE \"U_BOY_USR\" = 1"));
                 Assert.Contains("[script] dump BOY_SOLVABEX_EULA", output);
-                // The refused licence names no newer version: no update notice.
-                Assert.Contains("You are running the latest version of B1 Usability Package", output);
+                // The refused licence names no version: the licence site is opened instead.
+                Assert.Contains("http://license.example", output);
                 Assert.DoesNotContain("type=BOY_SOLVABEX_UPDATE", output);
             }
             finally

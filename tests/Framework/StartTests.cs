@@ -62,6 +62,28 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void A_known_error_of_the_connection_is_shown_as_its_message()
+        {
+            var db = Environment.GetEnvironmentVariable("B1_DB");
+            Environment.SetEnvironmentVariable("B1_DB", (db ?? "Server=127.0.0.1;User ID=b1;Password=b1") + ";Database=b1[66000-84]");
+            try
+            {
+                Assert.Contains("(Connection string is not valid)", Start.Run(addonData => new AddonModules(), "quit"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("B1_DB", db);
+            }
+        }
+
+        [Fact]
+        public void The_demo_licence_forms_send_button_checks_the_sign_up()
+        {
+            var output = Start.Run(addonData => new AddonModules(), "open BOY_SBO_DEMOLICENSE", "press BOY_SBO_DEMOLICENSE BOY_43", "quit");
+            Assert.Contains("[status:error] Please provide: Company name", output);
+        }
+
+        [Fact]
         public void A_fault_in_a_module_handler_is_shown_as_its_known_error()
         {
             var output = Start.Run(addonData =>

@@ -59,8 +59,11 @@ namespace SBO.AddonLogic
             Dispatch(() =>
             {
                 ModuleFormAdapterExFormController.EventItem(e, null);
+                DemoLicenseForm.EventItem(e, form);
                 foreach (IModule module in _modules)
                     module.EventItem(e, form);
+                if (ShowPaticipateFeedbackForm)
+                    RunFeedbackRoutine();
             });
             bubbleEvent = e.BubbleEvent;
         }

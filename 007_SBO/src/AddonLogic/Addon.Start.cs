@@ -8,6 +8,7 @@ using SBO.AddonLogic.Model;
 using SBO.AddonLogic.View;
 using SBO.DataAccess;
 using SBO.DataAccess.DI;
+using SBO.DI;
 using SBO.DI.Metadata;
 using SBO.Enviroment;
 using SBO.Logging;
@@ -21,6 +22,7 @@ namespace SBO.AddonLogic
     {
         private static AddonModules _modules = new AddonModules();
         private static int _mainMenuFreezeCount;
+        private static readonly CreateDemoLicenseForm DemoLicenseForm = new CreateDemoLicenseForm(null);
 
         /// <summary>
         /// Raised after the licence check at start and after every further check.
@@ -40,11 +42,19 @@ namespace SBO.AddonLogic
             // A restart asked for by an earlier start in this process is not pending for this one.
             RequiresRestart = false;
 
-            UI.Connection.Connect();
-            UI.ControlManager.RegisterUiThread();
-            addonData.ConnectedToUi = true;
-            DI.Connection.Connect();
-            addonData.ConnectedToDi = true;
+            try
+            {
+                UI.Connection.Connect();
+                UI.ControlManager.RegisterUiThread();
+                addonData.ConnectedToUi = true;
+                DI.Connection.Connect();
+                addonData.ConnectedToDi = true;
+            }
+            catch (Exception e)
+            {
+                ShowError(e, ErrorSource.Startup, Feedback.Control.SendErrorCategory.None);
+                return;
+            }
 
             Log.DefaultLog = new Log("EventLog : " + addonData.AddonHumanName, System.IO.Path.Combine(addonData.GetUserEventlogFolder(), "EventLog.xml"),
                 addonData.ProductIdentifier, CurrentDatabaseName, CurrentUsername);
@@ -73,7 +83,35 @@ namespace SBO.AddonLogic
                 module.PostStartup();
 
             Log.WriteExtendedDefaultLogEntry("Started", ExtendedLogCategory.Startup);
-            System.Windows.Forms.Application.Run();
+            RunFeedbackRoutine();
+            // The memory is optimized every MemoryRefreshInterval seconds (0: never).
+            var seconds = 0;
+            using (new System.Threading.Timer(state => { if (MemoryRefreshInterval > 0 && ++seconds % MemoryRefreshInterval == 0) GC.Collect(); }, null, 1000, 1000))
+                System.Windows.Forms.Application.Run();
+        }
+
+        /// <summary>
+        /// The monthly feedback routine, run at start and after an item event that set
+        /// ShowPaticipateFeedbackForm: asks whether the company takes part when the configuration
+        /// asks for it (the answer kept in @BOY_SBO_FEEDBACK) and, with the company's consent,
+        /// collects the modules' feedback once a month (the month of the last report kept as the
+        /// record's name).
+        /// </summary>
+        private static void RunFeedbackRoutine()
+        {
+            var control = B1UserTable.HasRows("@BOY_SBO_FEEDBACK") ? B1UserTable.ObjectGenerator<FeedbackControl>.GetRecord("1") : new FeedbackControl("1", "-", false);
+            if (ShowPaticipateFeedbackForm)
+            {
+                ShowPaticipateFeedbackForm = false;
+                control = new FeedbackControl("1", control.Name, Notification.Prompt(LRF.SboTranslation.ParticipateInFeedback));
+                B1UserTable.AddOrUpdateRecord(control);
+            }
+            var month = DateTime.Today.ToString("yyyyMM");
+            if (!control.UseFeedbackSystem || control.Name == month)
+                return;
+            foreach (IModule module in _modules)
+                Feedback.Control.Controller.AddFeedbackModule(module.ReportFeedback());
+            B1UserTable.AddOrUpdateRecord(new FeedbackControl("1", month, true));
         }
 
         private static void SetupFrameworkTables()
@@ -183,6 +221,7 @@ namespace SBO.AddonLogic
             filter.Add(BoEventTypes.et_FORM_UNLOAD);
             // Right-click reaches every form: the copy-system-information menu is offered on any form.
             filter.Add(BoEventTypes.et_RIGHT_CLICK);
+            filter.Add(BoEventTypes.et_ITEM_PRESSED, CreateDemoLicenseForm.FormType);
             foreach (var eventType in FormSpyEvents)
                 filter.Add((BoEventTypes)eventType, FormSpyForm.FormType);
             foreach (IModule module in _modules)

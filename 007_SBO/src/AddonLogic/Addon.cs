@@ -29,7 +29,7 @@ namespace SBO.AddonLogic
         public static bool CatchProgressbarEvent { get; set; }
 
         /// <summary>
-        /// Minutes between refreshes of the data the modules keep in memory (0: never).
+        /// Seconds between optimizations of the add-on's memory (0: never).
         /// </summary>
         public static int MemoryRefreshInterval { get; set; }
 

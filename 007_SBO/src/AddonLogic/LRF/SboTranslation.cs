@@ -61,6 +61,7 @@ namespace SBO.AddonLogic.LRF
         public static string NoSqlProvided = "No SQL provided";
         public static string NoValidLicense = "No valid license was found for {0}";
         public static string None = "None";
+        public static string ParticipateInFeedback = "Do you want to take part in the usage feedback? Once a month the add-on then reports which functions the company uses.";
         public static string NothingToCopyPleaseTryAgain = "Nothing to copy, please try again";
         public static string Ok = "OK";
         public static string Or = "Or";
