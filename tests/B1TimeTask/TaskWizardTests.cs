@@ -129,11 +129,11 @@ namespace Tests.B1TimeTask
         public void Create_adds_the_ticked_tasks_with_their_employees_and_closes_the_wizard()
         {
             var output = Run(PartnersAndEmployees(GeneralData("Support"), "dump " + W, "set " + W + " BOY_35 BOY_47m 1 N", "press " + W + " BOY_44", "dump"));
-            var summary = Form(output, -1);
+            var summary = Form(output, 0);
             Assert.True(summary.Contains("title=\"Task creation wizard - Summary\"") && summary.Contains("pane=4"), output);
             Assert.True(summary.Contains("[row 0] BOY_47m=\"Y\" BOY_47a=\"Support\"") && summary.Contains("BOY_47k=\"C30000\" BOY_47l=\"Maxi-Teq\""), output);
             Assert.True(output.Contains("[messagebox] The tasks were created successfully -> Ok"), output);
-            Assert.True(output.Contains("[script] dump: no form is open"), output);
+            Assert.True(output.Contains("[form] F_1 type=169"), output);
 
             var task = DataLayer.GetValueAsString("SELECT CONCAT_WS('|', \"U_BOY_NAME\", \"U_BOY_CARD\", \"U_BOY_COTY\", \"U_BOY_ITEM\", \"U_BOY_PROJ\", \"U_BOY_OCR1\", \"U_BOY_TTYP\", \"U_BOY_BTYP\", \"U_BOY_BFMT\", \"U_BOY_STAT\", DATE_FORMAT(\"U_BOY_START\", '%Y%m%d'), ROUND(\"U_BOY_BUDH\")) FROM \"@BOY_38_TASK\"", QueryParsingOptions.NoConversion);
             Assert.Equal("Support|C20000|2|S10000|P100|SALES|SUP|1|1|1|20240105|10", task);
