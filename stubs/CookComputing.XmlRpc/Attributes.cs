@@ -2,6 +2,7 @@
 // how to map response structs onto classes.
 using System;
 using System.Collections;
+using System.Runtime.Serialization;
 
 namespace CookComputing.XmlRpc
 {
@@ -47,6 +48,7 @@ namespace CookComputing.XmlRpc
     }
 
     /// <summary>A fault answered by the server.</summary>
+    [Serializable]
     public class XmlRpcFaultException : Exception
     {
         public XmlRpcFaultException(int faultCode, string faultString) : base("Server returned a fault exception: [" + faultCode + "] " + faultString)
@@ -55,8 +57,21 @@ namespace CookComputing.XmlRpc
             FaultString = faultString;
         }
 
+        protected XmlRpcFaultException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            FaultCode = info.GetInt32("FaultCode");
+            FaultString = info.GetString("FaultString");
+        }
+
         public int FaultCode { get; }
         public string FaultString { get; }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("FaultCode", FaultCode);
+            info.AddValue("FaultString", FaultString);
+        }
     }
 
     /// <summary>The settings of a proxy made by XmlRpcProxyGen.</summary>

@@ -159,9 +159,10 @@ namespace Tests.B1MailChimp
             list.MergeVars["FNAME"] = "First Name";
             list.Groupings.Add(new Grouping { Id = 7, Name = "Interests", Groups = { "Tech", "Food" } });
             _service.State.AddMember(list, "norm@customer.example", "subscribed");
+            _service.State.AddList("Plain");
             Sql("INSERT INTO \"@BOY_18_MERGETAGS\" (\"Code\", \"Name\", \"U_BOY_18_LIST\", \"U_BOY_18_FIELD\", \"U_BOY_18_TABLE\", \"U_BOY_18_MERGETAG\") VALUES ('1', '1', '" + list.Id + "', 'FirstName', '2', 'FNAME')");
             const string Form = "BOY_18_ADDSUB";
-            var output = Run("menu BOY_18_SUBR", "select " + Form + " BOY_06 News", "select " + Form + " BOY_11 Interests",
+            var output = Run("menu BOY_18_SUBR", "select " + Form + " BOY_06 Plain", "select " + Form + " BOY_06 News", "select " + Form + " BOY_11 Interests",
                 "set " + Form + " BOY_17 BOY_13b 0 Y", "set " + Form + " BOY_02 BOY_01a 0 Y", "press " + Form + " 1", "dump " + Form, "quit");
             var bob = list.Members.FirstOrDefault(m => m.Email == "bob@acme.example");
             Assert.True(bob != null && bob.Status == "subscribed" && bob.Merges["FNAME"] == "Bob", output);
@@ -197,13 +198,16 @@ namespace Tests.B1MailChimp
             news.MergeVars["FNAME"] = "First Name";
             var norm = _service.State.AddMember(news, "norm@customer.example", "subscribed");
             _service.State.AddMember(_service.State.AddList("Offers"), norm.Email, "cleaned");
+            _service.State.Send(news, "Spring news");
             Sql("INSERT INTO \"@BOY_18_MERGETAGS\" (\"Code\", \"Name\", \"U_BOY_18_LIST\", \"U_BOY_18_FIELD\", \"U_BOY_18_TABLE\", \"U_BOY_18_MERGETAG\") VALUES ('1', '1', '" + news.Id + "', 'FirstName', '2', 'FNAME')");
             var output = Run("open 134 C20000", "select 134 BOY_04_6 BOY_04_8", "press 134 BOY_04_6", "dump 134",
-                "select 134 BOY_04_6 BOY_04_7", "press 134 BOY_04_6", "dump BOY_18_PROF", "select 134 BOY_04_6 BOY_04_9", "press 134 BOY_04_6", "dump BOY_18_MCSF", "quit");
+                "select 134 BOY_04_6 BOY_04_7", "press 134 BOY_04_6", "dump BOY_18_PROF", "select 134 BOY_04_6 BOY_04_9", "press 134 BOY_04_6", "dump BOY_18_MCSF",
+                "check BOY_18_MCSF BOY_CK2", "press BOY_18_MCSF BOY_B1", "quit");
             Assert.True(norm.Merges.TryGetValue("FNAME", out var name) && name == "Norm", output);
             Assert.Contains("U_BOY_18_BOUNCE=\"Y\" U_BOY_18_UNSUB=\"N\"", output);
             Assert.True(output.Contains("type=BOY_18_PROF") && output.Contains("List=\"Offers\" Status=\"cleaned\""), output);
             Assert.Contains("C20000", output.Substring(output.IndexOf("type=BOY_18_MCSF", StringComparison.Ordinal)));
+            Assert.Contains("Data loaded", output);
         }
 
         [Fact]
@@ -211,7 +215,8 @@ namespace Tests.B1MailChimp
         {
             Configure();
             var news = _service.State.AddMember(_service.State.AddList("News"), "norm@customer.example", "subscribed");
-            var offers = _service.State.AddMember(_service.State.AddList("Offers"), news.Email, "subscribed");
+            // Off Offers already: the service's refusal there counts as done.
+            var offers = _service.State.AddMember(_service.State.AddList("Offers"), news.Email, "unsubscribed");
             var output = Run("open 134 C20000", "set 134 107 U_BOY_18_UNSUB 1 Y", "press 134 1", "set 134 107 U_BOY_18_UNSUB 1 N", "dump 134", "quit");
             Assert.True(news.Status == "unsubscribed" && offers.Status == "unsubscribed", output);
             Assert.Equal("Y", Value("SELECT \"U_BOY_18_UNSUB\" FROM OCPR WHERE \"CntctCode\" = 1"));
