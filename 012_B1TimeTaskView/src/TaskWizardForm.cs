@@ -412,8 +412,8 @@ namespace B1TimeTask.View
 
         /// <summary>
         /// Reads the allocated-employees grid into a list and skips rows whose Id is empty. Hours
-        /// are read as an integer even though the column is a float, and the Id must parse as an
-        /// int or Convert.ToInt32 throws.
+        /// are read as the float the column holds, and the Id must parse as an int or
+        /// Convert.ToInt32 throws.
         /// </summary>
         private static List<AllocatedEmployee> GetAllocatedEmployees(B1Form form)
         {
@@ -424,7 +424,7 @@ namespace B1TimeTask.View
                 var employeeCode = employeeTable.GetValueAsString(DataTable.AllocatedEmployees.AllocatedEmployeesGrid.Fields.EmployeeId, i);
                 if (!string.IsNullOrEmpty(employeeCode))
                 {
-                    var hours = employeeTable.GetValueAsInteger(DataTable.AllocatedEmployees.AllocatedEmployeesGrid.Fields.Hours, i);
+                    var hours = employeeTable.GetValueAsDouble(DataTable.AllocatedEmployees.AllocatedEmployeesGrid.Fields.Hours, i);
                     var employee = EmployeeController.GetEmployeeById(Convert.ToInt32(employeeCode));
                     allocatedEmployees.Add(new AllocatedEmployee(employee, hours));
                 }

@@ -68,7 +68,7 @@ namespace Tests.B1TimeTask
             actions.AddRange(new[]
             {
                 "choose " + W + " BOY_33 BOY_45a 0 C20000", "choose " + W + " BOY_33 BOY_45a 1 C30000", "press " + W + " BOY_42",
-                "choose " + W + " BOY_34 BOY_46a 0 1", "set " + W + " BOY_34 BOY_46b 0 8", "press " + W + " BOY_42"
+                "choose " + W + " BOY_34 BOY_46a 0 1", "set " + W + " BOY_34 BOY_46b 0 4.5", "press " + W + " BOY_42"
             });
             actions.AddRange(more);
             actions.Add("quit");
@@ -138,7 +138,7 @@ namespace Tests.B1TimeTask
             var task = DataLayer.GetValueAsString("SELECT CONCAT_WS('|', \"U_BOY_NAME\", \"U_BOY_CARD\", \"U_BOY_COTY\", \"U_BOY_ITEM\", \"U_BOY_PROJ\", \"U_BOY_OCR1\", \"U_BOY_TTYP\", \"U_BOY_BTYP\", \"U_BOY_BFMT\", \"U_BOY_STAT\", DATE_FORMAT(\"U_BOY_START\", '%Y%m%d'), ROUND(\"U_BOY_BUDH\")) FROM \"@BOY_38_TASK\"", QueryParsingOptions.NoConversion);
             Assert.Equal("Support|C20000|2|S10000|P100|SALES|SUP|1|1|1|20240105|10", task);
             Assert.Equal(1, DataLayer.GetValueAsInteger("SELECT COUNT(*) FROM \"@BOY_38_TASK\"", QueryParsingOptions.NoConversion));
-            Assert.Equal("1|8", DataLayer.GetValueAsString("SELECT CONCAT_WS('|', E.\"U_BOY_EMP\", ROUND(E.\"U_BOY_HOUR\")) FROM \"@BOY_38_TASKE\" E JOIN \"@BOY_38_TASK\" T ON T.\"DocEntry\" = E.\"DocEntry\"", QueryParsingOptions.NoConversion));
+            Assert.Equal("1|4.5", DataLayer.GetValueAsString("SELECT CONCAT_WS('|', E.\"U_BOY_EMP\", ROUND(E.\"U_BOY_HOUR\", 1)) FROM \"@BOY_38_TASKE\" E JOIN \"@BOY_38_TASK\" T ON T.\"DocEntry\" = E.\"DocEntry\"", QueryParsingOptions.NoConversion));
 
             // The refreshed cache knows the new task: the same name on the same partner is refused.
             output = Run(PartnersAndEmployees(GeneralData("Support")));
