@@ -30,10 +30,10 @@ namespace MasterDataManager.LRF
         public static string AnErrorWasFoundInTheConditionSqlPleaseCorrectIt = "An error was found in the condition SQL please correct it";
         public static string AreYouSureYouWantToCancel = "Are you sure you want to cancel";
         public static string AreYouSureYouWantToUpdateTheDocuments = "Are you sure you want to update the documents";
-        public static string AreYouSureYouWishToCancelTheSelectedXProductionOrders = "Are you sure you wish to cancel the selected x production orders";
+        public static string AreYouSureYouWishToCancelTheSelectedXProductionOrders = "Are you sure you wish to cancel the selected {0} production orders";
         public static string AreYouSureYouWishToDeleteTheSelectedBusinessPartners = "Are you sure you wish to delete the selected business partners ({0})";
         public static string AreYouSureYouWishToRemoveTheSelectedCondition = "Are you sure you wish to remove the selected condition";
-        public static string AreYouSureYouWishToRemoveXSelectedActivities = "Are you sure you wish to remove x selected activities";
+        public static string AreYouSureYouWishToRemoveXSelectedActivities = "Are you sure you wish to remove {0} selected activities";
         public static string AreYouSureYouWishToResetAllSelectedSettings = "Are you sure you wish to reset all selected settings";
         public static string AreYouSureYouWishToUpdateTheSelectedBusinessPartners = "Are you sure you wish to update the selected business partners ({0})";
         public static string AreYouSureYouWishToUpdateTheSelectedGlAccount = "Are you sure you wish to update the selected G/L account";
@@ -55,7 +55,7 @@ namespace MasterDataManager.LRF
         public static string CallType = "Call type";
         public static string CancelSelectedPayments = "Cancel selected payments";
         public static string CancelSelectedProductionOrders = "Cancel selected production orders";
-        public static string CancellingProductionOrdersXofYPleaseWait = "Cancelling production orders x of y please wait";
+        public static string CancellingProductionOrdersXofYPleaseWait = "Cancelling production orders {0} of {1} please wait";
         public static string Category = "Category";
         public static string Change = "Change";
         public static string ChooseValue = "Choose value";
@@ -159,7 +159,7 @@ namespace MasterDataManager.LRF
         public static string ReminderPeriod = "Reminder period";
         public static string ReminderType = "Reminder type";
         public static string RemoveValue = "Remove value";
-        public static string RemovingActivitiesXofYPleaseWait = "Removing activities x of y please wait";
+        public static string RemovingActivitiesXofYPleaseWait = "Removing activities {0} of {1} please wait";
         public static string RemovingBusinessPartnerPleaseWait = "Removing business partner please wait ({0}/{1})";
         public static string ReplaceSalesEmployee = "Replace sales employee";
         public static string ResetAllSelectedSettings = "Reset all selected settings";
@@ -191,10 +191,10 @@ namespace MasterDataManager.LRF
         public static string UDF = "Udf";
         public static string UnpaidBillOfExchangeAccount = "Unpaid bill of exchange account";
         public static string UpdateServiceCallXofYPleaseWait = "Update service call {0} of {1} please wait";
-        public static string UpdatingActivitiesXofYPleaseWait = "Updating activities x of y please wait";
+        public static string UpdatingActivitiesXofYPleaseWait = "Updating activities {0} of {1} please wait";
         public static string UpdatingBusinesspartnerPleaseWait = "Updating business partner please wait ({0}/{1})";
         public static string UpdatingGlAccountPleaseWait = "Updating G/L account please wait";
-        public static string UpdatingProductionOrdersXofYPleaseWait = "Updating production orders x of y please wait";
+        public static string UpdatingProductionOrdersXofYPleaseWait = "Updating production orders {0} of {1} please wait";
         public static string UseTransactionsRollbackIfOneOrMoreFails = "Use transactions rollback if one or more fails";
         public static string ValueEnteredIsNotAValidValueForThisFieldErrorMessage = "Value entered is not a valid value for this field error message";
         public static string ValueOfUdfXIsTooLong = "Value of UDF {0} is too long";
