@@ -138,9 +138,10 @@ namespace SAPbobsCOM
             if (Series > 0)
             {
                 var series = _company.Rows("SELECT \"BeginStr\", \"NextNumber\" FROM \"NNM1\" WHERE \"Series\" = @p0 AND \"ObjectCode\" = '2'", Series).FirstOrDefault();
-                if (series != null && (string.IsNullOrEmpty(CardCode) || CardCode == Convert.ToString(series["BeginStr"]) + Convert.ToString(series["NextNumber"])))
+                var next = series == null ? null : Convert.ToString(series["BeginStr"]) + Convert.ToString(series["NextNumber"]);
+                if (next != null && (string.IsNullOrEmpty(CardCode) || CardCode == next))
                 {
-                    CardCode = Convert.ToString(series["BeginStr"]) + Convert.ToString(series["NextNumber"]);
+                    CardCode = next;
                     _company.Exec("UPDATE \"NNM1\" SET \"NextNumber\" = \"NextNumber\" + 1 WHERE \"Series\" = @p0", Series);
                 }
             }
