@@ -65,6 +65,9 @@ namespace UniversalFunctions
         public Module(AddonData addonData)
             : base(addonData)
         {
+            // Crystal report functions show their reports in part 013's viewer form: its window
+            // follows the form and closes with it, whether or not part 013's module runs.
+            ModuleForms.Add(new B1Print.View.CrystalViewerInternal(addonData));
         }
 
         /// <summary>
@@ -213,6 +216,9 @@ namespace UniversalFunctions
             {
                 EventFilter.Add(eventType, types);
             }
+            EventFilter.Add(BoEventTypes.et_FORM_RESIZE, B1Print.View.CrystalViewerInternal.FormType);
+            EventFilter.Add(BoEventTypes.et_FORM_ACTIVATE, B1Print.View.CrystalViewerInternal.FormType);
+            EventFilter.Add(BoEventTypes.et_FORM_CLOSE, B1Print.View.CrystalViewerInternal.FormType);
 
             return EventFilter;
         }

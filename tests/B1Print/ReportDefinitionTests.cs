@@ -72,6 +72,18 @@ namespace Tests.B1Print
         }
 
         [Fact]
+        public void Refresh_parameters_reads_a_report_stored_relative_to_the_shared_folder()
+        {
+            Report("partner.rpt", "CardCode;StringParameter");
+            Sql("INSERT INTO \"@BOY_85_BASECONFIG\" (\"Code\", \"Name\", \"U_BOY_SHAREDIR\") VALUES ('Setup', 'Setup', '" + _folder + "')");
+            var output = Run("menu BOY_85_REPORT_DEF", "set " + D + " BOY_7 CR-1", "set " + D + " BOY_8 Partner", "select " + D + " BOY_11 1", "set " + D + " BOY_9 partner.rpt",
+                "press " + D + " BOY_15", "press " + D + " 1", "quit");
+
+            Assert.True(output.Contains("Parameters updated successfully"), output);
+            Assert.True("CardCode" == Value("SELECT \"U_BOY_PNAME\" FROM \"@BOY_85_REP_DEF_L\""), output);
+        }
+
+        [Fact]
         public void The_base_configuration_is_saved_and_adds_or_removes_its_menu_entries()
         {
             const string C = "BOY_85_CONFIG";

@@ -111,6 +111,18 @@ namespace Tests.UniversalFunctions
             }
         }
 
+        /// <summary>
+        /// Stores UF2 as a Crystal report function on the report partner.rpt (parameter CardCode)
+        /// made in the folder, with its data from the report and the settings given.
+        /// </summary>
+        private static void StoreCrystalReport(string folder, params string[] fieldsAndValues)
+        {
+            System.IO.Directory.CreateDirectory(folder);
+            var report = System.IO.Path.Combine(folder, "partner.rpt");
+            System.IO.File.WriteAllText(report, "CardCode;StringParameter");
+            StoreFunction("00000007", new[] { "U_BOY_CRFILE", report, "U_BOY_CRDS", "REPORT" }.Concat(fieldsAndValues).ToArray());
+        }
+
         [Theory]
         [InlineData("Y", false)]
         [InlineData("N", true)]
@@ -140,15 +152,45 @@ namespace Tests.UniversalFunctions
             Clean();
             InFolder(folder =>
             {
-                System.IO.Directory.CreateDirectory(folder);
-                var report = System.IO.Path.Combine(folder, "partner.rpt");
-                System.IO.File.WriteAllText(report, "CardCode;StringParameter");
                 var saved = System.IO.Path.Combine(folder, "partner.pdf");
-                StoreFunction("00000007", "U_BOY_CRFILE", report, "U_BOY_CRACTSR", "Y", "U_BOY_CRSAVEFILE", saved, "U_BOY_CRSAVEFILEFOR", "0", "U_BOY_CRDS", "REPORT");
+                StoreCrystalReport(folder, "U_BOY_CRACTSR", "Y", "U_BOY_CRSAVEFILE", saved, "U_BOY_CRSAVEFILEFOR", "0");
                 DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_FUNC_L03\" (\"Code\", \"LineId\", \"U_BOY_PAR\", \"U_BOY_VAL\") VALUES ('UF2', 1, 'CardCode', '$[$4.0.0]')", QueryParsingOptions.NoConversion);
                 var output = Run("open 139", "set 139 4 C20000", "menu BOY_TEST_UF_UF2", "quit");
                 Assert.True(System.IO.File.Exists(saved), output);
                 Assert.Contains("C20000", System.IO.File.ReadAllText(saved));
+            });
+        }
+
+        /// <summary>
+        /// Shown in the viewer, the report's window closes with its viewer form, part 013's module
+        /// not running: the window is gone before the user's next action.
+        /// </summary>
+        [Fact]
+        public void A_crystal_report_functions_viewer_window_closes_with_its_form()
+        {
+            Clean();
+            InFolder(folder =>
+            {
+                StoreCrystalReport(folder, "U_BOY_CRACTOR", "Y", "U_BOY_VIEWER", "VIEWER");
+                // Windows that earlier runs in this process left open are not this run's.
+                var earlier = System.Windows.Forms.Application.OpenForms.OfType<global::Shared.View.CrystalViewer>().ToList();
+                new System.Threading.Thread(() =>
+                {
+                    var seen = false;
+                    for (var i = 0; i < 400; i++, System.Threading.Thread.Sleep(50))
+                    {
+                        var open = System.Windows.Forms.Application.OpenForms.OfType<global::Shared.View.CrystalViewer>().Except(earlier).Any();
+                        seen |= open;
+                        if (seen && !open)
+                        {
+                            System.Console.WriteLine("[viewer window closed]");
+                            return;
+                        }
+                    }
+                }) { IsBackground = true }.Start();
+                var output = Run("open 139", "menu BOY_TEST_UF_UF2", "wait 1000", "close BOY_85_CVCFORM", "wait 1000", "dump 139", "quit");
+                var closed = output.IndexOf("[viewer window closed]", System.StringComparison.Ordinal);
+                Assert.True(closed >= 0 && closed < output.IndexOf(" type=139 ", System.StringComparison.Ordinal), output);
             });
         }
 

@@ -631,7 +631,7 @@ namespace B1Print.View
                 try
                 {
                     ReportDocument reportDocument = new ReportDocument();
-                    reportDocument.Load(fileName);
+                    reportDocument.Load(Control.ReportExecutionControllerHelper.ReplaceSharedFolder(fileName));
 
                     for (int i = 0; i < reportDocument.ParameterFields.Count; i++)
                     {
