@@ -66,9 +66,7 @@ namespace B1Print
             }
 
             // The viewer form's window follows its size and activation and closes with it.
-            EventFilter.Add(BoEventTypes.et_FORM_RESIZE, CrystalViewerInternal.FormType);
-            EventFilter.Add(BoEventTypes.et_FORM_ACTIVATE, CrystalViewerInternal.FormType);
-            EventFilter.Add(BoEventTypes.et_FORM_CLOSE, CrystalViewerInternal.FormType);
+            CrystalViewerInternal.AddToEventFilter(EventFilter);
 
             foreach (ReportConfiguration configuration in ReportConfigurationController.GetConfigurations())
             {

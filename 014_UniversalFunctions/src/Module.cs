@@ -216,9 +216,7 @@ namespace UniversalFunctions
             {
                 EventFilter.Add(eventType, types);
             }
-            EventFilter.Add(BoEventTypes.et_FORM_RESIZE, B1Print.View.CrystalViewerInternal.FormType);
-            EventFilter.Add(BoEventTypes.et_FORM_ACTIVATE, B1Print.View.CrystalViewerInternal.FormType);
-            EventFilter.Add(BoEventTypes.et_FORM_CLOSE, B1Print.View.CrystalViewerInternal.FormType);
+            B1Print.View.CrystalViewerInternal.AddToEventFilter(EventFilter);
 
             return EventFilter;
         }

@@ -57,6 +57,17 @@ namespace B1Print.View
             }
         }
 
+        /// <summary>
+        /// Adds the viewer form's events that its window follows (resize, activate, close) to a
+        /// module's filter.
+        /// </summary>
+        public static void AddToEventFilter(AddonEventFilter eventFilter)
+        {
+            eventFilter.Add(BoEventTypes.et_FORM_RESIZE, FormType);
+            eventFilter.Add(BoEventTypes.et_FORM_ACTIVATE, FormType);
+            eventFilter.Add(BoEventTypes.et_FORM_CLOSE, FormType);
+        }
+
         public static void OpenForm(ReportDocument reportDocument, string parentFormUid, ReportConfiguration overriddenConfigurationToUse)
         {
             // Fully qualified because CrystalViewer alone resolves to the viewer in this
