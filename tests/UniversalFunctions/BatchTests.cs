@@ -172,14 +172,12 @@ namespace Tests.UniversalFunctions
             InFolder(folder =>
             {
                 StoreCrystalReport(folder, "U_BOY_CRACTOR", "Y", "U_BOY_VIEWER", "VIEWER");
-                // Windows that earlier runs in this process left open are not this run's.
-                var earlier = System.Windows.Forms.Application.OpenForms.OfType<global::Shared.View.CrystalViewer>().ToList();
                 new System.Threading.Thread(() =>
                 {
                     var seen = false;
                     for (var i = 0; i < 400; i++, System.Threading.Thread.Sleep(50))
                     {
-                        var open = System.Windows.Forms.Application.OpenForms.OfType<global::Shared.View.CrystalViewer>().Except(earlier).Any();
+                        var open = System.Windows.Forms.Application.OpenForms.OfType<global::Shared.View.CrystalViewer>().Any();
                         seen |= open;
                         if (seen && !open)
                         {
