@@ -1443,9 +1443,8 @@ namespace ItemPlacementTool.View {
         /// </summary>
         private void ShowOnTheFlyOptions(SBO.UI.Events.B1RightClickEvent pVal, B1Form eventForm) {
             if (AdditionalSuperUserController.IsCurrentUserSOLVABEXSuperUser() && !Module.OnTheFly && !Module.OnTheFlyExceptions.Contains(eventForm.TypeEx)) {
-                // The external-events check is passed this screen's own FormType, not the clicked
-                // form's type.
-                if (B1Form.IsSystemForm(eventForm.TypeEx, eventForm) || ExternalEventController.IsFormTypeSupportedForExternalEvents(FormType)) {
+                // The external-events check is passed the clicked form's type.
+                if (B1Form.IsSystemForm(eventForm.TypeEx, eventForm) || ExternalEventController.IsFormTypeSupportedForExternalEvents(eventForm.TypeEx)) {
 
                     B1MenuItem parentBtn = RightClickController.GetRightClickMenuItemParent();
                     string formTypeEx = eventForm.TypeEx;
