@@ -696,11 +696,10 @@ namespace AccountBalance.Control
                                                 {
                                                     // The balance is split at the comma into whole and
                                                     // fractional parts for the two amount boxes, which
-                                                    // relies on the current culture formatting "N" with
-                                                    // a comma decimal separator, e.g. 1.234,50 gives
-                                                    // "1.234" and "50".
+                                                    // uses the current culture's decimal separator for
+                                                    // "N", e.g. 1.234,50 gives "1.234" and "50".
                                                     string willHaveBalanceSplittedAfterHeredElements = ialt.ToString("N");
-                                                    string[] willBeSplittedIntoCrOneAndCrTwo = willHaveBalanceSplittedAfterHeredElements.Split(',');
+                                                    string[] willBeSplittedIntoCrOneAndCrTwo = willHaveBalanceSplittedAfterHeredElements.Split(new[] { CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator }, StringSplitOptions.None);
                                                     string first_part_beloeb = willBeSplittedIntoCrOneAndCrTwo[0];
                                                     string second_part_beloeb = willBeSplittedIntoCrOneAndCrTwo[1];
 
@@ -1326,10 +1325,12 @@ namespace AccountBalance.Control
             if (andOrSql == "OR")
                 sql += "(";
 
+            bool termAdded = false;
             for (int i = 0; i < properties.Length; i++)
             {
                 if (properties[i] == 'Y')
                 {
+                    termAdded = true;
                     sql += "QryGroup" + (i + 1) + " = '" + properties[i] + "'";
                     sql += " " + andOrSql + " ";
                 }
@@ -1337,7 +1338,10 @@ namespace AccountBalance.Control
 
             // Removes the separator left after the last term. Its length must match the one
             // appended in the loop.
-            sql = (andOrSql == "AND") ? sql.Substring(0, sql.Length - " AND ".Length) : sql.Substring(0, sql.Length - " OR ".Length);
+            if (termAdded)
+                sql = (andOrSql == "AND") ? sql.Substring(0, sql.Length - " AND ".Length) : sql.Substring(0, sql.Length - " OR ".Length);
+            else
+                sql += "1 = 1";
             if (andOrSql == "OR")
                 sql += ")";
 
