@@ -257,7 +257,7 @@ namespace AccountBalance.View
         eventForm.EditTexts[EditText.AntalLinierPrSide].PlaceRightTo(StaticText.AntalLinierPrSide, 25);
         eventForm.CheckBoxes[CheckBox.OnlyOpenTransactions].PlaceBelow(StaticText.AntalLinierPrSide);
         excludeDocNotYetDue.PlaceBelow(CheckBox.OnlyOpenTransactions);
-        eventForm.CheckBoxes[CheckBox.Forfaldsbeløb].PlaceBelow(CheckBox.OnlyOpenTransactions);
+        eventForm.CheckBoxes[CheckBox.Forfaldsbeløb].PlaceBelow(CheckBox.ExcludeDocThatAreNotYetDue);
         shouBpWithNoTraButPrimo.PlaceBelow(CheckBox.Forfaldsbeløb);
         eventForm.CheckBoxes[CheckBox.Fik].PlaceBelow(shouBpWithNoTraButPrimo);
         // The amount-and-date box is indented 15 units right and down from the payment slip box,
