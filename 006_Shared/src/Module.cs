@@ -532,8 +532,14 @@ namespace Shared
 
                     if (pVal.BeforeAction == false)
                     {
-                        // This case dereferences LastPressed without checking it for null first.
-                        CopytoClipboard(DynamicSyntaxInformationController.LastPressed.Value);
+                        if (DynamicSyntaxInformationController.LastPressed != null)
+                        {
+                            CopytoClipboard(DynamicSyntaxInformationController.LastPressed.Value);
+                        }
+                        else
+                        {
+                            Notification.StatusbarWarning(SboTranslation.NothingToCopyPleaseTryAgain);
+                        }
                     }
 
                     break;
