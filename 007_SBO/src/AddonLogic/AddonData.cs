@@ -240,7 +240,10 @@ namespace SBO.AddonLogic
                 {
                     if (Enviroment.SboVersion.Raw < 900046) //If version is less that SBO 9.00-46
                     {
-                        var r = new B1RecordsetCommand("SELECT T0.AddOnId FROM [SBO-COMMON].[dbo].[SARI] T0 JOIN OARI T1 ON T0.AddOnId = T1.AddonId WHERE EName= @ProductIdentifier ", QueryParsingOptions.Default);
+                        var r = new B1RecordsetCommand(Addon.IsHanaConnection
+                            ? "SELECT T0.\"AddOnId\" FROM \"SBOCOMMON\".\"SARI\" T0 JOIN \"OARI\" T1 ON T0.\"AddOnId\" = T1.\"AddOnID\" WHERE T0.\"EName\"= @ProductIdentifier "
+                            : "SELECT T0.AddOnId FROM [SBO-COMMON].[dbo].[SARI] T0 JOIN OARI T1 ON T0.AddOnId = T1.AddonId WHERE EName= @ProductIdentifier ",
+                            Addon.IsHanaConnection ? QueryParsingOptions.NoConversion : QueryParsingOptions.Default);
                         r.AddParameter("@ProductIdentifier", _productIdentifier + ".exe");
                         return r.ExecuteAndGetIntegerValue();
                     }
@@ -249,7 +252,10 @@ namespace SBO.AddonLogic
                         // The platform filter must match the one used for the version lookup, or
                         // the id and the version may come from different rows.
                         string platform = Enviroment.AddonProcess.Is64BitProcess ? "X" : "N";
-                        var r = new B1RecordsetCommand("SELECT T0.AddOnId FROM [SBO-COMMON].[dbo].[SARI] T0 JOIN OARI T1 ON T0.AddOnId = T1.AddonId WHERE EName= @ProductIdentifier AND AddPlat=@PlatForm  ", QueryParsingOptions.Default);
+                        var r = new B1RecordsetCommand(Addon.IsHanaConnection
+                            ? "SELECT T0.\"AddOnId\" FROM \"SBOCOMMON\".\"SARI\" T0 JOIN \"OARI\" T1 ON T0.\"AddOnId\" = T1.\"AddOnID\" WHERE T0.\"EName\"= @ProductIdentifier AND T0.\"AddPlat\"=@PlatForm "
+                            : "SELECT T0.AddOnId FROM [SBO-COMMON].[dbo].[SARI] T0 JOIN OARI T1 ON T0.AddOnId = T1.AddonId WHERE EName= @ProductIdentifier AND AddPlat=@PlatForm  ",
+                            Addon.IsHanaConnection ? QueryParsingOptions.NoConversion : QueryParsingOptions.Default);
                         r.AddParameter("@ProductIdentifier", _productIdentifier + ".exe");
                         r.AddParameter("@PlatForm", platform);
                         return r.ExecuteAndGetIntegerValue();
