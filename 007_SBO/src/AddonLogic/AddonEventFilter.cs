@@ -167,14 +167,17 @@ namespace SBO.AddonLogic
                 }
             }
 
+            bool changed = false;
             if (entry == null)
+            {
                 entry = filters.Add(eventType);
+                changed = true;
+            }
 
             var currentFormTypes = new List<string>();
             for (int c = 0; c < entry.Count; c++)
                 currentFormTypes.Add(entry.Item(c).StringValue);
 
-            bool changed = false;
             foreach (var formType in formTypes)
             {
                 if (!currentFormTypes.Contains(formType))
