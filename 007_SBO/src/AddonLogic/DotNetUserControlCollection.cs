@@ -24,7 +24,10 @@ namespace SBO.AddonLogic
         public void Add(UserControl userControl, DotNetUserControlPlacement placement)
         {
             var dot = new DotNetUserControl(userControl, placement);
-            Controls.Add(dot);
+            lock (Controls)
+            {
+                Controls.Add(dot);
+            }
             HosterController.MainHosterForm.InitiateDotNetUserControl(_parent, dot);
 
             // Only one timer is made per collection, on the first Add, and it fires every second
@@ -42,7 +45,12 @@ namespace SBO.AddonLogic
         /// </summary>
         private void RefreshWindowCallback(object state)
         {
-            foreach (DotNetUserControl dotNetUserControl in Controls)
+            DotNetUserControl[] snapshot;
+            lock (Controls)
+            {
+                snapshot = Controls.ToArray();
+            }
+            foreach (DotNetUserControl dotNetUserControl in snapshot)
             {
                 try
                 {
