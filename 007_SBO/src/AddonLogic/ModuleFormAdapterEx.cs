@@ -41,6 +41,7 @@ namespace SBO.AddonLogic
         {
             _lastValueController = new LastValueController();
             TypeEx = formType;
+            LastValueItems = new LastValueItemCollection();
             B1UserControls = new List<IB1UserControl>();
             DotNetUserControls = new DotNetUserControlCollection(this);
         }
@@ -48,6 +49,7 @@ namespace SBO.AddonLogic
         protected ModuleFormAdapterEx(string title, BoFormBorderStyle borderStyle, int width, int height, string udoType = null)
         {
             _lastValueController = new LastValueController();
+            LastValueItems = new LastValueItemCollection();
             B1UserControls = new List<IB1UserControl>();
             DotNetUserControls = new DotNetUserControlCollection(this);
 
@@ -261,9 +263,18 @@ namespace SBO.AddonLogic
 
                     // Needs a parameterless constructor; otherwise an error is shown and the event
                     // is still treated as handled.
-                    var newHistoryInstanceForm = Activator.CreateInstance(GetType()) as ModuleFormAdapterEx;
+                    ModuleFormAdapterEx newHistoryInstanceForm;
+                    try
+                    {
+                        newHistoryInstanceForm = Activator.CreateInstance(GetType()) as ModuleFormAdapterEx;
+                    }
+                    catch (MissingMethodException)
+                    {
+                        newHistoryInstanceForm = null;
+                    }
                     if (newHistoryInstanceForm == null)
                     {
+                        _isNextFormAFormHistoryWindow = false;
                         Notification.StatusbarError(LRF.SboTranslation.FormNotReadyForHistoryModePleaseCloseAndReopenTheForm);
                         return true;
                     }
