@@ -296,7 +296,7 @@ namespace SBO.AddonLogic.View
 
                 emailBuilder.AppendFormat( "***" );
 
-                emailBuilder.AppendFormat( "Error: {0}", this._addonMessage );
+                emailBuilder.AppendFormat( "Error: {0}", Uri.EscapeDataString( this._addonMessage ) );
                 emailBuilder.AppendFormat( "%0A" );
                 emailBuilder.AppendFormat( "%0A" );
 
@@ -333,7 +333,7 @@ namespace SBO.AddonLogic.View
                 emailBuilder.AppendFormat( "*** " );
                 emailBuilder.AppendFormat( "%0A" );
                 emailBuilder.AppendFormat( "%0A" );
-                emailBuilder.AppendFormat( "{0}", this._stackTrace.Replace( Environment.NewLine, "%0A" ) );
+                emailBuilder.AppendFormat( "{0}", Uri.EscapeDataString( this._stackTrace.Replace( Environment.NewLine, "\n" ) ) );
 
                 var subject = new StringBuilder();
 
@@ -341,7 +341,7 @@ namespace SBO.AddonLogic.View
                 subject.AppendFormat( "{0} ", this._addonMessage.Length > 50 ? this._addonMessage.Substring( 0, 50 ) : this._addonMessage );
                 subject.AppendFormat( "({0})", this._addonHumanName );
 
-                Process.Start( String.Format( "mailto:{0}?subject={1}&body={2}", this._email, subject.Replace( "&", "and" ), emailBuilder.Replace( "&", "and" ) ) );
+                Process.Start( String.Format( "mailto:{0}?subject={1}&body={2}", this._email, Uri.EscapeDataString( subject.Replace( "&", "and" ).ToString() ), emailBuilder.Replace( "&", "and" ) ) );
             }
             catch( Exception ex )
             {
