@@ -123,7 +123,12 @@ namespace SBO.Businesslogic
             foreach (int userInternalKey in userInternalKeys)
             {
                 //Gets the user and their current permissions
-                user.GetByKey(userInternalKey);
+                if (!user.GetByKey(userInternalKey))
+                {
+                    Log.WriteDefaultLogEntry(string.Format("Unable to load user: {0} ({1})", userInternalKey, GetLastError.ErrorNumberAndDescription), LogEntryType.Warning);
+                    errorEncountered = true;
+                    continue;
+                }
                 UserPermission userPermission = user.UserPermission;
 
                 List<string> userPermissionIds = new List<string>();
