@@ -129,11 +129,11 @@ namespace SBO.Businesslogic.CashDiscount
                     foreach (var line in cd.Lines)
                     {
                         // Counts from the first of the start month, so a document dated the 20th
-                        // with Month 1 and Day 10 gives the 11th of the next month.
+                        // with Month 1 and Day 10 gives the 10th of the next month.
                         var datesToCheck = new DateTime(startDate.Year, startDate.Month, 1);
                         // The first line whose deadline is on or after the date checked wins, so
                         // lines must be ordered from the shortest deadline to the longest.
-                        if (datesToCheck.AddMonths(line.Month).AddDays(line.Day) >= dateToCheckCashDiscountFor)
+                        if (datesToCheck.AddMonths(line.Month).AddDays(line.Day - 1) >= dateToCheckCashDiscountFor)
                         {
                             discountPercent = line.Discount;
                             break;
