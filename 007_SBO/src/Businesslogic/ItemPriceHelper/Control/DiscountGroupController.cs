@@ -30,11 +30,11 @@ namespace SBO.Businesslogic.ItemPriceHelper.Control
                     //Check for properties
                     if (item.Properties.Count > 0)
                     {
-                        sql.Append("AND (");
+                        sql.Append("AND (1 = 0 OR ");
                         foreach (KeyValuePair<int, bool> property in from property in item.Properties where property.Value select property)
                         {
                             // Only properties set to true are added; if the item has properties
-                            // but none are true, the clause opened above gets no terms.
+                            // but none are true, the clause opened above matches no rows.
                             sql.AppendFormat("T0.ObjKey = {0} OR ", property.Key);
                         }
                         // Cuts the trailing "OR " but keeps one space, e.g. "ObjKey = 3 OR ObjKey
