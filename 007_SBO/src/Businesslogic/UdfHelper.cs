@@ -627,9 +627,9 @@ namespace SBO.Businesslogic
             query.AppendFormat("FROM {0} T0 ", "CUFD");
             query.AppendFormat("JOIN {0} T1 ON T0.TableID = T1.TableID AND T0.FieldID = T1.FieldID ", "UFD1");
             query.AppendFormat("WHERE T0.TableID = '{0}' ", EscapeSqlLiteral(table));
-            // Substring(2) drops the first two characters without checking them, so the field name
-            // must be given with its U_ prefix and be at least two characters long.
-            query.AppendFormat("AND T0.AliasID='{0}' ", EscapeSqlLiteral(field.Substring(2)));
+            // RemovePrefix drops a leading U_ if present, so the field name may be given with or
+            // without it.
+            query.AppendFormat("AND T0.AliasID='{0}' ", EscapeSqlLiteral(RemovePrefix(field)));
 
             return DataLayer.GetConfiguredReadOnlyInstance().GetValueAsInteger(query.ToString());
         }
