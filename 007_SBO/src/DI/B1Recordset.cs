@@ -278,9 +278,9 @@ namespace SBO.DI {
 
         public void MoveLast() {
             lock (this) {
-                // After MoveLast the counter equals RecordCount, so EoF reports true on this
-                // wrapper.
-                _counter = RecordCount;
+                // After MoveLast the counter points at the last row, so EoF stays false unless the
+                // result is empty.
+                _counter = Math.Max(0, RecordCount - 1);
                 _innerRecordset.MoveLast();
             }
         }
