@@ -430,6 +430,15 @@ namespace SBO.DI
 
                     SetUdoLine(udoLines[index], linesFielPropertyMap, listObject, udoType);
 
+                    foreach (var subMap in subClassMap)
+                    {
+                        var subObject = subMap.PropertyInfo.GetValue(listObject, null);
+
+                        var subPropertyMap = ObjectGeneratorHelper.GetB1PropertyIdentiferMap(subObject.GetType(), B1PropertyIdentifierType.Field);
+
+                        SetUdoLine(udoLines[index], subPropertyMap, subObject, udoType);
+                    }
+
                     udoLineIdMap.Remove(lineId);
                 }
                 else
