@@ -368,12 +368,12 @@ namespace SBO.DI
           var sqlSetNextCode = new System.Text.StringBuilder();
 
           sqlSetNextCode.AppendFormat( " DECLARE @NewCode INT" );
-          // If either subquery finds no numeric rows, its variable stays NULL. Any comparison with
-          // NULL is false, so in that case the ELSE branch returns @NewName.
+          // If either subquery finds no numeric rows, its variable stays NULL. The comparison
+          // treats NULL as 0, so in that case the other variable is returned.
           sqlSetNextCode.AppendFormat( " SET @NewCode = (SELECT MAX(CAST(Code AS INT))+1 as nextcode FROM [@{0}] WHERE ISNUMERIC(Code)=1)", InnerUserTable.TableName );
           sqlSetNextCode.AppendFormat( " DECLARE @NewName INT" );
           sqlSetNextCode.AppendFormat( " SET @NewName = (SELECT MAX(CAST(Name AS INT))+1 as nextcode FROM [@{0}] WHERE ISNUMERIC(Name)=1)", InnerUserTable.TableName );
-          sqlSetNextCode.AppendFormat( " IF(@NewCode > @NewName)" );
+          sqlSetNextCode.AppendFormat( " IF(ISNULL(@NewCode, 0) > ISNULL(@NewName, 0))" );
           sqlSetNextCode.AppendFormat( " BEGIN" );
           sqlSetNextCode.AppendFormat( " \tSELECT @NewCode" );
           sqlSetNextCode.AppendFormat( " END" );
