@@ -48,6 +48,7 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                         break;
                     case B1ValueType.Integer:
                     case B1ValueType.Enum:
+                    case B1ValueType.NullableInteger:
                         var propertyValueAsInt = map.ValueType == B1ValueType.NullableInteger
                                                      ? GetValueAsNullableInteger(map, businessObject)
                                                      : GetValueAsInteger(map, businessObject);
@@ -62,6 +63,7 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                         }
                         break;
                     case B1ValueType.Double:
+                    case B1ValueType.NullableDouble:
                         var propertyValueAsDouble = map.ValueType == B1ValueType.NullableDouble
                                                         ? GetValueAsNullableDouble(map, businessObject)
                                                         : GetValueAsDouble(map, businessObject);
@@ -75,6 +77,7 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                         }
                         break;
                     case B1ValueType.Decimal:
+                    case B1ValueType.NullableDecimal:
                         var propertyValueAsDecimal = map.ValueType == B1ValueType.NullableDecimal
                                                          ? GetValueAsNullableDecimal(map, businessObject)
                                                          : GetValueAsDecimal(map, businessObject);
@@ -86,6 +89,7 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                         }
                         break;
                     case B1ValueType.DateTime:
+                    case B1ValueType.NullableDateTime:
                         var propertyValueAsDateTime = map.ValueType == B1ValueType.NullableDateTime
                                                           ? GetValueAsNullableDateTime(map, businessObject)
                                                           : GetValueAsDateTime(map, businessObject);
@@ -108,6 +112,7 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                         udfFields.SetValue(udfUid, propertyValueAsB1Time);
                         break;
                     case B1ValueType.Boolean:
+                    case B1ValueType.NullableBoolean:
                         var propertyValueAsBool = map.ValueType == B1ValueType.NullableBoolean
                                                       ? GetValueAsNullableBoolean(map, businessObject)
                                                       : GetValueAsBoolean(map, businessObject);
@@ -210,6 +215,7 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                         switch (map.ValueType)
                         {
                             case B1ValueType.DateTime:
+                            case B1ValueType.NullableDateTime:
                                 var propertyValueAsDateTime = map.ValueType == B1ValueType.NullableDateTime
                                                                   ? GetValueAsNullableDateTime(map, businessObject)
                                                                   : GetValueAsDateTime(map, businessObject);
@@ -565,15 +571,15 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                             case B1ValueType.String:
                                 var strValue = GetValueAsString(map, businessObject);
 
-                                // L and C both map to item level, and any other value gives
-                                // warehouse.
+                                // L and C map to item level and item class, and any other value
+                                // gives warehouse.
                                 switch (strValue.ToUpperInvariant())
                                 {
                                     case "L":
                                         propertyValueAsBoGlMethods = (int) BoGlMethods.glm_ItemLevel;
                                         break;
                                     case "C":
-                                        propertyValueAsBoGlMethods = (int) BoGlMethods.glm_ItemLevel;
+                                        propertyValueAsBoGlMethods = (int) BoGlMethods.glm_ItemClass;
                                         break;
                                     default:
                                         propertyValueAsBoGlMethods = (int) BoGlMethods.glm_WH;
@@ -789,10 +795,9 @@ namespace SBO.DI.BusinessObjectGenerators.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         static decimal GetValueAsDecimal(IB1BusinessObjectPropertyMap map, IB1BusinessObject businessObject)
         {
-            // The property is read as a double, so it must hold a double; a decimal-typed property
-            // fails the unboxing cast. Convert.ToDecimal rounds a double to 15 significant digits,
-            // so 0.1 as a double becomes exactly 0.1m.
-            return Convert.ToDecimal(GetValueAsDouble(map, businessObject), CultureInfo.InvariantCulture);
+            // The property's value is converted to decimal, so a decimal or a double property may
+            // hold it.
+            return Convert.ToDecimal(map.PropertyInfo.GetValue(businessObject, null), CultureInfo.InvariantCulture);
         }
 
         /// <summary>
