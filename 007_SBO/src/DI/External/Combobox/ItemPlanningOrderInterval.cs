@@ -94,8 +94,8 @@ namespace SBO.DI.External.Combobox
 		public void Clear()
 		{
 			_comboBox.Items.Clear();
-			// Also empties the key-to-text table shared by all instances, so GetTextFromKey then
-			// fails for keys other controls still show.
+			// Also empties the key-to-text table shared by all instances; GetTextFromKey then
+			// falls back to each control's own items.
 			InnerItem.Values.Clear();
 		}
 
@@ -122,10 +122,18 @@ namespace SBO.DI.External.Combobox
 		public int AllValue { get { return -999; } }
 
 		/// <summary>
-		/// Throws NullReferenceException for a key not added since the last Clear.
+		/// Throws NullReferenceException for a key not added since the last Clear and not listed in this control.
 		/// </summary>
 		public string GetTextFromKey(int key)
 		{
+			if (!InnerItem.Values.ContainsKey(key))
+			{
+				foreach (InnerItem item in _comboBox.Items)
+				{
+					if (item.Key == key)
+						return item.Text;
+				}
+			}
 			return InnerItem.Values[key].ToString();
 		}
 		#endregion
