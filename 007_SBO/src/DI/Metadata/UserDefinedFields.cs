@@ -599,6 +599,8 @@ namespace SBO.DI.Metadata
             }
             finally
             {
+                if (Marshal.IsComObject(ufMd))
+                    Marshal.ReleaseComObject(ufMd);
                 ufMd = null;
                 GC.Collect();
             }
@@ -631,6 +633,8 @@ namespace SBO.DI.Metadata
             }
             finally
             {
+                if (Marshal.IsComObject(ufMd))
+                    Marshal.ReleaseComObject(ufMd);
                 ufMd = null;
                 GC.Collect();
             }
@@ -868,13 +872,14 @@ namespace SBO.DI.Metadata
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Remove(string tableName, string uid, ref bool metadataChanges)
         {
+            UserFieldsMD ufMd = null;
             try
             {
                 int? fieldId = GetFieldId(tableName, uid);
                 if (fieldId != null)
                 {
 
-                    UserFieldsMD ufMd = (UserFieldsMD) Connection.SboCompany.GetBusinessObject(BoObjectTypes.oUserFields);
+                    ufMd = (UserFieldsMD) Connection.SboCompany.GetBusinessObject(BoObjectTypes.oUserFields);
                     if (ufMd.GetByKey(tableName, fieldId.Value))
                     {
                         if (ufMd.Remove() != 0)
@@ -899,6 +904,8 @@ namespace SBO.DI.Metadata
             }
             finally
             {
+                if (ufMd != null && Marshal.IsComObject(ufMd))
+                    Marshal.ReleaseComObject(ufMd);
                 GC.Collect();
             }
         }
