@@ -196,7 +196,7 @@ namespace SBO.DI.Metadata
             {
                 // Both values are quoted with EscapeSqlLiteral because they are joined into the
                 // SQL text. For example, O'X becomes 'O''X'.
-                var id = B1Recordset.GetStringValueFromSQL(string.Concat("SELECT KeyId FROM OUKD WHERE TableID = '", EscapeSqlLiteral(tableName), "' and KeyName = '", EscapeSqlLiteral(keyName), "'"), QueryParsingOptions.Default);
+                var id = B1Recordset.GetStringValueFromSQL(string.Concat("SELECT KeyId FROM OUKD WHERE TableName = '", EscapeSqlLiteral(tableName), "' and KeyName = '", EscapeSqlLiteral(keyName), "'"), QueryParsingOptions.Default);
                 GC.Collect();
                 // No row, or an empty value, comes back as null, which Remove treats as "nothing
                 // to remove".
