@@ -76,15 +76,11 @@ namespace SBO.DataAccess
 
         public static double GetValueAsDouble(string commandText, QueryParsingOptions options = QueryParsingOptions.Default) => GetInstance().GetValueAsDouble(commandText, options);
 
-        /// <summary>
-        /// Goes through double, so the decimal carries double precision only, not the exact stored
-        /// value.
-        /// </summary>
-        public static decimal GetValueAsDecimal(string commandText, QueryParsingOptions options = QueryParsingOptions.Default) => Convert.ToDecimal(GetValueAsDouble(commandText, options), CultureInfo.InvariantCulture);
+        public static decimal GetValueAsDecimal(string commandText, QueryParsingOptions options = QueryParsingOptions.Default) => GetInstance().GetValueAsDecimal(commandText, options);
 
         public static double GetValueAsDouble(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default) => GetInstance().GetValueAsDouble(command, options);
 
-        public static decimal GetValueAsDecimal(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default) => Convert.ToDecimal(GetValueAsDouble(command, options), CultureInfo.InvariantCulture);
+        public static decimal GetValueAsDecimal(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default) => GetInstance().GetValueAsDecimal(command, options);
 
         public static string GetValueAsString(string commandText, QueryParsingOptions options = QueryParsingOptions.Default) => GetInstance().GetValueAsString(commandText, options);
 

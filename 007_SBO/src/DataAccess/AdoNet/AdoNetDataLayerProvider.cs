@@ -130,12 +130,18 @@ namespace SBO.DataAccess.AdoNet
 		
 
 		/// <summary>
-		/// The value goes through double first, so decimals with more than about 15 significant
-		/// digits lose precision. For example, 1234567890.123456789 comes back rounded.
+		/// The value is converted straight to decimal. Null, DBNull, empty or whitespace results
+		/// return 0.
 		/// </summary>
 		public decimal GetValueAsDecimal(string commandText, QueryParsingOptions options = QueryParsingOptions.Default)
 		{
-			return Convert.ToDecimal(this.GetValueAsDouble(commandText, options), CultureInfo.InvariantCulture);
+			object val = this.GetValueAsObject(commandText);
+			if (val != null && !string.IsNullOrEmpty(val.ToString().Trim()))
+			{
+				return Convert.ToDecimal(val, CultureInfo.InvariantCulture);
+			}
+
+			return 0;
 		}
 
 		public double GetValueAsDouble(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default)
@@ -151,7 +157,13 @@ namespace SBO.DataAccess.AdoNet
 
 		public decimal GetValueAsDecimal(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default)
 		{
-			return Convert.ToDecimal(this.GetValueAsDouble(command, options), CultureInfo.InvariantCulture);
+			object val = this.GetValueAsObject(command);
+			if (val != null && !string.IsNullOrEmpty(val.ToString().Trim()))
+			{
+				return Convert.ToDecimal(val, CultureInfo.InvariantCulture);
+			}
+
+			return 0;
 		}
 
 		public string GetValueAsString(string commandText, QueryParsingOptions options = QueryParsingOptions.Default)
@@ -675,14 +687,34 @@ namespace SBO.DataAccess.AdoNet
 		
 		public List<decimal> GetListOfDecimals(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default)
 		{
-			// Values go through double, so they carry the same precision loss as
-			// GetValueAsDecimal.
-			return this.GetListOfDoubles(command, options).Select(x => Convert.ToDecimal(x, CultureInfo.InvariantCulture)).ToList();
+			var returns = new List<decimal>();
+			var dr = this.GetRecords(command, options);
+			try
+			{
+				returns.AddRange(dr.Rows.Select(row => row.GetValueAsDecimal(0)));
+			}
+			finally
+			{
+				dr.Close();
+			}
+
+			return returns;
 		}
 
 		public List<decimal> GetListOfDecimals(string commandText, QueryParsingOptions options = QueryParsingOptions.Default)
 		{
-			return this.GetListOfDoubles(commandText, options).Select(x => Convert.ToDecimal(x, CultureInfo.InvariantCulture)).ToList();
+			var returns = new List<decimal>();
+			var dr = this.GetRecords(commandText, options);
+			try
+			{
+				returns.AddRange(dr.Rows.Select(row => row.GetValueAsDecimal(0)));
+			}
+			finally
+			{
+				dr.Close();
+			}
+
+			return returns;
 		}
 
 		/// <summary>

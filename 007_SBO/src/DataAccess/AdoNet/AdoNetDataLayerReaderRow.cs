@@ -47,7 +47,12 @@ namespace SBO.DataAccess.AdoNet
         }
         public decimal GetValueAsDecimal(string uid)
         {
-            return Convert.ToDecimal(GetValueAsDouble(uid), CultureInfo.InvariantCulture);
+            var val = GetValueAsObject(_reader, uid);
+            if (val != null && !string.IsNullOrEmpty(val.ToString().Trim()))
+            {
+                return Convert.ToDecimal(val, CultureInfo.InvariantCulture);
+            }
+            return 0;
         }
         public DateTime GetValueAsDateTime(string uid)
         {
@@ -120,7 +125,12 @@ namespace SBO.DataAccess.AdoNet
         }
         public decimal GetValueAsDecimal(int index)
         {
-            return Convert.ToDecimal(GetValueAsDouble(index), CultureInfo.InvariantCulture);
+            var val = GetValueAsObject(_reader, index);
+            if (val != null && !string.IsNullOrEmpty(val.ToString().Trim()))
+            {
+                return Convert.ToDecimal(val, CultureInfo.InvariantCulture);
+            }
+            return 0;
         }
 
         public DateTime GetValueAsDateTime(int index)

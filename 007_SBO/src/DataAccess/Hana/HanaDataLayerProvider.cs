@@ -132,15 +132,33 @@ namespace SBO.DataAccess.Hana
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<decimal> GetListOfDecimals(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default)
         {
-            // The decimals are derived from the double list, with the same precision limit as
-            // GetValueAsDecimal.
-            return GetListOfDoubles(command, options).Select(value => Convert.ToDecimal(value, CultureInfo.InvariantCulture)).ToList();
+            var result = new List<decimal>();
+            var reader = GetRecords(command, options);
+            try
+            {
+                result.AddRange(reader.Rows.Select(row => row.GetValueAsDecimal(0)));
+            }
+            finally
+            {
+                reader.Close();
+            }
+            return result;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<decimal> GetListOfDecimals(string commandText, QueryParsingOptions options = QueryParsingOptions.Default)
         {
-            return GetListOfDoubles(commandText, options).Select(value => Convert.ToDecimal(value, CultureInfo.InvariantCulture)).ToList();
+            var result = new List<decimal>();
+            var reader = GetRecords(commandText, options);
+            try
+            {
+                result.AddRange(reader.Rows.Select(row => row.GetValueAsDecimal(0)));
+            }
+            finally
+            {
+                reader.Close();
+            }
+            return result;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -444,10 +462,13 @@ namespace SBO.DataAccess.Hana
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public decimal GetValueAsDecimal(string commandText, QueryParsingOptions options = QueryParsingOptions.Default)
         {
-            // The value goes through double first, so large or very precise decimals can lose
-            // digits. For example, 0.1 read as a double and converted back gives 0.1 only after
-            // rounding to 15 significant digits.
-            return Convert.ToDecimal(this.GetValueAsDouble(commandText, options), CultureInfo.InvariantCulture);
+            // The value is converted straight to decimal, so no digits are lost.
+            var result = this.GetValueAsObject(commandText);
+            if (result != null && !string.IsNullOrEmpty(result.ToString()))
+            {
+                return Convert.ToDecimal(result, CultureInfo.InvariantCulture);
+            }
+            return default(decimal);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -464,7 +485,12 @@ namespace SBO.DataAccess.Hana
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public decimal GetValueAsDecimal(IDataLayerCommand command, QueryParsingOptions options = QueryParsingOptions.Default)
         {
-            return Convert.ToDecimal(this.GetValueAsDouble(command, options), CultureInfo.InvariantCulture);
+            var result = this.GetValueAsObject(command);
+            if (result != null && !string.IsNullOrEmpty(result.ToString()))
+            {
+                return Convert.ToDecimal(result, CultureInfo.InvariantCulture);
+            }
+            return default(decimal);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -52,13 +52,14 @@ namespace SBO.DataAccess.Hana
         }
 
         /// <summary>
-        /// Goes through double, so a DECIMAL column keeps only double precision; for example 0.1
-        /// stays 0.1, but digits beyond about 15 significant places are lost.
+        /// Converted straight to decimal, so a DECIMAL column keeps all its digits.
         /// </summary>
         public decimal GetValueAsDecimal(string uid)
         {
-            var value = GetValueAsDouble(uid);
-            return Convert.ToDecimal(value, CultureInfo.InvariantCulture);
+            var asObject = GetValueAsObject(_reader, uid);
+            return string.IsNullOrEmpty(asObject?.ToString())
+                ? 0M
+                : Convert.ToDecimal(asObject, CultureInfo.InvariantCulture);
         }
 
         public DateTime GetValueAsDateTime(string uid)
@@ -143,8 +144,10 @@ namespace SBO.DataAccess.Hana
 
         public decimal GetValueAsDecimal(int index)
         {
-            var value = GetValueAsDouble(index);
-            return Convert.ToDecimal(value, CultureInfo.InvariantCulture);
+            var asObject = GetValueAsObject(_reader, index);
+            return string.IsNullOrEmpty(asObject?.ToString())
+                ? 0M
+                : Convert.ToDecimal(asObject, CultureInfo.InvariantCulture);
         }
 
         public DateTime GetValueAsDateTime(int index)
