@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using SBO.AddonLogic;
 using SBO.AddonLogic.Control;
 
@@ -50,16 +51,17 @@ namespace SBO.DI {
 
         /// <summary>
         /// The statement as it runs: converted for HANA where the options ask for it, then with
-        /// every parameter written in, longest names first so @Doc never eats part of @DocEntry.
+        /// every parameter written in at once, longest names first so @Doc never eats part of @DocEntry
+        /// and no value written in is read again as a parameter.
         /// </summary>
         public StringBuilder GetSqlToExecute() {
             var sql = Addon.IsHanaConnection && _options != QueryParsingOptions.NoConversion
                 ? QueryCacheController.GetHanaFromTsql(_sql)
                 : _sql;
-            foreach (var parameter in Parameters.OrderByDescending(x => x.Name.Length)) {
-                var name = parameter.Name.StartsWith("@") ? parameter.Name : "@" + parameter.Name;
-                sql = sql.Replace(name, parameter.ValueAsSql);
-            }
+            var parameters = Parameters.OrderByDescending(x => x.Name.Length)
+                .Select(x => new { Name = x.Name.StartsWith("@") ? x.Name : "@" + x.Name, x.ValueAsSql }).ToList();
+            if (parameters.Count > 0)
+                sql = Regex.Replace(sql, string.Join("|", parameters.Select(x => Regex.Escape(x.Name))), m => parameters.First(x => x.Name == m.Value).ValueAsSql);
             return new StringBuilder(sql);
         }
 

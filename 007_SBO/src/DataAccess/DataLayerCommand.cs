@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace SBO.DataAccess
 {
@@ -191,8 +192,8 @@ namespace SBO.DataAccess
                             // Value must already be of the matching CLR type or an
                             // InvalidCastException is thrown.
                             var strValue = (string)param.Value;
-                            // Here param.Name is used exactly as stored, with no @ added, so it
-                            // must already carry the prefix to be a valid sp_executesql parameter.
+                            // Here param.Name is used exactly as stored; a missing @ prefix is
+                            // added after the switch so it is a valid sp_executesql parameter.
                             declaration = $@"{param.Name} nvarchar({(strValue.Length == 0 ? 1 : strValue.Length)})";
                             parameter = $@"{param.Name}=N'{strValue.Replace("'", "''")}'";
                             break;
@@ -236,6 +237,12 @@ namespace SBO.DataAccess
                             throw new ArgumentOutOfRangeException();
                     }
 
+                    if (!param.Name.StartsWith("@"))
+                    {
+                        declaration = "@" + declaration;
+                        parameter = "@" + parameter;
+                    }
+
                     declarations.Add(declaration);
                     parameters.Add(parameter);
                 }
@@ -265,6 +272,7 @@ namespace SBO.DataAccess
                 // Longest names are replaced first so a short name never eats part of a longer
                 // one. For example, @Doc inside @DocEntry would be hit first if names were taken
                 // in any other order.
+                var replacements = new List<(string Name, string Value)>();
                 foreach (var param in Parameters.OrderByDescending(x => x.Name.Length))
                 {
                     var paramName = param.Name;
@@ -278,30 +286,30 @@ namespace SBO.DataAccess
                         case DataLayerCommandParameterType.String:
                             // This is plain text replacement, so every occurrence of the name is
                             // replaced, including any inside string literals or comments.
-                            hanaCommand = hanaCommand.Replace(paramName, "N'" + param.Value.ToString()!.Replace("'", "''") + "'");
+                            replacements.Add((paramName, "N'" + param.Value.ToString()!.Replace("'", "''") + "'"));
                             break;
 
                         case DataLayerCommandParameterType.Integer:
-                            hanaCommand = hanaCommand.Replace(paramName, Convert.ToInt32(param.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
+                            replacements.Add((paramName, Convert.ToInt32(param.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
                             break;
 
                         case DataLayerCommandParameterType.Double:
-                            hanaCommand = hanaCommand.Replace(paramName, Convert.ToDouble(param.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
+                            replacements.Add((paramName, Convert.ToDouble(param.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
                             break;
 
                         case DataLayerCommandParameterType.Decimal:
-                            hanaCommand = hanaCommand.Replace(paramName, Convert.ToDecimal(param.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
+                            replacements.Add((paramName, Convert.ToDecimal(param.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
                             break;
 
                         case DataLayerCommandParameterType.DateTime:
                             switch (param.DateTimeOptions)
                             {
                                 case DateTimeParameterOptions.DateOnly:
-                                    hanaCommand = hanaCommand.Replace(paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd") + "'");
+                                    replacements.Add((paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd") + "'"));
                                     break;
 
                                 case DateTimeParameterOptions.DateAndTime:
-                                    hanaCommand = hanaCommand.Replace(paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd HH:mm:ss:fff") + "'");
+                                    replacements.Add((paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd HH:mm:ss:fff") + "'"));
                                     break;
                                 default:
                                     throw new ArgumentOutOfRangeException();
@@ -312,6 +320,8 @@ namespace SBO.DataAccess
                             throw new ArgumentOutOfRangeException();
                     }
                 }
+
+                hanaCommand = Regex.Replace(hanaCommand, string.Join("|", replacements.Select(r => Regex.Escape(r.Name))), m => replacements.First(r => r.Name == m.Value).Value);
 
                 return hanaCommand;
             }
