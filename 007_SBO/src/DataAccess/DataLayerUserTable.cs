@@ -64,7 +64,7 @@ namespace SBO.DataAccess
         /// Adds one entry per mapped property. A duplicate field uid throws from Dictionary.Add,
         /// including one that repeats across sub-objects.
         /// </summary>
-        private void GetParts(IB1Object @object, UserTableAddOption option, 
+        private void GetParts(object @object, UserTableAddOption option, 
             List<ObjectGeneratorHelper.PropertyMap> propertyMap,
             Dictionary<string, SqlValue> partsOfInsertStatement,
             string nextGuid)
@@ -153,10 +153,11 @@ namespace SBO.DataAccess
             foreach (ObjectGeneratorHelper.SubObjectMap subObject in subObjects)
             {
                 // A null sub-object property makes GetType throw here.
-                var subProperties = ObjectGeneratorHelper.GetB1PropertyIdentiferMap(subObject.PropertyInfo.GetValue(@object, null).GetType(), B1PropertyIdentifierType.Field);
-                // The outer object, not the sub-object, is passed on, so the sub-properties are
-                // read from it by reflection.
-                GetParts(@object, option, subProperties, partsOfInsertStatement, nextGuid);
+                object subObjectValue = subObject.PropertyInfo.GetValue(@object, null);
+                var subProperties = ObjectGeneratorHelper.GetB1PropertyIdentiferMap(subObjectValue.GetType(), B1PropertyIdentifierType.Field);
+                // The sub-object is passed on, so the sub-properties are read from it by
+                // reflection.
+                GetParts(subObjectValue, option, subProperties, partsOfInsertStatement, nextGuid);
             }
             return partsOfInsertStatement;
         }
