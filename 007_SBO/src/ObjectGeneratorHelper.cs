@@ -398,7 +398,7 @@ namespace SBO
             sqlLines.AppendFormat(" FROM \"{0}\" ", subTableMap.Uid);
             // Lines are matched on the line table's LinesPropertyUidToMatch column against the
             // escaped dictionary keys.
-            sqlLines.AppendFormat(" WHERE \"{0}\".\"{1}\" IN ({2})", subTableMap.Uid, subTableMap.LinesPropertyUidToMatch, resultKeysNonSql);
+            sqlLines.AppendFormat(" WHERE UPPER(TO_NVARCHAR(\"{0}\".\"{1}\")) IN ({2})", subTableMap.Uid, subTableMap.LinesPropertyUidToMatch, resultKeysNonSql);
         }
 
         #endregion

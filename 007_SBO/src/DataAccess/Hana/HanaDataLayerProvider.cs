@@ -1306,9 +1306,8 @@ namespace SBO.DataAccess.Hana
             string headerKeys = string.Join(",", results.Keys.Select(x => string.Format("N'{0}'", x.Replace("'", "''"))).ToArray());
             // The line column named by LinesPropertyUidToMatch must hold the same value as the
             // header column, because the lines are filtered by it. The header keys are
-            // upper-cased, so the IN comparison only finds line values that are already upper
-            // case, or values with no letters.
-            linesSb.AppendFormat(" WHERE \"{0}\".\"{1}\" IN ({2})", subTableMap.Uid, subTableMap.LinesPropertyUidToMatch, headerKeys);
+            // upper-cased, so the line value is upper-cased as text before the IN comparison.
+            linesSb.AppendFormat(" WHERE UPPER(TO_NVARCHAR(\"{0}\".\"{1}\")) IN ({2})", subTableMap.Uid, subTableMap.LinesPropertyUidToMatch, headerKeys);
             return linesSb;
         }
 
