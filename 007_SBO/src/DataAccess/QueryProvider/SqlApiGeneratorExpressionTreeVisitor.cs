@@ -49,7 +49,10 @@ namespace SBO.DataAccess.QueryProvider
         {
             _expression.Append("(");
 
-            Visit(expression.Left);
+            if (expression.Left is MemberExpression && (expression.NodeType == ExpressionType.Equal || expression.NodeType == ExpressionType.NotEqual))
+                HandleFieldDeclaration((MemberExpression)expression.Left);
+            else
+                Visit(expression.Left);
 
             switch (expression.NodeType)
             {
@@ -96,7 +99,10 @@ namespace SBO.DataAccess.QueryProvider
 
             // The right side is visited after the operator text, so parameters are numbered in
             // left-to-right order.
-            Visit(expression.Right);
+            if (expression.Right is MemberExpression && (expression.NodeType == ExpressionType.Equal || expression.NodeType == ExpressionType.NotEqual))
+                HandleFieldDeclaration((MemberExpression)expression.Right);
+            else
+                Visit(expression.Right);
             _expression.Append(")");
 
             return expression;
