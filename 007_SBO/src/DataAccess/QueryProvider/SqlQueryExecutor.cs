@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Remotion.Linq;
+using Remotion.Linq.Clauses.ResultOperators;
 using Remotion.Linq.Parsing.Structure;
 
 namespace SBO.DataAccess.QueryProvider
@@ -50,8 +51,13 @@ namespace SBO.DataAccess.QueryProvider
         /// <returns>A sinlge type T instance or a default if no rows are returned</returns>
         public T ExecuteSingle<T>(QueryModel queryModel, bool returnDefaultWhenEmpty)
         {
-            // With returnDefaultWhenEmpty set, zero rows give default(T). More than one row still
-            // throws either way.
+            // With returnDefaultWhenEmpty set, zero rows give default(T). For First the first row is
+            // returned; otherwise more than one row still throws either way.
+            if (queryModel.ResultOperators.LastOrDefault() is FirstResultOperator)
+                return returnDefaultWhenEmpty
+                    ? ExecuteCollection<T>(queryModel).FirstOrDefault()
+                    : ExecuteCollection<T>(queryModel).First();
+
             if (returnDefaultWhenEmpty)
                 return ExecuteCollection<T>(queryModel).SingleOrDefault();
 
