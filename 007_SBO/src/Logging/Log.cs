@@ -269,12 +269,22 @@ namespace SBO.Logging
           if (!_errorFailSafe)
           {
             _errorFailSafe = true;
-            // The damaged file is renamed, not deleted, so its contents survive for inspection.
-            // The message that caused the failure is dropped, as the recovery entry says.
-            string ArchivedFile = ArchiveFile();
-            InitializeLog();
-            WriteEntry("Previous log file was damaged (" + ex + ")." + Environment.NewLine + "A copy of the file was taken (" + ArchivedFile + "), and this new log-file was created. Please note that the event that caused the error was not written to the eventlog.");
-            _errorFailSafe = false;
+            try
+            {
+              // The damaged file is renamed, not deleted, so its contents survive for inspection.
+              // The message that caused the failure is dropped, as the recovery entry says.
+              string ArchivedFile = ArchiveFile();
+              InitializeLog();
+              WriteEntry("Previous log file was damaged (" + ex + ")." + Environment.NewLine + "A copy of the file was taken (" + ArchivedFile + "), and this new log-file was created. Please note that the event that caused the error was not written to the eventlog.");
+            }
+            catch
+            {
+              // recovery failed as well; the entry is dropped
+            }
+            finally
+            {
+              _errorFailSafe = false;
+            }
           }
         }
       }
