@@ -587,9 +587,9 @@ namespace BusinessObjectSearch.Control
 
         string AddDateCondition(string dateField, string sql)
         {
-            if (_searchOptions.FromDate != DateTime.MinValue && _searchOptions.ToDate != DateTime.MinValue) sql += string.Format(" AND ({0} BETWEEN '{1}' AND '{2}')", dateField, _searchOptions.FromDate.ToString("yyyyMMdd"), _searchOptions.ToDate.ToString("yyyyMMdd"));
-            else if (_searchOptions.FromDate != DateTime.MinValue) sql += string.Format(" AND ({0} >= '{1}')", dateField, _searchOptions.FromDate.ToString("yyyyMMdd"));
-            else if (_searchOptions.ToDate != DateTime.MinValue) sql += string.Format(" AND ({0} <= '{1}')", dateField, _searchOptions.ToDate.ToString("yyyyMMdd"));
+            if (_searchOptions.FromDate != DateTime.MinValue && _searchOptions.ToDate != DateTime.MinValue) sql += string.Format(" AND ({0} BETWEEN '{1}' AND '{2}')", dateField, _searchOptions.FromDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), _searchOptions.ToDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
+            else if (_searchOptions.FromDate != DateTime.MinValue) sql += string.Format(" AND ({0} >= '{1}')", dateField, _searchOptions.FromDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
+            else if (_searchOptions.ToDate != DateTime.MinValue) sql += string.Format(" AND ({0} <= '{1}')", dateField, _searchOptions.ToDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
 
             return sql;
         }

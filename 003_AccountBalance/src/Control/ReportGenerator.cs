@@ -949,26 +949,26 @@ namespace AccountBalance.Control
             }
             else if (fromDateString == toDateString)
             {
-                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate = '" + fromDate.ToString("yyyyMMdd") + "'";
+                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate = '" + fromDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
             else if ((fromDateString.Length == 0) && (toDateString.Length > 0))
             {
-                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate <= '" + toDate.ToString("yyyyMMdd") + "'";
+                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate <= '" + toDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
             else if ((fromDateString.Length > 0) && (toDateString.Length == 0))
             {
-                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate >= '" + fromDate.ToString("yyyyMMdd") + "'";
+                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate >= '" + fromDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
             else
             {
-                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate <= '" + toDate.ToString("yyyyMMdd") + "' AND T0.RefDate >= '" + fromDate.ToString("yyyyMMdd") + "'";
+                sql += " WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.RefDate <= '" + toDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "' AND T0.RefDate >= '" + fromDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
 
             // This excludes lines whose due date falls after the chosen due date. The bound is
             // inclusive.
             if (excludeDocThatAreNotYetDue)
             {
-                sql += " AND T0.DueDate<='" + selectedDueDate.ToString("yyyyMMdd") + "' ";
+                sql += " AND T0.DueDate<='" + selectedDueDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "' ";
             }
 
             if (onlyOpenTransactions)
@@ -1007,11 +1007,11 @@ namespace AccountBalance.Control
                 (SboVersion.Major == SboVersionMajor.Version_2008) ||
                 (SboVersion.Major == SboVersionMajor.Version_2009))
             {
-                sql = "SELECT T0.Credit, T0.Debit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate > '" + dueDate.ToString("yyyyMMdd") + "'";
+                sql = "SELECT T0.Credit, T0.Debit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate > '" + dueDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
             else
             {
-                sql = "SELECT T0." + y + " AS Credit, T0." + x + " AS Debit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate > '" + dueDate.ToString("yyyyMMdd") + "'";
+                sql = "SELECT T0." + y + " AS Credit, T0." + x + " AS Debit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate > '" + dueDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
 
             if (onlyOpenTransactions)
@@ -1070,16 +1070,16 @@ namespace AccountBalance.Control
                 (SboVersion.Major == SboVersionMajor.Version_2008) ||
                 (SboVersion.Major == SboVersionMajor.Version_2009))
             {
-                sql = "SELECT SUM(T0.Debit) as sumDebet, SUM(T0.Credit) as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate <= '" + dueDate.ToString("yyyyMMdd") + "' AND T0.DueDate >= '" + startInterback.ToString("yyyyMMdd") + "'";
-                sql2 = "SELECT SUM(T0.Debit) as sumDebet, SUM(T0.Credit) as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + startInterback.ToString("yyyyMMdd") + "' AND T0.DueDate >= '" + starfInterback.ToString("yyyyMMdd") + "'";
-                sql3 = "SELECT SUM(T0.Debit) as sumDebet, SUM(T0.Credit) as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + starfInterback.ToString("yyyyMMdd") + "'";
+                sql = "SELECT SUM(T0.Debit) as sumDebet, SUM(T0.Credit) as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate <= '" + dueDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "' AND T0.DueDate >= '" + startInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
+                sql2 = "SELECT SUM(T0.Debit) as sumDebet, SUM(T0.Credit) as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + startInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "' AND T0.DueDate >= '" + starfInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
+                sql3 = "SELECT SUM(T0.Debit) as sumDebet, SUM(T0.Credit) as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + starfInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
                 isVersion2005 = true;
             }
             else
             {
-                sql = "SELECT SUM(T0." + x + ") as sumBalDueDeb, SUM(T0." + y + ") as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate <= '" + dueDate.ToString("yyyyMMdd") + "' AND T0.DueDate >= '" + startInterback.ToString("yyyyMMdd") + "'";
-                sql2 = "SELECT SUM(T0." + x + ") as sumBalDueDeb, SUM(T0." + y + ") as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + startInterback.ToString("yyyyMMdd") + "' AND T0.DueDate >= '" + starfInterback.ToString("yyyyMMdd") + "'";
-                sql3 = "SELECT SUM(T0." + x + ") as sumBalDueDeb, SUM(T0." + y + ") as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + starfInterback.ToString("yyyyMMdd") + "'";
+                sql = "SELECT SUM(T0." + x + ") as sumBalDueDeb, SUM(T0." + y + ") as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate <= '" + dueDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "' AND T0.DueDate >= '" + startInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
+                sql2 = "SELECT SUM(T0." + x + ") as sumBalDueDeb, SUM(T0." + y + ") as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + startInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "' AND T0.DueDate >= '" + starfInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
+                sql3 = "SELECT SUM(T0." + x + ") as sumBalDueDeb, SUM(T0." + y + ") as sumCredit FROM JDT1 T0 WHERE T0.shortname = N'" + bp.PrepareAsSqlValue() + "' AND T0.DueDate < '" + starfInterback.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
 
             if (open)
@@ -1270,13 +1270,13 @@ namespace AccountBalance.Control
                 (SboVersion.Major == SboVersionMajor.Version_2009))
             {
                 sql =
-                    "SELECT T0.ShortName, T0.TransType, T0.BaseRef, T0.Debit, T0.Credit FROM JDT1 T0 WHERE T0.shortname = N'" + bpCode.PrepareAsSqlValue() + "' AND T0.RefDate < '" + toDate.ToString("yyyyMMdd") + "'";
+                    "SELECT T0.ShortName, T0.TransType, T0.BaseRef, T0.Debit, T0.Credit FROM JDT1 T0 WHERE T0.shortname = N'" + bpCode.PrepareAsSqlValue() + "' AND T0.RefDate < '" + toDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
             else
             {
                 sql =
                     "SELECT T0.ShortName, T0.TransType, T0.BaseRef, T0." + x + " AS Debit, T0." + y +
-                    " AS Credit FROM JDT1 T0 WHERE T0.shortname = N'" + bpCode.PrepareAsSqlValue() + "' AND T0.RefDate < '" + toDate.ToString("yyyyMMdd") + "'";
+                    " AS Credit FROM JDT1 T0 WHERE T0.shortname = N'" + bpCode.PrepareAsSqlValue() + "' AND T0.RefDate < '" + toDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'";
             }
 
             if (onlyOpen)

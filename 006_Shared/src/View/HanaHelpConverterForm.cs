@@ -387,12 +387,12 @@ namespace Shared.View
         private static string GetUniqueDateTimeDummyValue(ref string mssql, ref DateTime dummyDate)
         {
             // Find a date that has not already been used in mssql.
-            while (mssql.Contains(dummyDate.ToString("yyyyMMdd")))
+            while (mssql.Contains(dummyDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture)))
             {
                 dummyDate = dummyDate.AddDays(1);
             }
 
-            return string.Format("'{0}'", dummyDate.ToString("yyyyMMdd"));
+            return string.Format("'{0}'", dummyDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -131,13 +131,13 @@ namespace SBO.DataAccess
                                 case DateTimeParameterOptions.DateOnly:
                                     // yyyyMMdd is read the same way whatever the server's language
                                     // or date format, for example 20240131.
-                                    paramDeclarations.AppendLine($@"SET {paramName} = '" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd") + "';");
+                                    paramDeclarations.AppendLine($@"SET {paramName} = '" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "';");
                                     break;
 
                                 case DateTimeParameterOptions.DateAndTime:
                                     // Renders down to milliseconds, e.g. 20240131 14:05:09:123,
                                     // matching DATETIME precision.
-                                    paramDeclarations.AppendLine($@"SET {paramName} = '" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd HH:mm:ss:fff") + "';");
+                                    paramDeclarations.AppendLine($@"SET {paramName} = '" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd HH:mm:ss:fff", CultureInfo.InvariantCulture) + "';");
                                     break;
                                 default:
                                     throw new ArgumentOutOfRangeException();
@@ -223,10 +223,10 @@ namespace SBO.DataAccess
                             switch (param.DateTimeOptions)
                             {
                                 case DateTimeParameterOptions.DateOnly:
-                                    parameter = $@"{param.Name}='{dateValue.ToString("yyyyMMdd")}'";
+                                    parameter = $@"{param.Name}='{dateValue.ToString("yyyyMMdd", CultureInfo.InvariantCulture)}'";
                                     break;
                                 case DateTimeParameterOptions.DateAndTime:
-                                    parameter = $@"{param.Name}='{dateValue.ToString("yyyyMMdd HH:mm:ss:fff")}'";
+                                    parameter = $@"{param.Name}='{dateValue.ToString("yyyyMMdd HH:mm:ss:fff", CultureInfo.InvariantCulture)}'";
                                     break;
                                 default:
                                     throw new ArgumentOutOfRangeException();
@@ -305,11 +305,11 @@ namespace SBO.DataAccess
                             switch (param.DateTimeOptions)
                             {
                                 case DateTimeParameterOptions.DateOnly:
-                                    replacements.Add((paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd") + "'"));
+                                    replacements.Add((paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "'"));
                                     break;
 
                                 case DateTimeParameterOptions.DateAndTime:
-                                    replacements.Add((paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd HH:mm:ss:fff") + "'"));
+                                    replacements.Add((paramName, "'" + Convert.ToDateTime(param.Value, CultureInfo.InvariantCulture).ToString("yyyyMMdd HH:mm:ss:fff", CultureInfo.InvariantCulture) + "'"));
                                     break;
                                 default:
                                     throw new ArgumentOutOfRangeException();

@@ -204,7 +204,7 @@ namespace SBO.DataAccess
                         case B1ValueType.NullableDateTime:
                             // Only the date is kept, quoted as yyyyMMdd; for example 5 March 2015
                             // becomes '20150305', and the time of day is lost.
-                            return string.Format("'{0}'", ((DateTime)Value).ToString("yyyyMMdd"));
+                            return string.Format("'{0}'", ((DateTime)Value).ToString("yyyyMMdd", CultureInfo.InvariantCulture));
 
                         case B1ValueType.B1Time:
                             var time = (Businesslogic.B1Time)Value;

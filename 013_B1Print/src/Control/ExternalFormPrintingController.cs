@@ -200,7 +200,7 @@ namespace B1Print.Control
                     case ReplaceType.Date:
                         // Dates are written as yyyy-MM-dd and numbers in invariant culture, for
                         // example 1234.5, so the output does not depend on the user's locale.
-                        valueAsString = DataLayer.GetConfiguredReadOnlyInstance().GetValueAsDateTime(query).ToString("yyyy-MM-dd");
+                        valueAsString = DataLayer.GetConfiguredReadOnlyInstance().GetValueAsDateTime(query).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                         break;
                     case ReplaceType.Integer:
                     case ReplaceType.Double:
@@ -229,7 +229,7 @@ namespace B1Print.Control
                 switch(replaceType)
                 {
                     case ReplaceType.Date:
-                        valueAsString = DataLayer.GetConfiguredReadOnlyInstance().GetValueAsDateTime(query).ToString("yyyy-MM-dd");
+                        valueAsString = DataLayer.GetConfiguredReadOnlyInstance().GetValueAsDateTime(query).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                         break;
                     case ReplaceType.Integer:
                     case ReplaceType.Double:

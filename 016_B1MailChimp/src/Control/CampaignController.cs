@@ -46,8 +46,8 @@ namespace B1MailChimp.Control
             XmlRpcStruct dateRange = new XmlRpcStruct
                                          {
                                              {"campaign_id", campaignIdsJoined},
-                                             {"sendtime_start", start.ToString("yyyy-MM-dd HH:mm:ss")},
-                                             {"sendtime_end", end.ToString("yyyy-MM-dd HH:mm:ss")}
+                                             {"sendtime_start", start.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)},
+                                             {"sendtime_end", end.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)}
                                          };
 
             CampaignsHeaderRaw campaignsHeaderRaw = mc.campaigns(apiKey, dateRange, 0, 1000);

@@ -213,7 +213,7 @@ namespace SBO.DataAccess.QueryProvider
                 {
                     // Dates are written with the day only, for example '2015-05-08', and the time
                     // part is dropped.
-                    _expression.AppendFormat(" '" + ((DateTime)expression.Value).ToString("yyyy-MM-dd") + "'");
+                    _expression.AppendFormat(" '" + ((DateTime)expression.Value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "'");
                 }
                 else
                 {

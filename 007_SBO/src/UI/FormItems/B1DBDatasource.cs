@@ -277,7 +277,7 @@ namespace SBO.UI.FormItems
         {
             // Dates are written as eight digits: year, month, day. The time of day is dropped.
             // GetValueAsDateTime parses the same pattern.
-            _innerDbds.SetValue(field, recordNumber, value.ToString("yyyyMMdd"));
+            _innerDbds.SetValue(field, recordNumber, value.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace SBO.UI.FormItems
         /// </summary>
         public void SetValue(int index, int recordNumber, DateTime value)
         {
-            _innerDbds.SetValue(index, recordNumber, value.ToString("yyyyMMdd"));
+            _innerDbds.SetValue(index, recordNumber, value.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace SBO.UI.FormItems
         /// </summary>
         public void SetValue(string field, DateTime value)
         {
-            _innerDbds.SetValue(field, _innerDbds.Offset, value.ToString("yyyyMMdd"));
+            _innerDbds.SetValue(field, _innerDbds.Offset, value.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace SBO.UI.FormItems
         /// </summary>
         public void SetValue(int index, DateTime value)
         {
-            _innerDbds.SetValue(index, _innerDbds.Offset, value.ToString("yyyyMMdd"));
+            _innerDbds.SetValue(index, _innerDbds.Offset, value.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         #endregion
@@ -619,7 +619,7 @@ namespace SBO.UI.FormItems
                 var value = _innerDbds.GetValue(field, recordNumber).Trim();
                 // Empty text reads as DateTime.MinValue and not as an error. Anything else must be
                 // exactly eight digits in year-month-day order, or it is rethrown.
-                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.NumberFormatInfo.InvariantInfo) : DateTime.MinValue;
+                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
             }
             catch (Exception ex)
             {
@@ -637,7 +637,7 @@ namespace SBO.UI.FormItems
                 var value = _innerDbds.GetValue(index, recordNumber).Trim();
                 // Empty text reads as DateTime.MinValue; any other text must match the eight-digit
                 // pattern.
-                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.NumberFormatInfo.InvariantInfo) : DateTime.MinValue;
+                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
             }
             catch (Exception ex)
             {
@@ -654,7 +654,7 @@ namespace SBO.UI.FormItems
             {
                 var value = _innerDbds.GetValue(field, _innerDbds.Offset).Trim();
                 // Empty text at the current Offset reads as DateTime.MinValue.
-                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.NumberFormatInfo.InvariantInfo) : DateTime.MinValue;
+                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
             }
             catch (Exception ex)
             {
@@ -671,7 +671,7 @@ namespace SBO.UI.FormItems
             {
                 var value = _innerDbds.GetValue(index, _innerDbds.Offset).Trim();
                 // Empty text at the current Offset reads as DateTime.MinValue.
-                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.NumberFormatInfo.InvariantInfo) : DateTime.MinValue;
+                return value != string.Empty ? DateTime.ParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
             }
             catch (Exception ex)
             {
@@ -904,8 +904,8 @@ namespace SBO.UI.FormItems
                     case B1ValueType.Object:
                         var valueObject = property.PropertyInfo.GetValue(@object, null);
                         if (propertyIdentifier.DoNotSetIfThisValue == null ||
-                            valueObject != propertyIdentifier.DoNotSetIfThisValue)
-                            dbds.SetValue(propertyIdentifier.Uid, valueObject.ToString());
+                            !Equals(valueObject, propertyIdentifier.DoNotSetIfThisValue))
+                            dbds.SetValue(propertyIdentifier.Uid, Convert.ToString(valueObject));
                         break;
                     default:
                         // Any value type not handled above stops the fill with an exception.

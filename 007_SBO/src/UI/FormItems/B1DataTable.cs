@@ -399,7 +399,7 @@ namespace SBO.UI.FormItems
                         case B1DataTableColumn.B1ColumnValueType.Date:
                             // Dates are written as yyyyMMdd with no time part. For example 5 March
                             // 2024 14:30 becomes "20240305".
-                            resultData = column.ValueAsDate.ToString("yyyyMMdd");
+                            resultData = column.ValueAsDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
                             break;
                         default:
                             throw new ArgumentOutOfRangeException();

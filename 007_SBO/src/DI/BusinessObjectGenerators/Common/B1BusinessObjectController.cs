@@ -98,7 +98,7 @@ namespace SBO.DI.BusinessObjectGenerators.Common
                         {
                             // This text is used only in the error message: eight digits with the
                             // year first and no separators.
-                            currentPropertyValueAsString = propertyValueAsDateTime.Value.ToString("yyyyMMdd");
+                            currentPropertyValueAsString = propertyValueAsDateTime.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
                             udfFields.SetValue(udfUid, propertyValueAsDateTime.Value);
                         }
                         break;

@@ -1562,7 +1562,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
                                                 // Matrix cells take dates as yyyyMMdd strings and
                                                 // numbers as invariant-culture text, e.g. 1234.5
                                                 // becomes "1234.5".
-                                                matrix.Columns[colForMatrix].SetValue(l0, date.ToString("yyyyMMdd"));
+                                                matrix.Columns[colForMatrix].SetValue(l0, date.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                                                 break;
                                             case "NUMBER":
                                             case "CURRENCY":

@@ -1322,7 +1322,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
                                 case FormatType.SqlBased:
                                     // The sql form is culture-independent. 31 January 2024 always
                                     // becomes 20240131, whatever date format the user has set.
-                                    dataAsString = value.ToString("yyyyMMdd");
+                                    dataAsString = value.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
                                     break;
                                 case FormatType.TitleBased:
                                     // The title uses the user's short date format, because the
