@@ -353,7 +353,7 @@ namespace SBO.UI.FormItems
         {
             // The XML is built with this table's own UID, because the root element must name the
             // table it is loaded into.
-            LoadSerializedXml(BoDataTableXmlSelect.dxs_All, ConvertResultToXml(data, UniqueId));
+            LoadSerializedXml(BoDataTableXmlSelect.dxs_DataOnly, ConvertResultToXml(data, UniqueId));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
