@@ -114,8 +114,8 @@ namespace FunctionButtons.View {
 
 		public static void ApplyNewWidthAndheight(B1Form eventForm, string formType) {
 			Model.Configuration configuration = (Model.Configuration)ConfigurationController.GetConfigByFromType(formType, UserInformation.CurrentUser.Username);
-			if (configuration != null) {
-				eventForm.ClientHeight = configuration.FormHeight;
+			if (configuration != null && configuration.FormHeight != 0) {
+				eventForm.ClientHeight = configuration.FormHeight - (eventForm.Height - eventForm.ClientHeight);
 			}
 		}
 
