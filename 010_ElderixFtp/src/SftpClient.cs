@@ -48,8 +48,14 @@ namespace Elderix.Ftp
             // Every operation opens its own session and closes it at the end, so no connection is
             // kept between calls on this instance.
             _sftp.Connect();
-            _sftp.Upload(path);
-            _sftp.Disconnect();
+            try
+            {
+                _sftp.Upload(path);
+            }
+            finally
+            {
+                _sftp.Disconnect();
+            }
         }
 
         public void UploadFile(string path, string remoteDir)
@@ -58,8 +64,14 @@ namespace Elderix.Ftp
             // The remote directory is set only after Connect, and every method here keeps that
             // order.
             _sftp.RemoteDir = remoteDir;
-            _sftp.Upload(path);
-            _sftp.Disconnect();
+            try
+            {
+                _sftp.Upload(path);
+            }
+            finally
+            {
+                _sftp.Disconnect();
+            }
         }
 
         public void UploadFiles(string localDir)
