@@ -422,22 +422,22 @@ namespace Config.Controller
 
                             var match = matchRegex.Matches(configuration.SqlReport.Format);
 
-                            foreach (Match m in match)
+                            var mapper = universalFunctionUidMapper;
+                            configuration.SqlReport.Format = matchRegex.Replace(configuration.SqlReport.Format, m =>
                             {
                                 // The lookup only finds a code whose mapper key is stored in upper
                                 // case, because the captured text is upper-cased before the
                                 // lookup.
                                 var ufCode = m.Groups["ufCode"].Value.Trim().ToUpperInvariant();
                                 if (!String.IsNullOrEmpty(ufCode) &&
-                                    universalFunctionUidMapper.ContainsKey(ufCode))
+                                    mapper.ContainsKey(ufCode))
                                 {
-                                    // String.Replace changes every copy of the matched token in
-                                    // the format at once, so when the same token appears again
-                                    // later in the loop it is no longer found and is not replaced
-                                    // a second time.
-                                    configuration.SqlReport.Format = configuration.SqlReport.Format.Replace(m.Value, String.Format(@"[LB:{0}]", universalFunctionUidMapper[ufCode]));
+                                    // Every token is rewritten once in a single pass, so a new
+                                    // code is never looked up again.
+                                    return String.Format(@"[LB:{0}]", mapper[ufCode]);
                                 }
-                            }
+                                return m.Value;
+                            });
                         }
 
                         if (configuration.Macro != null)
@@ -467,15 +467,16 @@ namespace Config.Controller
 
             var match = matchRegex.Matches(configuration.Macro.Macro);
 
-            foreach (Match m in match)
+            configuration.Macro.Macro = matchRegex.Replace(configuration.Macro.Macro, m =>
             {
                 var ufCode = m.Groups["ufCode"].Value.Trim().ToUpperInvariant();
                 if (!String.IsNullOrEmpty(ufCode) && universalFunctionUidMapper.ContainsKey(ufCode))
                 {
-                    configuration.Macro.Macro = configuration.Macro.Macro.Replace(m.Value, String.Format(@"UF({0})", 
-                        universalFunctionUidMapper[ufCode]));
+                    return String.Format(@"UF({0})", 
+                        universalFunctionUidMapper[ufCode]);
                 }
-            }
+                return m.Value;
+            });
 
             // This pass runs over the macro after the UF pass has already rewritten it; a
             // long-form call never matches the UF pattern, because the name ends in "FUNCTION(",
@@ -487,15 +488,16 @@ namespace Config.Controller
 
             var universalFunctionMatch = universalFunctionMatchRegex.Matches(configuration.Macro.Macro);
 
-            foreach (Match m in universalFunctionMatch)
+            configuration.Macro.Macro = universalFunctionMatchRegex.Replace(configuration.Macro.Macro, m =>
             {
                 var universalfCode = m.Groups["ufCode"].Value.Trim().ToUpperInvariant();
                 if (!String.IsNullOrEmpty(universalfCode) && universalFunctionUidMapper.ContainsKey(universalfCode))
                 {
-                    configuration.Macro.Macro = configuration.Macro.Macro.Replace(m.Value, String.Format(@"UF({0})",
-                        universalFunctionUidMapper[universalfCode]));
+                    return String.Format(@"UF({0})",
+                        universalFunctionUidMapper[universalfCode]);
                 }
-            }
+                return m.Value;
+            });
         }
 
         /// <summary>
