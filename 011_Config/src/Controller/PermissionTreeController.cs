@@ -74,9 +74,8 @@ namespace Config.Controller
             Add("BOY_SOLVABEX_QC_ITM", LRF.Translation.QuickCreateItem, "BOY_SOLVABEX_QC", true, "BOY_23_02");
 
             Add("BOY_SOLVABEX_RI", LRF.Translation.RecurringInvoices, "BOY_SOLVABEX");
-            // This uses the same id as the line above, so the configuration form is registered
-            // against an id that already exists.
-            Add("BOY_SOLVABEX_RI", SBO.AddonLogic.LRF.SboTranslation.Configuration, "BOY_SOLVABEX_RI", true, "BOY_ABON_CONFIG");
+            // The configuration form is registered under its own id below the recurring invoices node.
+            Add("BOY_SOLVABEX_RI_CONFIG", SBO.AddonLogic.LRF.SboTranslation.Configuration, "BOY_SOLVABEX_RI", true, "BOY_ABON_CONFIG");
             Add("BOY_SOLVABEX_RI_T", SBO.AddonLogic.LRF.SboTranslation.Template, "BOY_SOLVABEX_RI", true, "BOY_ABON_MAIN");
             Add("BOY_SOLVABEX_RI_W", SBO.AddonLogic.LRF.SboTranslation.Wizard, "BOY_SOLVABEX_RI", true, "BOY_ABON_FAK");
             Add("BOY_SOLVABEX_RI_R", SBO.AddonLogic.LRF.SboTranslation.Report, "BOY_SOLVABEX_RI", true, "BOY_ABON_HISTORY", "BOY_ABON_LISTE");
