@@ -149,9 +149,9 @@ namespace Config.Controller.Plugin
             {
                 foreach (var classType in assembly.GetTypes())
                 {
-                    // Direct subclasses of the adapter are created even if abstract is not checked
-                    // first, so this test runs before the abstract check.
-                    if (classType.BaseType != null && classType.BaseType.FullName == "SBO.AddonLogic.ModuleAdapter")
+                    // Direct subclasses of the adapter are created only when they are not
+                    // abstract.
+                    if (!classType.IsAbstract && classType.BaseType != null && classType.BaseType.FullName == "SBO.AddonLogic.ModuleAdapter")
                         return (IModule)Activator.CreateInstance(classType, addonData);
 
                     if (classType.IsAbstract)
