@@ -121,17 +121,17 @@ namespace Config.Controller.Plugin
             {
                 // A type deriving directly from PluginAdapter is matched by its base class name.
                 // Deeper inheritance is not recognised by this check.
-                if (type.BaseType != null && type.BaseType.FullName == "Elderix.Plugin.PluginAdapter")
+                if (!type.IsAbstract && type.BaseType != null && type.BaseType.FullName == "Elderix.Plugin.PluginAdapter" && typeof(IPlugin).IsAssignableFrom(type))
                 {
                     return (IPlugin)assembly.CreateInstance(type.FullName);
                 }
                 
                 if (type.IsAbstract == false)
                 {
-                    // Interfaces are compared by full name rather than by type identity. This lets
-                    // a plugin built against a separately loaded copy of the plugin assembly still
-                    // match.
-                    if (type.GetInterfaces().Any(@interface => @interface.FullName == typeof(IPlugin).FullName))
+                    // Interfaces are compared by full name and the type must also be assignable to
+                    // IPlugin. A plugin built against a separately loaded copy of the plugin assembly
+                    // cannot be cast and is skipped.
+                    if (type.GetInterfaces().Any(@interface => @interface.FullName == typeof(IPlugin).FullName) && typeof(IPlugin).IsAssignableFrom(type))
                     {
                         return (IPlugin)assembly.CreateInstance(type.FullName);
                     }
