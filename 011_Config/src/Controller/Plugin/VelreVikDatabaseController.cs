@@ -182,19 +182,18 @@ namespace Config.Controller.Plugin
 
             var sqlCommand = new SqlCommand(stringBuilder.ToString(), VELREVIK.Control.DatabaseController.ConnectToDatabase(GetConnection(), true));
 
-            // Unlike the other queries, a null identifier is not replaced here and is passed to
-            // the provider as is.
-            sqlCommand.Parameters.Add("@PluginIdentifier", System.Data.SqlDbType.VarChar).Value = plugin.Identifier;
-            sqlCommand.Parameters.Add("@PluginName", System.Data.SqlDbType.VarChar).Value  = plugin.Name;
-            sqlCommand.Parameters.Add("@PluginDescription", System.Data.SqlDbType.VarChar).Value = plugin.Description;
-            sqlCommand.Parameters.Add("@PartnerEmail", System.Data.SqlDbType.VarChar).Value = plugin.PartnerEmail;
-            sqlCommand.Parameters.Add("@PluginMoreInformation", System.Data.SqlDbType.VarChar).Value = plugin.MoreInformation;
+            // As in the other queries, a null value is passed as an empty string.
+            sqlCommand.Parameters.Add("@PluginIdentifier", System.Data.SqlDbType.VarChar).Value = plugin.Identifier ?? string.Empty;
+            sqlCommand.Parameters.Add("@PluginName", System.Data.SqlDbType.VarChar).Value  = plugin.Name ?? string.Empty;
+            sqlCommand.Parameters.Add("@PluginDescription", System.Data.SqlDbType.VarChar).Value = plugin.Description ?? string.Empty;
+            sqlCommand.Parameters.Add("@PartnerEmail", System.Data.SqlDbType.VarChar).Value = plugin.PartnerEmail ?? string.Empty;
+            sqlCommand.Parameters.Add("@PluginMoreInformation", System.Data.SqlDbType.VarChar).Value = plugin.MoreInformation ?? string.Empty;
             // Sent as fixed length binary; the column definition decides how longer data is
             // stored.
             sqlCommand.Parameters.Add("@PluginBinary", System.Data.SqlDbType.Binary).Value = binaryData;
             sqlCommand.Parameters.Add("@PluginVersion", System.Data.SqlDbType.VarChar).Value = plugin.Version.ToString();
-            sqlCommand.Parameters.Add("@PluginDllName", System.Data.SqlDbType.VarChar).Value = plugin.Dlls;
-            sqlCommand.Parameters.Add("@PartnerName", System.Data.SqlDbType.VarChar).Value = plugin.PartnerName;
+            sqlCommand.Parameters.Add("@PluginDllName", System.Data.SqlDbType.VarChar).Value = plugin.Dlls ?? string.Empty;
+            sqlCommand.Parameters.Add("@PartnerName", System.Data.SqlDbType.VarChar).Value = plugin.PartnerName ?? string.Empty;
             // Flags are stored as "Y" or "N" text, which GetAllPluginsFromDatabase reads back; any
             // other value reads as false.
             sqlCommand.Parameters.Add("@IsElderixPlugin", System.Data.SqlDbType.VarChar).Value = plugin.IsElderixPlugin ? "Y" : "N";
