@@ -499,7 +499,7 @@ namespace B1Print.Control.DI
         {
             // Once the user cancels printer selection, every later print in the same batch fails
             // at once instead of asking again. BatchBegin and BatchEnd reset the flag.
-            if (_printerselectionCancel)
+            if (_inBatchRun && _printerselectionCancel)
             {
                 throw new Exception(LRF.Translation.UserCanceledPrinterSelectionAbortingPrinting);
             }
