@@ -81,7 +81,7 @@ namespace B1Print.Control
                 }
                 try
                 {
-                    DateTime dateTime = DateTime.ParseExact(time, "Hmm", CultureInfo.InvariantCulture, DateTimeStyles.None);
+                    DateTime dateTime = DateTime.ParseExact("0" + time, "HHmm", CultureInfo.InvariantCulture, DateTimeStyles.None);
                     input = input.Replace(timeKeyword, dateTime.ToString(format, CultureInfo.InvariantCulture));
                 }
                 catch
