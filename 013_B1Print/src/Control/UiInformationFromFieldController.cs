@@ -30,8 +30,8 @@ namespace B1Print.Control
         }
 
         /// <summary>
-        /// Loaded once per process; AddEntries does not clear it, so newly stored mappings are not
-        /// seen until restart.
+        /// Loaded on first use; AddEntries clears it so newly stored mappings are reloaded on the
+        /// next lookup.
         /// </summary>
         private static List<DynamicSyntaxEntry> _cachedDynamicSyntaxEntries;
 
@@ -56,6 +56,7 @@ namespace B1Print.Control
                 {
                     SBO.DI.B1UserTable.AddRecord(dynamicSyntaxEntry, true, true);
                 }
+                _cachedDynamicSyntaxEntries = null;
             }
         }
 
