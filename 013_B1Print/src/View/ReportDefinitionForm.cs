@@ -628,9 +628,10 @@ namespace B1Print.View
 
             if (fileName != string.Empty)
             {
+                ReportDocument reportDocument = null;
                 try
                 {
-                    ReportDocument reportDocument = new ReportDocument();
+                    reportDocument = new ReportDocument();
                     reportDocument.Load(Control.ReportExecutionControllerHelper.ReplaceSharedFolder(fileName));
 
                     for (int i = 0; i < reportDocument.ParameterFields.Count; i++)
@@ -744,6 +745,14 @@ namespace B1Print.View
                     if (!Control.MissingCrystalReportRuntimeController.ErrorIsRegardingMissingCrystalRuntime(executionSource, exception))
                     {
                         Notification.MessageBox(LRF.Translation.ErrorGettingParameters + " (" + exception.Message + ")");
+                    }
+                }
+                finally
+                {
+                    if (reportDocument != null)
+                    {
+                        reportDocument.Close();
+                        reportDocument.Dispose();
                     }
                 }
             }

@@ -485,9 +485,10 @@ namespace UniversalFunctions.View
             // and ends in the error message below.
             if (fileName != string.Empty)
             {
+                ReportDocument report = null;
                 try
                 {
-                    var report = new ReportDocument();
+                    report = new ReportDocument();
                     report.Load(fileName);
 
                     // Every parameter of the report, including subreport parameters, becomes one
@@ -575,6 +576,14 @@ namespace UniversalFunctions.View
                 catch (Exception ex)
                 {
                     Notification.MessageBox(Translation.ErrorGettingParametersFromCrystalReport + " (" + ex.Message + ")");
+                }
+                finally
+                {
+                    if (report != null)
+                    {
+                        report.Close();
+                        report.Dispose();
+                    }
                 }
             }
             // This runs when the file name is empty, when loading failed, or when the report has
