@@ -275,7 +275,7 @@ namespace SAPbouiCOM
     public enum BoColumnSumType
     {
         bst_None = 0,
-        bst_Count = 1
+        bst_Auto = 1
     }
 
     public enum BoScrollBars

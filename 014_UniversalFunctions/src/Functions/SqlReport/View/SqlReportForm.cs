@@ -1147,8 +1147,8 @@ namespace UniversalFunctions.Functions.SqlReport.View
             var column = (grid.InnerGrid.Columns.Item(colIndex) as EditTextColumn);
             if (column != null)
             {
-                // The sum type used is count, not total.
-                column.ColumnSetting.SumType = BoColumnSumType.bst_Count;
+                // The sum type used is the automatic total.
+                column.ColumnSetting.SumType = BoColumnSumType.bst_Auto;
             }
         }
 
@@ -1710,7 +1710,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
                 // A widget with no saved code opens an empty configuration and shows the "select
                 // report" text.
                 Configuration ufConfig = !string.IsNullOrEmpty(ufCode) ? ConfigurationController.GetConfiguration(ufCode) : Configuration.CreateEmptyInstance();
-                var sqlReport = ufConfig.SqlReport;
+                var sqlReport = ufConfig.SqlReport.Clone();
                 var parentFormUid = string.Empty;
                 var formTypeSuffix = string.Empty;
                 if (!string.IsNullOrEmpty(ufConfig.SqlReport.FormTypeSuffix))

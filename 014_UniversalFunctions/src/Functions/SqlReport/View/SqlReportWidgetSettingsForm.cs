@@ -85,7 +85,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
 			if (B1Form.IsFormOpen(eventForm.UserDatasources[Userdatasource.ParentFormUid].ValueAsString, false, out parentForm))
 			{
 				var sqlReportConfiguration = ConfigurationController.GetConfiguration(sqlReportCode);
-				var sqlReport = sqlReportConfiguration.SqlReport;
+				var sqlReport = sqlReportConfiguration.SqlReport.Clone();
 
 				// Reports whose SQL has numbered variable placeholders such as [%1] or [%] are
 				// rejected, because no input is asked for before the data is shown.
