@@ -136,6 +136,7 @@ namespace UniversalFunctions.Functions.SqlReport.View
         public static void OpenForm(B1Form parentForm)
         {
             B1Form f = DesignForm();
+            bool formClosed = false;
             try
             {
                 f.Freeze();
@@ -154,11 +155,12 @@ namespace UniversalFunctions.Functions.SqlReport.View
                 }
                 catch (Exception)
                 {
-                    // When the user declines, the form is closed, yet AddRows and FormatGrid below
-                    // still run on the closed form before the finally block unfreezes it.
+                    // When the user declines, the form is closed and nothing more is done with it.
                     if (!Notification.Prompt(Translation.SqlVarsParseError))
                     {
                         f.Close();
+                        formClosed = true;
+                        return;
                     }
                 }
 
@@ -167,7 +169,10 @@ namespace UniversalFunctions.Functions.SqlReport.View
             }
             finally
             {
-                f.UnFreeze();
+                if (!formClosed)
+                {
+                    f.UnFreeze();
+                }
             }
         }
 
