@@ -98,9 +98,9 @@ namespace UniversalFunctions.Functions.SqlReport.View
 
 				var printerName = string.Empty;
 				// Special keywords are replaced first, then dynamic keywords are filled from the
-				// active form, which is still this dialog at this point.
+				// parent form.
 				var replacedKeywordsSql = Module.ReplaceSpecialKeywords(sqlReport.Sql, true);
-				replacedKeywordsSql = DynamicItemData.ReplaceDynamicKeywordsWithData(0, B1Form.ActiveForm, replacedKeywordsSql, string.Empty);
+				replacedKeywordsSql = DynamicItemData.ReplaceDynamicKeywordsWithData(0, parentForm, replacedKeywordsSql, string.Empty);
 
 				// The data is shown maximized inside the parent form; only after that is this
 				// dialog closed.
