@@ -459,7 +459,7 @@ namespace UniversalFunctions.View
             B1Form eventForm;
             if (B1Form.IsFormOpen(uniqueId, false, out eventForm))
             {
-                var ds = _eventForm.DBDatasources["@BOY_41_FUNCTIONS"];
+                var ds = eventForm.DBDatasources["@BOY_41_FUNCTIONS"];
                 ds.SetValue("U_BOY_FI_CODEREF",
                             references);
                 string guidOfCode = ds.GetValueAsString("U_BOY_FI_GUIDOFCO");
