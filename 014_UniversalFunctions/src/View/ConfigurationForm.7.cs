@@ -228,7 +228,10 @@ namespace UniversalFunctions.View
             if (paneLevel == Panelevels.Macro)
             {
                 // default to this mode, if it has no value
-                eventForm.ComboBoxes[ComboBox.Macro.Command].SelectByIndex(0);
+                if (string.IsNullOrEmpty(eventForm.UserDatasources[UserDatasources.Macro.Command].ValueAsString))
+                {
+                    eventForm.ComboBoxes[ComboBox.Macro.Command].SelectByIndex(0);
+                }
             }
 
             // No range check is made here. Any numeric type value becomes the pane level, even one
