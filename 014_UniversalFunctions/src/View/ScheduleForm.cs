@@ -385,6 +385,7 @@ namespace UniversalFunctions.View
         private void SetDefault(B1Form eventForm)
         {
             eventForm.UserDatasources[UserdataSource.NoEndDate].ValueAsInteger = (int) EndTypeEnum.NoEndDate;
+            eventForm.UserDatasources[UserdataSource.EndBy].ValueAsInteger = (int) EndTypeEnum.NoEndDate;
             eventForm.UserDatasources[UserdataSource.StartDate].ValueAsDateTime = DateTime.Today;
             eventForm.UserDatasources[UserdataSource.RunTimeHour].ValueAsInteger = 2;
             eventForm.UserDatasources[UserdataSource.RunTimeMin].ValueAsInteger = 0;
@@ -472,6 +473,7 @@ namespace UniversalFunctions.View
                 else
                 {
                     eventForm.UserDatasources[UserdataSource.NoEndDate].ValueAsInteger = (int)EndTypeEnum.NoEndDate;
+                    eventForm.UserDatasources[UserdataSource.EndBy].ValueAsInteger = (int)EndTypeEnum.NoEndDate;
                 }
                 eventForm.UserDatasources[UserdataSource.Monday].ValueAsBoolean = s.Monday;
                 eventForm.UserDatasources[UserdataSource.Tuesday].ValueAsBoolean = s.Tuesday;
