@@ -8,6 +8,7 @@ using System.Web;
 using B1MailChimp.Api.Model;
 
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace B1MailChimp.Api
 {
@@ -72,7 +73,8 @@ namespace B1MailChimp.Api
 
         public MailChimpListResult GetList(string id)
         {
-            var lists = MakeApiCall<MailChimpListResult>("lists/" + id, MailChimpAction.Get);
+            var list = MakeApiCall<JObject>("lists/" + id, MailChimpAction.Get);
+            var lists = list == null ? null : new JObject { ["total_items"] = 1, ["lists"] = new JArray(list) }.ToObject<MailChimpListResult>();
             return lists;
         }
 
