@@ -260,7 +260,7 @@ namespace MailChimpService
                 {
                     var c = Campaign(a[1]);
                     var data = new Hashtable();
-                    foreach (var e in c.Recipients.Skip((int)a[2]).Take((int)a[3]))
+                    foreach (var e in c.Recipients.Skip((int)a[2] * (int)a[3]).Take((int)a[3]))
                         data[e] = Activity(c, e);
                     return new Hashtable { { "total", c.Recipients.Count }, { "data", data } };
                 }

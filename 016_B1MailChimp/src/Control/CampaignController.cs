@@ -167,7 +167,7 @@ namespace B1MailChimp.Control
             List<CampaignEmailStatsAIMAIIRaw> campaignList = new List<CampaignEmailStatsAIMAIIRaw>() { campaignOpened };
             if (total > 1000)
             {
-                for (int i = 1001; (i + 1000) < total; i = i + 1000)
+                for (int i = 1; i * 1000 < total; i++)
                 {
                     CampaignEmailStatsAIMAIIRaw campaignRaw = mc.campaignEmailStatsAIMAll(apiKey, campaignId, i, 1000);
                     campaignList.Add(campaignRaw);
@@ -200,7 +200,7 @@ namespace B1MailChimp.Control
 
             if (total > 50)
             {
-                for (int i = 51; (i + 50) < total; i = i + 50)
+                for (int i = 1; i * 50 < total; i++)
                 {
                     CampaignBounceMessagesRaw campaignBounceMessages = mc.campaignBounceMessages(apiKey, campaignId, i, 50, sinceDateTime);
                     msgList.Add(campaignBounceMessages);
@@ -244,7 +244,7 @@ namespace B1MailChimp.Control
 
             if (total > 15000)
             {
-                for (int i = 15001; (i + 15000) < total; i = i + 15000)
+                for (int i = 1; i * 15000 < total; i++)
                 {
                     CampaignMembersRaw campaignBounceMessages = mc.campaignMembers(apiKey, campaignId, type, i, 15000);
                     msgList.Add(campaignBounceMessages);
