@@ -42,10 +42,10 @@ namespace B1MailChimp.Control
         /// <returns>A list containing all unsubscribed member email addresses.</returns>
         public static List<ListMember> MembersUnSubscribed(string listId)
         {
-            // The unsubscribed fetch asks for at most 1500 members, so a larger list comes back
-            // cut short and stays cut short in the cache.
+            // The unsubscribed fetch asks for at most 15000 members, the same as the subscribed
+            // fetch.
             if (!CachedUnsubscribed.ContainsKey(listId))
-                CachedUnsubscribed.Add(listId, Transform(ConfigurationController.GetConfiguration().Api.listMembers(ConfigurationController.GetConfiguration().ApiKey, listId, MCListMembers.Status.unsubscribed.ToString(), "1900-01-01", 0, 1500)));
+                CachedUnsubscribed.Add(listId, Transform(ConfigurationController.GetConfiguration().Api.listMembers(ConfigurationController.GetConfiguration().ApiKey, listId, MCListMembers.Status.unsubscribed.ToString(), "1900-01-01", 0, 15000)));
             return CachedUnsubscribed[listId];
         }
 
@@ -56,10 +56,10 @@ namespace B1MailChimp.Control
         /// <returns>A list containing all member email addresses pending update.</returns>
         public static List<ListMember> MembersUpdated(string listId)
         {
-            // Reads members with the "updated" status, capped at 1500, and caches them per list
-            // like the other member queries.
+            // Reads members with the "updated" status, at most 15000 as the other member queries,
+            // and caches them per list like them.
             if (!CachedUpdated.ContainsKey(listId))
-                CachedUpdated.Add(listId, Transform(ConfigurationController.GetConfiguration().Api.listMembers(ConfigurationController.GetConfiguration().ApiKey, listId, MCListMembers.Status.updated.ToString(), "1900-01-01", 0, 1500)));
+                CachedUpdated.Add(listId, Transform(ConfigurationController.GetConfiguration().Api.listMembers(ConfigurationController.GetConfiguration().ApiKey, listId, MCListMembers.Status.updated.ToString(), "1900-01-01", 0, 15000)));
             return CachedUpdated[listId];
         }
 
@@ -71,10 +71,10 @@ namespace B1MailChimp.Control
         public static List<ListMember> MembersHardBounce(string listId)
         {
             // "cleaned" is the status the service uses for hard bounces. The request is capped at
-            // 1500 members.
+            // 15000 members.
             if (!CachedHardBounce.ContainsKey(listId))
             {
-                var x = ConfigurationController.GetConfiguration().Api.listMembers(ConfigurationController.GetConfiguration().ApiKey, listId, MCListMembers.Status.cleaned.ToString(), "1900-01-01", 0, 1500);
+                var x = ConfigurationController.GetConfiguration().Api.listMembers(ConfigurationController.GetConfiguration().ApiKey, listId, MCListMembers.Status.cleaned.ToString(), "1900-01-01", 0, 15000);
                 CachedHardBounce.Add(listId, Transform(x));
             }
             return CachedHardBounce[listId];
