@@ -525,11 +525,13 @@ namespace B1MailChimp.View
         private static void PopulateGrid(B1Form f)
         {
             Notification.StatusbarWarning(Translation.PleaseWaitWhileCollectingDataFromMailchimp);
+            try
+            {
             f.Freeze();
             var dt = f.DataTables[DataTable.Uid];
             dt.Clear();
 
-            var allSapContacts = ContactsController.GetSapContacts(false, f.EditTexts[EditText.AdvancedWhereCondition].ValueAsString);
+            var allSapContacts = ContactsController.GetSapContacts(false, f.OptionBtns[RadioButton.Simple].Selected ? string.Empty : f.EditTexts[EditText.AdvancedWhereCondition].ValueAsString);
 
             List<SapContact> sapContacts;
             if(f.UserDatasources[UserDataSource.ShowExistingEmails].ValueAsBoolean)
@@ -583,7 +585,11 @@ namespace B1MailChimp.View
 
             }
             FormatGrid(f);
+            }
+            finally
+            {
             f.UnFreeze();
+            }
             Notification.StatusbarWarning(Translation.Ready);
         }
 
