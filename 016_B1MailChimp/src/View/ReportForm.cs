@@ -237,7 +237,7 @@ namespace B1MailChimp.View
 
             foreach (ListMember listMember in members)
             {
-                SapContact sapContact = sapContacts.FirstOrDefault(s => s.Email == listMember.Email);
+                SapContact sapContact = sapContacts.FirstOrDefault(s => s.Email.ToUpperInvariant() == listMember.Email.ToUpperInvariant());
                 if (sapContact != null)
                 {
                     // The flag is written by contact code before the grid is filled, so the
@@ -259,7 +259,7 @@ namespace B1MailChimp.View
 
             for (int i = 0; i < members.Count; i++)
             {
-                var sC = sapContacts.FirstOrDefault(s => s.Email == members[i].Email && !s.Exluded);
+                var sC = sapContacts.FirstOrDefault(s => s.Email.ToUpperInvariant() == members[i].Email.ToUpperInvariant() && !s.Exluded);
                 dt.SetValue(DataTable.Column.Company, i, sC.CardName);
                 dt.SetValue(DataTable.Column.Name, i, sC.Name);
                 dt.SetValue(DataTable.Column.Email, i, sC.Email);
@@ -291,7 +291,7 @@ namespace B1MailChimp.View
                 
                 foreach (string bouncedList in bouncedFoundInLists)
                 {
-                    bouncedMember = MemberController.MembersHardBounce(bouncedList).FirstOrDefault(x => x.Email.ToUpperInvariant() == sapContact.Email.ToUpperInvariant());
+                    bouncedMember = MemberController.MembersHardBounce(bouncedList).FirstOrDefault(x => x.Email.ToUpperInvariant() == sapContact.Email.ToUpperInvariant()) ?? bouncedMember;
                 }
 
                 if (bouncedMember != null)
@@ -304,7 +304,7 @@ namespace B1MailChimp.View
 
             foreach (ListMember bounce in hardBounceMembers)
             {
-                SapContact sapContact = sapContacts.FirstOrDefault(s => s.Email == bounce.Email);
+                SapContact sapContact = sapContacts.FirstOrDefault(s => s.Email.ToUpperInvariant() == bounce.Email.ToUpperInvariant());
                 if (sapContact != null)
                 {
                     DataLayer.ExecuteCommand(String.Format("UPDATE {0} SET U_{1} = 'Y' WHERE CntctCode = {2} ", "OCPR", "BOY_18_BOUNCE", sapContact.CntctCode));
