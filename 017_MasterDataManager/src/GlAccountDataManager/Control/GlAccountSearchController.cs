@@ -88,7 +88,17 @@ namespace MasterDataManager.GlAccountDataManager.Control
 
             var topA = accounts.FirstOrDefault(x => x.Code == targetLevel);
             var result = new List<Account>();
-            Find(topA, accounts, result);
+            if (targetLevel == null)
+            {
+                foreach (var root in accounts.Where(x => string.IsNullOrEmpty(x.Father)).ToList())
+                {
+                    Find(root, accounts, result);
+                }
+            }
+            else if (topA != null)
+            {
+                Find(topA, accounts, result);
+            }
 
             result = result.Where(x => x.Postable).ToList();
 
