@@ -268,15 +268,15 @@ namespace MasterDataManager.GlAccountDataManager.Control
             {
                 try
                 {
-                    // Property lookups go through the IBusinessPartners type description and are
+                    // Property lookups go through the IChartOfAccounts type description and are
                     // invoked on the account object.
-                    Type kind = typeof(IBusinessPartners);
+                    Type kind = typeof(IChartOfAccounts);
                     object value = udf.Value;
 
                     //reference property on account
                     if (udf.Value.ToUpperInvariant().StartsWith("PROPERTY:"))
                     {
-                        value = kind.InvokeMember(udf.Value.Remove(0, 9), System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.GetProperty, null, account, null, System.Globalization.CultureInfo.InvariantCulture);
+                        value = kind.InvokeMember(udf.Value.Remove(0, 9), System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, account, null, System.Globalization.CultureInfo.InvariantCulture);
 
                         switch (udf.UdfType)
                         {
