@@ -777,8 +777,7 @@ namespace MasterDataManager.GlAccountDataManager.View
                 }
             }
 
-            ManagerSettingsUdf udfs = new ManagerSettingsUdf(changed);
-            foreach (var udf in udfs.Udfs)
+            foreach (var udf in changed.ToList())
             {
                 var validValues = UdfHelper.GetValidValuesFromUdf(udf.Table, udf.Alias);
                 // A UDF without valid values accepts any value. Otherwise the exact value must be
@@ -786,15 +785,16 @@ namespace MasterDataManager.GlAccountDataManager.View
                 bool hasIssueWithValidValue = validValues.Count != 0 && !validValues.ContainsKey(udf.Value);
                 if (hasIssueWithValidValue)
                 {
-                    // Declining the prompt only stops checking the remaining UDFs. The returned
-                    // settings still contain every UDF whose Change flag is set.
+                    // Declining the prompt leaves this UDF out of the returned settings. The
+                    // remaining UDFs are still checked.
                     bool shouldContinue = Notification
                         .Prompt(string.Format(Translation
                             .SettingTheValueOfUdfToMayGiveIssuesAsItIsNotAValidValueContinueAnyway, udf.Alias, udf.Value));
                     if (!shouldContinue)
-                        break;
+                        changed.Remove(udf);
                 }
             }
+            ManagerSettingsUdf udfs = new ManagerSettingsUdf(changed);
             return udfs;
         }
 
