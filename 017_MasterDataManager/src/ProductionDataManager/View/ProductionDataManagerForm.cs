@@ -176,10 +176,6 @@ namespace MasterDataManager.ProductionDataManager.View
 					EnableDisableItems(true);
 					Notification.StatusbarClear();
 				});
-				// These run right after the task starts, not after it ends, so the controls are
-				// enabled again while the cancellation is still running.
-				Notification.StatusbarClear();
-				EnableDisableItems(true);
 			}
 		}
 
