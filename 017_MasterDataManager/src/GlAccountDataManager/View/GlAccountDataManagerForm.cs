@@ -229,7 +229,7 @@ namespace MasterDataManager.GlAccountDataManager.View
                 // value that starts with "SQL:" skips the check entirely, so a query can be given
                 // in place of a literal.
                 if (!String.IsNullOrEmpty(validValues) && !value.StartsWith("SQL:")
-                    && !validValues.ToUpperInvariant().Contains(value.ToUpperInvariant()))
+                    && !validValues.Split('|').Any(x => String.Equals(x, value, StringComparison.OrdinalIgnoreCase)))
                 {
                     Notification.StatusbarError(
                         Translation.ValueEnteredIsNotAValidValueForThisFieldErrorMessage,

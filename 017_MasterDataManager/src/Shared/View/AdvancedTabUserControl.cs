@@ -121,7 +121,7 @@ namespace MasterDataManager.Shared.View
                 // This is only a substring test against the "|"-joined names, so a partial name
                 // such as "tY" passes. "SQL:" values skip the check. The "SQL:" test is
                 // case-sensitive here, unlike the UDF setter.
-                if ((!string.IsNullOrEmpty(validValues)) && (!value.StartsWith("SQL:")) && (!validValues.ToUpperInvariant().Contains(value.ToUpperInvariant())))
+                if ((!string.IsNullOrEmpty(validValues)) && (!value.StartsWith("SQL:")) && (!validValues.Split('|').Any(x => String.Equals(x, value, StringComparison.OrdinalIgnoreCase))))
                 {
                     Notification.StatusbarError(Translation.ValueEnteredIsNotAValidValueForThisFieldErrorMessage, validValues);
                     // Setting BubbleEvent to false stops the invalid value from being committed.

@@ -216,7 +216,7 @@ namespace MasterDataManager.Shared.View.DataTables
             // values are still checked.
             if (!String.IsNullOrEmpty(validValues) 
                 && !value.StartsWith("SQL:")
-                && !validValues.ToUpperInvariant().Contains(value.ToUpperInvariant()))
+                && !validValues.Split('|').Any(x => String.Equals(x, value, StringComparison.OrdinalIgnoreCase)))
             {
                 Notification.StatusbarError(LRF.Translation.ValueEnteredIsNotAValidValueForThisFieldErrorMessage, validValues);
                 // Cancelling the validate event keeps the focus in the cell until a valid value is
