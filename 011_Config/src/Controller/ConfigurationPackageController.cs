@@ -420,8 +420,6 @@ namespace Config.Controller
                             var matchRegex = new Regex(pattern,
                                                        RegexOptions.IgnoreCase);
 
-                            var match = matchRegex.Matches(configuration.SqlReport.Format);
-
                             var mapper = universalFunctionUidMapper;
                             configuration.SqlReport.Format = matchRegex.Replace(configuration.SqlReport.Format, m =>
                             {
@@ -465,8 +463,6 @@ namespace Config.Controller
             var matchRegex = new Regex(ufPattern,
                                        RegexOptions.IgnoreCase);
 
-            var match = matchRegex.Matches(configuration.Macro.Macro);
-
             configuration.Macro.Macro = matchRegex.Replace(configuration.Macro.Macro, m =>
             {
                 var ufCode = m.Groups["ufCode"].Value.Trim().ToUpperInvariant();
@@ -485,8 +481,6 @@ namespace Config.Controller
 
             var universalFunctionMatchRegex = new Regex(universalFunctionPattern,
                                        RegexOptions.IgnoreCase);
-
-            var universalFunctionMatch = universalFunctionMatchRegex.Matches(configuration.Macro.Macro);
 
             configuration.Macro.Macro = universalFunctionMatchRegex.Replace(configuration.Macro.Macro, m =>
             {
