@@ -85,6 +85,13 @@ namespace Tests.AccountBalance
         }
 
         [Fact]
+        public void An_or_selection_without_a_ticked_property_leaves_the_partners_unfiltered()
+        {
+            var text = Statement("4711", "4712", "press " + Form + " BOY_43", "check BOY_10_KU_PROP BOY_3", "press BOY_10_KU_PROP BOY_5", "press BOY_10_KU_PROP BOY_2");
+            Assert.Contains("Statement Test ApS", text);
+        }
+
+        [Fact]
         public void Ok_writes_the_statement_of_the_period_from_the_journal_lines()
         {
             var text = Statement("4711", "4712", "check " + Form + " BOY_26", "check " + Form + " BOY_41");
@@ -112,6 +119,8 @@ namespace Tests.AccountBalance
         public void The_payment_reference_ends_in_its_check_digit_and_needs_a_numeric_code()
         {
             Assert.Contains("+71<123000000000002 +87654321<", Statement("123", "123", "check " + Form + " BOY_24"));
+            // With the amount on the slip: a balance below 1,000 has no thousands separator.
+            Assert.Contains("+71<123000000000002 +87654321<", Statement("123", "123", "check " + Form + " BOY_24", "check " + Form + " BOY_27"));
 
             File.Delete(PdfPath);
             var output = Run(Dialog("C40000", "C40000", "check " + Form + " BOY_24"));

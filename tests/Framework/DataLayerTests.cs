@@ -19,6 +19,8 @@ namespace Tests.Framework
         public string Name { get; set; }
         [B1Field("U_BOY_QTY")]
         public int Quantity { get; set; }
+        [B1Field("U_BOY_ACT")]
+        public bool Active { get; set; }
     }
 
     /// <summary>
@@ -83,6 +85,12 @@ namespace Tests.Framework
             command.AddParameter("@Type", "C");
             command.AddParameter("@Since", new DateTime(1990, 1, 1));
             Assert.True(DataLayer.GetValueAsInteger(command) > 0);
+
+            // A value that holds another parameter's name is written in as it is.
+            var note = new DataLayerCommand("SELECT COUNT(*) FROM OCRD WHERE CardCode = @Id AND CardName <> @Note");
+            note.AddParameter("@Id", "C20000");
+            note.AddParameter("@Note", "see @Id");
+            Assert.Equal(1, DataLayer.GetValueAsInteger(note));
         }
 
         [Theory]
@@ -117,13 +125,16 @@ namespace Tests.Framework
                 var changes = false;
                 UserDefinedTables.Add("BOY_T3_REPO", "Test repository", BoUTBTableType.bott_NoObject, ref changes);
                 UserDefinedFields.AddNumeric("BOY_T3_REPO", "BOY_QTY", "Quantity", ref changes);
-                DataLayer.UserTable.AddRecord(new RepoRow { Code = "A", Name = "Alpha", Quantity = 3 });
+                UserDefinedFields.AddAlphaRegular("BOY_T3_REPO", "BOY_ACT", "Active", 1, null, "N", false, ref changes);
+                DataLayer.UserTable.AddRecord(new RepoRow { Code = "A", Name = "Alpha", Quantity = 3, Active = true });
                 DataLayer.UserTable.AddRecord(new RepoRow { Code = "B", Name = "Beta", Quantity = 7 });
 
 #pragma warning disable 618
                 var found = DataLayer.GetInstance().ObjectGenerator<RepoRow>().Where(x => x.Quantity > 5).ToList();
-#pragma warning restore 618
                 Assert.Equal("Beta", Assert.Single(found).Name);
+                Assert.Equal("Alpha", Assert.Single(DataLayer.GetInstance().ObjectGenerator<RepoRow>().Where(x => x.Active == true).ToList()).Name);
+                Assert.NotNull(DataLayer.GetInstance().ObjectGenerator<RepoRow>().First(x => x.Quantity > 0));
+#pragma warning restore 618
                 Assert.Equal(2, DataLayer.ObjectGenerator<RepoRow>.GetRecords().Count);
             }
             finally

@@ -47,5 +47,22 @@ namespace Tests.MasterDataManager
             Assert.True(output.Contains("Result 2 successful 0 failed"), output);
             Assert.Equal("E|P100|First,E|P100|Second", Value("SELECT GROUP_CONCAT(CONCAT_WS('|', \"ActType\", \"Project\", \"U_BOY_MDM1\") ORDER BY \"AcctCode\") FROM \"OACT\" WHERE \"Postable\" = 'Y' AND \"AcctCode\" LIKE 'MDM%'"));
         }
+
+        [Fact]
+        public void A_udf_takes_the_value_of_a_property_of_the_account()
+        {
+            var output = Run(
+                "menu BOY_81_GLADM",
+                "select " + Form + " BOY_CB1 1000",
+                "select " + Form + " BOY_CB3 MDM0",
+                "press " + Form + " BOY_B3",
+                "set " + Form + " BOY_G2 BOY_DT2I 0 PROPERTY:Code",
+                "press " + Form + " BOY_B4",
+                "wait 20000 BOY_81_UR",
+                "dump BOY_81_UR",
+                "quit");
+            Assert.True(output.Contains("Result 2 successful 0 failed"), output);
+            Assert.Equal("MDM1,MDM2", Value("SELECT GROUP_CONCAT(\"U_BOY_MDM1\" ORDER BY \"AcctCode\") FROM \"OACT\" WHERE \"Postable\" = 'Y' AND \"AcctCode\" LIKE 'MDM%'"));
+        }
     }
 }

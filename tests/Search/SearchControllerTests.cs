@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using BusinessObjectSearch.Control;
@@ -66,10 +67,28 @@ namespace Tests.Search
                 Assert.Contains("2:C40000", Search("Nord", partners));
                 partners.IncludeClosedAndFrozenData = false;
                 Assert.DoesNotContain("2:C40000", Search("Nord", partners));
+
+                // Frozen from yesterday to tomorrow: frozen today, so left out as well.
+                DataLayer.ExecuteCommand(string.Format("UPDATE OCRD SET FrozenFrom = '{0:yyyyMMdd}', FrozenTo = '{1:yyyyMMdd}' WHERE CardCode = 'C40000'", DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1)));
+                Assert.DoesNotContain("2:C40000", Search("Nord", partners));
             }
             finally
             {
-                DataLayer.ExecuteCommand("UPDATE OCRD SET FrozenFor = 'N' WHERE CardCode = 'C40000'");
+                DataLayer.ExecuteCommand("UPDATE OCRD SET FrozenFor = 'N', FrozenFrom = NULL, FrozenTo = NULL WHERE CardCode = 'C40000'");
+            }
+        }
+
+        [Fact]
+        public void Opportunities_are_found_under_their_own_id()
+        {
+            DataLayer.ExecuteCommand("INSERT INTO OOPR (OpprId, Name, CardName, OpenDate, Status) VALUES (97001, 'Nordic deal', 'Nordic', '20260101', 'O')");
+            try
+            {
+                Assert.Equal(new[] { "97:97001" }, Search("Nordic deal", Objects("97", Like("OOPR.Name"))));
+            }
+            finally
+            {
+                DataLayer.ExecuteCommand("DELETE FROM OOPR WHERE OpprId = 97001");
             }
         }
     }

@@ -81,8 +81,10 @@ namespace Tests.UniversalFunctions
         public void A_schedule_of_a_batch_is_saved_with_its_recurrence()
         {
             Clean();
-            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT T0.[CardCode] FROM OCRD T0 WHERE T0.[CardCode] = ''C20000''')", QueryParsingOptions.NoConversion);
-            var output = Run("menu BOY_41_UFSCHEDULES", "choose BOY_41_UFSCHEDULE BOY_100 UFB-1", "set BOY_41_UFSCHEDULE BOY_58 22", "set BOY_41_UFSCHEDULE BOY_59 30",
+            DataLayer.ExecuteCommand("INSERT INTO \"@BOY_41_UFBATCHES\" (\"Code\", \"Name\", \"DocEntry\", \"U_BOY_UNI\", \"U_BOY_ACTIVE\", \"U_BOY_SQL\") VALUES ('UFB-1', 'Nightly', 1, 'UF1', 'Y', 'SELECT T0.[CardCode] FROM OCRD T0 WHERE T0.[CardCode] = ''C20000'''), ('UFB-2', 'Weekly', 2, 'UF1', 'Y', '')", QueryParsingOptions.NoConversion);
+            // A schedule with an end date first: the next one starts again without.
+            var output = Run("menu BOY_41_UFSCHEDULES", "choose BOY_41_UFSCHEDULE BOY_100 UFB-2", "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE BOY_75",
+                "set BOY_41_UFSCHEDULE BOY_78 20271231", "press BOY_41_UFSCHEDULE 1", "choose BOY_41_UFSCHEDULE BOY_100 UFB-1", "set BOY_41_UFSCHEDULE BOY_58 22", "set BOY_41_UFSCHEDULE BOY_59 30",
                 "set BOY_41_UFSCHEDULE BOY_79 20270101", "set BOY_41_UFSCHEDULE BOY_82 ops@example.com", "press BOY_41_UFSCHEDULE 1", "quit");
             var confId = Host.Value("SELECT \"U_BOY_CONFID\" FROM \"@BOY_41_UFSCHEDULES\" WHERE \"U_BOY_UNI\" = 'UFB-1'");
             Assert.True(!string.IsNullOrEmpty(confId), output);
