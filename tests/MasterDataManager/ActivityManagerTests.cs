@@ -4,7 +4,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The activity manager (issue 16, job 5) started with the module: find activities, update
+    /// The activity manager started with the module: find activities, update
     /// them (assigned user, priority), remove the selected ones.
     /// </summary>
     public class ActivityManagerTests

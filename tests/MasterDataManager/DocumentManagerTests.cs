@@ -5,7 +5,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The document manager (menu BOY_81_DOCMDM, job 2 of issue 17): find documents of one type,
+    /// The document manager (menu BOY_81_DOCMDM): find documents of one type,
     /// update them and their gross profit base; close, cancel, and reverse a delivery by its open
     /// lines.
     /// </summary>

@@ -4,7 +4,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The employee master data manager (menu BOY_81_EMDMI, job 3 of issue 17): find employees by
+    /// The employee master data manager (menu BOY_81_EMDMI): find employees by
     /// a condition, set header, personal, role and team values and execute them on the ticked
     /// employees; delete the ticked employees.
     /// </summary>

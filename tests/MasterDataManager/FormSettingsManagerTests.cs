@@ -4,7 +4,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The form settings manager (menu BOY_81_FSM, job 4 of issue 17): the column layout of a
+    /// The form settings manager (menu BOY_81_FSM): the column layout of a
     /// ticked form type is copied from a user to the ticked users.
     /// </summary>
     public class FormSettingsManagerTests

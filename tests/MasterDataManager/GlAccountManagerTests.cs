@@ -6,7 +6,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The G/L account manager (issue 16, job 3) started with the module: find the accounts of a
+    /// The G/L account manager started with the module: find the accounts of a
     /// level of a drawer, set the account type (header), the project (advanced) and a UDF by SQL
     /// with Dockey@, execute; the result form.
     /// </summary>

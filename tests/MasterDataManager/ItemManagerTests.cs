@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The item master data manager (menu BOY_81_ITMMDM, job 1 of issue 17): find items by a
+    /// The item master data manager (menu BOY_81_ITMMDM): find items by a
     /// condition, set tab values and execute them on the ticked items; delete the ticked items.
     /// </summary>
     public class ItemManagerTests

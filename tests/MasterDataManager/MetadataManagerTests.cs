@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The metadata manager (menu BOY_81_MDM, job 5 of issue 17): export the user-defined
+    /// The metadata manager (menu BOY_81_MDM): export the user-defined
     /// metadata to a folder, drop a table with its field, key and object, import them again.
     /// </summary>
     public class MetadataManagerTests : IDisposable

@@ -5,7 +5,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// What the module makes at start (issue 16, job 8): its tables, fields and default form types;
+    /// What the module makes at start: its tables, fields and default form types;
     /// the upgrade across 2015.0.8 that copies conditions into the text field.
     /// </summary>
     public class ModuleSetupTests

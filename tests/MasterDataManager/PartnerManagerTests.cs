@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// Saved conditions (issue 16, job 1) and the partner master data manager (job 2) started
+    /// Saved conditions and the partner master data manager started
     /// with the module: find partners by a condition, set header, UDF and advanced values with the
     /// keyword rules, execute with and without one transaction, the result form, delete.
     /// </summary>

@@ -6,7 +6,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The payment manager (issue 16, job 4) started with the module: find outgoing payments, set
+    /// The payment manager started with the module: find outgoing payments, set
     /// the remarks (header), a UDF by PROPERTY: and the reference (advanced), execute; cancel the
     /// selected payments, where an already cancelled one is reported.
     /// </summary>

@@ -5,7 +5,7 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The production order manager (issue 16, job 6) started with the module: find orders,
+    /// The production order manager started with the module: find orders,
     /// update them (advanced value), cancel the selected ones.
     /// </summary>
     public class ProductionManagerTests

@@ -6,9 +6,9 @@ using static Tests.MasterDataManager.PartnerManagerTests;
 namespace Tests.MasterDataManager
 {
     /// <summary>
-    /// The service call manager (issue 16, job 7) started with the module: find calls and update
+    /// The service call manager started with the module: find calls and update
     /// them (status, priority, assignee), counted in the usage feedback; the advanced value picked
-    /// with the valid-value chooser (job 8).
+    /// with the valid-value chooser.
     /// </summary>
     public class ServiceCallManagerTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests.ValidationSystem
 {
     /// <summary>
-    /// A tab of user-defined fields on a client window (job 5 of part 008). The client's windows
+    /// A tab of user-defined fields on a client window (part 008). The client's windows
     /// raise "window opens" (form load), which runs the stored tab; add-on windows do not raise it.
     /// The stand-in's client windows have no tabs, so the partner window (134) gets its first tab
     /// F1 from a stored content creator run on open, the product's own way to put items on a window.
