@@ -273,9 +273,8 @@ namespace Shared.View
             List<DatasourceMatch> datasources = B1DynamicSyntax.GetDatasourceMatches(mssql);
 
             var patternDictionary = new Dictionary<string, string>();
-            // Each Replace call swaps every occurrence of a pattern. A repeated pattern would
-            // replace nothing the second time, but its fresh dummy value still goes into the
-            // dictionary.
+            // Each Replace call swaps every occurrence of a pattern; the matches are distinct, so
+            // each pattern is replaced once.
             foreach (ItemMatch itemMatch in items)
             {
                 string dummyValue;

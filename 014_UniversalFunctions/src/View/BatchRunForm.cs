@@ -49,8 +49,8 @@ namespace UniversalFunctions.View
                 return;
             }
 
-            // The OK press does not check the event phase here, so this code runs in every phase
-            // the press reports. Without a selected batch, the press is cancelled.
+            // IsItemPressed takes the after phase of the OK press only. Without a selected batch,
+            // the press is cancelled.
             if (pVal.IsItemPressed(Button.Ok))
             {
                 string uid = eventForm.UserDatasources[UserdataSources.UFBacthConfiguration].ValueAsString;

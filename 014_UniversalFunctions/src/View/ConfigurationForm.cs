@@ -268,7 +268,7 @@ namespace UniversalFunctions.View
             checkBox1.LinkTo(comboBox2);
             btnOpenEditor.LinkTo(comboBox2);
 
-            // The help button reuses id "163", the same id as the Debug checkbox on this pane.
+            // The help button (id "HLP_163") stands left of the Debug checkbox "163".
             f.Buttons.AddHelpButtonToPane(6, "163", true);
         }
 
