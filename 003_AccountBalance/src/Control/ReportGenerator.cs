@@ -694,7 +694,7 @@ namespace AccountBalance.Control
                                                 
                                                 if(showAmountDate)
                                                 {
-                                                    // The balance is split at the comma into whole and
+                                                    // The balance is split at the decimal separator into whole and
                                                     // fractional parts for the two amount boxes, which
                                                     // uses the current culture's decimal separator for
                                                     // "N", e.g. 1.234,50 gives "1.234" and "50".
