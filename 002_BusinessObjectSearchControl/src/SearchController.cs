@@ -709,7 +709,7 @@ namespace BusinessObjectSearch.Control
 
         static string FrozenAndValidCondition(string tablePrefix)
         {
-            return string.Format("AND ({0}.FrozenFor = 'N' OR ({0}.FrozenFor = 'Y' AND ((@today NOT BETWEEN {0}.FrozenFrom AND {0}.FrozenTo) OR ({0}.FrozenFrom IS NOT NULL AND {0}.FrozenTo IS NOT NULL AND @today NOT BETWEEN {0}.FrozenFrom AND {0}.FrozenTo) OR ({0}.FrozenFrom IS NULL AND {0}.FrozenTo < @today) OR ({0}.FrozenTo IS NULL AND {0}.FrozenFrom > @today)))) AND ({0}.ValidFor = 'N' OR ({0}.ValidFor = 'Y' AND ((@today BETWEEN {0}.ValidFrom AND {0}.ValidTo) OR ({0}.ValidFrom IS NULL AND {0}.ValidTo IS NULL) OR ({0}.ValidFrom IS NULL AND {0}.ValidTo >= @today) OR ({0}.ValidTo IS NULL AND {0}.ValidFrom <= @today)))) ", tablePrefix);
+            return string.Format("AND ({0}.FrozenFor = 'N' OR ({0}.FrozenFor = 'Y' AND ((@today NOT BETWEEN {0}.FrozenFrom AND {0}.FrozenTo) OR ({0}.FrozenFrom IS NULL AND {0}.FrozenTo < @today) OR ({0}.FrozenTo IS NULL AND {0}.FrozenFrom > @today)))) AND ({0}.ValidFor = 'N' OR ({0}.ValidFor = 'Y' AND ((@today BETWEEN {0}.ValidFrom AND {0}.ValidTo) OR ({0}.ValidFrom IS NULL AND {0}.ValidTo IS NULL) OR ({0}.ValidFrom IS NULL AND {0}.ValidTo >= @today) OR ({0}.ValidTo IS NULL AND {0}.ValidFrom <= @today)))) ", tablePrefix);
         }
     }
 }
