@@ -34,6 +34,11 @@ namespace Elderix.Ftp
         public string CurrentDirectory { get; set; }
 
         /// <summary>
+        /// The server's port; 0 keeps the port of the server text (21 when it names none).
+        /// </summary>
+        public int Port { get; set; }
+
+        /// <summary>
         /// The message of the last failed TestConnection.
         /// </summary>
         public string LastError { get; private set; }
@@ -136,7 +141,7 @@ namespace Elderix.Ftp
 
         private FtpWebRequest Create(string path, string method)
         {
-            var request = (FtpWebRequest)WebRequest.Create(new Uri(_server, Path(path).TrimStart('/')));
+            var request = (FtpWebRequest)WebRequest.Create(new Uri(Port > 0 ? new UriBuilder(_server) { Port = Port }.Uri : _server, Path(path).TrimStart('/')));
             request.Method = method;
             request.Credentials = _credential;
             request.EnableSsl = _enableSsl;

@@ -132,30 +132,44 @@ namespace Elderix.Ftp
         {            
             _sftp.Connect();
             _sftp.RemoteDir = remoteDir;            
-            // The listing is taken from the remote directory set just above, and each entry is
-            // deleted by its bare name relative to that directory.
-            var allFiles = _sftp.GetDirListing();
-            while (allFiles.MoveNext())
+            // The listing is taken from the remote directory set just above, and each file is
+            // deleted by its bare name relative to that directory; directories stay.
+            try
             {
-                var file = (Jscape.Sftp.Packets.FileInfo)allFiles.Current;
-                _sftp.DeleteFile(file.Name);
+                var allFiles = _sftp.GetDirListing();
+                while (allFiles.MoveNext())
+                {
+                    var file = (Jscape.Sftp.Packets.FileInfo)allFiles.Current;
+                    if (!file.IsDirectory)
+                        _sftp.DeleteFile(file.Name);
+                }
             }
-            _sftp.Disconnect();
+            finally
+            {
+                _sftp.Disconnect();
+            }
         }
 
         public void DeleteFiles(string remoteDir, string filter)
         {            
             _sftp.Connect();
             _sftp.RemoteDir = remoteDir;            
-            // Only entries matching the filter are listed and deleted; files outside the filter
+            // Only files matching the filter are listed and deleted; files outside the filter
             // stay in place.
-            var allFiles = _sftp.GetDirListing(filter);
-            while (allFiles.MoveNext())
+            try
             {
-                var file = (Jscape.Sftp.Packets.FileInfo)allFiles.Current;
-                _sftp.DeleteFile(file.Name);
+                var allFiles = _sftp.GetDirListing(filter);
+                while (allFiles.MoveNext())
+                {
+                    var file = (Jscape.Sftp.Packets.FileInfo)allFiles.Current;
+                    if (!file.IsDirectory)
+                        _sftp.DeleteFile(file.Name);
+                }
             }
-            _sftp.Disconnect();
+            finally
+            {
+                _sftp.Disconnect();
+            }
         }
 
         public void DeleteDir(string remoteDir)

@@ -13,12 +13,15 @@ namespace Jscape.Sftp.Packets
     /// <summary>One entry of a remote directory listing.</summary>
     public class FileInfo
     {
-        public FileInfo(string name)
+        public FileInfo(string name, bool isDirectory)
         {
             Name = name;
+            IsDirectory = isDirectory;
         }
 
         public string Name { get; }
+
+        public bool IsDirectory { get; }
     }
 }
 
@@ -177,7 +180,7 @@ namespace Jscape.Sftp
         {
             return Client.ListDirectory(".")
                 .Where(f => f.Name != "." && f.Name != ".." && Matches(f.Name, pattern))
-                .Select(f => new Packets.FileInfo(f.Name))
+                .Select(f => new Packets.FileInfo(f.Name, f.IsDirectory))
                 .ToList()
                 .GetEnumerator();
         }

@@ -13,6 +13,10 @@ namespace SAPbobsCOM
         string ProjectCode { get; set; }
         BoYesNoEnum ProjectRelevant { get; set; }
         BoYesNoEnum DistributionRuleRelevant { get; set; }
+        BoYesNoEnum DistributionRule2Relevant { get; set; }
+        BoYesNoEnum DistributionRule3Relevant { get; set; }
+        BoYesNoEnum DistributionRule4Relevant { get; set; }
+        BoYesNoEnum DistributionRule5Relevant { get; set; }
         string LoadingFactorCode { get; set; }
         string LoadingFactorCode2 { get; set; }
         string LoadingFactorCode3 { get; set; }
@@ -34,6 +38,10 @@ namespace SAPbobsCOM
         public string ProjectCode { get => Text("Project"); set => Set("Project", value); }
         public BoYesNoEnum ProjectRelevant { get => YesNo("PrjRelvnt"); set => SetYesNo("PrjRelvnt", value); }
         public BoYesNoEnum DistributionRuleRelevant { get => YesNo("DimRelvnt"); set => SetYesNo("DimRelvnt", value); }
+        public BoYesNoEnum DistributionRule2Relevant { get => YesNo("Dim2Relvnt"); set => SetYesNo("Dim2Relvnt", value); }
+        public BoYesNoEnum DistributionRule3Relevant { get => YesNo("Dim3Relvnt"); set => SetYesNo("Dim3Relvnt", value); }
+        public BoYesNoEnum DistributionRule4Relevant { get => YesNo("Dim4Relvnt"); set => SetYesNo("Dim4Relvnt", value); }
+        public BoYesNoEnum DistributionRule5Relevant { get => YesNo("Dim5Relvnt"); set => SetYesNo("Dim5Relvnt", value); }
         public string LoadingFactorCode { get => Text("OcrCode"); set => Set("OcrCode", value); }
         public string LoadingFactorCode2 { get => Text("OcrCode2"); set => Set("OcrCode2", value); }
         public string LoadingFactorCode3 { get => Text("OcrCode3"); set => Set("OcrCode3", value); }

@@ -108,8 +108,10 @@ namespace Tests.B1MailChimp
         [Fact]
         public void ContactsWithoutKeyOrExcludedAreLeftAlone()
         {
-            // No API key: the sync refuses; an excluded contact is not touched.
+            // No API key: the sync refuses, from the setup form too; an excluded contact is not touched.
             Assert.Throws<Exception>(() => SharedSync.DoSyncEx(s => { }));
+            var refused = Run("menu BOY_18_CONFIG", "press " + Conf + " BOY_05", "wait 3000", "quit");
+            Assert.True(refused.Contains("[status:error] API Key not valid") && !refused.Contains("synchronization complete"), refused);
             Configure();
             var list = _service.State.AddList("News");
             _service.State.AddMember(list, "norm@customer.example", "unsubscribed");

@@ -134,8 +134,16 @@ namespace Tests.Framework
                 Assert.Equal("Beta", Assert.Single(found).Name);
                 Assert.Equal("Alpha", Assert.Single(DataLayer.GetInstance().ObjectGenerator<RepoRow>().Where(x => x.Active == true).ToList()).Name);
                 Assert.NotNull(DataLayer.GetInstance().ObjectGenerator<RepoRow>().First(x => x.Quantity > 0));
+                Assert.Equal(2, DataLayer.GetInstance().ObjectGenerator<RepoRow>().AsQueryable().Count(x => x.Quantity > 0));
+                Assert.Equal(10, DataLayer.GetInstance().ObjectGenerator<RepoRow>().AsQueryable().Sum(x => x.Quantity));
 #pragma warning restore 618
                 Assert.Equal(2, DataLayer.ObjectGenerator<RepoRow>.GetRecords().Count);
+                using (var reader = DataLayer.GetRecords("SELECT \"Code\" FROM \"@BOY_T3_REPO\""))
+                {
+                    var rows = reader.Rows;
+                    Assert.True(rows.Any());
+                    Assert.Equal(2, rows.Count());
+                }
             }
             finally
             {

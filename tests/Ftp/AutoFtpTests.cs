@@ -17,7 +17,8 @@ namespace Tests.Ftp
     {
         private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "autoftp-" + Guid.NewGuid().ToString("N"))).FullName;
         private readonly string _remote = "/af" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        private readonly string _server = Setting("FTP_HOST", "127.0.0.1") + ":" + Setting("FTP_PORT", "2121");
+        private readonly string _server = Setting("FTP_HOST", "127.0.0.1");
+        private readonly string _port = Setting("FTP_PORT", "2121");
 
         public AutoFtpTests()
         {
@@ -104,7 +105,7 @@ namespace Tests.Ftp
                 try
                 {
                     Xdo("search --sync --name \"AutoFtp jobs\" mousemove --window %1 5 5 click 1 sleep 1 key alt+a sleep 0.5 type \"Editor job\"", "key Tab type " + _server,
-                        "key Tab Tab type " + Setting("FTP_USER", "ftptest"),
+                        "key Tab type " + _port, "key Tab type " + Setting("FTP_USER", "ftptest"),
                         "key Tab type \"" + Setting("FTP_PASSWORD", "ftptest") + "\"", "key Tab type " + _remote, "key Tab type " + Local("in"), "key alt+s");
                     for (var i = 0; i < 100 && !File.Exists(Path.Combine(_dir, "Config.xml")); i++)
                         Thread.Sleep(100);
@@ -120,6 +121,7 @@ namespace Tests.Ftp
             Assert.Equal("1", (string)job.Attribute("Id"));
             Assert.Equal("Editor job", (string)job.Element("Name"));
             Assert.Equal(_server, (string)job.Element("Server"));
+            Assert.Equal(_port, (string)job.Element("Port"));
             Assert.Equal(Local("in"), (string)job.Element("LocalFolder"));
             Assert.NotEqual(Setting("FTP_PASSWORD", "ftptest"), (string)job.Element("Password"));
             Assert.Equal(Setting("FTP_PASSWORD", "ftptest"), Encryption.Decrypt((string)job.Element("Password"), "ENCRYPTION_KEY_PLACEHOLDER"));
@@ -156,7 +158,7 @@ namespace Tests.Ftp
             var remote = operation.StartsWith("Upload") ? _remote + "/up" : _remote;
             var operationNumber = new[] { "Download", "DownloadWithDelete", "Upload", "UploadWithDelete", "UploadAndArchive" }.ToList().IndexOf(operation);
             return new XElement("Configuration", new XAttribute("Id", id), new XAttribute("Type", 0), new XAttribute("Logging", "true"),
-                new XElement("Name", operation + " " + id), new XElement("Server", _server), new XElement("Username", Setting("FTP_USER", "ftptest")),
+                new XElement("Name", operation + " " + id), new XElement("Server", _server), new XElement("Port", _port), new XElement("Username", Setting("FTP_USER", "ftptest")),
                 new XElement("Password", Encryption.Encrypt(password ?? Setting("FTP_PASSWORD", "ftptest"), "ENCRYPTION_KEY_PLACEHOLDER")),
                 new XElement("RemoteFolder", remote), new XElement("LocalFolder", local), new XElement("UploadArchiveFolder", archive),
                 new XElement("UploadErrorFolder", error), new XElement("Filter", filter), new XElement("Operation", operationNumber),

@@ -44,13 +44,15 @@ namespace Tests.Ftp
                 client.DeleteFiles(remote + "/folder", "*.txt");
                 Assert.Equal(new[] { "c.csv" }, client.GetListOfFilesFromDir(remote + "/folder"));
                 client.DeleteFiles(remote + "/folder");
+                // A folder in the directory is left, not deleted as a file.
+                client.DeleteFiles(remote);
                 client.DeleteDir(remote + "/folder");
                 Assert.Empty(client.GetListOfFilesFromDir(remote));
                 client.DeleteDir(remote);
 
                 var lines = File.ReadAllLines(log);
-                Assert.Equal(13, lines.Count(x => x.Contains(" - Connected to hostname ")));
-                Assert.Equal(13, lines.Count(x => x.Contains(" - Disconnected from hostname ")));
+                Assert.Equal(14, lines.Count(x => x.Contains(" - Connected to hostname ")));
+                Assert.Equal(14, lines.Count(x => x.Contains(" - Disconnected from hostname ")));
                 Assert.Contains(lines, x => x.EndsWith(" - Uploaded file : " + single));
                 Assert.Contains(lines, x => x.EndsWith(" - Uploaded file : " + Path.Combine(folder, "c.csv")));
                 Assert.Contains(lines, x => x.EndsWith(" - Downloaded file : " + Path.Combine(one, "single.txt")));

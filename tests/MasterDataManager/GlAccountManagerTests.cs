@@ -38,6 +38,8 @@ namespace Tests.MasterDataManager
                 "select " + Form + " BOY_CB3 MDM0",
                 "press " + Form + " BOY_B3",
                 "select " + Form + " BOY_CB5 69",
+                "select " + Form + " BOY_CB7 SALES",
+                "select " + Form + " BOY_CB8 \"\"",
                 "set " + Form + " BOY_G3 BOY_DT3C " + AdvancedRow<IChartOfAccounts>("ProjectCode") + " P100",
                 "set " + Form + " BOY_G2 BOY_DT2I 0 \"SQL:SELECT AcctName FROM OACT WHERE AcctCode = 'Dockey@'\"",
                 "press " + Form + " BOY_B4",
@@ -45,7 +47,7 @@ namespace Tests.MasterDataManager
                 "dump BOY_81_UR",
                 "quit");
             Assert.True(output.Contains("Result 2 successful 0 failed"), output);
-            Assert.Equal("E|P100|First,E|P100|Second", Value("SELECT GROUP_CONCAT(CONCAT_WS('|', \"ActType\", \"Project\", \"U_BOY_MDM1\") ORDER BY \"AcctCode\") FROM \"OACT\" WHERE \"Postable\" = 'Y' AND \"AcctCode\" LIKE 'MDM%'"));
+            Assert.Equal("E|P100|First|SALES|Y,E|P100|Second|SALES|Y", Value("SELECT GROUP_CONCAT(CONCAT_WS('|', \"ActType\", \"Project\", \"U_BOY_MDM1\", \"OcrCode\", \"DimRelvnt\") ORDER BY \"AcctCode\") FROM \"OACT\" WHERE \"Postable\" = 'Y' AND \"AcctCode\" LIKE 'MDM%'"));
         }
 
         [Fact]

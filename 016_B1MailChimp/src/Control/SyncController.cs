@@ -20,8 +20,6 @@ namespace B1MailChimp.Control
         /// </summary>
         public static void SyncMailChimpToSapEx()
         {
-            // The flag is not locked, so two calls made very close together could both start a
-            // sync.
             if (_mailChimpToSapDoingSync)
             {
                 if (Addon.AddonData.ConnectedToUi)
@@ -31,15 +29,15 @@ namespace B1MailChimp.Control
                 return;
             }
 
-            // Exceptions are caught inside the task, so the continuation always runs and resets
-            // the flag.
+            // The flag is set before the task starts, so a second call meanwhile finds it set.
+            _mailChimpToSapDoingSync = true;
+
+            // An error is logged and rethrown, so the continuation, which always runs and resets
+            // the flag, reports the failure instead of success.
             Task.Factory.StartNew(() =>
             {
                 try
                 {
-                    // The flag is set inside the task, not before it starts.
-                    _mailChimpToSapDoingSync = true;
-
                     SharedSync.DoSyncEx(message =>
                     {
                         Log.WriteDefaultLogEntry(message);
@@ -49,16 +47,18 @@ namespace B1MailChimp.Control
                 catch (Exception ex)
                 {
                     Log.WriteDefaultLogEntry("Error during MailChimp sync:" + ex);
+                    throw;
                 }
 
-            }).ContinueWith(delegate
+            }).ContinueWith(task =>
             {
-                // The success message is shown even when the sync failed and only logged its
-                // error.
                 _mailChimpToSapDoingSync = false;
                 if (Addon.AddonData.ConnectedToUi)
                 {
-                    Notification.StatusbarSuccess(Translation.MailChimpSynchronizationComplete);
+                    if (task.IsFaulted)
+                        Notification.StatusbarError(task.Exception.InnerException.Message);
+                    else
+                        Notification.StatusbarSuccess(Translation.MailChimpSynchronizationComplete);
                 }
             });
         }

@@ -306,9 +306,9 @@ namespace QuickCreate.View
 				form.UserDatasources["BOY_23_72U"].ValueAsInteger = businesslogic.DefaultSalesEmployee;
 				form.UserDatasources["BOY_23_12U"].ValueAsString = businesslogic.Address.Country;
 
-				// If customers or leads are allowed, the customer series is loaded. Only forms
-				// limited to suppliers start with the supplier series.
-				if (validCustomer || validLead)
+				// The series of the default card type is loaded: a supplier starts with the
+				// supplier series, a customer or lead with the customer series.
+				if (defaultCardType != BoCardTypes.cSupplier)
 				{
 					HandleSeriesSelectionComboboxOnLoadAndSwitch(form, BusinessPartnerNumberSeriesType.Customer);
 				}
@@ -1079,8 +1079,7 @@ namespace QuickCreate.View
 			{
 				switch (taxType)
 				{
-					// Both "N" and "E" map to exempted. Any other value leaves the VAT status
-					// unchanged.
+					// "E" is the EU status. Any other value leaves the VAT status unchanged.
 					case "Y":
 						bp.VatLiable = BoVatStatus.vLiable;
 						break;
@@ -1088,7 +1087,7 @@ namespace QuickCreate.View
 						bp.VatLiable = BoVatStatus.vExempted;
 						break;
 					case "E":
-						bp.VatLiable = BoVatStatus.vExempted;
+						bp.VatLiable = BoVatStatus.vEC;
 						break;
 				}
 			}
@@ -1256,8 +1255,9 @@ namespace QuickCreate.View
 
 				// The loop index is used as the number in "BOY_U{i}U". This only finds the right
 				// datasource if i counts exactly the fields that AddCustomizedFields numbered:
-				// only fields with a UDF and a position other than 999, in the same order.
+				// only fields with a UDF and a position other than 999, sorted the same way.
 				var bpFields = BusinessPartnerFieldsController.GetBpFields().Where(x => x.Position != 999 && x.Udf != string.Empty).ToList();
+				bpFields.Sort();
 
 				for (var i = 0; i < bpFields.Count; i++)
 				{

@@ -29,7 +29,8 @@ namespace AutoFtp.Control
 
             FtpClient client = new FtpClient(config.Server, config.Username, config.Password, false, config.UsePassive)
             {
-                CurrentDirectory = config.RemoteFolder
+                CurrentDirectory = config.RemoteFolder,
+                Port = config.Port
             };
 
             if (!client.TestConnection())

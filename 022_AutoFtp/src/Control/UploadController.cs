@@ -118,7 +118,7 @@ namespace AutoFtp.Control
             {
                 var configuration = fileHandlerParameters.Arguments as FtpConfiguration;
 
-                var client = new FtpClient(configuration.Server, configuration.Username, configuration.Password, false, configuration.UsePassive);
+                var client = new FtpClient(configuration.Server, configuration.Username, configuration.Password, false, configuration.UsePassive) { Port = configuration.Port };
 
                 //Create destination directory if it does not exist
                 client.CreateDirectoryIfNotExist(configuration.RemoteFolder);

@@ -5,21 +5,20 @@ using SBO.DI;
 namespace SBO.DataAccess.DI
 {
     /// <summary>
-    /// Every GetEnumerator call wraps the same underlying enumerator, so a second enumeration
-    /// continues rather than restarting.
+    /// Every GetEnumerator call starts a new enumeration of the rows, from the first.
     /// </summary>
     internal class B1RecordsetDataLayerEnumerable : IEnumerable<IDataLayerReaderRow>
     {
-        private readonly IEnumerator<B1RecordsetRow> _enumerator;
+        private readonly IEnumerable<B1RecordsetRow> _rows;
 
-        public B1RecordsetDataLayerEnumerable(IEnumerator<B1RecordsetRow> enumerator)
+        public B1RecordsetDataLayerEnumerable(IEnumerable<B1RecordsetRow> rows)
         {
-            _enumerator = enumerator;
+            _rows = rows;
         }
 
         public IEnumerator<IDataLayerReaderRow> GetEnumerator()
         {
-            return new B1RecordsetDataLayerEnumerator(_enumerator);
+            return new B1RecordsetDataLayerEnumerator(_rows.GetEnumerator());
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -39,8 +38,6 @@ namespace SBO.DataAccess.DI
 
         public void Dispose()
         {
-            // Disposing here disposes the shared enumerator, which ends any other enumeration over
-            // it.
             _enumerator.Dispose();
         }
 

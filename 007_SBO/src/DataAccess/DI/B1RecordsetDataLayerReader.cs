@@ -20,7 +20,7 @@ namespace SBO.DataAccess.DI
 
         public IEnumerable<IDataLayerReaderRow> Rows
         {
-            get { return new B1RecordsetDataLayerEnumerable(_rs.Rows.GetEnumerator()); }
+            get { return new B1RecordsetDataLayerEnumerable(_rs.Rows); }
         }
 
         public bool HasRows

@@ -1,8 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Remotion.Linq;
+using Remotion.Linq.Clauses.Expressions;
+using Remotion.Linq.Clauses.StreamedData;
+using Remotion.Linq.Parsing.ExpressionVisitors;
 using Remotion.Linq.Clauses.ResultOperators;
 using Remotion.Linq.Parsing.Structure;
 
@@ -36,8 +40,17 @@ namespace SBO.DataAccess.QueryProvider
         /// <returns>The value of the scalar</returns>
         public T ExecuteScalar<T>(QueryModel queryModel)
         {
-            // Throws unless exactly one row comes back.
-            return ExecuteCollection<T>(queryModel).Single();
+            // The rows are read as objects of the queried type, projected by the select clause and
+            // handed to the result operators (count, sum etc), which run in memory.
+            var itemType = queryModel.MainFromClause.ItemType;
+            var rows = Queryable.AsQueryable((IEnumerable)GetType().GetMethod("ExecuteCollection").MakeGenericMethod(itemType).Invoke(this, new object[] { queryModel }));
+            var row = Expression.Parameter(itemType);
+            var selector = Expression.Lambda(ReplacingExpressionVisitor.Replace(new QuerySourceReferenceExpression(queryModel.MainFromClause), row, queryModel.SelectClause.Selector), row);
+            var projected = rows.Provider.CreateQuery(Expression.Call(typeof(Queryable), "Select", new[] { itemType, selector.ReturnType }, rows.Expression, Expression.Quote(selector)));
+            IStreamedData data = new StreamedSequence(projected, queryModel.SelectClause.GetOutputDataInfo());
+            foreach (var resultOperator in queryModel.ResultOperators)
+                data = resultOperator.ExecuteInMemory(data);
+            return (T)data.Value;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Text;
+using System.Transactions;
 using Config.Model;
 
 namespace Config.Controller.Plugin
@@ -76,11 +77,15 @@ namespace Config.Controller.Plugin
             if (VELREVIK.Control.DatabaseController.CanConnectToDatabase(GetConnection(), true) == false)
                 return;
 
-            // An update is a delete followed by an insert, so if the insert fails the plugin row
-            // is gone and not restored.
-            RemovePlugin(plugin.Identifier);
+            // An update is a delete followed by an insert, in one transaction, so if the insert
+            // fails the old plugin row is kept.
+            using (var scope = new TransactionScope())
+            {
+                RemovePlugin(plugin.Identifier);
 
-            AddPlugin(plugin, binaryData);
+                AddPlugin(plugin, binaryData);
+                scope.Complete();
+            }
 
             ResetCache();
         }

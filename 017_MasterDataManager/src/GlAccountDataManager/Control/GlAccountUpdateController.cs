@@ -108,9 +108,7 @@ namespace MasterDataManager.GlAccountDataManager.Control
         #region Setters
 
         /// <summary>
-        /// Dimensions 1 to 5 all write the same DistributionRuleRelevant flag, so the last
-        /// dimension setter decides its final value; keep this order if the flag must follow
-        /// dimension 5.
+        /// Each of dimensions 1 to 5 writes its own distribution rule relevance flag.
         /// </summary>
         private static void SetData(ChartOfAccounts account)
         {
@@ -182,12 +180,12 @@ namespace MasterDataManager.GlAccountDataManager.Control
         {
             if (string.IsNullOrEmpty(Settings.GlAccountHeader.Dimension2))
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tNO;
+                account.DistributionRule2Relevant = BoYesNoEnum.tNO;
                 account.LoadingFactorCode2 = string.Empty;
             }
             else if (Settings.GlAccountHeader.Dimension2 != "X")
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tYES;
+                account.DistributionRule2Relevant = BoYesNoEnum.tYES;
                 account.LoadingFactorCode2 = Settings.GlAccountHeader.Dimension2;
             }
         }
@@ -196,12 +194,12 @@ namespace MasterDataManager.GlAccountDataManager.Control
         {
             if (string.IsNullOrEmpty(Settings.GlAccountHeader.Dimension3))
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tNO;
+                account.DistributionRule3Relevant = BoYesNoEnum.tNO;
                 account.LoadingFactorCode3 = string.Empty;
             }
             else if (Settings.GlAccountHeader.Dimension3 != "X")
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tYES;
+                account.DistributionRule3Relevant = BoYesNoEnum.tYES;
                 account.LoadingFactorCode3 = Settings.GlAccountHeader.Dimension3;
             }
         }
@@ -210,12 +208,12 @@ namespace MasterDataManager.GlAccountDataManager.Control
         {
             if (string.IsNullOrEmpty(Settings.GlAccountHeader.Dimension4))
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tNO;
+                account.DistributionRule4Relevant = BoYesNoEnum.tNO;
                 account.LoadingFactorCode4 = string.Empty;
             }
             else if (Settings.GlAccountHeader.Dimension4 != "X")
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tYES;
+                account.DistributionRule4Relevant = BoYesNoEnum.tYES;
                 account.LoadingFactorCode4 = Settings.GlAccountHeader.Dimension4;
             }
         }
@@ -224,12 +222,12 @@ namespace MasterDataManager.GlAccountDataManager.Control
         {
             if (string.IsNullOrEmpty(Settings.GlAccountHeader.Dimension5))
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tNO;
+                account.DistributionRule5Relevant = BoYesNoEnum.tNO;
                 account.LoadingFactorCode5 = string.Empty;
             }
             else if (Settings.GlAccountHeader.Dimension5 != "X")
             {
-                account.DistributionRuleRelevant = BoYesNoEnum.tYES;
+                account.DistributionRule5Relevant = BoYesNoEnum.tYES;
                 account.LoadingFactorCode5 = Settings.GlAccountHeader.Dimension5;
             }
         }
